@@ -1,0 +1,12 @@
+using Microsoft.AnalysisServices;
+using Garvefen.FM.Client.OLAPStructures;
+
+namespace Garvefen.FM.Client.OLAPAdmin
+{
+    /// <summary>
+    /// Класс, предназначенный для работы с измерением многомерной базы данных Analysis Management Objects.
+    /// </summary>
+    public class AMODimension : BaseAMOObject
+    {
+    }
+}

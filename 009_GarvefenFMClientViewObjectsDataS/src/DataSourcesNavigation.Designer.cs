@@ -76,7 +76,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataSourcesUI
         
         public override void Customize()
         {
-            ComponentCustomizer.CustomizeInfragisticsComponents(components);
+            Garvefen.FM.Client.Common.ComponentCustomizer.CustomizeInfragisticsComponents(components);
             base.Customize();
         }
     }

@@ -6,8 +6,6 @@ using Garvefen.FM.Common;
 using Garvefen.FM.ServerLibrary;
 using System.Drawing;
 using Garvefen.FM.Client.Common.Gui;
-using Garvefen.FM.Client.Common.Ribbon;
-using Garvefen.Diagnostics;
 
 namespace Garvefen.FM.Client.ViewObjects.DataSourcesUI
 {

@@ -540,7 +540,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataSourcesUI
             UltraGridCell cell = e.Row.Cells["Locked"];
             // Image 0 stands for an open source and image 1 for a closed one. The same order is
             // relied on in ToolClick and SetLockButtonState, so the image list must keep it.
-            cell.Column.Style = ColumnStyle.Image;
+            cell.Column.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.Image;
             if (!Convert.ToBoolean(cell.Value))
             {
                 cell.Appearance.ImageBackground = dsv.ilImages.Images[0];

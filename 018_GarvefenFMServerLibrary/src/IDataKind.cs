@@ -1,0 +1,13 @@
+namespace Garvefen.FM.ServerLibrary
+{
+    /// <summary>
+    /// Вид поступающей информации поставщика.
+    /// </summary>
+    public interface IDataKind
+    {
+        string SupplierCode { get; }
+        string Code { get; }
+        string Name { get; }
+        ParamKindTypes ParamKind { get; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Data;
+
+namespace Garvefen.FM.ServerLibrary
+{
+    /// <summary>
+    /// Подключение к базе данных схемы.
+    /// </summary>
+    public interface IDatabase : IDisposable
+    {
+        /// <summary>
+        /// Выполняет запрос; параметры подставляются на места "?" по порядку.
+        /// </summary>
+        object ExecQuery(string queryText, QueryResultTypes queryResultType, params IDbDataParameter[] parameters);
+
+        /// <summary>
+        /// Создает параметр запроса.
+        /// </summary>
+        IDbDataParameter CreateParameter(string name, object value);
+    }
+}

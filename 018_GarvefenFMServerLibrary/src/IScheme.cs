@@ -1,0 +1,35 @@
+namespace Garvefen.FM.ServerLibrary
+{
+    /// <summary>
+    /// Схема сервера: точка доступа клиента ко всем службам сервера.
+    /// </summary>
+    public interface IScheme
+    {
+        /// <summary>
+        /// Хранилище данных схемы.
+        /// </summary>
+        ISchemeDWH SchemeDWH { get; }
+
+        /// <summary>
+        /// Корневой пакет метаданных схемы.
+        /// </summary>
+        IPackage RootPackage { get; }
+
+        /// <summary>
+        /// Менеджер источников данных.
+        /// </summary>
+        IDataSourceManager DataSourceManager { get; }
+
+        /// <summary>
+        /// Менеджер пользователей и прав.
+        /// </summary>
+        IUsersManager UsersManager { get; }
+
+        /// <summary>
+        /// Переводит базу на новый год: источники данных текущего года получают
+        /// двойников следующего года.
+        /// </summary>
+        /// <param name="currentYear">Текущий год</param>
+        void TransferDBToNewYear(int currentYear);
+    }
+}

@@ -1,0 +1,18 @@
+using System.ComponentModel;
+
+namespace Garvefen.FM.Client.Common
+{
+    /// <summary>
+    /// Общая настройка компонентов Infragistics модулей.
+    /// </summary>
+    public static class ComponentCustomizer
+    {
+        /// <summary>
+        /// Компоненты модуля получают общие для приложения русские строки.
+        /// </summary>
+        public static void CustomizeInfragisticsComponents(IContainer components)
+        {
+            InfragisticsRusification.LocalizeAll();
+        }
+    }
+}

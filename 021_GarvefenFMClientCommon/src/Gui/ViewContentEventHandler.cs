@@ -1,0 +1,4 @@
+namespace Garvefen.FM.Client.Common.Gui
+{
+    public delegate void ViewContentEventHandler(object sender, ViewContentEventArgs e);
+}

@@ -1,0 +1,28 @@
+namespace Garvefen.FM.Client.Components
+{
+    /// <summary>
+    /// Настройки одного столбца грида, применяемые при привязке данных.
+    /// </summary>
+    public class GridColumnState
+    {
+        public GridColumnState()
+        {
+            ColumnPosition = -1;
+        }
+
+        /// <summary>Имя столбца таблицы.</summary>
+        public string ColumnName { get; set; }
+
+        /// <summary>Заголовок столбца; null оставляет заголовок по умолчанию.</summary>
+        public string ColumnCaption { get; set; }
+
+        /// <summary>Тип столбца; ключевой столбец только для чтения.</summary>
+        public ColumnType ColumnType { get; set; }
+
+        /// <summary>Столбец скрыт.</summary>
+        public bool IsHiden { get; set; }
+
+        /// <summary>Позиция среди всех столбцов (скрытые тоже считаются); -1 оставляет столбец на месте.</summary>
+        public int ColumnPosition { get; set; }
+    }
+}

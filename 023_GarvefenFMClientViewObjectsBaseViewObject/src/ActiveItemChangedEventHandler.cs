@@ -1,0 +1,4 @@
+namespace Garvefen.FM.Client.ViewObjects.BaseViewObject
+{
+    public delegate void ActiveItemChangedEventHandler(object sender, BaseViewObj item);
+}

@@ -1,0 +1,60 @@
+// Part of the stand-in for the FM application server, written for this project.
+using System.Collections.Generic;
+using System.Xml;
+
+namespace Garvefen.FM.Server
+{
+    /// <summary>
+    /// A table of the scheme data file: a system table or a scheme entity (object key, caption).
+    /// </summary>
+    internal class TableInfo
+    {
+        private readonly List<string> definitions = new List<string>();
+
+        public TableInfo(XmlElement element)
+        {
+            Name = element.HasAttribute("FullDBName") ? element.GetAttribute("FullDBName") : element.GetAttribute("Name");
+            ObjectKey = element.GetAttribute("ObjectKey");
+            Caption = element.HasAttribute("Caption") ? element.GetAttribute("Caption") : Name;
+            Columns = new List<string>();
+            foreach (XmlElement column in element.SelectNodes("Column"))
+            {
+                string definition = column.GetAttribute("Name") + " " + column.GetAttribute("Type");
+                if (column.GetAttribute("PrimaryKey") == "true")
+                    definition += " PRIMARY KEY";
+                if (column.GetAttribute("NotNull") == "true")
+                    definition += " NOT NULL";
+                if (column.HasAttribute("Default"))
+                    definition += " DEFAULT " + column.GetAttribute("Default");
+                Columns.Add(column.GetAttribute("Name"));
+                definitions.Add(definition);
+            }
+        }
+
+        /// <summary>Table name (FullDBName of an entity).</summary>
+        public string Name { get; private set; }
+
+        public string ObjectKey { get; private set; }
+
+        public string Caption { get; private set; }
+
+        public List<string> Columns { get; private set; }
+
+        /// <summary>Whether rows of the table belong to a data source.</summary>
+        public bool HasSourceID
+        {
+            get { return Columns.Exists(c => c.Equals("SourceID", System.StringComparison.OrdinalIgnoreCase)); }
+        }
+
+        /// <summary>Adds a FOREIGN KEY from a column of this table to the ID of another table.</summary>
+        public void AddReference(string column, string refTable)
+        {
+            definitions.Add(string.Format("FOREIGN KEY ({0}) REFERENCES {1} (ID)", column, refTable));
+        }
+
+        public string CreateSql()
+        {
+            return string.Format("CREATE TABLE IF NOT EXISTS {0} ({1})", Name, string.Join(", ", definitions));
+        }
+    }
+}

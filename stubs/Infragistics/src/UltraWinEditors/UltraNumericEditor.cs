@@ -1,0 +1,48 @@
+// Stand-in for the Infragistics UltraNumericEditor control, written for this project.
+using System;
+using System.Windows.Forms;
+
+namespace Infragistics.Win.UltraWinEditors
+{
+    public enum NumericType { Integer, Double, Decimal }
+
+    /// <summary>A spin editor; Text shows the value and TextChanged fires as it changes.</summary>
+    public class UltraNumericEditor : NumericUpDown
+    {
+        private NumericType numericType;
+
+        public NumericType NumericType
+        {
+            get { return numericType; }
+            set { numericType = value; DecimalPlaces = value == NumericType.Integer ? 0 : 2; }
+        }
+
+        public object SpinIncrement
+        {
+            get { return Increment; }
+            set { Increment = Convert.ToDecimal(value); }
+        }
+
+        public object MinValue
+        {
+            get { return Minimum; }
+            set { Minimum = Convert.ToDecimal(value); }
+        }
+
+        public object MaxValue
+        {
+            get { return Maximum; }
+            set { Maximum = Convert.ToDecimal(value); }
+        }
+
+        /// <summary>Kept only; the value range limits the input.</summary>
+        public string MaskInput { get; set; }
+
+        /// <summary>The value as int for NumericType.Integer, otherwise as decimal.</summary>
+        public new object Value
+        {
+            get { return numericType == NumericType.Integer ? (object)Convert.ToInt32(base.Value) : base.Value; }
+            set { base.Value = Math.Max(Minimum, Math.Min(Maximum, Convert.ToDecimal(value))); }
+        }
+    }
+}

@@ -1,0 +1,113 @@
+// Stand-in for the Infragistics UltraExplorerBar control, written for this project.
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Infragistics.Win.UltraWinExplorerBar
+{
+    /// <summary>
+    /// Shows the groups' items as a list of flat buttons (Name = item key, Tag = item). A click on
+    /// one checks it (the previously checked item of the bar is unchecked) and makes it active.
+    /// </summary>
+    public class UltraExplorerBar : Panel, ISupportInitialize
+    {
+        private bool initializing;
+        private UIElementBorderStyle borderStyle;
+
+        public UltraExplorerBar()
+        {
+            AutoScroll = true;
+            BackColor = SystemColors.Window;
+            Groups = new UltraExplorerBarGroupsCollection(this);
+        }
+
+        public UltraExplorerBarGroupsCollection Groups { get; private set; }
+
+        public new UIElementBorderStyle BorderStyle
+        {
+            get { return borderStyle; }
+            set
+            {
+                borderStyle = value;
+                base.BorderStyle = value == UIElementBorderStyle.None ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle;
+            }
+        }
+
+        /// <summary>This color becomes transparent in the item images.</summary>
+        public Color ImageTransparentColor { get; set; }
+
+        /// <summary>Kept only; the stand-in has no context menu.</summary>
+        public bool ShowDefaultContextMenu { get; set; }
+
+        /// <summary>Kept only; the stand-in has one look.</summary>
+        public UltraExplorerBarStyle Style { get; set; }
+
+        /// <summary>Kept only; the stand-in has one look.</summary>
+        public UltraExplorerBarViewStyle ViewStyle { get; set; }
+
+        /// <summary>The checked item of the bar, or null.</summary>
+        public UltraExplorerBarItem CheckedItem
+        {
+            get
+            {
+                foreach (UltraExplorerBarGroup group in Groups)
+                    foreach (UltraExplorerBarItem item in group.Items)
+                        if (item.Checked)
+                            return item;
+                return null;
+            }
+        }
+
+        public UltraExplorerBarItem ActiveItem { get; set; }
+
+        /// <summary>Raised for every item whose Checked changes, by a click or from code.</summary>
+        public event ItemCheckStateChangedEventHandler ItemCheckStateChanged;
+
+        public void BeginInit()
+        {
+            initializing = true;
+        }
+
+        public void EndInit()
+        {
+            initializing = false;
+            Rebuild();
+        }
+
+        internal void OnItemCheckStateChanged(UltraExplorerBarItem item)
+        {
+            item.UpdateButton();
+            if (ItemCheckStateChanged != null)
+                ItemCheckStateChanged(this, new ItemEventArgs(item));
+        }
+
+        internal void Rebuild()
+        {
+            if (initializing)
+                return;
+            SuspendLayout();
+            while (Controls.Count > 0)
+            {
+                Control old = Controls[0];
+                Controls.RemoveAt(0);
+                old.Dispose();
+            }
+            foreach (UltraExplorerBarGroup group in Groups)
+            {
+                if (group.Settings.HeaderVisible != DefaultableBoolean.False)
+                    AddRow(new Label { Text = group.Text, Height = 22, TextAlign = ContentAlignment.MiddleLeft, BackColor = SystemColors.Control, Font = new Font(Font, FontStyle.Bold) });
+                foreach (UltraExplorerBarItem item in group.Items)
+                    AddRow(item.CreateButton(ImageTransparentColor));
+            }
+            ResumeLayout();
+        }
+
+        private void AddRow(Control control)
+        {
+            // Rows docked at the top: the first added must stay last in z-order to be on top.
+            control.Dock = DockStyle.Top;
+            Controls.Add(control);
+            control.BringToFront();
+        }
+    }
+}

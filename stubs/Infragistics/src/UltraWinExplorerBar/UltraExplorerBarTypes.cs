@@ -1,0 +1,23 @@
+// Stand-in for the Infragistics explorer bar enumerations, event arguments and delegate, written for this project.
+using System;
+
+namespace Infragistics.Win.UltraWinExplorerBar
+{
+    public enum ItemDragStyle { Default, None }
+
+    public enum UltraExplorerBarStyle { Default, VisualStudio2005Toolbox }
+
+    public enum UltraExplorerBarViewStyle { Default, VisualStudio2005 }
+
+    public class ItemEventArgs : EventArgs
+    {
+        public ItemEventArgs(UltraExplorerBarItem item)
+        {
+            Item = item;
+        }
+
+        public UltraExplorerBarItem Item { get; private set; }
+    }
+
+    public delegate void ItemCheckStateChangedEventHandler(object sender, ItemEventArgs e);
+}

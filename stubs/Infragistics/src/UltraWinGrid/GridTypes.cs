@@ -1,0 +1,37 @@
+// Stand-in for the Infragistics grid enumerations, event arguments and delegates, written for this project.
+using System;
+
+namespace Infragistics.Win.UltraWinGrid
+{
+    public enum ColumnStyle { Default, Image }
+
+    public enum ColumnAutoSizeMode { Default, None }
+
+    public enum Activation { AllowEdit, NoEdit }
+
+    public enum EventGroups { AllEvents }
+
+    public class InitializeLayoutEventArgs : EventArgs
+    {
+        public InitializeLayoutEventArgs(UltraGridLayout layout)
+        {
+            Layout = layout;
+        }
+
+        public UltraGridLayout Layout { get; private set; }
+    }
+
+    public class InitializeRowEventArgs : EventArgs
+    {
+        public InitializeRowEventArgs(UltraGridRow row)
+        {
+            Row = row;
+        }
+
+        public UltraGridRow Row { get; private set; }
+    }
+
+    public delegate void InitializeLayoutEventHandler(object sender, InitializeLayoutEventArgs e);
+
+    public delegate void InitializeRowEventHandler(object sender, InitializeRowEventArgs e);
+}

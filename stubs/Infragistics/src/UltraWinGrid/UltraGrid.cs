@@ -1,0 +1,301 @@
+// Stand-in for the Infragistics UltraGrid control, written for this project.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Infragistics.Win.UltraWinGrid
+{
+    /// <summary>
+    /// A grid over a DataTable, drawn by an inner DataGridView that is filled row by row, so that
+    /// hidden rows are left out and images and tooltips come from the grid's own cells. Edits in the
+    /// view are written to the DataRow. Every change of a row of the table (from the grid or from code)
+    /// raises InitializeRow again for it; added, deleted and rolled back rows are followed too.
+    /// With no rows it shows the text Resources.Customizer gives for "NoRowsText".
+    /// </summary>
+    public class UltraGrid : UserControl
+    {
+        private readonly DataGridView view;
+        private readonly List<UltraGridRow> rows = new List<UltraGridRow>();
+        private object dataSource;
+        private DataTable table;
+        private UltraGridRow activeRow;
+        private bool binding;
+        private bool filling;
+        private bool initializingRow;
+
+        public UltraGrid()
+        {
+            view = new DataGridView
+            {
+                Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false, AllowUserToOrderColumns = false,
+                SelectionMode = DataGridViewSelectionMode.FullRowSelect, BackgroundColor = SystemColors.Window, ShowCellToolTips = true
+            };
+            view.CurrentCellChanged += View_CurrentCellChanged;
+            view.CellValueChanged += View_CellValueChanged;
+            view.CurrentCellDirtyStateChanged += delegate { if (view.CurrentCell is DataGridViewCheckBoxCell) view.CommitEdit(DataGridViewDataErrorContexts.Commit); };
+            view.ColumnWidthChanged += delegate(object sender, DataGridViewColumnEventArgs e) { if (!filling) ((UltraGridColumn)e.Column.Tag).StoreWidth(e.Column.Width); };
+            view.Paint += View_Paint;
+            Controls.Add(view);
+            DisplayLayout = new UltraGridLayout(this);
+            EventManager = new GridEventManager();
+            Rows = new RowsCollection(rows);
+            Selected = new Selected(view);
+        }
+
+        public UltraGridLayout DisplayLayout { get; private set; }
+
+        public GridEventManager EventManager { get; private set; }
+
+        /// <summary>All rows of the bound table, hidden ones too, in table order.</summary>
+        public RowsCollection Rows { get; private set; }
+
+        public Selected Selected { get; private set; }
+
+        public event InitializeLayoutEventHandler InitializeLayout;
+
+        public event InitializeRowEventHandler InitializeRow;
+
+        public event EventHandler AfterRowActivate;
+
+        /// <summary>
+        /// A DataTable. Setting it builds band 0 from the table's columns, raises InitializeLayout, then
+        /// InitializeRow for each row, shows the rows and activates the first visible one.
+        /// </summary>
+        public object DataSource
+        {
+            get { return dataSource; }
+            set
+            {
+                if (table != null)
+                {
+                    table.RowChanged -= Table_RowChanged;
+                    table.RowDeleted -= Table_RowChanged;
+                    table.TableCleared -= Table_TableCleared;
+                }
+                dataSource = value;
+                table = value as DataTable;
+                activeRow = null;
+                rows.Clear();
+                DisplayLayout.Bands.Set(table == null ? null : new UltraGridBand(this, table));
+                binding = true;
+                try
+                {
+                    if (table != null)
+                    {
+                        table.RowChanged += Table_RowChanged;
+                        table.RowDeleted += Table_RowChanged;
+                        table.TableCleared += Table_TableCleared;
+                        if (InitializeLayout != null && EventManager.Enabled)
+                            InitializeLayout(this, new InitializeLayoutEventArgs(DisplayLayout));
+                    }
+                    Resync();
+                }
+                finally
+                {
+                    binding = false;
+                }
+                RebuildView();
+                ActiveRow = rows.Find(r => !r.Hidden);
+            }
+        }
+
+        /// <summary>The active row, or null; setting it selects the row and raises AfterRowActivate.</summary>
+        public UltraGridRow ActiveRow
+        {
+            get { return activeRow; }
+            set
+            {
+                if (value == activeRow)
+                    return;
+                activeRow = value;
+                if (view.CurrentRow == null || view.CurrentRow != (value == null ? null : value.ViewRow))
+                    SyncCurrentCell();
+                if (AfterRowActivate != null && EventManager.Enabled)
+                    AfterRowActivate(this, EventArgs.Empty);
+            }
+        }
+
+        private UltraGridBand Band
+        {
+            get { return DisplayLayout.Bands.Count == 0 ? null : DisplayLayout.Bands[0]; }
+        }
+
+        /// <summary>Brings the rows in line with the table; rows new to the grid get InitializeRow.</summary>
+        private void Resync()
+        {
+            Dictionary<DataRow, UltraGridRow> known = new Dictionary<DataRow, UltraGridRow>();
+            foreach (UltraGridRow row in rows)
+                known[row.DataRow] = row;
+            List<UltraGridRow> added = new List<UltraGridRow>();
+            rows.Clear();
+            if (table != null)
+            {
+                foreach (DataRow dataRow in table.Rows)
+                {
+                    if (dataRow.RowState == DataRowState.Deleted)
+                        continue;
+                    UltraGridRow row;
+                    if (!known.TryGetValue(dataRow, out row))
+                        added.Add(row = new UltraGridRow(this, dataRow));
+                    rows.Add(row);
+                }
+            }
+            if (activeRow != null && !rows.Contains(activeRow))
+                activeRow = null;
+            foreach (UltraGridRow row in added)
+                RaiseInitializeRow(row);
+            RebuildView();
+        }
+
+        private void RaiseInitializeRow(UltraGridRow row)
+        {
+            if (InitializeRow == null || !EventManager.Enabled || initializingRow)
+                return;
+            initializingRow = true;
+            try
+            {
+                InitializeRow(this, new InitializeRowEventArgs(row));
+            }
+            finally
+            {
+                initializingRow = false;
+            }
+        }
+
+        /// <summary>Builds the view's columns and the rows that are not hidden.</summary>
+        internal void RebuildView()
+        {
+            if (binding)
+                return;
+            filling = true;
+            try
+            {
+                view.Rows.Clear();
+                view.Columns.Clear();
+                UltraGridBand band = Band;
+                if (band != null)
+                {
+                    foreach (UltraGridColumn column in band.ShownOrder)
+                        view.Columns.Add(column.CreateViewColumn());
+                }
+                foreach (UltraGridRow row in rows)
+                {
+                    row.ViewRow = null;
+                    if (row.Hidden || view.Columns.Count == 0)
+                        continue;
+                    row.ViewRow = view.Rows[view.Rows.Add()];
+                    row.ViewRow.Tag = row;
+                    FillViewRow(row);
+                }
+                view.RowHeadersVisible = DisplayLayout.Override.RowSelectors != DefaultableBoolean.False;
+            }
+            finally
+            {
+                filling = false;
+            }
+            SyncCurrentCell();
+        }
+
+        /// <summary>Shows the row's values, cell images and tooltips.</summary>
+        internal void FillViewRow(UltraGridRow row)
+        {
+            if (row.ViewRow == null || row.ViewRow.DataGridView != view || binding)
+                return;
+            bool wasFilling = filling;
+            filling = true;
+            try
+            {
+                foreach (UltraGridColumn column in Band.Columns)
+                {
+                    UltraGridCell cell = row.Cells[column.Key];
+                    DataGridViewCell viewCell = row.ViewRow.Cells[column.ViewColumn.Index];
+                    object value = cell.Value;
+                    if (column.Style == ColumnStyle.Image)
+                        viewCell.Value = cell.Appearance.ImageBackground;
+                    else if (column.ViewColumn is DataGridViewCheckBoxColumn)
+                        viewCell.Value = value is bool && (bool)value;
+                    else
+                        viewCell.Value = Convert.ToString(value);
+                    viewCell.ToolTipText = cell.ToolTipText ?? string.Empty;
+                }
+            }
+            finally
+            {
+                filling = wasFilling;
+            }
+        }
+
+        private void SyncCurrentCell()
+        {
+            bool wasFilling = filling;
+            filling = true;
+            try
+            {
+                DataGridViewCell current = null;
+                if (activeRow != null && activeRow.ViewRow != null)
+                    foreach (DataGridViewCell cell in activeRow.ViewRow.Cells)
+                        if (cell.Visible && current == null)
+                            current = cell;
+                view.CurrentCell = current;
+                if (current == null)
+                    view.ClearSelection();
+            }
+            finally
+            {
+                filling = wasFilling;
+            }
+        }
+
+        private void View_CurrentCellChanged(object sender, EventArgs e)
+        {
+            if (!filling && view.CurrentRow != null)
+                ActiveRow = view.CurrentRow.Tag as UltraGridRow;
+        }
+
+        private void View_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            if (filling || e.RowIndex < 0)
+                return;
+            UltraGridRow row = (UltraGridRow)view.Rows[e.RowIndex].Tag;
+            object value = view.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
+            try
+            {
+                row.Cells[view.Columns[e.ColumnIndex].Name].Value = "".Equals(value) ? DBNull.Value : value;
+            }
+            catch (Exception ex)
+            {
+                FillViewRow(row);
+                MessageBox.Show(ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+        }
+
+        private void Table_RowChanged(object sender, DataRowChangeEventArgs e)
+        {
+            UltraGridRow row = rows.Find(r => r.DataRow == e.Row);
+            if (row == null || e.Row.RowState == DataRowState.Detached || e.Row.RowState == DataRowState.Deleted)
+                Resync();
+            else if (e.Action != DataRowAction.Commit)
+            {
+                RaiseInitializeRow(row);
+                FillViewRow(row);
+            }
+        }
+
+        private void Table_TableCleared(object sender, DataTableClearEventArgs e)
+        {
+            Resync();
+        }
+
+        private void View_Paint(object sender, PaintEventArgs e)
+        {
+            if (view.Rows.Count > 0)
+                return;
+            string text = Resources.Customizer.GetCustomizedString("NoRowsText") ?? "No rows to display";
+            Rectangle area = view.ClientRectangle;
+            area.Y += view.ColumnHeadersVisible && view.Columns.Count > 0 ? view.ColumnHeadersHeight + 8 : 8;
+            TextRenderer.DrawText(e.Graphics, text, Font, area, SystemColors.GrayText, TextFormatFlags.HorizontalCenter | TextFormatFlags.Top);
+        }
+    }
+}

@@ -1,0 +1,64 @@
+// Stand-in for the Infragistics UltraGridBand and ColumnsCollection, written for this project.
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Data;
+
+namespace Infragistics.Win.UltraWinGrid
+{
+    /// <summary>The columns of the bound table; Columns keeps table order, Header.VisiblePosition the shown order.</summary>
+    public class UltraGridBand
+    {
+        private readonly List<UltraGridColumn> order = new List<UltraGridColumn>();
+
+        internal UltraGridBand(UltraGrid grid, DataTable table)
+        {
+            Grid = grid;
+            Columns = new ColumnsCollection();
+            foreach (DataColumn dataColumn in table.Columns)
+            {
+                UltraGridColumn column = new UltraGridColumn(this, dataColumn);
+                Columns.Add(column);
+                order.Add(column);
+            }
+        }
+
+        internal UltraGrid Grid { get; private set; }
+
+        public ColumnsCollection Columns { get; private set; }
+
+        internal int PositionOf(UltraGridColumn column)
+        {
+            return order.IndexOf(column);
+        }
+
+        internal void Move(UltraGridColumn column, int position)
+        {
+            order.Remove(column);
+            order.Insert(System.Math.Max(0, System.Math.Min(position, order.Count)), column);
+            Grid.RebuildView();
+        }
+
+        /// <summary>The columns in shown order.</summary>
+        internal IEnumerable<UltraGridColumn> ShownOrder
+        {
+            get { return order; }
+        }
+    }
+
+    public class ColumnsCollection : KeyedCollection<string, UltraGridColumn>
+    {
+        internal ColumnsCollection()
+        {
+        }
+
+        public bool Exists(string key)
+        {
+            return Contains(key);
+        }
+
+        protected override string GetKeyForItem(UltraGridColumn item)
+        {
+            return item.Key;
+        }
+    }
+}

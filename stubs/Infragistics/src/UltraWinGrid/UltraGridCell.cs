@@ -1,0 +1,46 @@
+// Stand-in for the Infragistics UltraGridCell, written for this project.
+using System;
+
+namespace Infragistics.Win.UltraWinGrid
+{
+    public class UltraGridCell
+    {
+        private readonly UltraGridRow row;
+        private Appearance appearance;
+        private string toolTipText;
+
+        internal UltraGridCell(UltraGridRow row, UltraGridColumn column)
+        {
+            this.row = row;
+            Column = column;
+        }
+
+        public UltraGridColumn Column { get; private set; }
+
+        /// <summary>The value in the bound DataRow (DBNull for null); setting it writes the DataRow.</summary>
+        public object Value
+        {
+            get { return row.DataRow[Column.Key]; }
+            set { row.DataRow[Column.Key] = value ?? DBNull.Value; }
+        }
+
+        public Appearance Appearance
+        {
+            get
+            {
+                if (appearance == null)
+                {
+                    appearance = new Appearance();
+                    appearance.Changed += delegate { row.Grid.FillViewRow(row); };
+                }
+                return appearance;
+            }
+        }
+
+        public string ToolTipText
+        {
+            get { return toolTipText; }
+            set { toolTipText = value; row.Grid.FillViewRow(row); }
+        }
+    }
+}

@@ -1,0 +1,128 @@
+// Stand-in for the Infragistics UltraGridColumn and ColumnHeader, written for this project.
+using System.Data;
+using System.Windows.Forms;
+
+namespace Infragistics.Win.UltraWinGrid
+{
+    public class UltraGridColumn
+    {
+        private readonly UltraGridBand band;
+        private readonly DataColumn dataColumn;
+        private int width = 100;
+        private bool hidden;
+        private ColumnStyle style;
+        private Activation cellActivation;
+
+        internal UltraGridColumn(UltraGridBand band, DataColumn dataColumn)
+        {
+            this.band = band;
+            this.dataColumn = dataColumn;
+            Header = new ColumnHeader(this, dataColumn.Caption);
+        }
+
+        internal DataGridViewColumn ViewColumn { get; private set; }
+
+        public string Key
+        {
+            get { return dataColumn.ColumnName; }
+        }
+
+        public ColumnHeader Header { get; private set; }
+
+        public int Width
+        {
+            get { return width; }
+            set { width = value; Apply(); }
+        }
+
+        public bool Hidden
+        {
+            get { return hidden; }
+            set { hidden = value; Apply(); }
+        }
+
+        /// <summary>Kept only: the stand-in never sizes a column by itself, as with None.</summary>
+        public ColumnAutoSizeMode AutoSizeMode { get; set; }
+
+        /// <summary>Image shows each cell's Appearance.ImageBackground instead of its value.</summary>
+        public ColumnStyle Style
+        {
+            get { return style; }
+            set
+            {
+                if (style == value)
+                    return;
+                style = value;
+                band.Grid.RebuildView();
+            }
+        }
+
+        /// <summary>NoEdit makes the column read-only.</summary>
+        public Activation CellActivation
+        {
+            get { return cellActivation; }
+            set { cellActivation = value; Apply(); }
+        }
+
+        internal void StoreWidth(int value)
+        {
+            width = value;
+        }
+
+        internal DataGridViewColumn CreateViewColumn()
+        {
+            if (style == ColumnStyle.Image)
+                ViewColumn = new DataGridViewImageColumn { ImageLayout = DataGridViewImageCellLayout.Normal, DefaultCellStyle = { NullValue = null } };
+            else if (dataColumn.DataType == typeof(bool))
+                ViewColumn = new DataGridViewCheckBoxColumn();
+            else
+                ViewColumn = new DataGridViewTextBoxColumn { ValueType = typeof(string) };
+            ViewColumn.Name = Key;
+            ViewColumn.Tag = this;
+            ViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+            Apply();
+            return ViewColumn;
+        }
+
+        internal void Apply()
+        {
+            if (ViewColumn == null)
+                return;
+            ViewColumn.HeaderText = Header.Caption;
+            ViewColumn.Width = width;
+            ViewColumn.Visible = !hidden;
+            ViewColumn.ReadOnly = cellActivation == Activation.NoEdit || band.Grid.DisplayLayout.Override.AllowUpdate == DefaultableBoolean.False;
+        }
+
+        internal int VisiblePosition
+        {
+            get { return band.PositionOf(this); }
+            set { band.Move(this, value); }
+        }
+    }
+
+    public class ColumnHeader
+    {
+        private readonly UltraGridColumn column;
+        private string caption;
+
+        internal ColumnHeader(UltraGridColumn column, string caption)
+        {
+            this.column = column;
+            this.caption = caption;
+        }
+
+        public string Caption
+        {
+            get { return caption; }
+            set { caption = value; column.Apply(); }
+        }
+
+        /// <summary>Place among all columns of the band, hidden ones counted; setting it moves the others along.</summary>
+        public int VisiblePosition
+        {
+            get { return column.VisiblePosition; }
+            set { column.VisiblePosition = value; }
+        }
+    }
+}

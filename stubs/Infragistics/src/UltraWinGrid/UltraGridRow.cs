@@ -1,0 +1,78 @@
+// Stand-in for the Infragistics UltraGridRow, RowsCollection and CellsCollection, written for this project.
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Data;
+using System.Windows.Forms;
+
+namespace Infragistics.Win.UltraWinGrid
+{
+    public class UltraGridRow
+    {
+        private bool hidden;
+
+        internal UltraGridRow(UltraGrid grid, DataRow dataRow)
+        {
+            Grid = grid;
+            DataRow = dataRow;
+            Cells = new CellsCollection(this);
+        }
+
+        internal UltraGrid Grid { get; private set; }
+
+        internal DataRow DataRow { get; private set; }
+
+        internal DataGridViewRow ViewRow { get; set; }
+
+        public CellsCollection Cells { get; private set; }
+
+        /// <summary>A hidden row stays in Rows but is not shown.</summary>
+        public bool Hidden
+        {
+            get { return hidden; }
+            set
+            {
+                if (hidden == value)
+                    return;
+                hidden = value;
+                Grid.RebuildView();
+            }
+        }
+
+        /// <summary>Deletes the row's DataRow from the table, without a prompt.</summary>
+        public bool Delete()
+        {
+            DataRow.Delete();
+            return true;
+        }
+    }
+
+    public class RowsCollection : ReadOnlyCollection<UltraGridRow>
+    {
+        internal RowsCollection(IList<UltraGridRow> rows) : base(rows)
+        {
+        }
+    }
+
+    public class CellsCollection
+    {
+        private readonly UltraGridRow row;
+        private readonly Dictionary<string, UltraGridCell> cells = new Dictionary<string, UltraGridCell>();
+
+        internal CellsCollection(UltraGridRow row)
+        {
+            this.row = row;
+        }
+
+        /// <summary>The cell of the column with this key; KeyNotFoundException for an unknown key.</summary>
+        public UltraGridCell this[string key]
+        {
+            get
+            {
+                UltraGridCell cell;
+                if (!cells.TryGetValue(key, out cell))
+                    cells.Add(key, cell = new UltraGridCell(row, row.Grid.DisplayLayout.Bands[0].Columns[key]));
+                return cell;
+            }
+        }
+    }
+}

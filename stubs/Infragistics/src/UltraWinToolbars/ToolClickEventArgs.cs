@@ -1,0 +1,17 @@
+// Stand-in for the Infragistics tool click event arguments and delegate, written for this project.
+using System;
+
+namespace Infragistics.Win.UltraWinToolbars
+{
+    public class ToolClickEventArgs : EventArgs
+    {
+        public ToolClickEventArgs(ToolBase tool)
+        {
+            Tool = tool;
+        }
+
+        public ToolBase Tool { get; private set; }
+    }
+
+    public delegate void ToolClickEventHandler(object sender, ToolClickEventArgs e);
+}

@@ -1,0 +1,114 @@
+// Stand-in for the Infragistics UltraToolbarsManager component, written for this project.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace Infragistics.Win.UltraWinToolbars
+{
+    /// <summary>
+    /// Holds the tools and toolbars. Each toolbar is shown as a ToolStrip (Name = toolbar key) docked at
+    /// the top of DockWithinContainer; each of its tools is a ToolStripButton (Name = tool key, Tag = tool)
+    /// kept in step with the tool's SharedProps, whose click raises ToolClick.
+    /// </summary>
+    public class UltraToolbarsManager : Component
+    {
+        private readonly Dictionary<UltraToolbar, ToolStrip> strips = new Dictionary<UltraToolbar, ToolStrip>();
+        private Control container;
+
+        public UltraToolbarsManager()
+        {
+            Tools = new RootToolsCollection(this);
+            Toolbars = new UltraToolbarsCollection(this);
+        }
+
+        public RootToolsCollection Tools { get; private set; }
+
+        public UltraToolbarsCollection Toolbars { get; private set; }
+
+        /// <summary>The control whose top edge shows the toolbars.</summary>
+        public Control DockWithinContainer
+        {
+            get { return container; }
+            set
+            {
+                if (container != null)
+                {
+                    container.ControlAdded -= Container_ControlAdded;
+                    foreach (ToolStrip strip in strips.Values)
+                        container.Controls.Remove(strip);
+                }
+                container = value;
+                if (container != null)
+                {
+                    container.ControlAdded += Container_ControlAdded;
+                    foreach (UltraToolbar toolbar in Toolbars)
+                        RefreshToolbar(toolbar);
+                }
+            }
+        }
+
+        public event ToolClickEventHandler ToolClick;
+
+        internal void RefreshToolbar(UltraToolbar toolbar)
+        {
+            if (container == null)
+                return;
+            ToolStrip strip;
+            if (!strips.TryGetValue(toolbar, out strip))
+            {
+                strip = new ToolStrip { Name = toolbar.Key, Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, LayoutStyle = ToolStripLayoutStyle.Flow };
+                strips.Add(toolbar, strip);
+            }
+            strip.Text = toolbar.Text;
+            strip.Items.Clear();
+            foreach (ToolBase tool in toolbar.Tools)
+            {
+                ToolBase clicked = tool;
+                ToolStripButton button = new ToolStripButton { Name = tool.Key, Tag = tool, AutoToolTip = false };
+                button.Click += delegate { OnToolClick(clicked); };
+                UpdateButton(button);
+                strip.Items.Add(button);
+            }
+            if (strip.Parent != container)
+                container.Controls.Add(strip);
+        }
+
+        internal void RefreshTool(ToolBase tool)
+        {
+            foreach (ToolStrip strip in strips.Values)
+                foreach (ToolStripItem item in strip.Items)
+                    if (item.Tag == tool)
+                        UpdateButton((ToolStripButton)item);
+        }
+
+        private static void UpdateButton(ToolStripButton button)
+        {
+            SharedProps props = ((ToolBase)button.Tag).SharedProps;
+            button.Image = props.AppearancesSmall.Appearance.Image;
+            button.Text = string.IsNullOrEmpty(props.Caption) && button.Image == null ? button.Name : props.Caption;
+            button.DisplayStyle = button.Image != null ? ToolStripItemDisplayStyle.Image : ToolStripItemDisplayStyle.Text;
+            button.ToolTipText = string.IsNullOrEmpty(props.ToolTipText) ? props.Caption : props.ToolTipText;
+            button.Enabled = props.Enabled;
+            button.Visible = props.Visible;
+        }
+
+        private void OnToolClick(ToolBase tool)
+        {
+            if (ToolClick != null)
+                ToolClick(this, new ToolClickEventArgs(tool));
+        }
+
+        private void Container_ControlAdded(object sender, ControlEventArgs e)
+        {
+            // Docking goes from the back of the z-order: the toolbars are kept at the back, the first
+            // one last, so that they take the top edge before any filled control.
+            for (int i = Toolbars.Count - 1; i >= 0; i--)
+            {
+                ToolStrip strip;
+                if (strips.TryGetValue(Toolbars[i], out strip) && strip.Parent == container)
+                    container.Controls.SetChildIndex(strip, container.Controls.Count - 1);
+            }
+        }
+    }
+}

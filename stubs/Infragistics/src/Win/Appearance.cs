@@ -1,0 +1,40 @@
+// Stand-in for the Infragistics Appearance object, written for this project.
+using System;
+using System.Drawing;
+
+namespace Infragistics.Win
+{
+    /// <summary>Look of an element; the owner listens to Changed and redraws.</summary>
+    public class Appearance
+    {
+        private Image image;
+        private Image imageBackground;
+        private HAlign textHAlign;
+
+        internal event EventHandler Changed;
+
+        public Image Image
+        {
+            get { return image; }
+            set { image = value; OnChanged(); }
+        }
+
+        public Image ImageBackground
+        {
+            get { return imageBackground; }
+            set { imageBackground = value; OnChanged(); }
+        }
+
+        public HAlign TextHAlign
+        {
+            get { return textHAlign; }
+            set { textHAlign = value; OnChanged(); }
+        }
+
+        private void OnChanged()
+        {
+            if (Changed != null)
+                Changed(this, EventArgs.Empty);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the Infragistics.Win enumerations, written for this project.
+namespace Infragistics.Win
+{
+    /// <summary>A boolean that may be left to the control's default.</summary>
+    public enum DefaultableBoolean { Default, True, False }
+
+    /// <summary>Horizontal alignment of text.</summary>
+    public enum HAlign { Default, Left, Center, Right }
+
+    /// <summary>Border of a control; None draws no border, any other value a single line.</summary>
+    public enum UIElementBorderStyle { Default, None, Solid }
+
+    /// <summary>Style of a combo editor: DropDown allows typing, DropDownList only picking.</summary>
+    public enum DropDownStyle { Default, DropDown, DropDownList }
+}

@@ -20,7 +20,7 @@ namespace Garvefen.FM.Server
             Generators = new List<Generator>();
             List<DataKind> kinds = new List<DataKind>();
 
-            string path = Path.Combine(Path.GetDirectoryName(typeof(SchemeFile).Assembly.Location), "Scheme.xml");
+            string path = Path.Combine(Path.GetDirectoryName(new Uri(typeof(SchemeFile).Assembly.CodeBase).LocalPath), "Scheme.xml");
             XmlDocument document = new XmlDocument();
             document.Load(path);
             foreach (XmlElement element in document.SelectNodes("/Scheme/SystemTables/Table"))

@@ -173,8 +173,7 @@ namespace Garvefen.FM.Client.Workplace.Gui
             tcViews.TabPages.Add(newPage);
             tcViews.SelectedTab = newPage;
             // Первая вкладка выбирается без SelectedIndexChanged.
-            if (activeView != item)
-                tcViews_SelectedIndexChanged(tcViews, EventArgs.Empty);
+            tcViews_SelectedIndexChanged(tcViews, EventArgs.Empty);
         }
 
         private void tcViews_SelectedIndexChanged(object sender, EventArgs e)

@@ -38,7 +38,6 @@ namespace Garvefen.FM.Server
 
         public string GetCurrentUserName()
         {
-            GetCurrentUserID();
             return Environment.UserName;
         }
 

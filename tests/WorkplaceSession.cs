@@ -21,7 +21,7 @@ namespace GarvefenFM.Tests
     /// The Workplace window on the server stand-in with a fresh temporary database, with the
     /// "Источники данных" panel, and the user's clicks and answers to the dialogs that open.
     /// </summary>
-    public sealed class WorkplaceSession : IDisposable
+    public sealed partial class WorkplaceSession : IDisposable
     {
         private readonly string databasePath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".db3");
         private readonly Queue<Action<Form>> dialogAnswers = new Queue<Action<Form>>();

@@ -9,7 +9,7 @@ namespace Garvefen.FM.Server
     /// <summary>
     /// The scheme of the stand-in server over one SQLite database file.
     /// </summary>
-    public class Scheme : IScheme
+    public partial class Scheme : IScheme
     {
         private readonly Package rootPackage;
         private readonly DataSourceManager dataSourceManager;

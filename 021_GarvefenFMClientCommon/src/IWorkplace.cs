@@ -64,5 +64,11 @@ namespace Garvefen.FM.Client.Common
         /// Открытая вкладка с ключом key или null.
         /// </summary>
         IViewContent GetOpenedContent(string key);
+
+        /// <summary>
+        /// Представление прав пользователей и групп от панели администрирования или null, если
+        /// ее нет.
+        /// </summary>
+        IInplaceTasksPermissionsView GetTasksPermissions();
     }
 }

@@ -153,6 +153,17 @@ namespace Garvefen.FM.Client.Workplace.Gui
             return null;
         }
 
+        public IInplaceTasksPermissionsView GetTasksPermissions()
+        {
+            foreach (BaseNavigationCtrl navigation in navigations)
+            {
+                IAdministrationNavigation administration = navigation as IAdministrationNavigation;
+                if (administration != null)
+                    return administration.GetTasksPermissions();
+            }
+            return null;
+        }
+
         /// <summary>
         /// Показывает объект просмотра, выбранный в панели: открывает вкладку или делает активной уже открытую.
         /// </summary>

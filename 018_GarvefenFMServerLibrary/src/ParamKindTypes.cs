@@ -38,6 +38,8 @@ namespace Garvefen.FM.ServerLibrary
         _VARIANT_ = 9,
         MonthlyVariant = _VARIANT_,
         /// <summary>Год, вариант, месяц, территория</summary>
-        _YEAR_VARIANT_MONTH_TERRITORY_ = 10
+        _YEAR_VARIANT_MONTH_TERRITORY_ = 10,
+        /// <summary>Параметры задает пользователь</summary>
+        User = 11
     }
 }

@@ -16,6 +16,10 @@ namespace Garvefen.FM.ServerLibrary
         /// <summary>
         /// Таблица
         /// </summary>
-        DataTable
+        DataTable,
+        /// <summary>
+        /// Набор данных с одной таблицей
+        /// </summary>
+        DataSet
     }
 }

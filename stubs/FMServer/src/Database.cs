@@ -40,6 +40,12 @@ namespace Garvefen.FM.Server
                         DataTable table = new DataTable();
                         using (SqliteDataAdapter adapter = new SqliteDataAdapter(command))
                             adapter.Fill(table);
+                        if (queryResultType == QueryResultTypes.DataSet)
+                        {
+                            DataSet dataSet = new DataSet();
+                            dataSet.Tables.Add(table);
+                            return dataSet;
+                        }
                         return table;
                 }
             }

@@ -36,6 +36,9 @@ namespace Infragistics.Win.UltraWinExplorerBar
         /// <summary>This color becomes transparent in the item images.</summary>
         public Color ImageTransparentColor { get; set; }
 
+        /// <summary>Images of the items whose Appearance.Image is a key.</summary>
+        public ImageList ImageListSmall { get; set; }
+
         /// <summary>Kept only; the stand-in has no context menu.</summary>
         public bool ShowDefaultContextMenu { get; set; }
 
@@ -94,10 +97,17 @@ namespace Infragistics.Win.UltraWinExplorerBar
             }
             foreach (UltraExplorerBarGroup group in Groups)
             {
+                UltraExplorerBarGroup clicked = group;
                 if (group.Settings.HeaderVisible != DefaultableBoolean.False)
-                    AddRow(new Label { Text = group.Text, Height = 22, TextAlign = ContentAlignment.MiddleLeft, BackColor = SystemColors.Control, Font = new Font(Font, FontStyle.Bold) });
-                foreach (UltraExplorerBarItem item in group.Items)
-                    AddRow(item.CreateButton(ImageTransparentColor));
+                {
+                    Label header = new Label { Name = group.Key, Text = group.Text, Height = 22, TextAlign = ContentAlignment.MiddleLeft, BackColor = SystemColors.Control, Font = new Font(Font, FontStyle.Bold) };
+                    header.Click += delegate { clicked.Expanded = !clicked.Expanded; };
+                    AddRow(header);
+                }
+                // A collapsed group shows its header only; a click on the header expands it.
+                if (group.Expanded || group.Settings.HeaderVisible == DefaultableBoolean.False)
+                    foreach (UltraExplorerBarItem item in group.Items)
+                        AddRow(item.CreateButton(ImageTransparentColor));
             }
             ResumeLayout();
         }

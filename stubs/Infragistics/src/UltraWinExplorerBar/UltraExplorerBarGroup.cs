@@ -3,6 +3,8 @@ namespace Infragistics.Win.UltraWinExplorerBar
 {
     public class UltraExplorerBarGroup
     {
+        private bool expanded = true;
+
         public UltraExplorerBarGroup()
         {
             Items = new UltraExplorerBarItemsCollection(this);
@@ -14,6 +16,22 @@ namespace Infragistics.Win.UltraWinExplorerBar
         public UltraExplorerBarItemsCollection Items { get; private set; }
 
         public UltraExplorerBarGroupSettings Settings { get; private set; }
+
+        public string Key { get; set; }
+
+        /// <summary>A collapsed group shows no items.</summary>
+        public bool Expanded
+        {
+            get { return expanded; }
+            set
+            {
+                if (expanded == value)
+                    return;
+                expanded = value;
+                if (Bar != null)
+                    Bar.Rebuild();
+            }
+        }
 
         /// <summary>Header text, shown unless Settings.HeaderVisible is False.</summary>
         public string Text { get; set; }

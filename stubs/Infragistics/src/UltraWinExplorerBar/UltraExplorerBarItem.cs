@@ -63,7 +63,8 @@ namespace Infragistics.Win.UltraWinExplorerBar
         {
             button = new Button { Name = Key, Tag = this, Height = 24, FlatStyle = FlatStyle.Flat, TextAlign = ContentAlignment.MiddleLeft, ImageAlign = ContentAlignment.MiddleLeft, TextImageRelation = TextImageRelation.ImageBeforeText };
             button.FlatAppearance.BorderSize = 0;
-            Bitmap image = Settings.AppearancesSmall.Appearance.Image as Bitmap;
+            object key = Settings.AppearancesSmall.Appearance.Image;
+            Bitmap image = key is string && Bar.ImageListSmall != null ? Bar.ImageListSmall.Images[(string)key] as Bitmap : key as Bitmap;
             if (image != null && !transparentColor.IsEmpty)
             {
                 image = new Bitmap(image);

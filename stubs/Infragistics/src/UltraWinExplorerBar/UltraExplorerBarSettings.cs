@@ -6,6 +6,9 @@ namespace Infragistics.Win.UltraWinExplorerBar
         /// <summary>Kept only; the stand-in has no drag and drop.</summary>
         public DefaultableBoolean AllowDrag { get; set; }
 
+        /// <summary>Kept only; the stand-in has no renaming of items.</summary>
+        public DefaultableBoolean AllowEdit { get; set; }
+
         /// <summary>Kept only; the stand-in has no drag and drop.</summary>
         public DefaultableBoolean AllowItemDrop { get; set; }
 

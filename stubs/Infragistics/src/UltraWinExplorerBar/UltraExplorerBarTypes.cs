@@ -5,7 +5,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
 {
     public enum ItemDragStyle { Default, None }
 
-    public enum UltraExplorerBarStyle { Default, VisualStudio2005Toolbox }
+    public enum UltraExplorerBarStyle { Default, VisualStudio2005Toolbox, OutlookNavigationPane }
 
     public enum UltraExplorerBarViewStyle { Default, VisualStudio2005 }
 

@@ -18,6 +18,12 @@ namespace Infragistics.Win.UltraWinToolbars
             return Contains(key);
         }
 
+        public void AddRange(ToolBase[] tools)
+        {
+            foreach (ToolBase tool in tools)
+                Add(tool);
+        }
+
         protected override string GetKeyForItem(ToolBase item)
         {
             return item.Key;
@@ -27,6 +33,7 @@ namespace Infragistics.Win.UltraWinToolbars
         {
             base.InsertItem(index, item);
             item.SharedProps.Changed += delegate { manager.RefreshTool(item); };
+            manager.RefreshToolbars();
         }
     }
 
@@ -38,6 +45,12 @@ namespace Infragistics.Win.UltraWinToolbars
         internal UltraToolbarsCollection(UltraToolbarsManager manager)
         {
             this.manager = manager;
+        }
+
+        public void AddRange(UltraToolbar[] toolbars)
+        {
+            foreach (UltraToolbar toolbar in toolbars)
+                Add(toolbar);
         }
 
         public UltraToolbar AddToolbar(string key)

@@ -9,7 +9,22 @@ namespace Infragistics.Win.UltraWinToolbars
         {
             Key = key;
             Tools = new ToolsCollection(this);
+            Settings = new UltraToolbarSettings();
         }
+
+        /// <summary>Kept only; the stand-in's toolbars are docked at the top in the order added.</summary>
+        public int DockedColumn { get; set; }
+
+        /// <summary>Kept only.</summary>
+        public int DockedRow { get; set; }
+
+        /// <summary>The tools of this toolbar (the same collection as Tools).</summary>
+        public ToolsCollection NonInheritedTools
+        {
+            get { return Tools; }
+        }
+
+        public UltraToolbarSettings Settings { get; private set; }
 
         internal UltraToolbarsManager Manager { get; set; }
 
@@ -34,6 +49,12 @@ namespace Infragistics.Win.UltraWinToolbars
         internal ToolsCollection(UltraToolbar toolbar)
         {
             this.toolbar = toolbar;
+        }
+
+        public void AddRange(ToolBase[] tools)
+        {
+            foreach (ToolBase tool in tools)
+                Add(tool);
         }
 
         /// <summary>Puts the manager's tool with this key at the end of the toolbar.</summary>

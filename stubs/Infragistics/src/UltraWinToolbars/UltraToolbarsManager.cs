@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinToolbars
@@ -11,7 +12,7 @@ namespace Infragistics.Win.UltraWinToolbars
     /// the top of DockWithinContainer; each of its tools is a ToolStripButton (Name = tool key, Tag = tool)
     /// kept in step with the tool's SharedProps, whose click raises ToolClick.
     /// </summary>
-    public class UltraToolbarsManager : Component
+    public class UltraToolbarsManager : Component, ISupportInitialize
     {
         private readonly Dictionary<UltraToolbar, ToolStrip> strips = new Dictionary<UltraToolbar, ToolStrip>();
         private Control container;
@@ -20,6 +21,43 @@ namespace Infragistics.Win.UltraWinToolbars
         {
             Tools = new RootToolsCollection(this);
             Toolbars = new UltraToolbarsCollection(this);
+        }
+
+        public UltraToolbarsManager(IContainer container) : this()
+        {
+            container.Add(this);
+        }
+
+        /// <summary>Kept only; the stand-in's toolbars have the look of the system.</summary>
+        public Appearance Appearance { get; set; }
+
+        /// <summary>Kept only.</summary>
+        public int DesignerFlags { get; set; }
+
+        /// <summary>Kept only.</summary>
+        public Color ImageTransparentColor { get; set; }
+
+        /// <summary>Kept only; the stand-in's toolbars cannot be moved.</summary>
+        public bool LockToolbars { get; set; }
+
+        /// <summary>Kept only; the stand-in has no menus.</summary>
+        public DefaultableBoolean RightAlignedMenus { get; set; }
+
+        /// <summary>Kept only; the stand-in cannot be customized at run time.</summary>
+        public RuntimeCustomizationOptions RuntimeCustomizationOptions { get; set; }
+
+        /// <summary>Kept only; the stand-in has no menus.</summary>
+        public int ShowFullMenusDelay { get; set; }
+
+        /// <summary>Kept only; the stand-in has no customize button.</summary>
+        public bool ShowQuickCustomizeButton { get; set; }
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
         }
 
         public RootToolsCollection Tools { get; private set; }
@@ -62,8 +100,10 @@ namespace Infragistics.Win.UltraWinToolbars
             }
             strip.Text = toolbar.Text;
             strip.Items.Clear();
-            foreach (ToolBase tool in toolbar.Tools)
+            foreach (ToolBase instance in toolbar.Tools)
             {
+                // A toolbar's own instance of a tool shows the manager's tool of the same key.
+                ToolBase tool = Tools.Exists(instance.Key) ? Tools[instance.Key] : instance;
                 ToolBase clicked = tool;
                 ToolStripButton button = new ToolStripButton { Name = tool.Key, Tag = tool, AutoToolTip = false };
                 button.Click += delegate { OnToolClick(clicked); };
@@ -72,6 +112,12 @@ namespace Infragistics.Win.UltraWinToolbars
             }
             if (strip.Parent != container)
                 container.Controls.Add(strip);
+        }
+
+        internal void RefreshToolbars()
+        {
+            foreach (UltraToolbar toolbar in Toolbars)
+                RefreshToolbar(toolbar);
         }
 
         internal void RefreshTool(ToolBase tool)
@@ -85,7 +131,7 @@ namespace Infragistics.Win.UltraWinToolbars
         private static void UpdateButton(ToolStripButton button)
         {
             SharedProps props = ((ToolBase)button.Tag).SharedProps;
-            button.Image = props.AppearancesSmall.Appearance.Image;
+            button.Image = props.AppearancesSmall.Appearance.Image as Image;
             button.Text = string.IsNullOrEmpty(props.Caption) && button.Image == null ? button.Name : props.Caption;
             button.DisplayStyle = button.Image != null ? ToolStripItemDisplayStyle.Image : ToolStripItemDisplayStyle.Text;
             button.ToolTipText = string.IsNullOrEmpty(props.ToolTipText) ? props.Caption : props.ToolTipText;

@@ -7,13 +7,15 @@ namespace Infragistics.Win
     /// <summary>Look of an element; the owner listens to Changed and redraws.</summary>
     public class Appearance
     {
-        private Image image;
+        private object image;
         private Image imageBackground;
         private HAlign textHAlign;
+        private System.Drawing.Color backColor;
 
         internal event EventHandler Changed;
 
-        public Image Image
+        /// <summary>An Image, or the key of an image in the owner's image list.</summary>
+        public object Image
         {
             get { return image; }
             set { image = value; OnChanged(); }
@@ -23,6 +25,12 @@ namespace Infragistics.Win
         {
             get { return imageBackground; }
             set { imageBackground = value; OnChanged(); }
+        }
+
+        public Color BackColor
+        {
+            get { return backColor; }
+            set { backColor = value; OnChanged(); }
         }
 
         public HAlign TextHAlign

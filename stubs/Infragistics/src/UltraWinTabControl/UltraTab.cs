@@ -1,0 +1,34 @@
+// Stand-in for the Infragistics UltraTab, written for this project.
+namespace Infragistics.Win.UltraWinTabControl
+{
+    public class UltraTab
+    {
+        private string text;
+        private bool visible = true;
+
+        internal UltraTabControl Control { get; set; }
+
+        public string Key { get; set; }
+
+        /// <summary>The page shown when the tab is selected.</summary>
+        public UltraTabPageControl TabPage { get; set; }
+
+        public string Text
+        {
+            get { return text; }
+            set { text = value; Sync(); }
+        }
+
+        public bool Visible
+        {
+            get { return visible; }
+            set { visible = value; Sync(); }
+        }
+
+        private void Sync()
+        {
+            if (Control != null)
+                Control.SyncPages();
+        }
+    }
+}

@@ -26,6 +26,11 @@ namespace Garvefen.FM.ServerLibrary
         IUsersManager UsersManager { get; }
 
         /// <summary>
+        /// Объект схемы (пакет, сущность, ассоциация, документ) по ключу; null, если его нет.
+        /// </summary>
+        ICommonObject GetObjectByKey(string key);
+
+        /// <summary>
         /// Переводит базу на новый год: источники данных текущего года получают
         /// двойников следующего года.
         /// </summary>

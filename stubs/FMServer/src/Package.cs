@@ -8,7 +8,7 @@ namespace Garvefen.FM.Server
     /// <summary>
     /// The root package: the entities of the scheme data file.
     /// </summary>
-    internal class Package : IPackage
+    internal partial class Package : IPackage
     {
         private readonly Scheme scheme;
 

@@ -18,6 +18,7 @@ namespace Garvefen.FM.Server
             SystemTables = new List<TableInfo>();
             Entities = new List<TableInfo>();
             Generators = new List<Generator>();
+            Associations = new List<XmlElement>();
             List<DataKind> kinds = new List<DataKind>();
 
             string path = Path.Combine(Path.GetDirectoryName(new Uri(typeof(SchemeFile).Assembly.CodeBase).LocalPath), "Scheme.xml");
@@ -37,6 +38,7 @@ namespace Garvefen.FM.Server
                 if (entity == null || FindEntity(element.GetAttribute("RefEntity")) == null)
                     throw new InvalidDataException(path + ": association " + element.GetAttribute("ObjectKey") + " names an unknown entity.");
                 entity.AddReference(element.GetAttribute("Column"), element.GetAttribute("RefEntity"));
+                Associations.Add(element);
             }
             DataKinds = kinds.ToArray();
         }
@@ -46,6 +48,9 @@ namespace Garvefen.FM.Server
         public List<TableInfo> Entities { get; private set; }
 
         public List<Generator> Generators { get; private set; }
+
+        /// <summary>The Association elements (ObjectKey, Caption, Entity, Column, RefEntity).</summary>
+        public List<XmlElement> Associations { get; private set; }
 
         public IDataKind[] DataKinds { get; private set; }
 

@@ -40,6 +40,12 @@ namespace Garvefen.FM.Server
 
         public List<string> Columns { get; private set; }
 
+        /// <summary>The SQL definition of the column with this index, e.g. "ID INTEGER PRIMARY KEY".</summary>
+        public string ColumnDefinition(int index)
+        {
+            return definitions[index];
+        }
+
         /// <summary>Whether rows of the table belong to a data source.</summary>
         public bool HasSourceID
         {

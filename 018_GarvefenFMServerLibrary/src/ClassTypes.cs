@@ -1,0 +1,26 @@
+namespace Garvefen.FM.ServerLibrary
+{
+    /// <summary>
+    /// Типы классов (сущностей) схемы. Команды создания называют тип по назначению
+    /// (ctData, ctBridge, ctDocument), отображение - по виду (ctDataClassifier,
+    /// ctCompatibility, ctDocumentTable): это одни и те же значения.
+    /// </summary>
+    public enum ClassTypes
+    {
+        /// <summary>Классификатор данных.</summary>
+        ctDataClassifier = 0,
+        ctData = ctDataClassifier,
+        /// <summary>Сопоставимый классификатор.</summary>
+        ctCompatibility = 1,
+        ctBridge = ctCompatibility,
+        /// <summary>Фиксированный классификатор.</summary>
+        ctFixed = 2,
+        /// <summary>Таблица фактов.</summary>
+        ctFact = 3,
+        /// <summary>Таблица.</summary>
+        ctTable = 4,
+        /// <summary>Табличный документ.</summary>
+        ctDocumentTable = 5,
+        ctDocument = ctDocumentTable
+    }
+}

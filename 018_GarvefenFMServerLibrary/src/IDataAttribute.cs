@@ -1,0 +1,17 @@
+namespace Garvefen.FM.ServerLibrary
+{
+    /// <summary>
+    /// Атрибут сущности.
+    /// </summary>
+    public interface IDataAttribute
+    {
+        /// <summary>Русское наименование.</summary>
+        string Caption { get; }
+
+        /// <summary>Вид атрибута.</summary>
+        DataAttributeKindTypes Kind { get; }
+
+        /// <summary>Определение столбца в SQL.</summary>
+        string SQLDefinition { get; }
+    }
+}

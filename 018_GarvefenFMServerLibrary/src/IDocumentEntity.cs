@@ -1,0 +1,9 @@
+namespace Garvefen.FM.ServerLibrary
+{
+    /// <summary>
+    /// Табличный документ.
+    /// </summary>
+    public interface IDocumentEntity : IEntity
+    {
+    }
+}

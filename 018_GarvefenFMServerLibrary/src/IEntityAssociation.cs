@@ -1,0 +1,17 @@
+namespace Garvefen.FM.ServerLibrary
+{
+    /// <summary>
+    /// Ассоциация: ссылка сущности данных на сущность-справочник.
+    /// </summary>
+    public interface IEntityAssociation : ICommonDBObject
+    {
+        /// <summary>Тип ассоциации.</summary>
+        AssociationClassTypes AssociationClassType { get; }
+
+        /// <summary>Ссылающаяся сущность.</summary>
+        IEntity RoleData { get; }
+
+        /// <summary>Сущность, на которую ссылаются.</summary>
+        IEntity RoleBridge { get; }
+    }
+}

@@ -1,3 +1,5 @@
+using Garvefen.FM.ServerLibrary.TemplatesService;
+
 namespace Garvefen.FM.ServerLibrary
 {
     /// <summary>
@@ -29,6 +31,11 @@ namespace Garvefen.FM.ServerLibrary
         /// Объект схемы (пакет, сущность, ассоциация, документ) по ключу; null, если его нет.
         /// </summary>
         ICommonObject GetObjectByKey(string key);
+
+        /// <summary>
+        /// Служба шаблонов (репозиторий шаблонов и документов).
+        /// </summary>
+        ITemplatesService TemplatesService { get; }
 
         /// <summary>
         /// Переводит базу на новый год: источники данных текущего года получают

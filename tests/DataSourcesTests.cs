@@ -189,7 +189,7 @@ namespace GarvefenFM.Tests
                 "insert into Users (ID, Name) values (1, 'Администратор')"))
             {
                 int userID = session.Scheme.UsersManager.GetCurrentUserID();
-                session.Exec("insert into Permissions (UserID, Operation) values (?, ?)", userID, 12002);
+                session.Exec("insert into Permissions (ObjectID, UserID, Operation) select ID, ?, ? from Objects where Name = 'DataSources'", userID, 12002);
                 session.AddSource(2025);
                 session.OpenSources();
 

@@ -13,6 +13,8 @@ namespace Garvefen.FM.Server
     /// </summary>
     internal class SchemeFile
     {
+        private readonly List<XmlElement> systemObjects = new List<XmlElement>();
+
         public SchemeFile()
         {
             SystemTables = new List<TableInfo>();
@@ -28,6 +30,8 @@ namespace Garvefen.FM.Server
                 SystemTables.Add(new TableInfo(element));
             foreach (XmlElement element in document.SelectNodes("/Scheme/Generators/Generator"))
                 Generators.Add(new Generator(element));
+            foreach (XmlElement element in document.SelectNodes("/Scheme/SystemObjects/SystemObject"))
+                systemObjects.Add(element);
             foreach (XmlElement element in document.SelectNodes("/Scheme/DataKinds/DataKind"))
                 kinds.Add(new DataKind(element));
             foreach (XmlElement element in document.SelectNodes("/Scheme/Entities/Entity"))
@@ -76,6 +80,8 @@ namespace Garvefen.FM.Server
             foreach (Generator generator in Generators)
                 db.ExecQuery("insert or ignore into Generators (Name, Value) values (?, 0)",
                     QueryResultTypes.NonQuery, db.CreateParameter("Name", generator.Name));
+            foreach (XmlElement element in systemObjects)
+                UsersManager.AddSystemObject(db, this, element);
             db.Commit();
         }
     }

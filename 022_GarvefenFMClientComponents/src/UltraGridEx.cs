@@ -24,6 +24,7 @@ namespace Garvefen.FM.Client.Components
             { "menuSave", "Сохранить", "Сохранить таблицу в XML-файл" },
             { "menuLoad", "Загрузить", "Загрузить строки из XML-файла" },
             { "CopyRows", "Копировать", "Копировать выделенные строки в буфер обмена" },
+            { "SaveChange", "Сохранить изменения", "Сохранить изменения таблицы" },
             { "CancelChange", "Отменить", "Отменить несохраненные изменения" },
             { "AddNewRow", "Добавить", "Добавить запись" },
             { "ClearCurrentTable", "Очистить", "Удалить все записи таблицы" },
@@ -33,6 +34,9 @@ namespace Garvefen.FM.Client.Components
         private bool isReadOnly;
         private bool saveMenuVisible = true;
         private bool loadMenuVisible = true;
+        private bool allowAddNewRecords = true;
+        private bool allowClearTable = true;
+        private SaveChanges saveChanges;
 
         public UltraGridEx()
         {
@@ -77,6 +81,51 @@ namespace Garvefen.FM.Client.Components
         /// удаляет выделенные строки (или активную) из таблицы, если он не только для чтения.
         /// </summary>
         public event DeleteDataSourceEventHandler OnDeleteDataSource;
+
+        /// <summary>
+        /// Нажата кнопка "SaveChange": владелец сохраняет изменения таблицы; кнопка видна, пока
+        /// есть подписчик. Если он вернул true, изменения таблицы принимаются.
+        /// </summary>
+        public event SaveChanges OnSaveChanges
+        {
+            add { saveChanges += value; UpdateToolsVisibility(); }
+            remove { saveChanges -= value; UpdateToolsVisibility(); }
+        }
+
+        /// <summary>Показывать кнопку добавления записи.</summary>
+        public bool AllowAddNewRecords
+        {
+            get { return allowAddNewRecords; }
+            set { allowAddNewRecords = value; UpdateToolsVisibility(); }
+        }
+
+        /// <summary>Показывать кнопку очистки таблицы.</summary>
+        public bool AllowClearTable
+        {
+            get { return allowClearTable; }
+            set { allowClearTable = value; UpdateToolsVisibility(); }
+        }
+
+        /// <summary>Хранится только: в гриде нет тулбара экспорта и импорта.</summary>
+        public bool ExportImportToolbarVisible { get; set; }
+
+        /// <summary>Хранится только: режима отладки у грида нет.</summary>
+        public bool InDebugMode { get; set; }
+
+        /// <summary>Хранится только: календаря в ячейках нет.</summary>
+        public DateTime MaxCalendarDate { get; set; }
+
+        /// <summary>Хранится только: календаря в ячейках нет.</summary>
+        public DateTime MinCalendarDate { get; set; }
+
+        /// <summary>Хранится только: фильтрации на сервере нет.</summary>
+        public bool ServerFilterEnabled { get; set; }
+
+        /// <summary>Хранится только: грид показывает одну полосу без заголовка.</summary>
+        public string SingleBandLevelName { get; set; }
+
+        /// <summary>Хранится только: сортировки по столбцу нет.</summary>
+        public string sortColumnName { get; set; }
 
         public UltraToolbarsManager utmMain
         {
@@ -144,8 +193,9 @@ namespace Garvefen.FM.Client.Components
 
         private void UpdateToolsVisibility()
         {
-            _utmMain.Tools["AddNewRow"].SharedProps.Visible = !isReadOnly;
-            _utmMain.Tools["ClearCurrentTable"].SharedProps.Visible = !isReadOnly;
+            _utmMain.Tools["AddNewRow"].SharedProps.Visible = !isReadOnly && allowAddNewRecords;
+            _utmMain.Tools["ClearCurrentTable"].SharedProps.Visible = !isReadOnly && allowClearTable;
+            _utmMain.Tools["SaveChange"].SharedProps.Visible = !isReadOnly && saveChanges != null;
             _utmMain.Tools["CancelChange"].SharedProps.Visible = !isReadOnly;
             _utmMain.Tools["menuSave"].SharedProps.Visible = saveMenuVisible;
             _utmMain.Tools["menuLoad"].SharedProps.Visible = loadMenuVisible && !isReadOnly;
@@ -215,6 +265,11 @@ namespace Garvefen.FM.Client.Components
                     break;
                 case "CopyRows":
                     CopyRows();
+                    break;
+                case "SaveChange":
+                    _ugData.UpdateData();
+                    if (saveChanges != null && saveChanges(this) && Table != null)
+                        Table.AcceptChanges();
                     break;
                 case "CancelChange":
                     if (Table != null)

@@ -19,6 +19,9 @@ namespace Garvefen.FM.Client.Components
     /// <summary>Запрос настроек столбцов грида (заголовки, видимость, порядок).</summary>
     public delegate GridColumnsStates GetGridColumnsStateEventHandler(object sender);
 
+    /// <summary>Сохранение изменений таблицы грида владельцем; true, если изменения сохранены.</summary>
+    public delegate bool SaveChanges(object sender);
+
     /// <summary>Удаление выделенных данных силами владельца грида.</summary>
     public delegate void DeleteDataSourceEventHandler(object sender);
 }

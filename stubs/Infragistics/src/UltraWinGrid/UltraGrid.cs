@@ -117,6 +117,12 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
+        /// <summary>Writes the value of the cell being edited to its row.</summary>
+        public void UpdateData()
+        {
+            view.EndEdit();
+        }
+
         private UltraGridBand Band
         {
             get { return DisplayLayout.Bands.Count == 0 ? null : DisplayLayout.Bands[0]; }

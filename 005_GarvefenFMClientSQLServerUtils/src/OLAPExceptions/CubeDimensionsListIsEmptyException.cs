@@ -1,0 +1,10 @@
+namespace Garvefen.FM.Client.SQLServerUtils.OLAPExceptions
+{
+    public class CubeDimensionsListIsEmptyException : OLAPException
+    {
+        public CubeDimensionsListIsEmptyException()
+            : base("Список измерений куба пуст.")
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Garvefen.FM.Client.SQLServerUtils.OLAPExceptions
+{
+    public class CubeHasNoDimensionsException : OLAPException
+    {
+        public CubeHasNoDimensionsException()
+            : base("У куба нет измерений.")
+        {
+        }
+    }
+}

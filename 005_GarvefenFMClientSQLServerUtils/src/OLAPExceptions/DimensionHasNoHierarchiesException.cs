@@ -1,0 +1,10 @@
+namespace Garvefen.FM.Client.SQLServerUtils.OLAPExceptions
+{
+    public class DimensionHasNoHierarchiesException : OLAPException
+    {
+        public DimensionHasNoHierarchiesException()
+            : base("У измерения нет иерархий.")
+        {
+        }
+    }
+}

@@ -11,6 +11,7 @@ namespace Infragistics.Win
         private Image imageBackground;
         private HAlign textHAlign;
         private System.Drawing.Color backColor;
+        private Color foreColor;
 
         internal event EventHandler Changed;
 
@@ -25,6 +26,12 @@ namespace Infragistics.Win
         {
             get { return imageBackground; }
             set { imageBackground = value; OnChanged(); }
+        }
+
+        public Color ForeColor
+        {
+            get { return foreColor; }
+            set { foreColor = value; OnChanged(); }
         }
 
         public Color BackColor

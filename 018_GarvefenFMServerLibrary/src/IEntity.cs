@@ -16,5 +16,26 @@ namespace Garvefen.FM.ServerLibrary
 
         /// <summary>Полное наименование "Семантика.Наименование".</summary>
         string FullCaption { get; }
+
+        /// <summary>
+        /// Имя таблицы в базе.
+        /// </summary>
+        string FullDBName { get; }
+
+        /// <summary>
+        /// Доступ ко всем записям таблицы.
+        /// </summary>
+        IDataUpdater GetDataUpdater();
+
+        /// <summary>
+        /// Доступ к записям, отобранным условием (SQL без "where").
+        /// </summary>
+        IDataUpdater GetDataUpdater(string selectFilter);
+
+        /// <summary>
+        /// Доступ к записям, отобранным условием с параметрами "?" по порядку;
+        /// maxRecordCountInSelect ограничивает число записей (null - без ограничения).
+        /// </summary>
+        IDataUpdater GetDataUpdater(string selectFilter, int? maxRecordCountInSelect, params System.Data.IDbDataParameter[] selectFilterParameters);
     }
 }

@@ -38,6 +38,11 @@ namespace Garvefen.FM.ServerLibrary
         ITemplatesService TemplatesService { get; }
 
         /// <summary>
+        /// Нормативы распределения доходов по уровням бюджетов.
+        /// </summary>
+        IDisintRules DisintRules { get; }
+
+        /// <summary>
         /// Переводит базу на новый год: источники данных текущего года получают
         /// двойников следующего года.
         /// </summary>

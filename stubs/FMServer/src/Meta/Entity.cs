@@ -103,5 +103,25 @@ namespace Garvefen.FM.Server
         {
             get { return attributes; }
         }
+
+        public string FullDBName
+        {
+            get { return FullName; }
+        }
+
+        public IDataUpdater GetDataUpdater()
+        {
+            return GetDataUpdater(null, null);
+        }
+
+        public IDataUpdater GetDataUpdater(string selectFilter)
+        {
+            return GetDataUpdater(selectFilter, null);
+        }
+
+        public IDataUpdater GetDataUpdater(string selectFilter, int? maxRecordCountInSelect, params IDbDataParameter[] selectFilterParameters)
+        {
+            return new DataUpdater(scheme, FullName, selectFilter, maxRecordCountInSelect, selectFilterParameters);
+        }
     }
 }

@@ -1,0 +1,18 @@
+// Part of the stand-in for the FM application server, written for this project.
+using Garvefen.FM.ServerLibrary;
+
+namespace Garvefen.FM.Server
+{
+    /// <summary>
+    /// The scheme's services of the consolidated budget forecast (007).
+    /// </summary>
+    public partial class Scheme
+    {
+        private DisintRules disintRules;
+
+        public IDisintRules DisintRules
+        {
+            get { return disintRules ?? (disintRules = new DisintRules(this)); }
+        }
+    }
+}

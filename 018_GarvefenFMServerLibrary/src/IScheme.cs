@@ -43,6 +43,16 @@ namespace Garvefen.FM.ServerLibrary
         IDisintRules DisintRules { get; }
 
         /// <summary>
+        /// Менеджер глобальных констант.
+        /// </summary>
+        IGlobalConstsManager GlobalConstsManager { get; }
+
+        /// <summary>
+        /// Доступ к данным аудита; вызывающий освобождает его.
+        /// </summary>
+        IDataOperations GetAudit();
+
+        /// <summary>
         /// Переводит базу на новый год: источники данных текущего года получают
         /// двойников следующего года.
         /// </summary>

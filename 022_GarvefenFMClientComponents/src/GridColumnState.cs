@@ -1,3 +1,5 @@
+using Infragistics.Win.UltraWinGrid;
+
 namespace Garvefen.FM.Client.Components
 {
     /// <summary>
@@ -18,6 +20,15 @@ namespace Garvefen.FM.Client.Components
 
         /// <summary>Тип столбца; ключевой столбец только для чтения.</summary>
         public ColumnType ColumnType { get; set; }
+
+        /// <summary>Ширина столбца; 0 оставляет ширину по умолчанию.</summary>
+        public int ColumnWidth { get; set; }
+
+        /// <summary>Стиль ячеек столбца.</summary>
+        public ColumnStyle ColumnStyle { get; set; }
+
+        /// <summary>Системный столбец: только для чтения.</summary>
+        public bool IsSystem { get; set; }
 
         /// <summary>Столбец скрыт.</summary>
         public bool IsHiden { get; set; }

@@ -23,6 +23,8 @@ namespace Garvefen.FM.Client.Components
             { "Refresh", "Обновить", "Обновить данные" },
             { "menuSave", "Сохранить", "Сохранить таблицу в XML-файл" },
             { "menuLoad", "Загрузить", "Загрузить строки из XML-файла" },
+            { "menuSaveExcel", "Сохранить в Excel", "Сохранить таблицу в файл Excel" },
+            { "menuLoadExcel", "Загрузить из Excel", "Загрузить строки из файла Excel" },
             { "CopyRows", "Копировать", "Копировать выделенные строки в буфер обмена" },
             { "SaveChange", "Сохранить изменения", "Сохранить изменения таблицы" },
             { "CancelChange", "Отменить", "Отменить несохраненные изменения" },
@@ -36,7 +38,14 @@ namespace Garvefen.FM.Client.Components
         private bool loadMenuVisible = true;
         private bool allowAddNewRecords = true;
         private bool allowClearTable = true;
-        private SaveChanges saveChanges;
+        private bool allowDeleteRows = true;
+        private bool allowEditRows = true;
+        private bool allowImportFromXML = true;
+        private DataTable boundTable;
+        private SaveChanges onSaveChanges;
+        private SaveLoadXML onLoadFromXML;
+        private SaveLoadXML onSaveToExcel;
+        private SaveLoadXML onLoadFromExcel;
 
         public UltraGridEx()
         {
@@ -55,6 +64,16 @@ namespace Garvefen.FM.Client.Components
             _ugData.InitializeLayout += ugData_InitializeLayout;
             _ugData.InitializeRow += ugData_InitializeRow;
             _ugData.AfterRowActivate += ugData_AfterRowActivate;
+            _ugData.MouseEnterElement += delegate(object sender, UIElementEventArgs e)
+            {
+                if (OnMouseEnterGridElement != null)
+                    OnMouseEnterGridElement(sender, e);
+            };
+            _ugData.MouseLeaveElement += delegate(object sender, UIElementEventArgs e)
+            {
+                if (OnMouseLeaveGridElement != null)
+                    OnMouseLeaveGridElement(sender, e);
+            };
             UpdateToolsVisibility();
         }
 
@@ -83,49 +102,56 @@ namespace Garvefen.FM.Client.Components
         public event DeleteDataSourceEventHandler OnDeleteDataSource;
 
         /// <summary>
-        /// Нажата кнопка "SaveChange": владелец сохраняет изменения таблицы; кнопка видна, пока
+        /// Нажата кнопка "SaveChange": владелец проверяет и сохраняет изменения таблицы; кнопка видна, пока
         /// есть подписчик. Если он вернул true, изменения таблицы принимаются.
         /// </summary>
         public event SaveChanges OnSaveChanges
         {
-            add { saveChanges += value; UpdateToolsVisibility(); }
-            remove { saveChanges -= value; UpdateToolsVisibility(); }
+            add { onSaveChanges += value; UpdateToolsVisibility(); }
+            remove { onSaveChanges -= value; UpdateToolsVisibility(); }
         }
 
-        /// <summary>Показывать кнопку добавления записи.</summary>
-        public bool AllowAddNewRecords
+        /// <summary>Нажата кнопка "CancelChange": владелец отменяет изменения сам (без подписчика - RejectChanges таблицы).</summary>
+        public event DataWorking OnCancelChanges;
+
+        /// <summary>Нажата кнопка "ClearCurrentTable": владелец очищает таблицу сам (без подписчика грид удаляет все строки).</summary>
+        public event DataWorking OnClearCurrentTable;
+
+        /// <summary>Кнопкой "AddNewRow" добавлена строка: владелец заполняет ее значения.</summary>
+        public event AfterRowInsert OnAfterRowInsert;
+
+        /// <summary>Нажата кнопка "menuSave": владелец сохраняет данные в XML сам (без подписчика грид сохраняет таблицу).</summary>
+        public event SaveLoadXML OnSaveToXML;
+
+        /// <summary>
+        /// Нажата кнопка "menuLoad": владелец загружает данные из XML сам (без подписчика грид загружает
+        /// строки в таблицу). С подписчиком кнопка видна и при LoadMenuVisible = false.
+        /// </summary>
+        public event SaveLoadXML OnLoadFromXML
         {
-            get { return allowAddNewRecords; }
-            set { allowAddNewRecords = value; UpdateToolsVisibility(); }
+            add { onLoadFromXML += value; UpdateToolsVisibility(); }
+            remove { onLoadFromXML -= value; UpdateToolsVisibility(); }
         }
 
-        /// <summary>Показывать кнопку очистки таблицы.</summary>
-        public bool AllowClearTable
+        /// <summary>Нажата кнопка "menuSaveExcel"; кнопка видна, пока есть подписчик.</summary>
+        public event SaveLoadXML OnSaveToExcel
         {
-            get { return allowClearTable; }
-            set { allowClearTable = value; UpdateToolsVisibility(); }
+            add { onSaveToExcel += value; UpdateToolsVisibility(); }
+            remove { onSaveToExcel -= value; UpdateToolsVisibility(); }
         }
 
-        /// <summary>Хранится только: в гриде нет тулбара экспорта и импорта.</summary>
-        public bool ExportImportToolbarVisible { get; set; }
+        /// <summary>Нажата кнопка "menuLoadExcel"; кнопка видна, пока есть подписчик.</summary>
+        public event SaveLoadXML OnLoadFromExcel
+        {
+            add { onLoadFromExcel += value; UpdateToolsVisibility(); }
+            remove { onLoadFromExcel -= value; UpdateToolsVisibility(); }
+        }
 
-        /// <summary>Хранится только: режима отладки у грида нет.</summary>
-        public bool InDebugMode { get; set; }
+        /// <summary>Указатель мыши вошел в элемент грида (отправитель - сам грид ugData).</summary>
+        public event MouseEnterElement OnMouseEnterGridElement;
 
-        /// <summary>Хранится только: календаря в ячейках нет.</summary>
-        public DateTime MaxCalendarDate { get; set; }
-
-        /// <summary>Хранится только: календаря в ячейках нет.</summary>
-        public DateTime MinCalendarDate { get; set; }
-
-        /// <summary>Хранится только: фильтрации на сервере нет.</summary>
-        public bool ServerFilterEnabled { get; set; }
-
-        /// <summary>Хранится только: грид показывает одну полосу без заголовка.</summary>
-        public string SingleBandLevelName { get; set; }
-
-        /// <summary>Хранится только: сортировки по столбцу нет.</summary>
-        public string sortColumnName { get; set; }
+        /// <summary>Указатель мыши покинул элемент грида (отправитель - сам грид ugData).</summary>
+        public event MouseLeaveElement OnMouseLeaveGridElement;
 
         public UltraToolbarsManager utmMain
         {
@@ -147,9 +173,73 @@ namespace Garvefen.FM.Client.Components
             set
             {
                 isReadOnly = value;
-                _ugData.DisplayLayout.Override.AllowUpdate = value ? DefaultableBoolean.False : DefaultableBoolean.Default;
                 UpdateToolsVisibility();
             }
+        }
+
+        /// <summary>Разрешено добавление записей (кнопка "AddNewRow").</summary>
+        public bool AllowAddNewRecords
+        {
+            get { return allowAddNewRecords; }
+            set { allowAddNewRecords = value; UpdateToolsVisibility(); }
+        }
+
+        /// <summary>Разрешена очистка таблицы (кнопка "ClearCurrentTable").</summary>
+        public bool AllowClearTable
+        {
+            get { return allowClearTable; }
+            set { allowClearTable = value; UpdateToolsVisibility(); }
+        }
+
+        /// <summary>Разрешено удаление записей (кнопка "DeleteSelectedRows").</summary>
+        public bool AllowDeleteRows
+        {
+            get { return allowDeleteRows; }
+            set { allowDeleteRows = value; UpdateToolsVisibility(); }
+        }
+
+        /// <summary>Разрешено редактирование ячеек.</summary>
+        public bool AllowEditRows
+        {
+            get { return allowEditRows; }
+            set { allowEditRows = value; UpdateToolsVisibility(); }
+        }
+
+        /// <summary>Разрешена загрузка из XML (кнопка "menuLoad").</summary>
+        public bool AllowImportFromXML
+        {
+            get { return allowImportFromXML; }
+            set { allowImportFromXML = value; UpdateToolsVisibility(); }
+        }
+
+        /// <summary>Наименование записи единственного уровня грида.</summary>
+        public string SingleBandLevelName { get; set; }
+
+        /// <summary>Хранится только: в гриде нет тулбара экспорта и импорта.</summary>
+        public bool ExportImportToolbarVisible { get; set; }
+
+        /// <summary>Хранится только: отладочный режим грида.</summary>
+        public bool InDebugMode { get; set; }
+
+        /// <summary>Хранится только: границы дат календаря в ячейках.</summary>
+        public DateTime MaxCalendarDate { get; set; }
+
+        public DateTime MinCalendarDate { get; set; }
+
+        /// <summary>Хранится только: фильтрация на сервере.</summary>
+        public bool ServerFilterEnabled { get; set; }
+
+        /// <summary>Хранится только: столбец сортировки.</summary>
+        public string sortColumnName { get; set; }
+
+        /// <summary>
+        /// Включает (true) или гасит (false) кнопки сохранения и отмены изменений. Грид включает их сам,
+        /// когда меняются данные таблицы, и гасит при привязке, сохранении и отмене.
+        /// </summary>
+        public void BurnChangesDataButtons(bool changesExist)
+        {
+            _utmMain.Tools["SaveChange"].SharedProps.Enabled = changesExist;
+            _utmMain.Tools["CancelChange"].SharedProps.Enabled = changesExist;
         }
 
         /// <summary>Показывать столбец состояния строки (селекторы строк: активная и редактируемая строка).</summary>
@@ -183,7 +273,28 @@ namespace Garvefen.FM.Client.Components
         public object DataSource
         {
             get { return _ugData.DataSource; }
-            set { _ugData.DataSource = value; }
+            set
+            {
+                if (boundTable != null)
+                {
+                    boundTable.RowChanged -= boundTable_Changed;
+                    boundTable.RowDeleted -= boundTable_Changed;
+                }
+                _ugData.DataSource = value;
+                boundTable = value as DataTable;
+                if (boundTable != null)
+                {
+                    boundTable.RowChanged += boundTable_Changed;
+                    boundTable.RowDeleted += boundTable_Changed;
+                }
+                BurnChangesDataButtons(false);
+            }
+        }
+
+        private void boundTable_Changed(object sender, DataRowChangeEventArgs e)
+        {
+            if (e.Action != DataRowAction.Commit)
+                BurnChangesDataButtons(true);
         }
 
         private DataTable Table
@@ -193,12 +304,16 @@ namespace Garvefen.FM.Client.Components
 
         private void UpdateToolsVisibility()
         {
+            _ugData.DisplayLayout.Override.AllowUpdate = isReadOnly || !allowEditRows ? DefaultableBoolean.False : DefaultableBoolean.Default;
             _utmMain.Tools["AddNewRow"].SharedProps.Visible = !isReadOnly && allowAddNewRecords;
             _utmMain.Tools["ClearCurrentTable"].SharedProps.Visible = !isReadOnly && allowClearTable;
-            _utmMain.Tools["SaveChange"].SharedProps.Visible = !isReadOnly && saveChanges != null;
+            _utmMain.Tools["DeleteSelectedRows"].SharedProps.Visible = allowDeleteRows;
             _utmMain.Tools["CancelChange"].SharedProps.Visible = !isReadOnly;
+            _utmMain.Tools["SaveChange"].SharedProps.Visible = !isReadOnly && onSaveChanges != null;
             _utmMain.Tools["menuSave"].SharedProps.Visible = saveMenuVisible;
-            _utmMain.Tools["menuLoad"].SharedProps.Visible = loadMenuVisible && !isReadOnly;
+            _utmMain.Tools["menuLoad"].SharedProps.Visible = (loadMenuVisible || onLoadFromXML != null) && allowImportFromXML && !isReadOnly;
+            _utmMain.Tools["menuSaveExcel"].SharedProps.Visible = saveMenuVisible && onSaveToExcel != null;
+            _utmMain.Tools["menuLoadExcel"].SharedProps.Visible = !isReadOnly && onLoadFromExcel != null;
         }
 
         private void ugData_InitializeLayout(object sender, InitializeLayoutEventArgs e)
@@ -239,7 +354,11 @@ namespace Garvefen.FM.Client.Components
                 if (pair.Value.ColumnCaption != null)
                     column.Header.Caption = pair.Value.ColumnCaption;
                 column.Hidden = pair.Value.IsHiden;
-                if (pair.Value.ColumnType == ColumnType.Key)
+                if (pair.Value.ColumnWidth > 0)
+                    column.Width = pair.Value.ColumnWidth;
+                if (pair.Value.ColumnStyle != Infragistics.Win.UltraWinGrid.ColumnStyle.Default)
+                    column.Style = pair.Value.ColumnStyle;
+                if (pair.Value.ColumnType == ColumnType.Key || pair.Value.IsSystem)
                     column.CellActivation = Activation.NoEdit;
                 if (pair.Value.ColumnPosition >= 0)
                     positions.Add(new KeyValuePair<int, UltraGridColumn>(pair.Value.ColumnPosition, column));
@@ -257,28 +376,54 @@ namespace Garvefen.FM.Client.Components
                     if (OnRefreshData != null)
                         OnRefreshData(this);
                     break;
+                case "SaveChange":
+                    _ugData.UpdateData();
+                    if (onSaveChanges != null && onSaveChanges(this))
+                    {
+                        if (Table != null)
+                            Table.AcceptChanges();
+                        BurnChangesDataButtons(false);
+                    }
+                    break;
                 case "menuSave":
-                    SaveToXml();
+                    if (OnSaveToXML != null)
+                        OnSaveToXML(this);
+                    else
+                        SaveToXml();
                     break;
                 case "menuLoad":
-                    LoadFromXml();
+                    if (onLoadFromXML != null)
+                        onLoadFromXML(this);
+                    else
+                        LoadFromXml();
+                    break;
+                case "menuSaveExcel":
+                    if (onSaveToExcel != null)
+                        onSaveToExcel(this);
+                    break;
+                case "menuLoadExcel":
+                    if (onLoadFromExcel != null)
+                        onLoadFromExcel(this);
                     break;
                 case "CopyRows":
                     CopyRows();
                     break;
-                case "SaveChange":
-                    _ugData.UpdateData();
-                    if (saveChanges != null && saveChanges(this) && Table != null)
-                        Table.AcceptChanges();
-                    break;
                 case "CancelChange":
-                    if (Table != null)
+                    if (OnCancelChanges != null)
+                        OnCancelChanges(this);
+                    else if (Table != null)
                         Table.RejectChanges();
+                    BurnChangesDataButtons(false);
                     break;
                 case "AddNewRow":
                     AddNewRow();
                     break;
                 case "ClearCurrentTable":
+                    if (OnClearCurrentTable != null)
+                    {
+                        OnClearCurrentTable(this);
+                        break;
+                    }
                     foreach (UltraGridRow row in new List<UltraGridRow>(_ugData.Rows))
                         row.Delete();
                     break;
@@ -313,6 +458,8 @@ namespace Garvefen.FM.Client.Components
             {
                 Table.Rows.Add(Table.NewRow());
                 _ugData.ActiveRow = _ugData.Rows[_ugData.Rows.Count - 1];
+                if (OnAfterRowInsert != null)
+                    OnAfterRowInsert(this, _ugData.ActiveRow);
             }
             catch (DataException ex)
             {

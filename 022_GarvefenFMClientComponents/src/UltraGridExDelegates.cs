@@ -1,4 +1,5 @@
 using System;
+using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinToolbars;
 
@@ -21,6 +22,21 @@ namespace Garvefen.FM.Client.Components
 
     /// <summary>Сохранение изменений таблицы грида владельцем; true, если изменения сохранены.</summary>
     public delegate bool SaveChanges(object sender);
+
+    /// <summary>Сохранение или загрузка данных грида (XML, Excel) силами владельца; true при успехе.</summary>
+    public delegate bool SaveLoadXML(object sender);
+
+    /// <summary>Работа с данными грида силами владельца (отмена изменений, очистка таблицы).</summary>
+    public delegate void DataWorking(object sender);
+
+    /// <summary>Добавлена строка грида.</summary>
+    public delegate void AfterRowInsert(object sender, UltraGridRow row);
+
+    /// <summary>Указатель мыши вошел в элемент грида.</summary>
+    public delegate void MouseEnterElement(object sender, UIElementEventArgs e);
+
+    /// <summary>Указатель мыши покинул элемент грида.</summary>
+    public delegate void MouseLeaveElement(object sender, UIElementEventArgs e);
 
     /// <summary>Удаление выделенных данных силами владельца грида.</summary>
     public delegate void DeleteDataSourceEventHandler(object sender);

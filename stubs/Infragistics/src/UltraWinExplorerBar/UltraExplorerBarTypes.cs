@@ -19,5 +19,15 @@ namespace Infragistics.Win.UltraWinExplorerBar
         public UltraExplorerBarItem Item { get; private set; }
     }
 
+    public class CancelableItemEventArgs : System.ComponentModel.CancelEventArgs
+    {
+        public CancelableItemEventArgs(UltraExplorerBarItem item)
+        {
+            Item = item;
+        }
+
+        public UltraExplorerBarItem Item { get; private set; }
+    }
+
     public delegate void ItemCheckStateChangedEventHandler(object sender, ItemEventArgs e);
 }

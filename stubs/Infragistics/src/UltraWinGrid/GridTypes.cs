@@ -3,7 +3,10 @@ using System;
 
 namespace Infragistics.Win.UltraWinGrid
 {
-    public enum ColumnStyle { Default, Image }
+    public enum ColumnStyle { Default, Image, DropDownList }
+
+    /// <summary>When a cell shows its drop-down button; the stand-in always shows it for a column with a ValueList.</summary>
+    public enum ButtonDisplayStyle { Default, Always, OnMouseEnter }
 
     public enum ColumnAutoSizeMode { Default, None }
 

@@ -37,6 +37,9 @@ namespace Infragistics.Win.UltraWinGrid
             view.CurrentCellDirtyStateChanged += delegate { if (view.CurrentCell is DataGridViewCheckBoxCell) view.CommitEdit(DataGridViewDataErrorContexts.Commit); };
             view.ColumnWidthChanged += delegate(object sender, DataGridViewColumnEventArgs e) { if (!filling) ((UltraGridColumn)e.Column.Tag).StoreWidth(e.Column.Width); };
             view.Paint += View_Paint;
+            view.CellMouseEnter += View_CellMouseEnter;
+            view.CellMouseLeave += View_CellMouseLeave;
+            view.MouseClick += delegate(object sender, MouseEventArgs e) { OnMouseClick(new MouseEventArgs(e.Button, e.Clicks, e.X + view.Left, e.Y + view.Top, e.Delta)); };
             Controls.Add(view);
             DisplayLayout = new UltraGridLayout(this);
             EventManager = new GridEventManager();
@@ -58,6 +61,12 @@ namespace Infragistics.Win.UltraWinGrid
         public event InitializeRowEventHandler InitializeRow;
 
         public event EventHandler AfterRowActivate;
+
+        /// <summary>The mouse pointer entered a part of the grid: a row selector (RowSelectorUIElement) or a cell (CellUIElement).</summary>
+        public event UIElementEventHandler MouseEnterElement;
+
+        /// <summary>The mouse pointer left a part of the grid.</summary>
+        public event UIElementEventHandler MouseLeaveElement;
 
         /// <summary>
         /// A DataTable. Setting it builds band 0 from the table's columns, raises InitializeLayout, then
@@ -220,6 +229,13 @@ namespace Infragistics.Win.UltraWinGrid
                     object value = cell.Value;
                     if (column.Style == ColumnStyle.Image)
                         viewCell.Value = cell.Appearance.ImageBackground;
+                    else if (column.ViewColumn is DataGridViewComboBoxColumn)
+                    {
+                        string text = value == DBNull.Value ? string.Empty : column.ValueList.TextOf(value);
+                        if (!((DataGridViewComboBoxColumn)column.ViewColumn).Items.Contains(text))
+                            ((DataGridViewComboBoxColumn)column.ViewColumn).Items.Add(text);
+                        viewCell.Value = text;
+                    }
                     else if (column.ViewColumn is DataGridViewCheckBoxColumn)
                         viewCell.Value = value is bool && (bool)value;
                     else
@@ -266,6 +282,9 @@ namespace Infragistics.Win.UltraWinGrid
                 return;
             UltraGridRow row = (UltraGridRow)view.Rows[e.RowIndex].Tag;
             object value = view.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
+            UltraGridColumn column = (UltraGridColumn)view.Columns[e.ColumnIndex].Tag;
+            if (column.ValueList != null)
+                value = column.ValueList.ValueOf(value);
             try
             {
                 row.Cells[view.Columns[e.ColumnIndex].Name].Value = "".Equals(value) ? DBNull.Value : value;
@@ -275,6 +294,31 @@ namespace Infragistics.Win.UltraWinGrid
                 FillViewRow(row);
                 MessageBox.Show(ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
+        }
+
+        /// <summary>The part of the grid at a cell of the view (column -1 is the row selector), or null.</summary>
+        private UIElement ElementAt(DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex < 0)
+                return null;
+            UltraGridRow row = (UltraGridRow)view.Rows[e.RowIndex].Tag;
+            if (e.ColumnIndex < 0)
+                return new RowSelectorUIElement(row);
+            return new CellUIElement(row.Cells[view.Columns[e.ColumnIndex].Name]);
+        }
+
+        private void View_CellMouseEnter(object sender, DataGridViewCellEventArgs e)
+        {
+            UIElement element = ElementAt(e);
+            if (element != null && MouseEnterElement != null)
+                MouseEnterElement(this, new UIElementEventArgs(element));
+        }
+
+        private void View_CellMouseLeave(object sender, DataGridViewCellEventArgs e)
+        {
+            UIElement element = ElementAt(e);
+            if (element != null && MouseLeaveElement != null)
+                MouseLeaveElement(this, new UIElementEventArgs(element));
         }
 
         private void Table_RowChanged(object sender, DataRowChangeEventArgs e)

@@ -12,6 +12,7 @@ namespace Infragistics.Win.UltraWinGrid
         private bool hidden;
         private ColumnStyle style;
         private Activation cellActivation;
+        private ValueList valueList;
 
         internal UltraGridColumn(UltraGridBand band, DataColumn dataColumn)
         {
@@ -57,6 +58,20 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
+        /// <summary>The cells show the texts of this list's items and pick their values from a drop-down.</summary>
+        public ValueList ValueList
+        {
+            get { return valueList; }
+            set
+            {
+                valueList = value;
+                band.Grid.RebuildView();
+            }
+        }
+
+        /// <summary>Kept only: the stand-in shows the drop-down button of a ValueList column always.</summary>
+        public ButtonDisplayStyle ButtonDisplayStyle { get; set; }
+
         /// <summary>NoEdit makes the column read-only.</summary>
         public Activation CellActivation
         {
@@ -73,6 +88,14 @@ namespace Infragistics.Win.UltraWinGrid
         {
             if (style == ColumnStyle.Image)
                 ViewColumn = new DataGridViewImageColumn { ImageLayout = DataGridViewImageCellLayout.Normal, DefaultCellStyle = { NullValue = null } };
+            else if (valueList != null)
+            {
+                DataGridViewComboBoxColumn combo = new DataGridViewComboBoxColumn { DisplayStyle = DataGridViewComboBoxDisplayStyle.DropDownButton, FlatStyle = FlatStyle.Flat };
+                combo.Items.Add(string.Empty);
+                foreach (ValueListItem item in valueList.ValueListItems)
+                    combo.Items.Add(item.DisplayText);
+                ViewColumn = combo;
+            }
             else if (dataColumn.DataType == typeof(bool))
                 ViewColumn = new DataGridViewCheckBoxColumn();
             else

@@ -10,7 +10,11 @@ namespace Infragistics.Win.UltraWinGrid
         {
             Bands = new BandsCollection();
             Override = new UltraGridOverride(grid);
+            ValueLists = new ValueListsCollection();
         }
+
+        /// <summary>Lists of values that columns show by their texts.</summary>
+        public ValueListsCollection ValueLists { get; private set; }
 
         /// <summary>Band 0 describes the bound table; empty while nothing is bound.</summary>
         public BandsCollection Bands { get; private set; }

@@ -38,11 +38,23 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
+        /// <summary>The stand-in has no row filters: no row is filtered out.</summary>
+        public bool IsFilteredOut
+        {
+            get { return false; }
+        }
+
         /// <summary>Deletes the row's DataRow from the table, without a prompt.</summary>
         public bool Delete()
         {
             DataRow.Delete();
             return true;
+        }
+
+        /// <summary>Deletes the row's DataRow from the table; the stand-in never prompts.</summary>
+        public bool Delete(bool displayPrompt)
+        {
+            return Delete();
         }
     }
 

@@ -14,6 +14,20 @@ namespace Infragistics.Win.UltraWinGrid
 
     public enum EventGroups { AllEvents }
 
+    public enum SortIndicator { None, Ascending, Descending, Disabled }
+
+    public class CellEventArgs : EventArgs
+    {
+        public CellEventArgs(UltraGridCell cell)
+        {
+            Cell = cell;
+        }
+
+        public UltraGridCell Cell { get; private set; }
+    }
+
+    public delegate void CellEventHandler(object sender, CellEventArgs e);
+
     public class InitializeLayoutEventArgs : EventArgs
     {
         public InitializeLayoutEventArgs(UltraGridLayout layout)

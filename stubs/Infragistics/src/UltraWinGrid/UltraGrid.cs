@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinGrid
@@ -68,8 +69,11 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>The mouse pointer left a part of the grid.</summary>
         public event UIElementEventHandler MouseLeaveElement;
 
+        /// <summary>The user changed a cell; Cell.Text holds the new text, Cell.Value the old value.</summary>
+        public event CellEventHandler CellChange;
+
         /// <summary>
-        /// A DataTable. Setting it builds band 0 from the table's columns, raises InitializeLayout, then
+        /// A DataTable, or a DataSet whose first table is shown. Setting it builds band 0 from the table's columns, raises InitializeLayout, then
         /// InitializeRow for each row, shows the rows and activates the first visible one.
         /// </summary>
         public object DataSource
@@ -85,6 +89,9 @@ namespace Infragistics.Win.UltraWinGrid
                 }
                 dataSource = value;
                 table = value as DataTable;
+                DataSet dataSet = value as DataSet;
+                if (dataSet != null && dataSet.Tables.Count > 0)
+                    table = dataSet.Tables[0];
                 activeRow = null;
                 rows.Clear();
                 DisplayLayout.Bands.Set(table == null ? null : new UltraGridBand(this, table));
@@ -157,10 +164,33 @@ namespace Infragistics.Win.UltraWinGrid
                     rows.Add(row);
                 }
             }
+            if (Band != null && Band.SortedColumns.Count > 0)
+                SortRows();
             if (activeRow != null && !rows.Contains(activeRow))
                 activeRow = null;
             foreach (UltraGridRow row in added)
                 RaiseInitializeRow(row);
+            RebuildView();
+        }
+
+        /// <summary>Orders the rows by the sorted columns of the band (stable).</summary>
+        internal void SortRows()
+        {
+            List<UltraGridRow> sorted = new List<UltraGridRow>(rows);
+            IOrderedEnumerable<UltraGridRow> order = null;
+            foreach (UltraGridColumn column in Band.SortedColumns)
+            {
+                UltraGridColumn key = column;
+                Func<UltraGridRow, object> value = r => r.DataRow[key.Key] == DBNull.Value ? null : r.DataRow[key.Key];
+                bool descending = key.SortIndicator == SortIndicator.Descending;
+                order = order == null
+                    ? (descending ? sorted.OrderByDescending(value, Comparer<object>.Default) : sorted.OrderBy(value, Comparer<object>.Default))
+                    : (descending ? order.ThenByDescending(value, Comparer<object>.Default) : order.ThenBy(value, Comparer<object>.Default));
+            }
+            if (order == null)
+                return;
+            rows.Clear();
+            rows.AddRange(order.ToList());
             RebuildView();
         }
 
@@ -287,6 +317,19 @@ namespace Infragistics.Win.UltraWinGrid
                 value = column.ValueList.ValueOf(value);
             try
             {
+                if (CellChange != null)
+                {
+                    UltraGridCell cell = row.Cells[view.Columns[e.ColumnIndex].Name];
+                    cell.EditText = Convert.ToString(value);
+                    try
+                    {
+                        CellChange(this, new CellEventArgs(cell));
+                    }
+                    finally
+                    {
+                        cell.EditText = null;
+                    }
+                }
                 row.Cells[view.Columns[e.ColumnIndex].Name].Value = "".Equals(value) ? DBNull.Value : value;
             }
             catch (Exception ex)

@@ -14,6 +14,7 @@ namespace Infragistics.Win.UltraWinGrid
         {
             Grid = grid;
             Columns = new ColumnsCollection();
+            SortedColumns = new SortedColumnsCollection(this);
             foreach (DataColumn dataColumn in table.Columns)
             {
                 UltraGridColumn column = new UltraGridColumn(this, dataColumn);
@@ -25,6 +26,8 @@ namespace Infragistics.Win.UltraWinGrid
         internal UltraGrid Grid { get; private set; }
 
         public ColumnsCollection Columns { get; private set; }
+
+        public SortedColumnsCollection SortedColumns { get; private set; }
 
         internal int PositionOf(UltraGridColumn column)
         {
@@ -45,9 +48,36 @@ namespace Infragistics.Win.UltraWinGrid
         }
     }
 
+    /// <summary>The columns the rows are sorted by, in order; grouping is shown as sorting.</summary>
+    public class SortedColumnsCollection : ReadOnlyCollection<UltraGridColumn>
+    {
+        private readonly UltraGridBand band;
+
+        internal SortedColumnsCollection(UltraGridBand band) : base(new List<UltraGridColumn>())
+        {
+            this.band = band;
+        }
+
+        public UltraGridColumn Add(string key, bool descending, bool groupBy)
+        {
+            UltraGridColumn column = band.Columns[key];
+            column.SortIndicator = descending ? SortIndicator.Descending : SortIndicator.Ascending;
+            return column;
+        }
+
+        internal void Set(UltraGridColumn column, bool sorted)
+        {
+            Items.Remove(column);
+            if (sorted)
+                Items.Add(column);
+            band.Grid.SortRows();
+        }
+    }
+
     public class ColumnsCollection : KeyedCollection<string, UltraGridColumn>
     {
         internal ColumnsCollection()
+            : base(System.StringComparer.OrdinalIgnoreCase)
         {
         }
 

@@ -24,6 +24,19 @@ namespace Infragistics.Win.UltraWinGrid
             set { row.DataRow[Column.Key] = value ?? DBNull.Value; }
         }
 
+        /// <summary>The text being edited, or the value as text.</summary>
+        public string Text
+        {
+            get { return EditText ?? Convert.ToString(Value); }
+        }
+
+        internal string EditText { get; set; }
+
+        public UltraGridRow Row
+        {
+            get { return row; }
+        }
+
         public Appearance Appearance
         {
             get

@@ -13,6 +13,7 @@ namespace Infragistics.Win.UltraWinGrid
         private ColumnStyle style;
         private Activation cellActivation;
         private ValueList valueList;
+        private SortIndicator sortIndicator;
 
         internal UltraGridColumn(UltraGridBand band, DataColumn dataColumn)
         {
@@ -77,6 +78,17 @@ namespace Infragistics.Win.UltraWinGrid
         {
             get { return cellActivation; }
             set { cellActivation = value; Apply(); }
+        }
+
+        /// <summary>Ascending or Descending sorts the rows by the column.</summary>
+        public SortIndicator SortIndicator
+        {
+            get { return sortIndicator; }
+            set
+            {
+                sortIndicator = value;
+                band.SortedColumns.Set(this, value == SortIndicator.Ascending || value == SortIndicator.Descending);
+            }
         }
 
         internal void StoreWidth(int value)

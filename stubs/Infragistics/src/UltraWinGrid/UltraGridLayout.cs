@@ -1,6 +1,7 @@
 // Stand-in for the Infragistics UltraGridLayout, UltraGridOverride and BandsCollection, written for this project.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 
 namespace Infragistics.Win.UltraWinGrid
 {
@@ -11,6 +12,42 @@ namespace Infragistics.Win.UltraWinGrid
             Bands = new BandsCollection();
             Override = new UltraGridOverride(grid);
             ValueLists = new ValueListsCollection();
+            AddNewBox = new AddNewBox();
+            GroupByBox = new GroupByBox();
+        }
+
+        /// <summary>The add-new box; the stand-in shows none.</summary>
+        public AddNewBox AddNewBox { get; private set; }
+
+        /// <summary>The group-by box; the stand-in shows none.</summary>
+        public GroupByBox GroupByBox { get; private set; }
+
+        /// <summary>Writes the columns of band 0: key, caption, hidden, position, width, a line each.</summary>
+        public void Save(Stream stream)
+        {
+            StreamWriter writer = new StreamWriter(stream);
+            if (Bands.Count > 0)
+                foreach (UltraGridColumn column in Bands[0].Columns)
+                    writer.WriteLine(string.Join("\t", column.Key, column.Header.Caption, column.Hidden, column.Header.VisiblePosition, column.Width));
+            writer.Flush();
+        }
+
+        /// <summary>Applies a layout written by Save to the columns of band 0 that have those keys.</summary>
+        public void Load(Stream stream)
+        {
+            StreamReader reader = new StreamReader(stream);
+            string line;
+            while ((line = reader.ReadLine()) != null)
+            {
+                string[] parts = line.Split('\t');
+                if (Bands.Count == 0 || !Bands[0].Columns.Exists(parts[0]))
+                    continue;
+                UltraGridColumn column = Bands[0].Columns[parts[0]];
+                column.Header.Caption = parts[1];
+                column.Hidden = bool.Parse(parts[2]);
+                column.Header.VisiblePosition = int.Parse(parts[3]);
+                column.Width = int.Parse(parts[4]);
+            }
         }
 
         /// <summary>Lists of values that columns show by their texts.</summary>
@@ -20,6 +57,16 @@ namespace Infragistics.Win.UltraWinGrid
         public BandsCollection Bands { get; private set; }
 
         public UltraGridOverride Override { get; private set; }
+    }
+
+    public class AddNewBox
+    {
+        public bool Hidden { get; set; }
+    }
+
+    public class GroupByBox
+    {
+        public bool Hidden { get; set; }
     }
 
     public class BandsCollection : ReadOnlyCollection<UltraGridBand>

@@ -45,6 +45,13 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         /// <summary>Deletes the row's DataRow from the table, without a prompt.</summary>
+        /// <summary>Commits the pending edit of the row to the table.</summary>
+        public bool Update()
+        {
+            DataRow.EndEdit();
+            return true;
+        }
+
         public bool Delete()
         {
             DataRow.Delete();
@@ -68,7 +75,7 @@ namespace Infragistics.Win.UltraWinGrid
     public class CellsCollection
     {
         private readonly UltraGridRow row;
-        private readonly Dictionary<string, UltraGridCell> cells = new Dictionary<string, UltraGridCell>();
+        private readonly Dictionary<string, UltraGridCell> cells = new Dictionary<string, UltraGridCell>(System.StringComparer.OrdinalIgnoreCase);
 
         internal CellsCollection(UltraGridRow row)
         {

@@ -21,6 +21,8 @@ namespace Garvefen.FM.ServerLibrary
         ctTable = 4,
         /// <summary>Табличный документ.</summary>
         ctDocumentTable = 5,
-        ctDocument = ctDocumentTable
+        ctDocument = ctDocumentTable,
+        /// <summary>Классификатор, по которому строится измерение куба (новые записи без генератора на MS SQL).</summary>
+        clsOLAPClassifier = 6
     }
 }

@@ -23,6 +23,11 @@ namespace Garvefen.FM.ServerLibrary
         string FullDBName { get; }
 
         /// <summary>
+        /// Следующее значение генератора ID таблицы.
+        /// </summary>
+        int GetGeneratorNextValue { get; }
+
+        /// <summary>
         /// Доступ ко всем записям таблицы.
         /// </summary>
         IDataUpdater GetDataUpdater();

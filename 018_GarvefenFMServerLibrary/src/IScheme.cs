@@ -28,6 +28,11 @@ namespace Garvefen.FM.ServerLibrary
         IUsersManager UsersManager { get; }
 
         /// <summary>
+        /// Службы модуля "Источники финансирования".
+        /// </summary>
+        FinSourcePlanning.IFinSourcePlanningFace FinSourcePlanningFace { get; }
+
+        /// <summary>
         /// Объект схемы (пакет, сущность, ассоциация, документ) по ключу; null, если его нет.
         /// </summary>
         ICommonObject GetObjectByKey(string key);

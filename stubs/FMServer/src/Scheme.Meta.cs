@@ -21,7 +21,7 @@ namespace Garvefen.FM.Server
                 return rootPackage;
             TableInfo table = File.Entities.Find(e => e.ObjectKey == key);
             if (table != null)
-                return new Entity(this, table);
+                return Entity.Of(this, table);
             XmlElement association = File.Associations.Find(a => a.GetAttribute("ObjectKey") == key);
             if (association != null)
                 return new EntityAssociation(this, association);
@@ -54,7 +54,7 @@ namespace Garvefen.FM.Server
         {
             List<IEntity> result = new List<IEntity>();
             foreach (TableInfo table in File.Entities)
-                result.Add(new Entity(this, table));
+                result.Add(Entity.Of(this, table));
             foreach (DataRow row in SelectMetaObjects("Kind = 'Entity'"))
                 result.Add(new Entity(this, row));
             return result;

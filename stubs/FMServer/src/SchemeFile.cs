@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Data;
 using System.Xml;
 using Garvefen.FM.ServerLibrary;
 
@@ -76,7 +77,16 @@ namespace Garvefen.FM.Server
             foreach (TableInfo table in SystemTables)
                 db.ExecQuery(table.CreateSql(), QueryResultTypes.NonQuery);
             foreach (TableInfo table in Entities)
+            {
                 db.ExecQuery(table.CreateSql(), QueryResultTypes.NonQuery);
+                foreach (XmlElement row in table.FixedRows)
+                {
+                    List<IDbDataParameter> values = new List<IDbDataParameter>();
+                    foreach (XmlAttribute attribute in row.Attributes)
+                        values.Add(db.CreateParameter(attribute.Name, attribute.Value));
+                    db.ExecQuery(table.InsertFixedRowSql(row), QueryResultTypes.NonQuery, values.ToArray());
+                }
+            }
             foreach (Generator generator in Generators)
                 db.ExecQuery("insert or ignore into Generators (Name, Value) values (?, 0)",
                     QueryResultTypes.NonQuery, db.CreateParameter("Name", generator.Name));

@@ -16,6 +16,11 @@ namespace Garvefen.FM.Server
             Name = element.HasAttribute("FullDBName") ? element.GetAttribute("FullDBName") : element.GetAttribute("Name");
             ObjectKey = element.GetAttribute("ObjectKey");
             Caption = element.HasAttribute("Caption") ? element.GetAttribute("Caption") : Name;
+            Kind = element.GetAttribute("Kind");
+            References = new List<KeyValuePair<string, string>>();
+            FixedRows = new List<XmlElement>();
+            foreach (XmlElement row in element.SelectNodes("Row"))
+                FixedRows.Add(row);
             Columns = new List<string>();
             foreach (XmlElement column in element.SelectNodes("Column"))
             {
@@ -40,6 +45,24 @@ namespace Garvefen.FM.Server
 
         public List<string> Columns { get; private set; }
 
+        /// <summary>"Variant" for a classifier of variants, else empty.</summary>
+        public string Kind { get; private set; }
+
+        /// <summary>Column -> referenced table, from the associations.</summary>
+        public List<KeyValuePair<string, string>> References { get; private set; }
+
+        /// <summary>Rows written when the table is created (column = attribute).</summary>
+        public List<XmlElement> FixedRows { get; private set; }
+
+        /// <summary>"insert or ignore" of a fixed row, with its values as parameters.</summary>
+        public string InsertFixedRowSql(XmlElement row)
+        {
+            List<string> names = new List<string>();
+            foreach (XmlAttribute attribute in row.Attributes)
+                names.Add(attribute.Name);
+            return string.Format("insert or ignore into {0} ({1}) values ({2})", Name, string.Join(", ", names), string.Join(", ", names.ConvertAll(n => "?")));
+        }
+
         /// <summary>The SQL definition of the column with this index, e.g. "ID INTEGER PRIMARY KEY".</summary>
         public string ColumnDefinition(int index)
         {
@@ -56,6 +79,7 @@ namespace Garvefen.FM.Server
         public void AddReference(string column, string refTable)
         {
             definitions.Add(string.Format("FOREIGN KEY ({0}) REFERENCES {1} (ID)", column, refTable));
+            References.Add(new KeyValuePair<string, string>(column, refTable));
         }
 
         public string CreateSql()

@@ -67,6 +67,19 @@ namespace Garvefen.FM.Server
             return CheckPermissionForSystemObject("DataSources", operation, false);
         }
 
+        /// <summary>Whether the current user, or one of his groups, has any right on the object of this name.</summary>
+        public bool HasAnyPermission(string objectName)
+        {
+            int userID = GetCurrentUserID();
+            if (userID == 1)
+                return true;
+            using (Database db = scheme.Warehouse.Open())
+                return Convert.ToInt32(db.ExecQuery("select count(*) from Permissions p join Objects o on o.ID = p.ObjectID " +
+                    "where o.Name = ? and (p.UserID = ? or p.GroupID in (select GroupID from Memberships where UserID = ?))",
+                    QueryResultTypes.Scalar, db.CreateParameter("Name", objectName),
+                    db.CreateParameter("UserID", userID), db.CreateParameter("MemberID", userID))) > 0;
+        }
+
         public bool CheckPermissionForSystemObject(string objectName, int operation, bool raiseException)
         {
             int userID = GetCurrentUserID();

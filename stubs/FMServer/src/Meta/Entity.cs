@@ -8,7 +8,7 @@ namespace Garvefen.FM.Server
     /// An entity of the scheme: a table of the scheme data file (its type from the prefix of its
     /// name, its attributes from its columns) or one made in MetaObjects (attribute ID only).
     /// </summary>
-    internal class Entity : IDocumentEntity
+    internal partial class Entity : IDocumentEntity
     {
         private readonly Scheme scheme;
         private readonly string packageKey;
@@ -17,6 +17,7 @@ namespace Garvefen.FM.Server
         public Entity(Scheme scheme, TableInfo table)
         {
             this.scheme = scheme;
+            this.table = table;
             Key = table.ObjectKey;
             FullName = table.Name;
             FullCaption = table.Caption;

@@ -77,6 +77,17 @@ namespace Infragistics.Win.UltraWinExplorerBar
             Rebuild();
         }
 
+        /// <summary>Raised before an item's Checked changes; a cancel keeps it as it was.</summary>
+        public event ItemCheckStateChangingEventHandler ItemCheckStateChanging;
+
+        internal bool OnItemCheckStateChanging(UltraExplorerBarItem item)
+        {
+            CancelableItemEventArgs e = new CancelableItemEventArgs(item);
+            if (ItemCheckStateChanging != null)
+                ItemCheckStateChanging(this, e);
+            return !e.Cancel;
+        }
+
         internal void OnItemCheckStateChanged(UltraExplorerBarItem item)
         {
             item.UpdateButton();
@@ -97,6 +108,8 @@ namespace Infragistics.Win.UltraWinExplorerBar
             }
             foreach (UltraExplorerBarGroup group in Groups)
             {
+                if (!group.Visible)
+                    continue;
                 UltraExplorerBarGroup clicked = group;
                 if (group.Settings.HeaderVisible != DefaultableBoolean.False)
                 {
@@ -107,7 +120,8 @@ namespace Infragistics.Win.UltraWinExplorerBar
                 // A collapsed group shows its header only; a click on the header expands it.
                 if (group.Expanded || group.Settings.HeaderVisible == DefaultableBoolean.False)
                     foreach (UltraExplorerBarItem item in group.Items)
-                        AddRow(item.CreateButton(ImageTransparentColor));
+                        if (item.Visible)
+                            AddRow(item.CreateButton(ImageTransparentColor));
             }
             ResumeLayout();
         }

@@ -19,6 +19,20 @@ namespace Infragistics.Win.UltraWinExplorerBar
 
         public string Key { get; set; }
 
+        /// <summary>A hidden group shows neither its header nor its items.</summary>
+        public bool Visible
+        {
+            get { return visible; }
+            set
+            {
+                visible = value;
+                if (Bar != null)
+                    Bar.Rebuild();
+            }
+        }
+
+        private bool visible = true;
+
         /// <summary>A collapsed group shows no items.</summary>
         public bool Expanded
         {

@@ -32,6 +32,19 @@ namespace Infragistics.Win.UltraWinExplorerBar
 
         public UltraExplorerBarItemSettings Settings { get; private set; }
 
+        public bool Visible
+        {
+            get { return visible; }
+            set
+            {
+                visible = value;
+                if (Bar != null)
+                    Bar.Rebuild();
+            }
+        }
+
+        private bool visible = true;
+
         /// <summary>Checking an item unchecks the bar's checked item; each change raises ItemCheckStateChanged.</summary>
         public bool Checked
         {
@@ -41,6 +54,8 @@ namespace Infragistics.Win.UltraWinExplorerBar
                 if (isChecked == value)
                     return;
                 UltraExplorerBar bar = Bar;
+                if (bar != null && !bar.OnItemCheckStateChanging(this))
+                    return;
                 if (value && bar != null && bar.CheckedItem != null)
                     bar.CheckedItem.Checked = false;
                 isChecked = value;

@@ -7,7 +7,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
 
     public enum UltraExplorerBarStyle { Default, VisualStudio2005Toolbox, OutlookNavigationPane }
 
-    public enum UltraExplorerBarViewStyle { Default, VisualStudio2005 }
+    public enum UltraExplorerBarViewStyle { Default, VisualStudio2005, Office2003 }
 
     public class ItemEventArgs : EventArgs
     {
@@ -30,4 +30,16 @@ namespace Infragistics.Win.UltraWinExplorerBar
     }
 
     public delegate void ItemCheckStateChangedEventHandler(object sender, ItemEventArgs e);
+
+    public class CancelableItemEventArgs : System.ComponentModel.CancelEventArgs
+    {
+        public CancelableItemEventArgs(UltraExplorerBarItem item)
+        {
+            Item = item;
+        }
+
+        public UltraExplorerBarItem Item { get; private set; }
+    }
+
+    public delegate void ItemCheckStateChangingEventHandler(object sender, CancelableItemEventArgs e);
 }

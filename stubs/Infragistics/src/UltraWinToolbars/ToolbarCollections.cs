@@ -32,6 +32,7 @@ namespace Infragistics.Win.UltraWinToolbars
         protected override void InsertItem(int index, ToolBase item)
         {
             base.InsertItem(index, item);
+            item.Manager = manager;
             item.SharedProps.Changed += delegate { manager.RefreshTool(item); };
             manager.RefreshToolbars();
         }

@@ -5,5 +5,7 @@ namespace Infragistics.Win.UltraWinToolbars
 
     public enum GrabHandleStyle { Default, None }
 
+    public enum ToolDisplayStyle { Default, ImageOnlyOnToolbars, TextOnlyAlways, ImageAndText }
+
     public enum RuntimeCustomizationOptions { Default, None }
 }

@@ -26,6 +26,19 @@ namespace Infragistics.Win.UltraWinToolbars
 
         public UltraToolbarSettings Settings { get; private set; }
 
+        /// <summary>A hidden toolbar's strip is not shown.</summary>
+        public bool Visible
+        {
+            get { return visible; }
+            set
+            {
+                visible = value;
+                Refresh();
+            }
+        }
+
+        private bool visible = true;
+
         internal UltraToolbarsManager Manager { get; set; }
 
         public string Key { get; private set; }

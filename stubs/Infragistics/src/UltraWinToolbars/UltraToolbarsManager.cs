@@ -100,19 +100,44 @@ namespace Infragistics.Win.UltraWinToolbars
             }
             strip.Text = toolbar.Text;
             strip.Items.Clear();
+            strip.Visible = toolbar.Visible;
             foreach (ToolBase instance in toolbar.Tools)
-            {
                 // A toolbar's own instance of a tool shows the manager's tool of the same key.
-                ToolBase tool = Tools.Exists(instance.Key) ? Tools[instance.Key] : instance;
-                ToolBase clicked = tool;
-                ToolStripButton button = new ToolStripButton { Name = tool.Key, Tag = tool, AutoToolTip = false };
-                button.Click += delegate { OnToolClick(clicked); };
-                UpdateButton(button);
-                strip.Items.Add(button);
-            }
+                strip.Items.Add(CreateItem(Tools.Exists(instance.Key) ? Tools[instance.Key] : instance));
             if (strip.Parent != container)
                 container.Controls.Add(strip);
         }
+
+        /// <summary>A button for a tool; a drop-down button with the menu's items for a popup menu.</summary>
+        private ToolStripItem CreateItem(ToolBase tool)
+        {
+            PopupMenuTool menu = tool as PopupMenuTool;
+            ToolStripItem item;
+            if (menu != null)
+            {
+                ToolStripDropDownButton dropDown = new ToolStripDropDownButton();
+                foreach (ToolBase child in menu.Tools)
+                {
+                    ToolStripItem childItem = CreateItem(child);
+                    dropDown.DropDownItems.Add(childItem);
+                    childItem.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
+                }
+                item = dropDown;
+            }
+            else
+            {
+                item = new ToolStripButton();
+                item.Click += delegate { OnToolClick(tool); };
+            }
+            item.Name = tool.Key;
+            item.Tag = tool;
+            item.AutoToolTip = false;
+            UpdateButton(item);
+            return item;
+        }
+
+        /// <summary>Images of the tools whose Appearance.Image is a key.</summary>
+        public ImageList ImageListSmall { get; set; }
 
         internal void RefreshToolbars()
         {
@@ -123,15 +148,28 @@ namespace Infragistics.Win.UltraWinToolbars
         internal void RefreshTool(ToolBase tool)
         {
             foreach (ToolStrip strip in strips.Values)
-                foreach (ToolStripItem item in strip.Items)
+                foreach (ToolStripItem item in AllItems(strip.Items))
                     if (item.Tag == tool)
-                        UpdateButton((ToolStripButton)item);
+                        UpdateButton(item);
         }
 
-        private static void UpdateButton(ToolStripButton button)
+        private static IEnumerable<ToolStripItem> AllItems(ToolStripItemCollection items)
+        {
+            foreach (ToolStripItem item in items)
+            {
+                yield return item;
+                ToolStripDropDownItem dropDown = item as ToolStripDropDownItem;
+                if (dropDown != null)
+                    foreach (ToolStripItem child in AllItems(dropDown.DropDownItems))
+                        yield return child;
+            }
+        }
+
+        private void UpdateButton(ToolStripItem button)
         {
             SharedProps props = ((ToolBase)button.Tag).SharedProps;
-            button.Image = props.AppearancesSmall.Appearance.Image as Image;
+            object image = props.AppearancesSmall.Appearance.Image;
+            button.Image = image is string && ImageListSmall != null ? ImageListSmall.Images[(string)image] : image as Image;
             button.Text = string.IsNullOrEmpty(props.Caption) && button.Image == null ? button.Name : props.Caption;
             button.DisplayStyle = button.Image != null ? ToolStripItemDisplayStyle.Image : ToolStripItemDisplayStyle.Text;
             button.ToolTipText = string.IsNullOrEmpty(props.ToolTipText) ? props.Caption : props.ToolTipText;

@@ -1,0 +1,45 @@
+namespace Garvefen.FM.ServerLibrary.FinSourcePlanning
+{
+    /// <summary>
+    /// Вид долгового обязательства.
+    /// </summary>
+    public enum CreditsTypes
+    {
+        /// <summary>
+        /// Бюджетные кредиты полученные
+        /// </summary>
+        BudgetIncoming,
+        /// <summary>
+        /// Кредиты от кредитных организаций
+        /// </summary>
+        OrganizationIncoming,
+        /// <summary>
+        /// Гарантии
+        /// </summary>
+        Guarantees,
+        /// <summary>
+        /// Гарантии с риском исполнения
+        /// </summary>
+        RiskGuarantees,
+        /// <summary>
+        /// Ценные бумаги
+        /// </summary>
+        Bonds,
+        /// <summary>
+        /// Бюджетные кредиты другим бюджетам
+        /// </summary>
+        Credit,
+        /// <summary>
+        /// Бюджетные ссуды
+        /// </summary>
+        Loan,
+        /// <summary>
+        /// Бюджетные кредиты юридическим лицам
+        /// </summary>
+        CreditOrgan,
+        /// <summary>
+        /// Бюджетные кредиты физическим лицам
+        /// </summary>
+        CreditPerson
+    }
+}

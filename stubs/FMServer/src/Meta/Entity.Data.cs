@@ -1,0 +1,60 @@
+// Part of the stand-in for the FM application server, written for this project.
+using System;
+using System.Data;
+using Garvefen.FM.ServerLibrary;
+
+namespace Garvefen.FM.Server
+{
+    /// <summary>
+    /// An entity as a classifier: its generator, and the variant classifiers among the entities.
+    /// </summary>
+    internal partial class Entity : IClassifier
+    {
+        private readonly TableInfo table;
+
+        /// <summary>The entity of a table of the data file: a VariantClassifier for Kind="Variant".</summary>
+        public static Entity Of(Scheme scheme, TableInfo table)
+        {
+            return table.Kind == "Variant" ? new VariantClassifier(scheme, table) : new Entity(scheme, table);
+        }
+
+        internal Scheme Scheme
+        {
+            get { return scheme; }
+        }
+
+        /// <summary>The table of the data file, or null for an entity made in MetaObjects.</summary>
+        internal TableInfo Table
+        {
+            get { return table; }
+        }
+
+        public string OlapName
+        {
+            get { return FullCaption; }
+        }
+
+        public int GetGeneratorNextValue
+        {
+            get
+            {
+                using (Database db = scheme.Warehouse.Open())
+                {
+                    db.BeginTransaction();
+                    int id = NextID(db);
+                    db.Commit();
+                    return id;
+                }
+            }
+        }
+
+        /// <summary>The next ID of the table, inside the caller's transaction.</summary>
+        internal int NextID(Database db)
+        {
+            Generator generator = scheme.File.GeneratorFor(FullName);
+            if (generator == null)
+                throw new InvalidOperationException("Scheme.xml: no generator for " + FullName);
+            return generator.Next(db);
+        }
+    }
+}

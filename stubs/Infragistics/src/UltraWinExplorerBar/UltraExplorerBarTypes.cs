@@ -31,15 +31,5 @@ namespace Infragistics.Win.UltraWinExplorerBar
 
     public delegate void ItemCheckStateChangedEventHandler(object sender, ItemEventArgs e);
 
-    public class CancelableItemEventArgs : System.ComponentModel.CancelEventArgs
-    {
-        public CancelableItemEventArgs(UltraExplorerBarItem item)
-        {
-            Item = item;
-        }
-
-        public UltraExplorerBarItem Item { get; private set; }
-    }
-
     public delegate void ItemCheckStateChangingEventHandler(object sender, CancelableItemEventArgs e);
 }

@@ -91,10 +91,11 @@ namespace GarvefenFM.Tests
             get { return (UltraGridEx)ActiveView.ViewCtrl.Controls.Find("ugeSources", true)[0]; }
         }
 
+        /// <summary>A tool of a toolbar of the active tab.</summary>
         public ToolStripItem Tool(string key)
         {
-            return Grid.Controls.Find("utbMain", true).Concat(Grid.Controls.Find("utbColumns", true))
-                .Cast<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Name == key);
+            return AllControls(ActiveView.ViewCtrl).OfType<ToolStrip>()
+                .SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Name == key);
         }
 
         /// <summary>The grid row of a source, made active as a click on it does.</summary>

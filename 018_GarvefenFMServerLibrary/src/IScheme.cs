@@ -58,6 +58,11 @@ namespace Garvefen.FM.ServerLibrary
         IDataOperations GetAudit();
 
         /// <summary>
+        /// Сообщения пользователя текущего подключения.
+        /// </summary>
+        IMessageFactory MessageFactory { get; }
+
+        /// <summary>
         /// Переводит базу на новый год: источники данных текущего года получают
         /// двойников следующего года.
         /// </summary>

@@ -23,6 +23,16 @@ namespace Garvefen.FM.ServerLibrary
         ctDocumentTable = 5,
         ctDocument = ctDocumentTable,
         /// <summary>Классификатор, по которому строится измерение куба (новые записи без генератора на MS SQL).</summary>
-        clsOLAPClassifier = 6
+        clsOLAPClassifier = 6,
+        /// <summary>Сопоставимый классификатор.</summary>
+        clsBridgedClassifier = ctCompatibility,
+        /// <summary>Классификатор данных.</summary>
+        clsDataClassifier = ctDataClassifier,
+        /// <summary>Фиксированный классификатор.</summary>
+        clsFixedClassifier = ctFixed,
+        /// <summary>Таблица фактов.</summary>
+        clsFactTable = ctFact,
+        /// <summary>Системная таблица.</summary>
+        clsLastSys = 7
     }
 }

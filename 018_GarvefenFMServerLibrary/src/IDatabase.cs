@@ -17,5 +17,10 @@ namespace Garvefen.FM.ServerLibrary
         /// Создает параметр запроса.
         /// </summary>
         IDbDataParameter CreateParameter(string name, object value);
+
+        /// <summary>
+        /// Создает параметр запроса с типом dbType.
+        /// </summary>
+        IDbDataParameter CreateParameter(string name, object value, DbType dbType);
     }
 }

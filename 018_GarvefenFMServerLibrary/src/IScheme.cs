@@ -68,5 +68,17 @@ namespace Garvefen.FM.ServerLibrary
         /// </summary>
         /// <param name="currentYear">Текущий год</param>
         void TransferDBToNewYear(int currentYear);
+
+        /// <summary>
+        /// Протокол, который пишет и читает модуль moduleName (имя файла модуля клиента);
+        /// освобождается вызывающим. Для "Workplace.exe" - протокол действий пользователей
+        /// (IUsersOperationProtocol).
+        /// </summary>
+        IBaseProtocol GetProtocol(string moduleName);
+
+        /// <summary>
+        /// Сетевой каталог архива протоколов.
+        /// </summary>
+        string ArchiveDirectory { get; }
     }
 }

@@ -70,5 +70,10 @@ namespace Garvefen.FM.Client.Common
         /// ее нет.
         /// </summary>
         IInplaceTasksPermissionsView GetTasksPermissions();
+
+        /// <summary>
+        /// Новое встраиваемое представление протоколов от панели "Протоколы" или null, если ее нет.
+        /// </summary>
+        IInplaceProtocolView ProtocolsInplacer { get; }
     }
 }

@@ -164,6 +164,20 @@ namespace Garvefen.FM.Client.Workplace.Gui
             return null;
         }
 
+        public IInplaceProtocolView ProtocolsInplacer
+        {
+            get
+            {
+                foreach (BaseNavigationCtrl navigation in navigations)
+                {
+                    IProtocolNavigation protocols = navigation as IProtocolNavigation;
+                    if (protocols != null)
+                        return protocols.ProtocolsInplacer();
+                }
+                return null;
+            }
+        }
+
         /// <summary>
         /// Показывает объект просмотра, выбранный в панели: открывает вкладку или делает активной уже открытую.
         /// </summary>

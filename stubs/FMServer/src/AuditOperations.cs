@@ -5,7 +5,8 @@ using Garvefen.FM.ServerLibrary;
 namespace Garvefen.FM.Server
 {
     /// <summary>
-    /// Reads the table Audit over its own connection, closed by Dispose.
+    /// Reads the table Audit over its own connection, closed by Dispose. A filter " where " with
+    /// no condition takes all rows.
     /// </summary>
     internal class AuditOperations : IDataOperations
     {
@@ -20,7 +21,7 @@ namespace Garvefen.FM.Server
         {
             table = (DataTable)db.ExecQuery("select ID, ChangeTime as CHANGETIME, KindOfOperation as KINDOFOPERATION, ObjectName as OBJECTNAME, " +
                 "ObjectType as OBJECTTYPE, UserName as USERNAME, SessionID as SESSIONID, RecordID as RECORDID, TaskID as TASKID, " +
-                "PumpID as PUMPID from Audit" + filter + " order by ID", QueryResultTypes.DataTable, filterParams);
+                "PumpID as PUMPID from Audit" + (filter.Trim() == "where" ? string.Empty : filter) + " order by ID", QueryResultTypes.DataTable, filterParams);
         }
 
         public void Dispose()

@@ -174,17 +174,31 @@ namespace Garvefen.FM.Server
                     return errors;
                 db.ExecQuery("update DataSources set Deleted = 1 where ID = ?",
                     QueryResultTypes.NonQuery, db.CreateParameter("ID", ID));
+                WriteEvent(db, ClassifierLoaderKindEvents.fcSourceDelete, "Источник данных \"{0}\" удален вместе с данными.");
                 db.Commit();
                 return null;
             }
         }
 
+        /// <summary>Locks or unlocks the source and writes the event to the protocol of data sources.</summary>
         private void SetLocked(bool locked)
         {
             using (Database db = scheme.Warehouse.Open())
+            {
+                db.BeginTransaction();
                 if (Convert.ToInt32(db.ExecQuery("update DataSources set Locked = ? where ID = ?", QueryResultTypes.NonQuery,
                     db.CreateParameter("Locked", locked), db.CreateParameter("ID", ID))) == 0)
                     throw NotFound();
+                WriteEvent(db, locked ? ClassifierLoaderKindEvents.fcSourceUnchanged : ClassifierLoaderKindEvents.fcSourceChanged,
+                    locked ? "Источник данных \"{0}\" закрыт от изменений." : "Источник данных \"{0}\" открыт для изменений.");
+                db.Commit();
+            }
+        }
+
+        private void WriteEvent(Database db, ClassifierLoaderKindEvents kind, string message)
+        {
+            Protocol.Write(scheme, db, ModulesTypes.DataSource, (int)kind, string.Format(message, ReadableName),
+                typeof(DataSource).Assembly.ManifestModule.Name, "DataSourceID", ID);
         }
 
         /// <summary>SupplierCode, DataCode, DataName, KindsOfParams, Name, Year, Month, Variant, Quarter, Territory.</summary>

@@ -56,6 +56,11 @@ namespace Garvefen.FM.Server
             return new SqliteParameter(name, value ?? DBNull.Value);
         }
 
+        public IDbDataParameter CreateParameter(string name, object value, DbType dbType)
+        {
+            return new SqliteParameter(name, dbType) { Value = value ?? DBNull.Value };
+        }
+
         public void BeginTransaction()
         {
             transaction = connection.BeginTransaction();

@@ -21,6 +21,11 @@ namespace Garvefen.FM.Server
             this.file = file;
         }
 
+        public string DatabasePath
+        {
+            get { return databasePath; }
+        }
+
         public IDatabase DB
         {
             get { return Open(); }

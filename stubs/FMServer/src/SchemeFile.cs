@@ -87,6 +87,7 @@ namespace Garvefen.FM.Server
                     db.ExecQuery(table.InsertFixedRowSql(row), QueryResultTypes.NonQuery, values.ToArray());
                 }
             }
+            AuditTriggers.Create(db, Entities);
             foreach (Generator generator in Generators)
                 db.ExecQuery("insert or ignore into Generators (Name, Value) values (?, 0)",
                     QueryResultTypes.NonQuery, db.CreateParameter("Name", generator.Name));

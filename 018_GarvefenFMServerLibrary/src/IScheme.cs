@@ -63,6 +63,11 @@ namespace Garvefen.FM.ServerLibrary
         IMessageFactory MessageFactory { get; }
 
         /// <summary>
+        /// Служба дерева отчетов.
+        /// </summary>
+        IReportsTreeService ReportsTreeService { get; }
+
+        /// <summary>
         /// Переводит базу на новый год: источники данных текущего года получают
         /// двойников следующего года.
         /// </summary>

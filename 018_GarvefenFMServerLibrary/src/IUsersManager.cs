@@ -30,7 +30,7 @@ namespace Garvefen.FM.ServerLibrary
         bool CheckPermissionForSystemObject(string objectName, int operation, bool raiseException);
 
         /// <summary>
-        /// Группы, в которые входит пользователь (ID, Name, Description).
+        /// Все группы (ID, Name, Description) и входит ли в каждую пользователь (IsMember).
         /// </summary>
         DataTable GetGroupsForUser(int userID);
 

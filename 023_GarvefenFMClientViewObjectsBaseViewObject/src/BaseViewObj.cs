@@ -89,6 +89,13 @@ namespace Garvefen.FM.Client.ViewObjects.BaseViewObject
         {
         }
 
+        /// <summary>
+        /// Загружает данные; вызывается после того, как объект показан вкладкой.
+        /// </summary>
+        public virtual void InitializeData()
+        {
+        }
+
         public virtual void ReloadData()
         {
         }

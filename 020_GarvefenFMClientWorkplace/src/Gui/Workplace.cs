@@ -193,6 +193,7 @@ namespace Garvefen.FM.Client.Workplace.Gui
             }
             TabPage newPage = new TabPage(string.IsNullOrEmpty(item.ViewCtrl.Text) ? item.Caption : item.ViewCtrl.Text);
             newPage.Tag = item;
+            item.WorkplaceWindow = new WorkplaceWindow(tcViews, newPage);
             item.Control.Dock = DockStyle.Fill;
             newPage.Controls.Add(item.Control);
             tcViews.TabPages.Add(newPage);

@@ -18,6 +18,11 @@ namespace Garvefen.FM.Client.Common.Gui
             get { return caption; }
         }
 
+        /// <summary>
+        /// Инструмент тулбара, нажатием которого запущена команда.
+        /// </summary>
+        public Infragistics.Win.UltraWinToolbars.ToolBase Owner { get; set; }
+
         public virtual void Run()
         {
         }

@@ -16,5 +16,10 @@ namespace Garvefen.FM.Client.Common.Gui
         {
             get { return key; }
         }
+
+        /// <summary>
+        /// Задается главным окном, когда открывает вкладку.
+        /// </summary>
+        public IWorkplaceWindow WorkplaceWindow { get; set; }
     }
 }

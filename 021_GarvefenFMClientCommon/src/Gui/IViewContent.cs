@@ -9,5 +9,10 @@ namespace Garvefen.FM.Client.Common.Gui
         /// Ключ, по которому вкладка ищется среди открытых.
         /// </summary>
         string Key { get; }
+
+        /// <summary>
+        /// Вкладка, в которой показано содержимое; null, пока оно не открыто.
+        /// </summary>
+        IWorkplaceWindow WorkplaceWindow { get; }
     }
 }

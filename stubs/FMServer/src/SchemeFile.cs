@@ -46,6 +46,8 @@ namespace Garvefen.FM.Server
                 Associations.Add(element);
             }
             DataKinds = kinds.ToArray();
+            Directory = Path.GetDirectoryName(path);
+            Templates = (XmlElement)document.SelectSingleNode("/Scheme/Templates");
         }
 
         public List<TableInfo> SystemTables { get; private set; }
@@ -58,6 +60,12 @@ namespace Garvefen.FM.Server
         public List<XmlElement> Associations { get; private set; }
 
         public IDataKind[] DataKinds { get; private set; }
+
+        /// <summary>The folder of Scheme.xml.</summary>
+        public string Directory { get; private set; }
+
+        /// <summary>The system templates, or null.</summary>
+        public XmlElement Templates { get; private set; }
 
         /// <summary>The entity with this table name, or null.</summary>
         public TableInfo FindEntity(string fullDBName)
@@ -75,7 +83,10 @@ namespace Garvefen.FM.Server
         {
             db.BeginTransaction();
             foreach (TableInfo table in SystemTables)
+            {
                 db.ExecQuery(table.CreateSql(), QueryResultTypes.NonQuery);
+                table.InsertRows(db);
+            }
             foreach (TableInfo table in Entities)
             {
                 db.ExecQuery(table.CreateSql(), QueryResultTypes.NonQuery);
@@ -93,6 +104,7 @@ namespace Garvefen.FM.Server
                     QueryResultTypes.NonQuery, db.CreateParameter("Name", generator.Name));
             foreach (XmlElement element in systemObjects)
                 UsersManager.AddSystemObject(db, this, element);
+            ReportsTreeService.InsertSystemTemplates(db, Templates, Directory);
             db.Commit();
         }
     }

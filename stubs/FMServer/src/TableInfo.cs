@@ -10,6 +10,7 @@ namespace Garvefen.FM.Server
     internal class TableInfo
     {
         private readonly List<string> definitions = new List<string>();
+        private readonly List<XmlElement> rows = new List<XmlElement>();
 
         public TableInfo(XmlElement element)
         {
@@ -34,6 +35,8 @@ namespace Garvefen.FM.Server
                 Columns.Add(column.GetAttribute("Name"));
                 definitions.Add(definition);
             }
+            foreach (XmlElement row in element.SelectNodes("Row"))
+                rows.Add(row);
         }
 
         /// <summary>Table name (FullDBName of an entity).</summary>
@@ -80,6 +83,23 @@ namespace Garvefen.FM.Server
         {
             definitions.Add(string.Format("FOREIGN KEY ({0}) REFERENCES {1} (ID)", column, refTable));
             References.Add(new KeyValuePair<string, string>(column, refTable));
+        }
+
+        /// <summary>Puts in the rows the data file gives (Row elements, a column an attribute) that the table lacks.</summary>
+        public void InsertRows(Database db)
+        {
+            foreach (XmlElement row in rows)
+            {
+                List<string> names = new List<string>();
+                List<System.Data.IDbDataParameter> values = new List<System.Data.IDbDataParameter>();
+                foreach (XmlAttribute attribute in row.Attributes)
+                {
+                    names.Add(attribute.Name);
+                    values.Add(db.CreateParameter(attribute.Name, attribute.Value));
+                }
+                db.ExecQuery(string.Format("insert or ignore into {0} ({1}) values ({2})", Name, string.Join(", ", names),
+                    string.Join(", ", names.ConvertAll(n => "?"))), Garvefen.FM.ServerLibrary.QueryResultTypes.NonQuery, values.ToArray());
+            }
         }
 
         public string CreateSql()

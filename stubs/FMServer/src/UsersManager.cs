@@ -97,7 +97,9 @@ namespace Garvefen.FM.Server
 
         public DataTable GetGroupsForUser(int userID)
         {
-            return Query("select g.ID, g.Name, g.Description from Groups g join Memberships m on m.GroupID = g.ID where m.UserID = ? order by g.Name", userID);
+            // User 1, the administrator, is in group 1, the administrators.
+            return Query("select g.ID, g.Name, g.Description, (g.ID = 1 and ? = 1) or exists(select 1 from Memberships m " +
+                "where m.GroupID = g.ID and m.UserID = ?) as IsMember from Groups g order by g.ID", userID, userID);
         }
 
         public DataTable GetAdministrationList(NavigationNodeKind kind)

@@ -126,7 +126,16 @@ namespace Infragistics.Win.UltraWinToolbars
             }
             else
             {
-                item = new ToolStripButton();
+                ToolStripButton button = new ToolStripButton();
+                StateButtonTool state = tool as StateButtonTool;
+                if (state != null)
+                {
+                    // The button turns its check before its Click, so the tool is checked when ToolClick comes.
+                    button.CheckOnClick = true;
+                    button.Checked = state.Checked;
+                    button.CheckedChanged += delegate { state.Checked = button.Checked; };
+                }
+                item = button;
                 item.Click += delegate { OnToolClick(tool); };
             }
             item.Name = tool.Key;

@@ -68,6 +68,11 @@ namespace Infragistics.Win.UltraWinTree
 
         public Override Override { get; set; }
 
+        public UltraTreeNode GetNodeFromPoint(System.Drawing.Point point)
+        {
+            return GetNodeAt(point) as UltraTreeNode;
+        }
+
         public new event AfterNodeSelectEventHandler AfterSelect;
 
         public void BeginInit()
@@ -108,6 +113,12 @@ namespace Infragistics.Win.UltraWinTree
         public UltraTreeNode Add(string text)
         {
             return Add(new UltraTreeNode(text));
+        }
+
+        /// <summary>Adds a node with a key (its Name).</summary>
+        public UltraTreeNode Add(string key, string text)
+        {
+            return Add(new UltraTreeNode(text) { Name = key });
         }
 
         public void Clear()

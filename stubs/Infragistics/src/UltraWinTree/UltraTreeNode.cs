@@ -9,7 +9,7 @@ namespace Infragistics.Win.UltraWinTree
     {
         private readonly TreeNodesCollection nodes;
         private readonly Override nodeOverride;
-        private readonly List<Image> leftImages = new List<Image>();
+        private readonly NodeImagesCollection leftImages;
 
         public UltraTreeNode()
             : this(string.Empty)
@@ -21,6 +21,12 @@ namespace Infragistics.Win.UltraWinTree
         {
             nodes = new TreeNodesCollection(base.Nodes);
             nodeOverride = new Override(this);
+            leftImages = new NodeImagesCollection(this);
+        }
+
+        public string Key
+        {
+            get { return Name; }
         }
 
         public new TreeNodesCollection Nodes
@@ -39,7 +45,7 @@ namespace Infragistics.Win.UltraWinTree
         }
 
         /// <summary>Images drawn left of the text, in order.</summary>
-        public List<Image> LeftImages
+        public NodeImagesCollection LeftImages
         {
             get { return leftImages; }
         }

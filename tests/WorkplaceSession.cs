@@ -112,6 +112,14 @@ namespace GarvefenFM.Tests
         /// </summary>
         public void Click(string toolKey, params Action<Form>[] answers)
         {
+            Run(() => ((ToolStripButton)Tool(toolKey)).PerformClick(), answers);
+        }
+
+        /// <summary>
+        /// Runs the user's action; each dialog that opens meanwhile gets the next answer, in order.
+        /// </summary>
+        public void Run(Action action, params Action<Form>[] answers)
+        {
             foreach (Action<Form> answer in answers)
                 dialogAnswers.Enqueue(answer);
             HashSet<Form> answered = new HashSet<Form>();
@@ -132,7 +140,7 @@ namespace GarvefenFM.Tests
             timer.Start();
             try
             {
-                ((ToolStripButton)Tool(toolKey)).PerformClick();
+                action();
                 Application.DoEvents();
             }
             finally

@@ -113,7 +113,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
                 UltraExplorerBarGroup clicked = group;
                 if (group.Settings.HeaderVisible != DefaultableBoolean.False)
                 {
-                    Label header = new Label { Name = group.Key, Text = group.Text, Height = 22, TextAlign = ContentAlignment.MiddleLeft, BackColor = SystemColors.Control, Font = new Font(Font, FontStyle.Bold) };
+                    Label header = new Label { Name = group.Key ?? string.Empty, Text = group.Text, Height = 22, TextAlign = ContentAlignment.MiddleLeft, BackColor = SystemColors.Control, Font = new Font(Font, FontStyle.Bold) };
                     header.Click += delegate { clicked.Expanded = !clicked.Expanded; };
                     AddRow(header);
                 }

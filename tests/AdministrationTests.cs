@@ -26,12 +26,13 @@ namespace GarvefenFM.Tests
         public void EachItemOpensItsListFromTheServer()
         {
             using (WorkplaceSession session = new WorkplaceSession(Administrator,
-                "insert into Groups (ID, Name) values (1, 'Экономисты')",
+                "insert into Groups (ID, Name) values (2, 'Экономисты')",
                 "insert into Organizations (ID, Name) values (1, 'Финансовое управление')",
                 "insert into Departments (ID, Name) values (1, 'Отдел планирования')",
                 "insert into TasksTypes (ID, Code, Name) values (1, 10, 'Сбор отчетности')"))
             {
-                Assert.Equal("Экономисты", Table(session.OpenAdmin(WorkplaceSession.GroupsKey).ugeAllList).Rows[0]["Name"]);
+                Assert.Equal(new[] { "Администраторы", "Экономисты" },
+                    Table(session.OpenAdmin(WorkplaceSession.GroupsKey).ugeAllList).Rows.Cast<DataRow>().Select(r => r["Name"]));
                 Assert.Equal(new[] { "Администратор", Environment.UserName },
                     Table(session.OpenAdmin(WorkplaceSession.UsersKey).ugeAllList).Rows.Cast<DataRow>().Select(r => r["Name"]));
                 Assert.Equal("DataSources", Table(session.OpenAdmin(WorkplaceSession.ObjectsKey).ugeAllList).Rows[0]["Name"]);

@@ -148,9 +148,9 @@ namespace Garvefen.FM.Server
         public DataTable GetMembership(NavigationNodeKind kind, int id)
         {
             if (kind == NavigationNodeKind.AdminUsers)
-                return Booleans(Query("select g.ID, g.Name, exists(select 1 from Memberships m where m.GroupID = g.ID and m.UserID = ?) as IsMember from Groups g order by g.Name", id), "IsMember");
+                return Booleans(Query("select g.ID, g.Name, (g.ID = 1 and ? = 1) or exists(select 1 from Memberships m where m.GroupID = g.ID and m.UserID = ?) as IsMember from Groups g order by g.Name", id, id), "IsMember");
             if (kind == NavigationNodeKind.AdminGroups)
-                return Booleans(Query("select u.ID, u.Name, exists(select 1 from Memberships m where m.UserID = u.ID and m.GroupID = ?) as IsMember from Users u order by u.Name", id), "IsMember");
+                return Booleans(Query("select u.ID, u.Name, (u.ID = 1 and ? = 1) or exists(select 1 from Memberships m where m.UserID = u.ID and m.GroupID = ?) as IsMember from Users u order by u.Name", id, id), "IsMember");
             throw new ArgumentException("Членство есть только у пользователей и групп.", "kind");
         }
 

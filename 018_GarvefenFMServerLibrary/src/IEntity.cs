@@ -14,6 +14,12 @@ namespace Garvefen.FM.ServerLibrary
         /// <summary>Атрибуты.</summary>
         IDataAttributeCollection Attributes { get; }
 
+        /// <summary>Ассоциации, в которых сущность - ссылающаяся (RoleData).</summary>
+        IEntityAssociationCollection Associations { get; }
+
+        /// <summary>Ассоциации, в которых на сущность ссылаются (RoleBridge).</summary>
+        IEntityAssociationCollection Associated { get; }
+
         /// <summary>Полное наименование "Семантика.Наименование".</summary>
         string FullCaption { get; }
 

@@ -34,6 +34,11 @@ namespace Garvefen.FM.ServerLibrary
         IEntityAssociation CreateAssociation(IEntity roleData, IEntity roleBridge, AssociationClassTypes associationClassType);
 
         /// <summary>
+        /// Удаляет из пакета объект схемы с этим ключом (у сущности - и ее ассоциации).
+        /// </summary>
+        void DeleteObject(string key);
+
+        /// <summary>
         /// Создает в пакете пустой документ-диаграмму.
         /// </summary>
         IDocument CreateDocument(string name, string description);

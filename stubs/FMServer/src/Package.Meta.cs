@@ -89,6 +89,17 @@ namespace Garvefen.FM.Server
             return (IEntityAssociation)scheme.GetObjectByKey(associationKey);
         }
 
+        /// <summary>Objects of the scheme data file can't be deleted.</summary>
+        public void DeleteObject(string objectKey)
+        {
+            DataRow row = scheme.FindMetaObject(objectKey);
+            if (row == null || (row["PackageKey"] as string ?? RootKey) != key)
+                throw new InvalidOperationException("В пакете \"" + name + "\" нет объекта, который можно удалить: " + objectKey);
+            using (Database db = scheme.Warehouse.Open())
+                db.ExecQuery("delete from MetaObjects where ObjectKey = ? or DataKey = ? or BridgeKey = ?", QueryResultTypes.NonQuery,
+                    db.CreateParameter("ObjectKey", objectKey), db.CreateParameter("DataKey", objectKey), db.CreateParameter("BridgeKey", objectKey));
+        }
+
         public IDocument CreateDocument(string name, string description)
         {
             return (IDocument)scheme.GetObjectByKey(

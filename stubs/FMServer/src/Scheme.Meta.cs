@@ -60,6 +60,18 @@ namespace Garvefen.FM.Server
             return result;
         }
 
+        /// <summary>The associations of the data file and the made ones that match.</summary>
+        internal IEntityAssociationCollection GetAssociations(Predicate<IEntityAssociation> match)
+        {
+            List<IEntityAssociation> all = File.Associations.ConvertAll(a => (IEntityAssociation)new EntityAssociation(this, a));
+            foreach (DataRow row in SelectMetaObjects("Kind = 'Association'"))
+                all.Add(new EntityAssociation(this, row));
+            EntityAssociationCollection result = new EntityAssociationCollection();
+            foreach (IEntityAssociation association in all.FindAll(match))
+                result.Add(association.Key, association);
+            return result;
+        }
+
         internal DataRow FindMetaObject(string key)
         {
             DataRow[] rows = SelectMetaObjects("ObjectKey = ?", key);

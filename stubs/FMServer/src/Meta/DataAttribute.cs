@@ -30,3 +30,13 @@ namespace Garvefen.FM.Server
     {
     }
 }
+
+namespace Garvefen.FM.Server
+{
+    /// <summary>
+    /// Associations by key.
+    /// </summary>
+    internal class EntityAssociationCollection : Dictionary<string, IEntityAssociation>, IEntityAssociationCollection
+    {
+    }
+}

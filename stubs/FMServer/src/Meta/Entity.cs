@@ -124,5 +124,15 @@ namespace Garvefen.FM.Server
         {
             return new DataUpdater(scheme, FullName, selectFilter, maxRecordCountInSelect, selectFilterParameters);
         }
+
+        public IEntityAssociationCollection Associations
+        {
+            get { return scheme.GetAssociations(a => a.RoleData.Key == Key); }
+        }
+
+        public IEntityAssociationCollection Associated
+        {
+            get { return scheme.GetAssociations(a => a.RoleBridge.Key == Key); }
+        }
     }
 }

@@ -1,0 +1,10 @@
+namespace Garvefen.FM.Client.Design
+{
+    /// <summary>
+    /// Команда, которую можно отменить.
+    /// </summary>
+    public interface IUndoCommand
+    {
+        void Undo();
+    }
+}

@@ -205,7 +205,8 @@ namespace Garvefen.FM.Client.DiagramEditor
             Command commandRedo = new CommandRedo(this);
             Command commandPrint = new CommandPrintPreview(this);
 
-            diagramСommands.Add("/ContextMenu/Добавить комментарий", new CommandNewComment(this));
+            // The comment goes to the click point and can be undone.
+            diagramСommands.Add("/ContextMenu/Добавить комментарий", new CreateNewCommentCommand(this));
 
             // Dictionary keys must be unique, so each separator gets its own dash count and maps
             // to null instead of a command.
@@ -500,7 +501,9 @@ namespace Garvefen.FM.Client.DiagramEditor
             // loaded, labels find their association the same way, and anchors find both ends the
             // same way, so objects must come before links, and links before labels and anchors.
             DirectVisiting(typeof(UMLEntityBase), diagramSaverVisitor);
+            DirectVisiting(typeof(UMLPackage), diagramSaverVisitor);
             DirectVisiting(typeof(UMLAssociation), diagramSaverVisitor);
+            DirectVisiting(typeof(Shapes.UMLAssociationItSelf), diagramSaverVisitor);
             DirectVisiting(typeof(UMLAssociationStereotype), diagramSaverVisitor);
             DirectVisiting(typeof(UMLLabel), diagramSaverVisitor);
             DirectVisiting(typeof(UMLAnchorEntityToNote), diagramSaverVisitor);

@@ -33,6 +33,7 @@ namespace Garvefen.FM.Client.DiagramEditor
         private Point lastClickPoint;
         private Point lastMovePoint;
         private bool moving;
+        private DefaultSettings defaultSettings;
 
         public DiargamEditor(ISchemeEditor schemeEditor)
         {
@@ -41,7 +42,6 @@ namespace Garvefen.FM.Client.DiagramEditor
             BackColor = Color.White;
             DoubleBuffered = true;
             SelectedShape = null;
-            DefaultSettings = new DefaultSettings();
             CmdHelper = new CommandHelper(this);
             NewEntityCommand = new NewEntityCommand(this);
             NewAssociationCommand = new NewAssociationCommand(this);
@@ -119,7 +119,16 @@ namespace Garvefen.FM.Client.DiagramEditor
 
         public NewPackageCommand NewPackageCommand { get; private set; }
 
-        public DefaultSettings DefaultSettings { get; private set; }
+        /// <summary>Параметры страницы; создаются при первой печати (они читают принтер).</summary>
+        public DefaultSettings DefaultSettings
+        {
+            get
+            {
+                if (defaultSettings == null)
+                    defaultSettings = new DefaultSettings();
+                return defaultSettings;
+            }
+        }
 
         public CommandHelper CmdHelper { get; private set; }
 

@@ -1,4 +1,6 @@
-using Garvefen.FM.Client.Common;
+extern alias ClientCommon;
+
+using ClientCommon::Garvefen.FM.Client.Common;
 using Garvefen.FM.ServerLibrary;
 
 namespace Garvefen.FM.Client.DiagramEditor

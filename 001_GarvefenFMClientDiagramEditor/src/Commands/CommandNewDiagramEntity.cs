@@ -114,7 +114,8 @@ namespace Garvefen.FM.Client.DiagramEditor.Commands
             // Undo does nothing if Execute never ran or if the label was already removed.
             if (label != null && Diagram.Entities.Contains(label))
             {
-                location = label.Location;
+                // The place is kept in screen units again, as Execute expects on redo.
+                location = ScaleTransform.SimpleTransformPoint(label.Location, Diagram.Site.ZoomFactor);
                 Diagram.Entities.Remove(label);
                 Diagram.Site.Invalidate();
             }

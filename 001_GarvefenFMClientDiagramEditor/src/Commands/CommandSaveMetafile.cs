@@ -68,7 +68,7 @@ namespace Garvefen.FM.Client.DiagramEditor.Commands
                 {
                     // Saving without the dialog uses scale 1.0. Saving through the dialog uses the
                     // current zoom.
-                    mf = new Metafile(String.Format("{0}\\diagrams\\{1}.emf", baseDirectory, fileName), ptr);
+                    mf = new Metafile(Path.Combine(Path.Combine(baseDirectory, "diagrams"), fileName + ".emf"), ptr);
                     SavePait(ref scrollOffset, ref g, ptr, mf, false);
                  }
                 else if (saveFileDialog.ShowDialog() == DialogResult.OK)

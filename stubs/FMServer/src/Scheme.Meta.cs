@@ -56,7 +56,7 @@ namespace Garvefen.FM.Server
             foreach (TableInfo table in File.Entities)
                 result.Add(Entity.Of(this, table));
             foreach (DataRow row in SelectMetaObjects("Kind = 'Entity'"))
-                result.Add(new Entity(this, row));
+                result.Add(Entity.FromRow(this, row));
             return result;
         }
 
@@ -115,7 +115,7 @@ namespace Garvefen.FM.Server
                 case "Package":
                     return GetPackage((string)row["ObjectKey"]);
                 case "Entity":
-                    return new Entity(this, row);
+                    return Entity.FromRow(this, row);
                 case "Association":
                     return new EntityAssociation(this, row);
                 default:

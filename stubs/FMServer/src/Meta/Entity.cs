@@ -8,7 +8,7 @@ namespace Garvefen.FM.Server
     /// An entity of the scheme: a table of the scheme data file (its type from the prefix of its
     /// name, its attributes from its columns) or one made in MetaObjects (attribute ID only).
     /// </summary>
-    internal partial class Entity : IDocumentEntity
+    internal partial class Entity : IEntity
     {
         private readonly Scheme scheme;
         private readonly string packageKey;
@@ -42,6 +42,12 @@ namespace Garvefen.FM.Server
             ClassType = (ClassTypes)(long)row["ClassType"];
             packageKey = row["PackageKey"] as string;
             attributes.Add("ID", new DataAttribute("ID", DataAttributeKindTypes.akSys, "ID INTEGER PRIMARY KEY"));
+        }
+
+        /// <summary>A made entity; a document table is an IDocumentEntity.</summary>
+        public static Entity FromRow(Scheme scheme, DataRow row)
+        {
+            return (ClassTypes)(long)row["ClassType"] == ClassTypes.ctDocumentTable ? new DocumentEntity(scheme, row) : new Entity(scheme, row);
         }
 
         /// <summary>The table name prefix of the entities of a class type.</summary>
@@ -133,6 +139,17 @@ namespace Garvefen.FM.Server
         public IEntityAssociationCollection Associated
         {
             get { return scheme.GetAssociations(a => a.RoleBridge.Key == Key); }
+        }
+    }
+
+    /// <summary>
+    /// A document table (tabular document) made in MetaObjects.
+    /// </summary>
+    internal class DocumentEntity : Entity, IDocumentEntity
+    {
+        public DocumentEntity(Scheme scheme, DataRow row)
+            : base(scheme, row)
+        {
         }
     }
 }

@@ -170,12 +170,12 @@ namespace Garvefen.FM.Server
 
         public DataTable GetPermissions(NavigationNodeKind kind, int holderID, int objectID)
         {
-            string holders = HoldersOf(kind);
+            string column = HolderColumn(kind);
             return Booleans(Query(string.Format(
                 "select o.ID as ObjectID, o.Caption as ObjectCaption, op.Code as Operation, op.Caption as OperationCaption, h.ID as HolderID, h.Name as HolderName, " +
                 "exists(select 1 from Permissions p where p.ObjectID = o.ID and p.Operation = op.Code and p.{0} = h.ID) as Allowed " +
                 "from Objects o join Operations op on op.ObjectID = o.ID cross join {1} h " +
-                "where (? = -1 or h.ID = ?) and (? = -1 or o.ID = ?) order by o.Caption, op.Code, h.Name", HolderColumn(kind), holders),
+                "where (? = -1 or h.ID = ?) and (? = -1 or o.ID = ?) order by o.Caption, op.Code, h.Name", column, TableOf(kind)),
                 holderID, holderID, objectID, objectID), "Allowed");
         }
 
@@ -273,12 +273,6 @@ namespace Garvefen.FM.Server
             if (index < 0)
                 throw new ArgumentException("Нет списка администрирования " + kind + ".", "kind");
             return tables[index];
-        }
-
-        private static string HoldersOf(NavigationNodeKind kind)
-        {
-            HolderColumn(kind);
-            return TableOf(kind);
         }
 
         private static string HolderColumn(NavigationNodeKind kind)

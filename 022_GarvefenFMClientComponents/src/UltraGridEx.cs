@@ -163,6 +163,14 @@ namespace Garvefen.FM.Client.Components
             get { return _ugData; }
         }
 
+        private Infragistics.Win.ToolTip toolTip;
+
+        /// <summary>Подсказка над гридом, показываемая владельцем (например, над элементом ячейки).</summary>
+        public Infragistics.Win.ToolTip ToolTip
+        {
+            get { return toolTip ?? (toolTip = new Infragistics.Win.ToolTip(_ugData)); }
+        }
+
         /// <summary>
         /// Только для чтения: ячейки не редактируются, кнопки добавления, очистки, отмены изменений
         /// и загрузки скрыты.

@@ -38,6 +38,7 @@ namespace Infragistics.Win.UltraWinGrid
             view.CurrentCellDirtyStateChanged += delegate { if (view.CurrentCell is DataGridViewCheckBoxCell) view.CommitEdit(DataGridViewDataErrorContexts.Commit); };
             view.ColumnWidthChanged += delegate(object sender, DataGridViewColumnEventArgs e) { if (!filling) ((UltraGridColumn)e.Column.Tag).StoreWidth(e.Column.Width); };
             view.Paint += View_Paint;
+            view.CellPainting += View_CellPainting;
             view.CellMouseEnter += View_CellMouseEnter;
             view.CellMouseLeave += View_CellMouseLeave;
             view.MouseClick += delegate(object sender, MouseEventArgs e) { OnMouseClick(new MouseEventArgs(e.Button, e.Clicks, e.X + view.Left, e.Y + view.Top, e.Delta)); };
@@ -49,6 +50,9 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         public UltraGridLayout DisplayLayout { get; private set; }
+
+        /// <summary>Draws cells in place of the grid: asked for each cell as it is painted.</summary>
+        public IUIElementDrawFilter DrawFilter { get; set; }
 
         public GridEventManager EventManager { get; private set; }
 
@@ -348,6 +352,32 @@ namespace Infragistics.Win.UltraWinGrid
             if (e.ColumnIndex < 0)
                 return new RowSelectorUIElement(row);
             return new CellUIElement(row.Cells[view.Columns[e.ColumnIndex].Name]);
+        }
+
+        /// <summary>The cell element at a point of the grid (client coordinates), or null.</summary>
+        internal UIElement CellElementFromPoint(Point point)
+        {
+            DataGridView.HitTestInfo hit = view.HitTest(point.X - view.Left, point.Y - view.Top);
+            if (hit.RowIndex < 0 || hit.ColumnIndex < 0)
+                return null;
+            UIElement element = ElementAt(new DataGridViewCellEventArgs(hit.ColumnIndex, hit.RowIndex));
+            Rectangle rect = view.GetCellDisplayRectangle(hit.ColumnIndex, hit.RowIndex, false);
+            rect.Offset(view.Left, view.Top);
+            element.Rect = rect;
+            return element;
+        }
+
+        private void View_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+        {
+            if (DrawFilter == null || e.RowIndex < 0 || e.ColumnIndex < 0)
+                return;
+            UIElement element = ElementAt(new DataGridViewCellEventArgs(e.ColumnIndex, e.RowIndex));
+            element.Rect = e.CellBounds;
+            UIElementDrawParams drawParams = new UIElementDrawParams(e.Graphics, element);
+            if ((DrawFilter.GetPhasesToFilter(ref drawParams) & DrawPhase.BeforeDrawForeground) == 0)
+                return;
+            e.PaintBackground(e.ClipBounds, (e.State & DataGridViewElementStates.Selected) != 0);
+            e.Handled = DrawFilter.DrawElement(DrawPhase.BeforeDrawForeground, ref drawParams);
         }
 
         private void View_CellMouseEnter(object sender, DataGridViewCellEventArgs e)

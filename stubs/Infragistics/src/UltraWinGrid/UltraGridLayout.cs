@@ -14,7 +14,11 @@ namespace Infragistics.Win.UltraWinGrid
             ValueLists = new ValueListsCollection();
             AddNewBox = new AddNewBox();
             GroupByBox = new GroupByBox();
+            UIElement = new GridUIElement(grid);
         }
+
+        /// <summary>The grid's main element; ElementFromPoint gives the cell at a point.</summary>
+        public UIElement UIElement { get; private set; }
 
         /// <summary>The add-new box; the stand-in shows none.</summary>
         public AddNewBox AddNewBox { get; private set; }
@@ -106,6 +110,21 @@ namespace Infragistics.Win.UltraWinGrid
         {
             get { return rowSelectors; }
             set { rowSelectors = value; grid.RebuildView(); }
+        }
+    }
+
+    internal class GridUIElement : UIElement
+    {
+        private readonly UltraGrid grid;
+
+        public GridUIElement(UltraGrid grid)
+        {
+            this.grid = grid;
+        }
+
+        public override UIElement ElementFromPoint(System.Drawing.Point point)
+        {
+            return grid.CellElementFromPoint(point);
         }
     }
 }

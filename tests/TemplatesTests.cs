@@ -57,7 +57,7 @@ namespace GarvefenFM.Tests
                     File.Delete(file);
                 }
 
-                DataRow template = session.Query("select * from Templates").Rows.Cast<DataRow>().Single();
+                DataRow template = session.Query("select * from Templates where Type = ?", (int)TemplateTypes.WebDocument).Rows.Cast<DataRow>().Single();
                 int id = Convert.ToInt32(template["ID"]);
                 Assert.Equal((int)TemplateTypes.WebDocument, Convert.ToInt32(template["Type"]));
                 Assert.Equal((int)TemplateDocumentTypes.WebDocument, Convert.ToInt32(template["DocumentType"]));

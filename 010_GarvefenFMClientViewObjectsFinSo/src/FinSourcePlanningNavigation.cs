@@ -12,7 +12,6 @@ using Garvefen.FM.Client.Workplace.Gui;
 using Garvefen.FM.Client.Workplace.Services;
 
 using Garvefen.FM.Common;
-using Garvefen.FM.Common.Services;
 
 using Garvefen.FM.ServerLibrary;
 using Garvefen.FM.ServerLibrary.FinSourcePlanning;

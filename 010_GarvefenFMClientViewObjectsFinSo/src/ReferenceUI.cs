@@ -9,15 +9,11 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
     using Infragistics.Win.UltraWinToolbars;
 
     using Garvefen.FM.Client.Common;
-    using Garvefen.FM.Client.Common.ErrorHandling;
     using Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls;
     using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server;
     using Garvefen.FM.Client.Workplace.Services;
     using Garvefen.FM.Common;
-    using Garvefen.FM.Common.ExtensionMethods;
     using Garvefen.FM.Common.Templates;
-    using Garvefen.FM.Common.Xml;
-    using Garvefen.FM.Providers.DataAccess;
     using Garvefen.FM.ServerLibrary;
 
     /// <summary>

@@ -34,6 +34,12 @@ namespace Garvefen.FM.ServerLibrary
         int GetGeneratorNextValue { get; }
 
         /// <summary>
+        /// Данные других объектов, ссылающиеся на запись rowID: по строке на объект
+        /// (ObjectKey, FullDBName, Caption, RecordsCount).
+        /// </summary>
+        System.Data.DataTable GetDependedData(int rowID);
+
+        /// <summary>
         /// Доступ ко всем записям таблицы.
         /// </summary>
         IDataUpdater GetDataUpdater();

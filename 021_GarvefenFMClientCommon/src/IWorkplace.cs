@@ -66,6 +66,11 @@ namespace Garvefen.FM.Client.Common
         IViewContent GetOpenedContent(string key);
 
         /// <summary>
+        /// Выбор записи классификатора в модальном окне.
+        /// </summary>
+        IClsManager ClsManager { get; }
+
+        /// <summary>
         /// Представление прав пользователей и групп от панели администрирования или null, если
         /// ее нет.
         /// </summary>

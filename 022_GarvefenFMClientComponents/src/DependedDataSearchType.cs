@@ -12,6 +12,8 @@ namespace Garvefen.FM.Client.Components
         /// <summary>
         /// Подтверждение удаления источника вместе с данными
         /// </summary>
-        DeleteSource
+        DeleteSource,
+        /// <summary>Данные, ссылающиеся на запись классификатора.</summary>
+        Map
     }
 }

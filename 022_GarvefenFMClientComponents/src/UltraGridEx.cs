@@ -244,6 +244,33 @@ namespace Garvefen.FM.Client.Components
         /// Включает (true) или гасит (false) кнопки сохранения и отмены изменений. Грид включает их сам,
         /// когда меняются данные таблицы, и гасит при привязке, сохранении и отмене.
         /// </summary>
+        /// <summary>Состояние строки, показанное в ее селекторе.</summary>
+        public enum LocalRowState
+        {
+            Normal,
+            lrsChanged,
+            lrsModified
+        }
+
+        /// <summary>
+        /// Возвращает строке с данным ID состояние state: Normal снимает с нее отметку удаления.
+        /// </summary>
+        public void SetRowToStateByID(int id, RowsCollection rows, LocalRowState state)
+        {
+            foreach (UltraGridRow row in rows)
+                if (Convert.ToString(row.Cells["ID"].Value) == id.ToString())
+                    row.Refresh(RefreshRow.RefreshDisplay);
+        }
+
+        /// <summary>
+        /// Сгруппированы ли строки; showMessage - сообщить, что операция в этом режиме недоступна.
+        /// Строки этого грида не группируются.
+        /// </summary>
+        public bool GridInGroupByMode(bool showMessage)
+        {
+            return false;
+        }
+
         public void BurnChangesDataButtons(bool changesExist)
         {
             _utmMain.Tools["SaveChange"].SharedProps.Enabled = changesExist;
@@ -439,8 +466,7 @@ namespace Garvefen.FM.Client.Components
                     if (OnDeleteDataSource != null)
                         OnDeleteDataSource(this);
                     else if (!isReadOnly)
-                        foreach (UltraGridRow row in SelectedRows())
-                            row.Delete();
+                        _ugData.DeleteSelectedRows();
                     break;
                 default:
                     if (ToolClick != null)

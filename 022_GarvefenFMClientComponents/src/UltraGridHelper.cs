@@ -11,6 +11,40 @@ namespace Garvefen.FM.Client.Components
         /// <summary>
         /// Значение поля ID активной строки грида; -1, если активной строки нет или ID пуст.
         /// </summary>
+        /// <summary>Наименование (столбец Name) активной строки или пустая строка.</summary>
+        public static string GetActiveName(UltraGrid grid)
+        {
+            UltraGridRow row = grid.ActiveRow;
+            if (row == null || !grid.DisplayLayout.Bands[0].Columns.Exists("Name"))
+                return string.Empty;
+            return Convert.ToString(row.Cells["Name"].Value);
+        }
+
+        /// <summary>ID строки или -1.</summary>
+        public static int GetRowID(UltraGridRow row)
+        {
+            object id = row.Cells["ID"].Value;
+            return id == null || id == DBNull.Value ? -1 : Convert.ToInt32(id);
+        }
+
+        /// <summary>Строка, в столбце columnName которой значение value (как текст), или null.</summary>
+        public static UltraGridRow FindGridRow(UltraGrid grid, string columnName, string value)
+        {
+            foreach (UltraGridRow row in grid.Rows)
+                if (Convert.ToString(row.Cells[columnName].Value) == value)
+                    return row;
+            return null;
+        }
+
+        /// <summary>Столбец картинок: без заголовка и правки; width больше 0 - ширина столбца.</summary>
+        public static void SetLikelyImageColumnsStyle(UltraGridColumn column, int width)
+        {
+            column.Style = ColumnStyle.Image;
+            column.CellActivation = Activation.NoEdit;
+            if (width > 0)
+                column.Width = width;
+        }
+
         public static int GetActiveID(UltraGrid grid)
         {
             UltraGridRow row = grid.ActiveRow;

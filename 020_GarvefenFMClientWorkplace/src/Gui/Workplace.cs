@@ -7,6 +7,7 @@ using Garvefen.FM.Client.Common.Gui;
 using Garvefen.FM.Client.ViewObjects.BaseViewObject;
 using Garvefen.FM.Common;
 using Garvefen.FM.ServerLibrary;
+using Garvefen.FM.Client.Workplace.Services;
 
 namespace Garvefen.FM.Client.Workplace.Gui
 {
@@ -80,7 +81,7 @@ namespace Garvefen.FM.Client.Workplace.Gui
             navigations.Add(navigation);
 
             Button button = new Button();
-            button.Text = navigation.Caption;
+            button.Text = ResourceService.Parse(navigation.Caption);
             button.Image = navigation.TypeImage16;
             button.ImageAlign = ContentAlignment.MiddleLeft;
             button.TextImageRelation = TextImageRelation.ImageBeforeText;
@@ -130,6 +131,13 @@ namespace Garvefen.FM.Client.Workplace.Gui
         {
             get { return isDeveloperMode; }
         }
+
+        public IClsManager ClsManager
+        {
+            get { return clsManager ?? (clsManager = new ClsManager(this)); }
+        }
+
+        private ClsManager clsManager;
 
         public void SwitchTo(string caption, params object[] args)
         {

@@ -7,6 +7,8 @@ namespace Garvefen.FM.Client.Common.Gui
     {
         protected string key;
         protected string caption;
+        /// <summary>Имя картинки кнопки в ресурсах модуля.</summary>
+        protected string iconKey;
 
         public string Key
         {
@@ -22,6 +24,11 @@ namespace Garvefen.FM.Client.Common.Gui
         /// Инструмент тулбара, нажатием которого запущена команда.
         /// </summary>
         public Infragistics.Win.UltraWinToolbars.ToolBase Owner { get; set; }
+
+        public string IconKey
+        {
+            get { return iconKey; }
+        }
 
         public virtual void Run()
         {

@@ -48,6 +48,30 @@ namespace Garvefen.FM.Server
             }
         }
 
+        /// <summary>The entities whose association references this entity's table: rows that reference the record.</summary>
+        public DataTable GetDependedData(int rowID)
+        {
+            DataTable result = new DataTable("DependedData");
+            result.Columns.Add("ObjectKey", typeof(string));
+            result.Columns.Add("FullDBName", typeof(string));
+            result.Columns.Add("Caption", typeof(string));
+            result.Columns.Add("RecordsCount", typeof(int));
+            using (Database db = scheme.Warehouse.Open())
+            {
+                foreach (TableInfo data in scheme.File.Entities)
+                    foreach (System.Collections.Generic.KeyValuePair<string, string> reference in data.References)
+                    {
+                        if (!string.Equals(reference.Value, FullName, StringComparison.OrdinalIgnoreCase))
+                            continue;
+                        int count = Convert.ToInt32(db.ExecQuery(string.Format("select count(*) from {0} where {1} = ?", data.Name, reference.Key),
+                            QueryResultTypes.Scalar, db.CreateParameter("ID", rowID)));
+                        if (count > 0)
+                            result.Rows.Add(data.ObjectKey, data.Name, data.Caption, count);
+                    }
+            }
+            return result;
+        }
+
         /// <summary>The next ID of the table, inside the caller's transaction.</summary>
         internal int NextID(Database db)
         {

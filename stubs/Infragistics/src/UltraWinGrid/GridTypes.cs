@@ -10,7 +10,27 @@ namespace Infragistics.Win.UltraWinGrid
 
     public enum ColumnAutoSizeMode { Default, None }
 
-    public enum Activation { AllowEdit, NoEdit }
+    public enum Activation { AllowEdit, NoEdit, Disabled }
+
+    public enum SelectType { Default, None, Single, Extended }
+
+    public enum RefreshRow { RefreshDisplay, FireInitializeRow }
+
+    /// <summary>The rows about to be deleted; Cancel keeps them.</summary>
+    public class BeforeRowsDeletedEventArgs : System.ComponentModel.CancelEventArgs
+    {
+        public BeforeRowsDeletedEventArgs(UltraGridRow[] rows, bool displayPromptMsg)
+        {
+            Rows = rows;
+            DisplayPromptMsg = displayPromptMsg;
+        }
+
+        public UltraGridRow[] Rows { get; private set; }
+
+        public bool DisplayPromptMsg { get; set; }
+    }
+
+    public delegate void BeforeRowsDeletedEventHandler(object sender, BeforeRowsDeletedEventArgs e);
 
     public enum EventGroups { AllEvents }
 

@@ -76,6 +76,41 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>The user changed a cell; Cell.Text holds the new text, Cell.Value the old value.</summary>
         public event CellEventHandler CellChange;
 
+        /// <summary>Raised by DeleteSelectedRows before the rows are deleted; Cancel keeps them.</summary>
+        public event BeforeRowsDeletedEventHandler BeforeRowsDeleted;
+
+        /// <summary>Raised by DeleteSelectedRows after the rows are deleted.</summary>
+        public event EventHandler AfterRowsDeleted;
+
+        /// <summary>
+        /// Deletes the selected rows (the active row if none is selected) unless a BeforeRowsDeleted
+        /// handler cancels it.
+        /// </summary>
+        public void DeleteSelectedRows()
+        {
+            List<UltraGridRow> selected = new List<UltraGridRow>(Selected.Rows);
+            if (selected.Count == 0 && ActiveRow != null)
+                selected.Add(ActiveRow);
+            if (selected.Count == 0)
+                return;
+            BeforeRowsDeletedEventArgs e = new BeforeRowsDeletedEventArgs(selected.ToArray(), true);
+            if (BeforeRowsDeleted != null && EventManager.Enabled)
+                BeforeRowsDeleted(this, e);
+            if (e.Cancel)
+                return;
+            foreach (UltraGridRow row in selected)
+                row.Delete();
+            if (AfterRowsDeleted != null && EventManager.Enabled)
+                AfterRowsDeleted(this, EventArgs.Empty);
+        }
+
+        internal void RefreshRow(UltraGridRow row, bool fireInitializeRow)
+        {
+            if (fireInitializeRow)
+                RaiseInitializeRow(row);
+            FillViewRow(row);
+        }
+
         /// <summary>
         /// A DataTable, or a DataSet whose first table is shown. Setting it builds band 0 from the table's columns, raises InitializeLayout, then
         /// InitializeRow for each row, shows the rows and activates the first visible one.
@@ -262,7 +297,7 @@ namespace Infragistics.Win.UltraWinGrid
                     DataGridViewCell viewCell = row.ViewRow.Cells[column.ViewColumn.Index];
                     object value = cell.Value;
                     if (column.Style == ColumnStyle.Image)
-                        viewCell.Value = cell.Appearance.ImageBackground;
+                        viewCell.Value = cell.Appearance.ImageBackground ?? cell.Appearance.Image as Image;
                     else if (column.ViewColumn is DataGridViewComboBoxColumn)
                     {
                         string text = value == DBNull.Value ? string.Empty : column.ValueList.TextOf(value);

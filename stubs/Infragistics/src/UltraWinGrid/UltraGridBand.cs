@@ -13,7 +13,7 @@ namespace Infragistics.Win.UltraWinGrid
         internal UltraGridBand(UltraGrid grid, DataTable table)
         {
             Grid = grid;
-            Columns = new ColumnsCollection();
+            Columns = new ColumnsCollection(this);
             SortedColumns = new SortedColumnsCollection(this);
             foreach (DataColumn dataColumn in table.Columns)
             {
@@ -28,6 +28,12 @@ namespace Infragistics.Win.UltraWinGrid
         public ColumnsCollection Columns { get; private set; }
 
         public SortedColumnsCollection SortedColumns { get; private set; }
+
+        internal void AddToOrder(UltraGridColumn column)
+        {
+            order.Add(column);
+            Grid.RebuildView();
+        }
 
         internal int PositionOf(UltraGridColumn column)
         {
@@ -76,9 +82,26 @@ namespace Infragistics.Win.UltraWinGrid
 
     public class ColumnsCollection : KeyedCollection<string, UltraGridColumn>
     {
+        private UltraGridBand band;
+
         internal ColumnsCollection()
             : base(System.StringComparer.OrdinalIgnoreCase)
         {
+        }
+
+        internal ColumnsCollection(UltraGridBand band)
+            : this()
+        {
+            this.band = band;
+        }
+
+        /// <summary>Adds an unbound column: its cells keep their values in the grid, not in the table.</summary>
+        public UltraGridColumn Add(string key)
+        {
+            UltraGridColumn column = new UltraGridColumn(band, new DataColumn(key), true);
+            Add(column);
+            band.AddToOrder(column);
+            return column;
         }
 
         public bool Exists(string key)

@@ -17,11 +17,19 @@ namespace Infragistics.Win.UltraWinGrid
 
         public UltraGridColumn Column { get; private set; }
 
+        private object unboundValue;
+
         /// <summary>The value in the bound DataRow (DBNull for null); setting it writes the DataRow.</summary>
         public object Value
         {
-            get { return row.DataRow[Column.Key]; }
-            set { row.DataRow[Column.Key] = value ?? DBNull.Value; }
+            get { return Column.IsUnbound ? unboundValue ?? DBNull.Value : row.DataRow[Column.Key]; }
+            set
+            {
+                if (Column.IsUnbound)
+                    unboundValue = value;
+                else
+                    row.DataRow[Column.Key] = value ?? DBNull.Value;
+            }
         }
 
         /// <summary>The text being edited, or the value as text.</summary>

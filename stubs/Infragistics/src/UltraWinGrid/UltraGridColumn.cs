@@ -15,6 +15,15 @@ namespace Infragistics.Win.UltraWinGrid
         private ValueList valueList;
         private SortIndicator sortIndicator;
 
+        internal UltraGridColumn(UltraGridBand band, DataColumn dataColumn, bool unbound)
+            : this(band, dataColumn)
+        {
+            IsUnbound = unbound;
+        }
+
+        /// <summary>Added by Columns.Add: not a column of the table.</summary>
+        internal bool IsUnbound { get; private set; }
+
         internal UltraGridColumn(UltraGridBand band, DataColumn dataColumn)
         {
             this.band = band;

@@ -106,6 +106,9 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         /// <summary>False hides the row selectors (the column marking the active and the edited row).</summary>
+        /// <summary>Single: one row at a time can be selected.</summary>
+        public SelectType SelectTypeRow { get; set; }
+
         public DefaultableBoolean RowSelectors
         {
             get { return rowSelectors; }

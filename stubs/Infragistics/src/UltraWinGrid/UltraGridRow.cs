@@ -52,6 +52,32 @@ namespace Infragistics.Win.UltraWinGrid
             return true;
         }
 
+        /// <summary>Disabled: the row's cells are not edited.</summary>
+        public Activation Activation
+        {
+            get { return activation; }
+            set
+            {
+                activation = value;
+                if (ViewRow != null)
+                    ViewRow.ReadOnly = value != Activation.AllowEdit;
+            }
+        }
+
+        private Activation activation;
+
+        /// <summary>Makes the row the active row.</summary>
+        public void Activate()
+        {
+            Grid.ActiveRow = this;
+        }
+
+        /// <summary>Shows the row's values again; FireInitializeRow also raises InitializeRow.</summary>
+        public void Refresh(RefreshRow action)
+        {
+            Grid.RefreshRow(this, action == RefreshRow.FireInitializeRow);
+        }
+
         public bool Delete()
         {
             DataRow.Delete();

@@ -41,6 +41,12 @@ namespace Infragistics.Win.UltraWinToolbars
 
         internal UltraToolbarsManager Manager { get; set; }
 
+        /// <summary>The manager that holds the toolbar.</summary>
+        public UltraToolbarsManager ToolbarsManager
+        {
+            get { return Manager; }
+        }
+
         public string Key { get; private set; }
 
         public string Text { get; set; }

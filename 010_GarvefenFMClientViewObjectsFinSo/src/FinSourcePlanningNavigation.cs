@@ -121,10 +121,12 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             // Toolbars[0] is the designer's "utbReports" toolbar, the one that holds the report
             // popup menu.
             UltraToolbar toolbar = ultraToolbarsManager.Toolbars[0];
+#if FSP_CALCULATIONS
             ButtonTool transfertTool = CommandService.AttachToolbarTool(new BudgetTransfertCommand(), toolbar);
             // Index 5 is the transfer icon only while the designer list has one image and the five
             // images above keep their order.
             transfertTool.SharedProps.AppearancesSmall.Appearance.Image = il.Images[5];
+#endif
 
             IFReportMenu menu = new IFReportMenu( new ReportMenuParams
                 {
@@ -279,7 +281,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 IEntity entity = Instance.Workplace.ActiveScheme.RootPackage.FindEntityByName("94a75cd5-351c-41dc-8962-a9ffc80c4419");
                 DataTable dt = (DataTable)db.ExecQuery(
          String.Format("select Code, Name, CurrentYear, PlanPeriod, VariantComment from {0} where ID = ?",
-         entity.FullDBName), QueryResultTypes.DataTable, new OleDbParameter("ID", CurrentVariantID));
+         entity.FullDBName), QueryResultTypes.DataTable, new DbParameterDescriptor("ID", CurrentVariantID));
                 // A row with this ID must exist; an empty result makes Rows[0] throw.
                 var row = dt.Rows[0];
                 currentVariantCaption = String.Format("{0}", row[1]);
@@ -299,7 +301,9 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             ultraExplorerBar.Groups[0].Items[0].Visible = CurrentVariantID < -1 ? false : true;
             // The tool is found by key, so it must already be in the toolbars manager by the time
             // a variant is set.
+#if FSP_CALCULATIONS
             ultraToolbarsManager.Tools["CalculateBorrowingValume"].SharedProps.Enabled = !(CurrentVariantID == -2);
+#endif
         }
 
         #endregion
@@ -318,46 +322,55 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             switch (key)
             {
                     #region Раздел "Гарантии полученные"
+#if FSP_GUARANTEES
                 case "8085e515-d224-4725-ada9-855d9d83bb8c":
                     {
                         obj = new FinSourcePlanningUI(
                         (IFinSourceBaseService)Workplace.ActiveScheme.FinSourcePlanningFace.GuarantIncomeService);
                     }
                     break;
+#endif
 
                     #endregion
 
                     #region Планирование операций с ЦБ 
 
+#if FSP_CAPITAL
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalPlanningOperations.PlanningOperationsUI":
                     {
                         obj = new Gui.CapitalPlanningOperations.CapitalOperationsUI(key);
                     }
                     break;
+#endif
                     #endregion Планирование операций с ЦБ
 
                     #region Замена займа на кредит
 
+#if FSP_CAPITAL
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperations.LoanToCredit.LoanToCreditUI":
                     {
                         obj = new Gui.CapitalOperations.LoanToCredit.LoanToCreditUI(key);
                     }
                     break;
+#endif
 
                     #endregion Замена займа на кредит
 
                     #region Выкуп облигаций
 
+#if FSP_CAPITAL
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperations.Redemption.RedemptionUI":
                     {
                         obj = new Gui.CapitalOperations.Redemption.RedemptionUI(key);
                     }
                     break;
+#endif
 
                     #endregion Выкуп облигаций
 
                     #region Раздел "Кредиты полученные"
 
+#if FSP_CREDITS
                 case "d3a9668b-0a65-4a6a-bca6-090768c822d0": //CreditIncomes кредиты полученные
                     {
                         // Credit keys have the form "guid_Bud_if" or "guid_Org_if"; the second
@@ -382,11 +395,13 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                         }
                     }
                     break;
+#endif
 
                     #endregion
 
                     #region Раздел "Кредиты выданные"
 
+#if FSP_CREDITS
                 case "fb029d1d-e648-46b4-8a1f-bff21ea0fbf5": //CreditIssued кредиты выданные
                     {
                         string type = objectKey.Split('_')[1];
@@ -409,23 +424,28 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                         }
                     }
                     break;
+#endif
 
                     #endregion
                     #region Раздел "Ценные бумаги"
 
+#if FSP_CAPITAL
                 case "799c95c4-1816-45dc-8faf-1326767c0a98":
                     {
                         obj = new Gui.Capital.CapitalUI(Workplace.ActiveScheme.FinSourcePlanningFace.CapitalService, objectKey);
                     }
                     break;
+#endif
                     #endregion
 
                     #region Раздел "Гарантии"
+#if FSP_GUARANTEES
                 case "042556fd-89a9-4b44-bc3e-2e645560a6bf":
                     {
                         obj = new Gui.Guarantee.GuaranteeIssued.GuaranteeIssuedUI(Workplace.ActiveScheme.FinSourcePlanningFace.GuarantIssuedService, objectKey);
                     }
                     break;
+#endif
                     #endregion
 
                     #region Раздел "Журнал ставок ЦБ"
@@ -452,12 +472,14 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 
                     #region Раздел "Расчет остатков средств бюджета"
 
+#if FSP_CALCULATIONS
                 case "1a8df258-af45-45fd-a3bb-9820d9401f59":
                     {
                         IEntity remains = Workplace.ActiveScheme.RootPackage.FindEntityByName(key);
                         obj = new Gui.Calculations.Remains.RemainsUI(remains);
                         break;
                     }
+#endif
 
                     #endregion
 
@@ -473,12 +495,14 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 #endregion
 
                 #region Раздел "Определение объема заимствований"
+#if FSP_CALCULATIONS
                     case "47d09e3f-c5b1-4a73-80cc-3a222ab8fe30":
                     {
                         IEntity borrowingEntity = Workplace.ActiveScheme.RootPackage.FindEntityByName(key);
                         obj = new Gui.BorrowingVolume.BorrowingVolumeUI(borrowingEntity);
                         break;
                     }
+#endif
 
                 #endregion
 
@@ -511,14 +535,17 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 #endregion 
 
                 #region раздел Прогноз состояния и исполнения Бюджета
+#if FSP_CALCULATIONS
                     case "27a49ecd-e9e7-49bc-bec7-c3fd83a10522":
                         {
                             IEntity entity = Workplace.ActiveScheme.RootPackage.FindEntityByName(key);
                             obj = new Gui.IFResultIU(entity);
                             break;
                         }
+#endif
                 #endregion
 
+#if FSP_CALCULATIONS
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.BKKUIndicatorsUI":
                     obj = new BKKUIndicatorsUI();
                     break;
@@ -530,6 +557,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 case "4c605776-b478-4a18-bc9a-28c82ff34186":
                     obj = new ExpenseValuationUI();
                     break;
+#endif
 
                 case "5db49310-e35b-4f15-8654-64cbbfb63d3a":
                     {

@@ -12,6 +12,8 @@ namespace Garvefen.FM.ServerLibrary
         /// <summary>Год</summary>
         _YEAR_ = 1,
         YearOnly = _YEAR_,
+        /// <summary>Источник проекта бюджета: год.</summary>
+        PlanCore = _YEAR_,
         Year = _YEAR_,
         /// <summary>Год, месяц</summary>
         _YEAR_MONTH_ = 2,

@@ -45,6 +45,9 @@ namespace Infragistics.Win.UltraWinToolbars
         /// <summary>Its Appearance.Image is the tool's image.</summary>
         public AppearancesSmall AppearancesSmall { get; private set; }
 
+        /// <summary>Kept only: the stand-in shows the image when there is one, else the caption.</summary>
+        public ToolDisplayStyle DisplayStyle { get; set; }
+
         private void OnChanged()
         {
             if (Changed != null)

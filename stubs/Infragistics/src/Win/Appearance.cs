@@ -51,5 +51,18 @@ namespace Infragistics.Win
             if (Changed != null)
                 Changed(this, EventArgs.Empty);
         }
+
+        /// <summary>Font settings; the stand-in keeps them only.</summary>
+        public FontData FontData
+        {
+            get { return fontData ?? (fontData = new FontData()); }
+        }
+
+        private FontData fontData;
+    }
+
+    public class FontData
+    {
+        public string BoldAsString { get; set; }
     }
 }

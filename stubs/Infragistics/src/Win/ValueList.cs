@@ -38,6 +38,10 @@ namespace Infragistics.Win
 
     public class ValueListItem
     {
+        public ValueListItem()
+        {
+        }
+
         public ValueListItem(object dataValue, string displayText)
         {
             DataValue = dataValue;

@@ -23,9 +23,9 @@ namespace Garvefen.FM.Client.ViewObjects.TemplatesUI.Commands
             if (template == null)
                 return;
             int id = Convert.ToInt32(template["ID"]);
-            string path = new TemplatesDocumentsHelper(page.Repository).SaveDocument(id,
-                (string)template["Name"], (string)template["DocumentFileName"]);
             page.Repository.LockTemplate(id);
+            string path = new TemplatesDocumentsHelper(page.Repository).SaveDocument(id,
+                Convert.ToString(template["Name"]), Convert.ToString(template["DocumentFileName"]));
             page.EditedDocuments[id] = path;
             page.LoadTemplates(id);
             page.StartDocument(path);

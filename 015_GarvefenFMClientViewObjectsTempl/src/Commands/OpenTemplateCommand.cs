@@ -22,7 +22,7 @@ namespace Garvefen.FM.Client.ViewObjects.TemplatesUI.Commands
             if (template == null)
                 return;
             string path = new TemplatesDocumentsHelper(page.Repository).SaveDocument(Convert.ToInt32(template["ID"]),
-                (string)template["Name"], (string)template["DocumentFileName"]);
+                Convert.ToString(template["Name"]), Convert.ToString(template["DocumentFileName"]));
             page.StartDocument(path);
         }
     }

@@ -37,7 +37,7 @@ namespace Garvefen.FM.Server
                     QueryResultTypes.DataTable, db.CreateParameter("ID", messageId), db.CreateParameter("RefUserRecipient", userID));
                 if (table.Rows.Count == 0)
                     return null;
-                return new MessageAttachmentDTO { DocumentName = (string)table.Rows[0]["AttachmentName"], Document = (byte[])table.Rows[0]["Attachment"] };
+                return new MessageAttachmentDTO { DocumentName = System.Convert.ToString(table.Rows[0]["AttachmentName"]), Document = (byte[])table.Rows[0]["Attachment"] };
             }
         }
 

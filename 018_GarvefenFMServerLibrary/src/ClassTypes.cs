@@ -33,6 +33,8 @@ namespace Garvefen.FM.ServerLibrary
         /// <summary>Таблица фактов.</summary>
         clsFactTable = ctFact,
         /// <summary>Системная таблица.</summary>
-        clsLastSys = 7
+        clsLastSys = 7,
+        /// <summary>Комплект классификаторов модуля.</summary>
+        clsComplect = 8
     }
 }

@@ -14,6 +14,11 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.GUI
 	    {
 	    }
 
+        /// <summary>
+        /// Файл отчета (.xls); задает вызывающий
+        /// </summary>
+        internal string FileName { get; set; }
+
         internal bool CreateReport(UltraGrid dataGrid)
         {
             MemoryStream stream = new MemoryStream();
@@ -33,31 +38,41 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.GUI
             // TryParse leaves 0 when RefKD is not an integer, so such rows count as code 0.
             int.TryParse(dataGrid.Rows[0].Cells["RefKD"].Value.ToString(), out i);
             int num = 0;
-            int startRow = 7;
+            // The data rows start under the header row 5.
+            int startRow = 6;
             int endRow;
             foreach(UltraGridRow row in dataGrid.Rows)
             {
                 int.TryParse(row.Cells["RefKD"].Value.ToString(), out endRow);
-                if (i == endRow)
-                {
-                    num++;
-                }
-                else
+                if (i != endRow)
                 {
                     // When RefKD changes, the first two columns of the preceding run of equal
                     // codes are merged.
-                    sheet.MergedCellsRegions.Add(startRow - num, 0, startRow, 0);
-                    sheet.MergedCellsRegions.Add(startRow - num, 1, startRow, 1);
+                    MergeRun(sheet, startRow - num, startRow - 1);
                     num = 0;
                 }
+                num++;
                 i = endRow;
                 startRow++;
             }
+            MergeRun(sheet, startRow - num, startRow - 1);
 
-            BIFF8Writer.WriteWorkbookToFile(book, @"d:\test.xls");
+            BIFF8Writer.WriteWorkbookToFile(book, FileName);
 
             return true;
             
+        }
+
+        /// <summary>
+        /// Объединяет ячейки двух первых колонок строк firstRow..lastRow, если строк больше одной
+        /// </summary>
+        private static void MergeRun(Worksheet sheet, int firstRow, int lastRow)
+        {
+            if (lastRow > firstRow)
+            {
+                sheet.MergedCellsRegions.Add(firstRow, 0, lastRow, 0);
+                sheet.MergedCellsRegions.Add(firstRow, 1, lastRow, 1);
+            }
         }
     }
 }

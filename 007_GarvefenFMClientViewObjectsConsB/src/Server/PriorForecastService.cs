@@ -600,13 +600,8 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
             }
             if (budLevel != -1)
             {
+                // Split rows are read and inserted under the budget level variant, in every form.
                 long variant = dataParams.BudLevelVariant;
-                // In the contingent form, split rows are stored under the contingent variant.
-                // AddNewRow always inserts under the budget level variant.
-                if (dataParams.PriorForecastFormParams == PriorForecastFormParams.Contingent)
-                {
-                    variant = dataParams.ContingentVariant;
-                }
                 string sql = String.Format("delete from f_D_FOPlanIncDivide where SourceId = ? and RefVariant = ? and RefBudLevel = ? and RefKD = ? and {0} is not Null and RefYearDayUNV = {1}0001", strYear, year);
                 db.ExecQuery(String.Format(sql, strYear, year), QueryResultTypes.NonQuery,
                     new DbParameterDescriptor("p0", dataParams.SourceId),

@@ -125,6 +125,7 @@ namespace Infragistics.Win.UltraWinGrid
                     table.RowChanged -= Table_RowChanged;
                     table.RowDeleted -= Table_RowChanged;
                     table.TableCleared -= Table_TableCleared;
+                    table.Columns.CollectionChanged -= Columns_CollectionChanged;
                 }
                 dataSource = value;
                 table = value as DataTable;
@@ -142,6 +143,7 @@ namespace Infragistics.Win.UltraWinGrid
                         table.RowChanged += Table_RowChanged;
                         table.RowDeleted += Table_RowChanged;
                         table.TableCleared += Table_TableCleared;
+                        table.Columns.CollectionChanged += Columns_CollectionChanged;
                         if (InitializeLayout != null && EventManager.Enabled)
                             InitializeLayout(this, new InitializeLayoutEventArgs(DisplayLayout));
                     }
@@ -439,6 +441,12 @@ namespace Infragistics.Win.UltraWinGrid
                 RaiseInitializeRow(row);
                 FillViewRow(row);
             }
+        }
+
+        private void Columns_CollectionChanged(object sender, System.ComponentModel.CollectionChangeEventArgs e)
+        {
+            if (e.Action == System.ComponentModel.CollectionChangeAction.Add && Band != null)
+                Band.AddColumn((DataColumn)e.Element);
         }
 
         private void Table_TableCleared(object sender, DataTableClearEventArgs e)

@@ -25,6 +25,15 @@ namespace Infragistics.Win.UltraWinGrid
 
         internal UltraGrid Grid { get; private set; }
 
+        /// <summary>A column added to the bound table after binding.</summary>
+        internal void AddColumn(DataColumn dataColumn)
+        {
+            UltraGridColumn column = new UltraGridColumn(this, dataColumn);
+            Columns.Add(column);
+            order.Add(column);
+            Grid.RebuildView();
+        }
+
         public ColumnsCollection Columns { get; private set; }
 
         public SortedColumnsCollection SortedColumns { get; private set; }

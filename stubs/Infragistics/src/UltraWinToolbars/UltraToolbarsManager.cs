@@ -88,6 +88,20 @@ namespace Infragistics.Win.UltraWinToolbars
 
         public event ToolClickEventHandler ToolClick;
 
+        /// <summary>Shows or hides all toolbars of the manager.</summary>
+        public bool Visible
+        {
+            get { return visible; }
+            set
+            {
+                visible = value;
+                foreach (UltraToolbar toolbar in Toolbars)
+                    RefreshToolbar(toolbar);
+            }
+        }
+
+        private bool visible = true;
+
         internal void RefreshToolbar(UltraToolbar toolbar)
         {
             if (container == null)
@@ -100,7 +114,7 @@ namespace Infragistics.Win.UltraWinToolbars
             }
             strip.Text = toolbar.Text;
             strip.Items.Clear();
-            strip.Visible = toolbar.Visible;
+            strip.Visible = visible && toolbar.Visible;
             foreach (ToolBase instance in toolbar.Tools)
                 // A toolbar's own instance of a tool shows the manager's tool of the same key.
                 strip.Items.Add(CreateItem(Tools.Exists(instance.Key) ? Tools[instance.Key] : instance));

@@ -88,7 +88,7 @@ namespace GarvefenFM.Tests
 
         public UltraGridEx Grid
         {
-            get { return (UltraGridEx)ActiveView.ViewCtrl.Controls.Find("ugeSources", true)[0]; }
+            get { return AllControls(ActiveView.ViewCtrl).OfType<UltraGridEx>().First(); }
         }
 
         /// <summary>A tool of a toolbar of the active tab.</summary>

@@ -15,6 +15,8 @@ using Garvefen.FM.Client.ViewObjects.GlobalConstsUI.Properties;
 using Garvefen.FM.Client.Workplace;
 using Garvefen.FM.Client.Workplace.Gui;
 using Garvefen.FM.ServerLibrary;
+using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
+using Resources = Garvefen.FM.Client.ViewObjects.GlobalConstsUI.Properties.Resources;
 
 namespace Garvefen.FM.Client.ViewObjects.GlobalConstsUI
 {

@@ -59,7 +59,7 @@ namespace Infragistics.Win
         public ValueListItem Add(object dataValue)
         {
             ValueListItem item = new ValueListItem(dataValue, Convert.ToString(dataValue));
-            Add(item);
+            base.Add(item);
             return item;
         }
     }
@@ -74,7 +74,7 @@ namespace Infragistics.Win
         public ValueList Add(string key)
         {
             ValueList list = new ValueList(key);
-            Add(list);
+            base.Add(list);
             return list;
         }
 

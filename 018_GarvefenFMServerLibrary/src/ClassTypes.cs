@@ -35,6 +35,8 @@ namespace Garvefen.FM.ServerLibrary
         /// <summary>Системная таблица.</summary>
         clsLastSys = 7,
         /// <summary>Комплект классификаторов модуля.</summary>
-        clsComplect = 8
+        clsComplect = 8,
+        /// <summary>Справочник (вид представления классификатора).</summary>
+        cltReference = 9
     }
 }

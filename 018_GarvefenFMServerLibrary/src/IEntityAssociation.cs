@@ -13,5 +13,10 @@ namespace Garvefen.FM.ServerLibrary
 
         /// <summary>Сущность, на которую ссылаются.</summary>
         IEntity RoleBridge { get; }
+
+        /// <summary>
+        /// Имя ссылки в базе: столбец таблицы RoleData с ID записи RoleBridge.
+        /// </summary>
+        string FullDBName { get; }
     }
 }

@@ -226,6 +226,9 @@ namespace Garvefen.FM.Client.Components
         /// <summary>Хранится только: в гриде нет тулбара экспорта и импорта.</summary>
         public bool ExportImportToolbarVisible { get; set; }
 
+        /// <summary>Хранится только: заголовок грида.</summary>
+        public string Caption { get; set; }
+
         /// <summary>Хранится только: отладочный режим грида.</summary>
         public bool InDebugMode { get; set; }
 

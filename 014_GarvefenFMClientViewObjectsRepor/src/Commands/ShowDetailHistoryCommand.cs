@@ -5,9 +5,7 @@ using Garvefen.FM.Client.Common;
 using Infragistics.Win.UltraWinToolbars;
 using Garvefen.FM.Client.Common.Gui;
 using Garvefen.FM.Common;
-using Garvefen.FM.Client.ViewObjects.Event;
 using Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls;
-using Garvefen.FM.ServerLibrary.ExceptionFactory;
 using System.Data.Common;
 using Garvefen.FM.Client.Reports.Common.Commands;
 using Garvefen.FM.Client.Reports;
@@ -17,8 +15,7 @@ using Garvefen.FM.ServerLibrary;
 namespace Garvefen.FM.Client.ViewObjects.ReportsUI.Commands
 {
     /// <summary>
-    /// Command behind the "ShowDetailHistory" key; it takes the active detail row of the current
-    /// workplace content.
+    /// Toggle command that opens the change history for the selected detail record.
     /// </summary>
     class ShowDetailHistoryCommand : AbstractCommand
     {
@@ -29,10 +26,12 @@ namespace Garvefen.FM.Client.ViewObjects.ReportsUI.Commands
         }
         public override void Run()
         {
-            // The active content must be an EgrulClsUI; any other content makes this cast throw
-            // InvalidCastException.
-            EgrulClsUI ui = (EgrulClsUI)WorkplaceSingleton.Workplace.ActiveContent;
+            // Throws InvalidCastException unless the active content is a ReportsClsUI.
+            ReportsClsUI ui = (ReportsClsUI)WorkplaceSingleton.Workplace.ActiveContent;
             DataRow activeRow = ((BaseClsUI)ui).GetActiveDetailRow();
+            if (activeRow == null)
+                return;
+            ui.ShowDetailHistory(activeRow, ((StateButtonTool)(Owner)).Checked);
         }
     }
 }

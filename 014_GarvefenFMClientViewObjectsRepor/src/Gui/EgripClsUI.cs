@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Garvefen.FM.Client.ViewObjects.ClassificationUI;
 using Garvefen.FM.ServerLibrary;
 
 namespace Garvefen.FM.Client.ViewObjects.ReportsUI.Gui

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinGrid;
+using Infragistics.Win.UltraWinTabControl;
+using Garvefen.FM.Common;
 using Infragistics.Win.UltraWinToolbars;
 using Garvefen.FM.Client.Components;
 using Garvefen.FM.Client.ViewObjects.BaseViewObject;
@@ -31,6 +34,7 @@ namespace Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls
         protected bool viewOnly;
         protected ImageList clsImageList;
         private bool inInplaceMode;
+        private readonly List<IEntityAssociation> details = new List<IEntityAssociation>();
         private BeforeRowsDeletedEventArgs deleteArgs;
 
         public BaseClsUI(IEntity dataObject, string key)
@@ -102,6 +106,61 @@ namespace Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls
             vo.ugeCls.AllowEditRows = allowEditRecords && !viewOnly;
             vo.ugeCls.AllowClearTable = allowClearClassifier && !viewOnly;
             UpdateToolbar();
+            CreateDetails();
+        }
+
+        /// <summary>
+        /// Закладка с гридом на каждую детализацию объекта (ассоциацию, ссылающуюся на него); ее
+        /// записи - записи, ссылающиеся на активную запись.
+        /// </summary>
+        private void CreateDetails()
+        {
+            foreach (IEntityAssociation detail in ActiveDataObj.Associated.Values)
+            {
+                UltraGridEx grid = new UltraGridEx();
+                grid.Name = "ugeDetail_" + detail.FullDBName;
+                grid.Dock = DockStyle.Fill;
+                grid.IsReadOnly = true;
+                UltraTab tab = new UltraTab();
+                tab.Key = detail.Key;
+                tab.Text = detail.RoleData.FullCaption;
+                tab.TabPage = new UltraTabPageControl();
+                tab.TabPage.Controls.Add(grid);
+                vo.utcDetails.Tabs.Add(tab);
+                details.Add(detail);
+            }
+            vo.utcDetails.Visible = details.Count > 0;
+            vo.ugeCls.OnAfterRowActivate += delegate { LoadDetails(); };
+        }
+
+        /// <summary>Загружает в закладки детализаций записи, ссылающиеся на активную запись.</summary>
+        private void LoadDetails()
+        {
+            DataRow master = GetActiveDataRow();
+            foreach (IEntityAssociation detail in details)
+            {
+                DataTable table = new DataTable();
+                if (master != null)
+                    using (IDataUpdater updater = detail.RoleData.GetDataUpdater(detail.FullDBName + " = ?", null,
+                        new DbParameterDescriptor(detail.FullDBName, master["ID"])))
+                        updater.Fill(ref table);
+                ((UltraGridEx)vo.utcDetails.Tabs[detail.Key].TabPage.Controls[0]).DataSource = table;
+            }
+        }
+
+        /// <summary>Строка данных активной записи на выбранной закладке детализаций или null.</summary>
+        public DataRow GetActiveDetailRow()
+        {
+            UltraTab tab = vo.utcDetails.SelectedTab;
+            if (tab == null)
+                return null;
+            UltraGridEx grid = (UltraGridEx)tab.TabPage.Controls[0];
+            UltraGridRow row = grid.ugData.ActiveRow;
+            DataTable table = grid.DataSource as DataTable;
+            if (row == null || table == null)
+                return null;
+            DataRow[] rows = table.Select(string.Format("ID = {0}", row.Cells["ID"].Value));
+            return rows.Length == 0 ? null : rows[0];
         }
 
         /// <summary>Загружает записи; вызывается, когда объект показан.</summary>

@@ -21,6 +21,7 @@ namespace Garvefen.FM.Server
             Key = element.GetAttribute("ObjectKey");
             Caption = element.GetAttribute("Caption");
             FullName = element.GetAttribute("Entity") + "." + element.GetAttribute("Column");
+            FullDBName = element.GetAttribute("Column");
             dataKey = scheme.File.FindEntity(element.GetAttribute("Entity")).ObjectKey;
             bridgeKey = scheme.File.FindEntity(element.GetAttribute("RefEntity")).ObjectKey;
             AssociationClassType = AssociationClassTypes.actLink;
@@ -32,6 +33,7 @@ namespace Garvefen.FM.Server
             Key = (string)row["ObjectKey"];
             Caption = (string)row["Caption"];
             FullName = (string)row["Name"];
+            FullDBName = FullName;
             dataKey = (string)row["DataKey"];
             bridgeKey = (string)row["BridgeKey"];
             AssociationClassType = (AssociationClassTypes)(long)row["ClassType"];
@@ -47,6 +49,8 @@ namespace Garvefen.FM.Server
         public string Caption { get; private set; }
 
         public string FullName { get; private set; }
+
+        public string FullDBName { get; private set; }
 
         public string SemanticCaption
         {

@@ -88,6 +88,15 @@ namespace Infragistics.Win.UltraWinExplorerBar
             return !e.Cancel;
         }
 
+        /// <summary>Raised when an item is clicked, after it is checked.</summary>
+        public event ItemClickEventHandler ItemClick;
+
+        internal void OnItemClick(UltraExplorerBarItem item)
+        {
+            if (ItemClick != null)
+                ItemClick(this, new ItemEventArgs(item));
+        }
+
         internal void OnItemCheckStateChanged(UltraExplorerBarItem item)
         {
             item.UpdateButton();

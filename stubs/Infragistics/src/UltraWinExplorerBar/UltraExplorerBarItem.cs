@@ -86,7 +86,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
                 image.MakeTransparent(transparentColor);
             }
             button.Image = image;
-            button.Click += delegate { Active = true; Checked = true; };
+            button.Click += delegate { Active = true; Checked = true; Bar.OnItemClick(this); };
             UpdateButton();
             return button;
         }

@@ -31,5 +31,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
 
     public delegate void ItemCheckStateChangedEventHandler(object sender, ItemEventArgs e);
 
+    public delegate void ItemClickEventHandler(object sender, ItemEventArgs e);
+
     public delegate void ItemCheckStateChangingEventHandler(object sender, CancelableItemEventArgs e);
 }

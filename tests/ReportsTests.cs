@@ -107,6 +107,27 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void AReportWhoseTemplateHasNoDocumentIsNotMade()
+        {
+            using (WorkplaceSession session = new WorkplaceSession())
+            {
+                session.AddReportsPanel();
+                session.OpenReportsItem("ReportsUI");
+                session.Exec("update Templates set DocumentFileName = null where Code = ?", "ReportUFKEGRIP");
+                UltraTree tree = (UltraTree)session.ActiveView.ViewCtrl.Controls.Find("tReports", true).Single();
+                tree.ExpandAll();
+                Application.DoEvents();
+                string folder = Garvefen.FM.Common.Templates.TemplatesDocumentsHelper.DocumentsFolder;
+                int files = Directory.Exists(folder) ? Directory.GetFiles(folder, "Реестр индивидуальных*").Length : 0;
+
+                session.DoubleClickNode(tree.Nodes[0].Nodes[1], WorkplaceSession.Press("OK"));
+
+                Assert.StartsWith("Отчеты:", session.DialogsSeen.Single());
+                Assert.Equal(files, Directory.Exists(folder) ? Directory.GetFiles(folder, "Реестр индивидуальных*").Length : 0);
+            }
+        }
+
+        [Fact]
         public void TheRegisterViewsShowTheirRecordsAndMakeTheirReports()
         {
             using (WorkplaceSession session = new WorkplaceSession())

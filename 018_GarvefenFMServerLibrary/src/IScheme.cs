@@ -82,6 +82,11 @@ namespace Garvefen.FM.ServerLibrary
         IBaseProtocol GetProtocol(string moduleName);
 
         /// <summary>
+        /// Менеджер закачек данных.
+        /// </summary>
+        IDataPumpManager DataPumpManager { get; }
+
+        /// <summary>
         /// Сетевой каталог архива протоколов.
         /// </summary>
         string ArchiveDirectory { get; }

@@ -1,0 +1,8 @@
+namespace Garvefen.FM.ServerLibrary
+{
+    /// <summary>Выполненные закачки программы.</summary>
+    public interface IPumpHistoryCollection
+    {
+        int Count { get; }
+    }
+}

@@ -21,6 +21,16 @@ namespace Garvefen.FM.Client.Common
         IOperation OperationObj { get; }
 
         /// <summary>
+        /// Индикатор хода длительной операции.
+        /// </summary>
+        IProgress ProgressObj { get; }
+
+        /// <summary>
+        /// Строка состояния главного окна; модули добавляют в нее свои панели.
+        /// </summary>
+        Infragistics.Win.UltraWinStatusBar.UltraStatusBar MainStatusBar { get; }
+
+        /// <summary>
         /// Окно-владелец для диалогов.
         /// </summary>
         IWin32Window WindowHandle { get; }

@@ -7,6 +7,7 @@ using Garvefen.FM.Client.Common.Gui;
 using Garvefen.FM.Client.ViewObjects.BaseViewObject;
 using Garvefen.FM.Common;
 using Garvefen.FM.ServerLibrary;
+using Infragistics.Win.UltraWinStatusBar;
 using Garvefen.FM.Client.Workplace.Services;
 
 namespace Garvefen.FM.Client.Workplace.Gui
@@ -26,10 +27,12 @@ namespace Garvefen.FM.Client.Workplace.Gui
         private readonly Panel pnlNavigation = new Panel();
         private readonly FlowLayoutPanel pnlNavigationButtons = new FlowLayoutPanel();
         private readonly TabControl tcViews = new TabControl();
-        private readonly StatusStrip ssMain = new StatusStrip();
+        private readonly UltraStatusBar ssMain = new UltraStatusBar();
         private readonly ToolStripStatusLabel sslOperation = new ToolStripStatusLabel();
         private readonly ToolStripStatusLabel sslUser = new ToolStripStatusLabel();
+        private readonly ToolStripProgressBar spbProgress = new ToolStripProgressBar();
         private readonly Operation operation;
+        private readonly Progress progress;
         private BaseViewObj activeView;
         private string viewObjectCaption;
 
@@ -42,6 +45,7 @@ namespace Garvefen.FM.Client.Workplace.Gui
             activeScheme = scheme;
             isDeveloperMode = developerMode;
             operation = new Operation(sslOperation);
+            progress = new Progress(spbProgress);
             ClientAuthentication.UserID = scheme.UsersManager.GetCurrentUserID();
             ClientAuthentication.UserName = scheme.UsersManager.GetCurrentUserName();
             WorkplaceSingleton.Workplace = this;
@@ -64,7 +68,8 @@ namespace Garvefen.FM.Client.Workplace.Gui
             sslOperation.Spring = true;
             sslOperation.TextAlign = ContentAlignment.MiddleLeft;
             sslUser.Text = ClientAuthentication.UserName;
-            ssMain.Items.AddRange(new ToolStripItem[] { sslOperation, sslUser });
+            spbProgress.Visible = false;
+            ssMain.Items.AddRange(new ToolStripItem[] { sslOperation, spbProgress, sslUser });
             Controls.Add(scMain);
             Controls.Add(ssMain);
         }
@@ -100,6 +105,16 @@ namespace Garvefen.FM.Client.Workplace.Gui
         public IOperation OperationObj
         {
             get { return operation; }
+        }
+
+        public IProgress ProgressObj
+        {
+            get { return progress; }
+        }
+
+        public UltraStatusBar MainStatusBar
+        {
+            get { return ssMain; }
         }
 
         public IWin32Window WindowHandle

@@ -64,7 +64,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
             System.String msg = this.dataPumpManager.StartPumpProgram(this.pumpRegistryElement.ProgramIdentifier, state, userParams);
             if (msg != System.String.Empty)
             {
-                this.ShowErrorMessage(msg);
+                ShowErrorMessage(msg);
             }
             else
             {
@@ -225,7 +225,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
                 }
                 else
                 {
-                    this.ShowErrorMessage("Указанный каталог источников данных не существует или недоступен.");
+                    ShowErrorMessage("Указанный каталог источников данных не существует или недоступен.");
                 }
             }
             catch (System.Exception E)
@@ -248,7 +248,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
                 }
                 else
                 {
-                    this.ShowErrorMessage("Указанный каталог источников данных не существует или недоступен.");
+                    ShowErrorMessage("Указанный каталог источников данных не существует или недоступен.");
                 }
             }
             catch (System.Exception E)
@@ -293,7 +293,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
         private void tsbLeftRefresh_Click(object sender, System.EventArgs e)
         {
             this.dpv.wbLeftBrowser.Refresh();
-            this.FillDisksList(this.dpv.tsbLeftDrives.DropDownItems);
+            FillDisksList(this.dpv.tsbLeftDrives.DropDownItems);
         }
         private void tsbLeftUp_Click(object sender, System.EventArgs e)
         {
@@ -368,7 +368,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
         private void tsbRightRefresh_Click(object sender, System.EventArgs e)
         {
             this.dpv.wbRightBrowser.Refresh();
-            this.FillDisksList(this.dpv.tsbRightDrives.DropDownItems);
+            FillDisksList(this.dpv.tsbRightDrives.DropDownItems);
         }
         private void tsbRightUp_Click(object sender, System.EventArgs e)
         {
@@ -408,7 +408,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
         }
         private void tsbLeftDrives_ButtonClick(object sender, System.EventArgs e)
         {
-            this.LeftCurrentPath = this.GetRootPathFromDriveCaption(this.dpv.tsbLeftDrives.Text);
+            this.LeftCurrentPath = GetRootPathFromDriveCaption(this.dpv.tsbLeftDrives.Text);
         }
         private void tsbLeftDrives_DropDownItemClicked(object sender, System.Windows.Forms.ToolStripItemClickedEventArgs e)
         {
@@ -418,7 +418,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
         }
         private void tsbRightDrives_ButtonClick(object sender, System.EventArgs e)
         {
-            this.RightCurrentPath = this.GetRootPathFromDriveCaption(this.dpv.tsbRightDrives.Text);
+            this.RightCurrentPath = GetRootPathFromDriveCaption(this.dpv.tsbRightDrives.Text);
         }
         private void tsbRightDrives_DropDownItemClicked(object sender, System.Windows.Forms.ToolStripItemClickedEventArgs e)
         {
@@ -850,7 +850,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
             {
                 this.StopTimer();
                 this.Workplace.ProgressObj.StopProgress();
-                this.ShowErrorMessage(str);
+                ShowErrorMessage(str);
                 this.SetControlsFromStagesQueue();
             }
             catch

@@ -13,8 +13,6 @@ using Garvefen.FM.Client.Workplace.Gui;
 using Garvefen.FM.ServerLibrary;
 using Garvefen.FM.Client.Common.Forms;
 using Garvefen.FM.Common;
-using Garvefen.FM.Client.Common.Presentation;
-using Garvefen.FM.Client.Common.Presentation.Events;
 using Garvefen.FM.Client.Common.Gui;
 
 namespace Garvefen.FM.Client.ViewObjects.DataPumpUI

@@ -403,7 +403,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
         /// </summary>
         private void InitPumpHistoryDS()
         {
-            dpv.ugPumpHistory.InitializeRow -= new InitializeRowEventHandler(this.ugPumpHistory_InitializeRow);
+            dpv.ugPumpHistory.InitializeRow -= new InitializeRowEventHandler(ugPumpHistory_InitializeRow);
         
             ClearHistoryDataSet(ref dsPumpHistory);
             // The PumpHistory and DataSources tables are added as returned. Both views, this one
@@ -427,7 +427,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
                 dsPumpHistory.Tables["PUMPHISTORY"].Columns["ID"],
                 dsPumpHistory.Tables["DATASOURCES"].Columns["PUMPID"]));
 
-            dpv.ugPumpHistory.InitializeRow += new InitializeRowEventHandler(this.ugPumpHistory_InitializeRow);
+            dpv.ugPumpHistory.InitializeRow += new InitializeRowEventHandler(ugPumpHistory_InitializeRow);
         }
 
         /// <summary>
@@ -465,7 +465,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
 
         private void InitDataSourcesDS()
         {
-            dpv.ugDataSources.InitializeRow -= new InitializeRowEventHandler(this.ugDataSources_InitializeRow);
+            dpv.ugDataSources.InitializeRow -= new InitializeRowEventHandler(ugDataSources_InitializeRow);
 			
             ClearHistoryDataSet(ref dsDataSources);
             dsDataSources.Tables.Add(pumpRegistryElement.DataSources);
@@ -483,7 +483,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
                 dsDataSources.Tables["DATASOURCES"].Columns["ID"],
                 dsDataSources.Tables["PUMPHISTORY"].Columns["SOURCEID"], false));
 
-            dpv.ugDataSources.InitializeRow += new InitializeRowEventHandler(this.ugDataSources_InitializeRow);
+            dpv.ugDataSources.InitializeRow += new InitializeRowEventHandler(ugDataSources_InitializeRow);
         }
 
         /// <summary>

@@ -17,13 +17,11 @@ using Infragistics.Win.UltraWinToolbars;
 
 using Garvefen.FM.Client.Common;
 using Garvefen.FM.Client.Common.Forms;
-using CommandEventArgs = Garvefen.FM.Client.MDS.CommandEventArgs;
 using Garvefen.FM.Client.ViewObjects.DataPumpUI.Properties;
 using Garvefen.FM.Client.ViewObjects.BaseViewObject;
 using Garvefen.FM.Common;
 using Garvefen.FM.ServerLibrary;
 
-using FileNameFilterUtils;
 
 namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
 {

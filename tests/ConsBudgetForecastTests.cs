@@ -121,7 +121,7 @@ namespace GarvefenFM.Tests
                     using (FileStream stream = File.OpenRead(file))
                     {
                         NPOI.SS.UserModel.ISheet sheet = new HSSFWorkbook(stream).GetSheet("test");
-                        Assert.Equal(new[] { "Код", "Наименование", "KBS_2025", "KBS_2026", "KBS_2027" }, sheet.GetRow(5).Cells.Select(c => c.StringCellValue));
+                        Assert.Equal(new[] { "Код", "Наименование", "КБС 2025", "КБС 2026", "КБС 2027" }, sheet.GetRow(5).Cells.Select(c => c.StringCellValue));
                         Assert.Equal(new[] { "00000000", "00010102", "00020200" }, new[] { 6, 7, 8 }.Select(r => sheet.GetRow(r).GetCell(0).StringCellValue));
                         Assert.Equal(140d, sheet.GetRow(6).GetCell(2).NumericCellValue);
                         Assert.Equal(0, sheet.NumMergedRegions);

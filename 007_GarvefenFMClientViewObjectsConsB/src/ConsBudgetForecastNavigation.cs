@@ -34,6 +34,7 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI
             UltraExplorerBarGroup group = new UltraExplorerBarGroup();
             group.Key = "ConsBudgetForecast";
             group.Text = Caption;
+            group.Settings.HeaderVisible = Infragistics.Win.DefaultableBoolean.False;
             group.Items.AddRange(new UltraExplorerBarItem[] {
                 NewItem(BalanceKey, "Сводный баланс бюджета"),
                 NewItem(IncomesYearPlanKey, "Прогноз доходов КБС и МО на год"),

@@ -44,6 +44,11 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.GUI
         {
             base.Initialize();
             View.Text = Caption;
+            // Строки таблиц строит сервис: добавлять, удалять и очищать их нельзя
+            View.ugeData.AllowAddNewRecords = false;
+            View.ugeData.AllowDeleteRows = false;
+            View.ugeData.AllowClearTable = false;
+            View.ugeData.LoadMenuVisible = false;
         }
 
         /// <summary>

@@ -49,6 +49,8 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.GUI
             View.AddButton("btnIncomesCode", "Код дохода...", delegate { SelectIncomesCode(); });
             lbIncomesCode = View.AddLabel(string.Empty);
             lbIncomesCode.Name = "lbIncomesCode";
+            lbIncomesCode.AutoSize = false;
+            lbIncomesCode.Width = 220;
             nmMonth = View.AddNumber("nmMonth", "Месяц (0 - все)", 0, 0, 12);
             nmKvsr = View.AddNumber("nmKvsr", "КВСР (-1 - все)", -1, -1, int.MaxValue);
             cbShowResults = View.AddCheck("cbShowResults", "Только итоги МО", false);
@@ -117,6 +119,9 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.GUI
                     column.Header.Caption = string.Format("{0} {1}", column.Key.Split('_')[0], column.Header.Caption);
                 column.CellActivation = column.Key.Contains("_") && !column.Key.EndsWith("KBS") ? Activation.AllowEdit : Activation.NoEdit;
             }
+            band.Columns["Num"].Header.Caption = "№";
+            band.Columns["TerritoryTypeName"].Header.Caption = "Тип территории";
+            band.Columns["RegionName"].Header.Caption = "Территория";
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinGrid;
@@ -13,6 +14,14 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.GUI
     /// </summary>
     public class PriorForecastUI : ForecastUI
     {
+        /// <summary>
+        /// Наименования бюджетов колонок "бюджет_год"
+        /// </summary>
+        private static readonly Dictionary<string, string> budgetCaptions = new Dictionary<string, string>
+        {
+            { "KBS", "КБС" }, { "OB", "ОБ" }, { "KMB", "КМБ" }, { "KBMR", "КБМР" }, { "MR", "МР" }, { "POS", "Поселения" }, { "GO", "ГО" }
+        };
+
         private PriorForecastService service;
         private PriorForecastParams forecastParams;
         private DataTable forecastData;
@@ -70,6 +79,9 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.GUI
             {
                 column.Hidden = column.Key == "ID" || column.Key == "RefKd" || column.Key == "RefParentKd" || column.Key == "IsResult";
                 column.CellActivation = column.Key.Contains("_") ? Activation.AllowEdit : Activation.NoEdit;
+                string[] parts = column.Key.Split('_');
+                if (parts.Length == 2 && budgetCaptions.ContainsKey(parts[0]))
+                    column.Header.Caption = string.Format("{0} {1}", budgetCaptions[parts[0]], parts[1]);
             }
             band.Columns["Code"].Header.Caption = "Код";
             band.Columns["Name"].Header.Caption = "Наименование";

@@ -1,12 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Garvefen.FM.Client.ViewObjects.DataSourcesUI;
 using Garvefen.FM.Client.ViewObjects.GlobalConstsUI;
 using Garvefen.FM.Server;
 using Garvefen.FM.ServerLibrary;
 using Infragistics.Win.UltraWinGrid;
+using Xunit;
 using WorkplaceForm = Garvefen.FM.Client.Workplace.Gui.Workplace;
 
 namespace GarvefenFM.Tests
@@ -66,6 +70,45 @@ namespace GarvefenFM.Tests
             Grid.ugData.ActiveRow = row;
             Application.DoEvents();
             return row;
+        }
+
+        /// <summary>Fills the values of a constant's row, as typing into its cells does.</summary>
+        public static void FillConst(UltraGridRow row, string caption, object value, DataAttributeTypes valueType)
+        {
+            row.Cells["CAPTION"].Value = caption;
+            row.Cells["DESCRIPTION"].Value = "Описание";
+            row.Cells["VALUE"].Value = value;
+            row.Cells["CONSTVALUETYPE"].Value = (int)valueType;
+            row.Cells["CONSTCATEGORY"].Value = (int)GlobalConstCategories.Planning;
+        }
+
+        /// <summary>Texts of the message boxes answered by PressReading.</summary>
+        public List<string> MessageTexts { get; } = new List<string>();
+
+        /// <summary>Answers a message box with the button of that text, keeping the box's message in MessageTexts.</summary>
+        public Action<Form> PressReading(string buttonText)
+        {
+            return dialog =>
+            {
+                MessageTexts.Add((string)dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog));
+                Press(buttonText)(dialog);
+            };
+        }
+
+        /// <summary>Moves the mouse onto the row selector of the row with this ID and right-clicks it, and clicks the menu item that opens.</summary>
+        public void ShowConstAudit(int id, Action<Form> answer)
+        {
+            UltraGridRow row = SelectConst(id);
+            DataGridView view = AllControls(Grid.ugData).OfType<DataGridView>().First();
+            Rectangle selector = view.GetCellDisplayRectangle(-1, view.Rows.Cast<DataGridViewRow>().First(r => r.Tag == row).Index, false);
+            MouseEventArgs mouse = new MouseEventArgs(MouseButtons.Right, 1, selector.X + 3, selector.Y + 3, 0);
+            typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { mouse });
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { mouse });
+            ContextMenuStrip menu = (ContextMenuStrip)ActiveView.ViewCtrl.GetType().GetField("cmsAudit", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ActiveView.ViewCtrl);
+            Assert.True(menu.Visible);
+            // A click on a menu item raises the menu's ItemClicked.
+            Run(() => typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(menu, new object[] { new ToolStripItemClickedEventArgs(menu.Items["аудитToolStripMenuItem"]) }), answer);
         }
 
         /// <summary>The constants of the database, by ID.</summary>

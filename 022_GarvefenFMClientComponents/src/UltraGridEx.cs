@@ -280,12 +280,11 @@ namespace Garvefen.FM.Client.Components
             _utmMain.Tools["CancelChange"].SharedProps.Enabled = changesExist;
         }
 
-        /// <summary>Показывать столбец состояния строки (селекторы строк: активная и редактируемая строка).</summary>
-        public bool StateRowEnable
-        {
-            get { return _ugData.DisplayLayout.Override.RowSelectors != DefaultableBoolean.False; }
-            set { _ugData.DisplayLayout.Override.RowSelectors = value ? DefaultableBoolean.True : DefaultableBoolean.False; }
-        }
+        /// <summary>
+        /// Хранится только: столбца состояния строки у грида нет. Селекторы строк видны всегда: по ним
+        /// владельцы открывают меню строки (011 - при StateRowEnable = false).
+        /// </summary>
+        public bool StateRowEnable { get; set; }
 
         /// <summary>Имя файла, предлагаемое при сохранении и загрузке таблицы.</summary>
         public string SaveLoadFileName { get; set; }

@@ -1,7 +1,7 @@
 using System.Data;
-using System.Data.OleDb;
 using System.Drawing;
 using System.Windows.Forms;
+using Garvefen.FM.Common;
 using Garvefen.FM.ServerLibrary;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
@@ -64,7 +64,7 @@ namespace Garvefen.FM.Client.Common.Forms
             using (IDataOperations audit = workplace.ActiveScheme.GetAudit())
             {
                 audit.GetAuditData(ref auditData, " where ObjectName = ? and RecordID = ?",
-                    new OleDbParameter("ObjectName", objectName), new OleDbParameter("RecordID", recordID));
+                    new DbParameterDescriptor("ObjectName", objectName), new DbParameterDescriptor("RecordID", recordID));
             }
             using (FormAudit form = new FormAudit(caption, auditData))
                 form.ShowDialog(workplace.WindowHandle);

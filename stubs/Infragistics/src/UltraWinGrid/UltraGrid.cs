@@ -25,6 +25,9 @@ namespace Infragistics.Win.UltraWinGrid
         private bool binding;
         private bool filling;
         private bool initializingRow;
+        private UIElement hoveredElement;
+        private int hoveredRow = -1;
+        private int hoveredColumn = -1;
 
         public UltraGrid()
         {
@@ -39,8 +42,8 @@ namespace Infragistics.Win.UltraWinGrid
             view.ColumnWidthChanged += delegate(object sender, DataGridViewColumnEventArgs e) { if (!filling) ((UltraGridColumn)e.Column.Tag).StoreWidth(e.Column.Width); };
             view.Paint += View_Paint;
             view.CellPainting += View_CellPainting;
-            view.CellMouseEnter += View_CellMouseEnter;
-            view.CellMouseLeave += View_CellMouseLeave;
+            view.MouseMove += View_MouseMove;
+            view.MouseLeave += delegate { LeaveHoveredElement(); };
             view.MouseClick += delegate(object sender, MouseEventArgs e) { OnMouseClick(new MouseEventArgs(e.Button, e.Clicks, e.X + view.Left, e.Y + view.Top, e.Delta)); };
             Controls.Add(view);
             DisplayLayout = new UltraGridLayout(this);
@@ -417,18 +420,28 @@ namespace Infragistics.Win.UltraWinGrid
             e.Handled = DrawFilter.DrawElement(DrawPhase.BeforeDrawForeground, ref drawParams);
         }
 
-        private void View_CellMouseEnter(object sender, DataGridViewCellEventArgs e)
+        /// <summary>Raises MouseLeaveElement and MouseEnterElement as the pointer moves from one row selector or cell to another.</summary>
+        private void View_MouseMove(object sender, MouseEventArgs e)
         {
-            UIElement element = ElementAt(e);
-            if (element != null && MouseEnterElement != null)
-                MouseEnterElement(this, new UIElementEventArgs(element));
+            DataGridView.HitTestInfo hit = view.HitTest(e.X, e.Y);
+            int column = hit.Type == DataGridViewHitTestType.RowHeader ? -1 : hit.Type == DataGridViewHitTestType.Cell ? hit.ColumnIndex : -2;
+            int row = column == -2 ? -1 : hit.RowIndex;
+            if (row == hoveredRow && column == hoveredColumn)
+                return;
+            LeaveHoveredElement();
+            hoveredRow = row;
+            hoveredColumn = column;
+            hoveredElement = ElementAt(new DataGridViewCellEventArgs(column, row));
+            if (hoveredElement != null && MouseEnterElement != null)
+                MouseEnterElement(this, new UIElementEventArgs(hoveredElement));
         }
 
-        private void View_CellMouseLeave(object sender, DataGridViewCellEventArgs e)
+        private void LeaveHoveredElement()
         {
-            UIElement element = ElementAt(e);
-            if (element != null && MouseLeaveElement != null)
-                MouseLeaveElement(this, new UIElementEventArgs(element));
+            if (hoveredElement != null && MouseLeaveElement != null)
+                MouseLeaveElement(this, new UIElementEventArgs(hoveredElement));
+            hoveredElement = null;
+            hoveredRow = hoveredColumn = -1;
         }
 
         private void Table_RowChanged(object sender, DataRowChangeEventArgs e)

@@ -96,6 +96,12 @@ namespace Infragistics.Win.UltraWinGrid
         internal RowsCollection(IList<UltraGridRow> rows) : base(rows)
         {
         }
+
+        /// <summary>Enumerates a copy of the rows, so that rows may be deleted meanwhile.</summary>
+        public new IEnumerator<UltraGridRow> GetEnumerator()
+        {
+            return new List<UltraGridRow>(Items).GetEnumerator();
+        }
     }
 
     public class CellsCollection

@@ -177,6 +177,32 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void TheLocalBudgetsPlanShowsTheLocalLevelAndTheMonthlyReport()
+        {
+            int source;
+            using (WorkplaceSession session = NewSession(out source))
+            {
+                int report = session.AddSource(2025, "2");
+                session.Exec("update DataSources set Month = 1 where ID = ?", report);
+                session.Exec("insert into d_Regions_MonthRep (ID, SourceID, RefDocType) values (1, ?, 3)", report);
+                session.Exec("insert into d_KD_MonthRep (ID, SourceID, CodeStr) values (1, ?, '00010102')", report);
+                session.Exec("insert into f_F_MonthRepIncomes (SourceID, RefYearDayUNV, RefKD, RefRegions, RefBdgtLevels, YearPlanReport) values " +
+                    "(?, 20250100, 1, 1, 3, 9000), (?, 20250100, 1, 1, 5, 4000), (?, 20250100, 1, 1, 6, 1000)", report, report, report);
+                session.Exec("insert into f_D_FOPlanIncDivide (SourceID, RefVariant, RefYearDayUNV, RefKD, RefRegions, RefBudLevel, RefKVSR, YearPlan) values " +
+                    "(?, -2, 20250100, 2, 11, 14, -1, 6000)", source);
+                session.OpenForecast(IncomesYearPlan);
+                session.SetParam("nmYear", 2025);
+                session.SetParam("cbMunicipal", "Только МО");
+                session.SetParam("cbBudgetLevel", "Местные бюджеты");
+                session.Press("btnIncomesCode", WorkplaceSession.Choose("ID", 2));
+                session.Press("btnShow");
+
+                Assert.Equal(6m, Plan(session, "Район А", "1_KMB"));
+                Assert.Equal(5m, Plan(session, "Годовые назначения по МесОтч", "1_KMB"));
+            }
+        }
+
+        [Fact]
         public void AMonthOfThePlanIsCopiedLockedAndUnlockedAndTheForecastGoesToJanuary()
         {
             int source;

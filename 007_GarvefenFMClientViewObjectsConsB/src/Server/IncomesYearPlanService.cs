@@ -145,7 +145,9 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
                             break;
                         case BudgetLevel.LocalBudget:
                             fact = 0;
-                            factRows = factMonth.Select(string.Format("RefBdgtLevels = {0}", 3));
+                            // Local budgets are levels 4, 5 and 6, shown in the municipal column
+                            // as in the consolidated case below.
+                            factRows = factMonth.Select(string.Format("RefBdgtLevels = {0} or RefBdgtLevels = {1} or RefBdgtLevels = {2}", 4, 5, 6));
                             foreach (var factRow in factRows)
                             {
                                 if (!factRow.IsNull("YearPlanReport"))
@@ -153,7 +155,7 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
                                     fact += Convert.ToDecimal(factRow["YearPlanReport"]);
                                 }
                             }
-                            resRow[string.Format("{0}_OB", i)] = fact / 1000;
+                            resRow[string.Format("{0}_KMB", i)] = fact / 1000;
                             break;
                         case BudgetLevel.ConsSubjectBudget:
                             cons = 0;
@@ -194,7 +196,7 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
                             resRow[string.Format("{0}_OB", i)] = 0;
                             break;
                         case BudgetLevel.LocalBudget:
-                            resRow[string.Format("{0}_OB", i)] = 0;
+                            resRow[string.Format("{0}_KMB", i)] = 0;
                             break;
                         case BudgetLevel.ConsSubjectBudget:
                             resRow[string.Format("{0}_OB", i)] = 0;

@@ -25,7 +25,7 @@ namespace GarvefenFM.Tests
                 "(30, ?, 4, 'Городские округа', 1, 1), (12, ?, 5, 'Город Б', 7, 30)", source, source, source, source, source, source);
             session.Exec("insert into fx_FX_TerritorialPartitionType (ID, Name) values (1, 'Все'), (3, 'Субъект'), (4, 'МР'), (7, 'ГО')");
             session.Exec("insert into d_KD_PlanIncomes (ID, SourceID, ParentID, CodeStr, Name) values (1, ?, null, '00000000', 'Доходы'), " +
-                "(2, ?, 1, '00010102', 'НДФЛ'), (3, ?, 1, '00020200', 'Дотации'), (4, ?, 2, '00010102010', 'НДФЛ с доходов')", source, source, source, source);
+                "(2, ?, 1, '00010102', 'НДФЛ'), (3, ?, 1, '00020200', 'Дотации'), (4, ?, 2, '00010102010', 'НДФЛ с доходов'), (5, 999, null, '00010999', 'Код другого источника')", source, source, source, source);
             session.Exec("insert into d_Variant_PlanIncomes (ID, Code, Name, RefYear) values (1, 1, 'Контингент', 2025), (3, 3, 'Распределение', 2025), (8, 8, 'Прошлый год', 2024)");
             return session;
         }
@@ -143,7 +143,12 @@ namespace GarvefenFM.Tests
             session.SetParam("nmYear", 2025);
             session.SetParam("cbMunicipal", "Только МО");
             session.SetParam("cbBudgetLevel", "Областной бюджет");
-            session.Press("btnIncomesCode", WorkplaceSession.Choose("ID", 2));
+            session.Press("btnIncomesCode", dialog =>
+            {
+                Assert.Equal(new[] { "00000000", "00010102", "00010102010", "00020200" }, WorkplaceSession.AllControls(dialog).OfType<UltraGrid>().First()
+                    .Rows.Select(r => Convert.ToString(r.Cells["CodeStr"].Value)));
+                WorkplaceSession.Choose("ID", 2)(dialog);
+            });
             session.Press("btnShow");
         }
 

@@ -10,8 +10,14 @@ namespace Infragistics.Win.UltraWinTabControl
 
         public string Key { get; set; }
 
-        /// <summary>The page shown when the tab is selected.</summary>
-        public UltraTabPageControl TabPage { get; set; }
+        private UltraTabPageControl tabPage;
+
+        /// <summary>The page shown when the tab is selected; its Tab is this tab.</summary>
+        public UltraTabPageControl TabPage
+        {
+            get { return tabPage; }
+            set { tabPage = value; if (value != null) value.Tab = this; }
+        }
 
         public string Text
         {

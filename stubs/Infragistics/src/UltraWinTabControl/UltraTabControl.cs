@@ -11,6 +11,9 @@ namespace Infragistics.Win.UltraWinTabControl
     public class UltraTabControl : TabControl, ISupportInitialize
     {
         private bool initializing;
+        private bool syncing;
+        private UltraTab selectedTab;
+        private UltraTabControlStyle style;
 
         public UltraTabControl()
         {
@@ -21,8 +24,37 @@ namespace Infragistics.Win.UltraWinTabControl
 
         public UltraTabSharedControlsPage SharedControlsPage { get; set; }
 
-        /// <summary>Kept only; the stand-in has the look of the system.</summary>
-        public UltraTabControlStyle Style { get; set; }
+        /// <summary>The selected tab changed (by the user or by code).</summary>
+        public event SelectedTabChangedEventHandler SelectedTabChanged;
+
+        /// <summary>A property changed (Style).</summary>
+        public event Infragistics.Win.PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>Wizard hides the tab headers; the other styles have the look of the system.</summary>
+        public UltraTabControlStyle Style
+        {
+            get { return style; }
+            set
+            {
+                if (style == value)
+                    return;
+                style = value;
+                if (value == UltraTabControlStyle.Wizard)
+                {
+                    Appearance = TabAppearance.FlatButtons;
+                    ItemSize = new System.Drawing.Size(0, 1);
+                    SizeMode = TabSizeMode.Fixed;
+                }
+                else
+                {
+                    Appearance = TabAppearance.Normal;
+                    ItemSize = System.Drawing.Size.Empty;
+                    SizeMode = TabSizeMode.Normal;
+                }
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new Infragistics.Win.PropertyChangedEventArgs("Style"));
+            }
+        }
 
         /// <summary>The tab of the selected page, or null; setting it selects the tab's page.</summary>
         public UltraTab SelectedTab
@@ -35,6 +67,21 @@ namespace Infragistics.Win.UltraWinTabControl
                 return null;
             }
             set { base.SelectedTab = value == null ? null : value.TabPage; }
+        }
+
+        protected override void OnSelectedIndexChanged(System.EventArgs e)
+        {
+            base.OnSelectedIndexChanged(e);
+            if (!syncing)
+                RaiseSelectedTabChanged();
+        }
+
+        private void RaiseSelectedTabChanged()
+        {
+            UltraTab previous = selectedTab;
+            selectedTab = SelectedTab;
+            if (previous != selectedTab && SelectedTabChanged != null)
+                SelectedTabChanged(this, new SelectedTabChangedEventArgs(previous, selectedTab));
         }
 
         public void BeginInit()
@@ -59,6 +106,7 @@ namespace Infragistics.Win.UltraWinTabControl
             if (initializing)
                 return;
             TabPage selected = base.SelectedTab;
+            syncing = true;
             SuspendLayout();
             TabPages.Clear();
             foreach (UltraTab tab in Tabs)
@@ -71,6 +119,8 @@ namespace Infragistics.Win.UltraWinTabControl
             if (selected != null && TabPages.Contains(selected))
                 base.SelectedTab = selected;
             ResumeLayout();
+            syncing = false;
+            RaiseSelectedTabChanged();
         }
 
         /// <summary>Takes the pages that the designer adds; the shared page is not shown.</summary>

@@ -6,6 +6,8 @@ namespace Infragistics.Win.UltraWinTabControl
     /// <summary>The page of one tab.</summary>
     public class UltraTabPageControl : TabPage
     {
+        /// <summary>The tab whose page this is.</summary>
+        public UltraTab Tab { get; internal set; }
     }
 
     /// <summary>The page of controls shared by all tabs; the stand-in does not show it.</summary>
@@ -13,5 +15,22 @@ namespace Infragistics.Win.UltraWinTabControl
     {
     }
 
-    public enum UltraTabControlStyle { Default, Excel, Office2007Ribbon }
+    /// <summary>Wizard shows no tab headers: the tabs are selected by code.</summary>
+    public enum UltraTabControlStyle { Default, Excel, Office2007Ribbon, Wizard, PropertyPageFlat }
+
+    /// <summary>The selected tab changed from PreviousSelectedTab to Tab.</summary>
+    public class SelectedTabChangedEventArgs : System.EventArgs
+    {
+        public SelectedTabChangedEventArgs(UltraTab previousSelectedTab, UltraTab tab)
+        {
+            PreviousSelectedTab = previousSelectedTab;
+            Tab = tab;
+        }
+
+        public UltraTab PreviousSelectedTab { get; private set; }
+
+        public UltraTab Tab { get; private set; }
+    }
+
+    public delegate void SelectedTabChangedEventHandler(object sender, SelectedTabChangedEventArgs e);
 }

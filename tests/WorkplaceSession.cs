@@ -172,6 +172,8 @@ namespace GarvefenFM.Tests
             Workplace.Dispose();
             Application.DoEvents();
             File.Delete(databasePath);
+            if (Directory.Exists(Path.ChangeExtension(databasePath, ".DataPump")))
+                Directory.Delete(Path.ChangeExtension(databasePath, ".DataPump"), true);
         }
     }
 }

@@ -144,50 +144,47 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
                 if (stopEnabled) stopEnabled = stopPumpEnabled;
             }
 
-            // Pause and Stop are written as disabled for every stage here, so pauseEnabled and
-            // stopEnabled do not reach those buttons. Start and Skip are the only buttons this
-            // method can turn on.
             switch (state)
             {
                 case PumpProcessStates.PreviewData:
                     SetButtonEnabled(dpv.ubtnStartPreviewData, startEnabled);
-                    SetButtonEnabled(dpv.ubtnPausePreviewData, false);
-                    SetButtonEnabled(dpv.ubtnStopPreviewData, false);
+                    SetButtonEnabled(dpv.ubtnPausePreviewData, pauseEnabled);
+                    SetButtonEnabled(dpv.ubtnStopPreviewData, stopEnabled);
                     SetButtonEnabled(dpv.ubtnSkipPreviewData, skipEnabled);
                     break;
 
                 case PumpProcessStates.PumpData:
                     SetButtonEnabled(dpv.ubtnStartPumpData, startEnabled);
-                    SetButtonEnabled(dpv.ubtnPausePumpData, false);
-                    SetButtonEnabled(dpv.ubtnStopPumpData, false);
+                    SetButtonEnabled(dpv.ubtnPausePumpData, pauseEnabled);
+                    SetButtonEnabled(dpv.ubtnStopPumpData, stopEnabled);
                     SetButtonEnabled(dpv.ubtnSkipPumpData, skipEnabled);
                     break;
 
                 case PumpProcessStates.ProcessData:
                     SetButtonEnabled(dpv.ubtnStartProcessData, startEnabled);
-                    SetButtonEnabled(dpv.ubtnPauseProcessData, false);
-                    SetButtonEnabled(dpv.ubtnStopProcessData, false);
+                    SetButtonEnabled(dpv.ubtnPauseProcessData, pauseEnabled);
+                    SetButtonEnabled(dpv.ubtnStopProcessData, stopEnabled);
                     SetButtonEnabled(dpv.ubtnSkipProcessData, skipEnabled);
                     break;
 
                 case PumpProcessStates.AssociateData:
                     SetButtonEnabled(dpv.ubtnStartAssociateData, startEnabled);
-                    SetButtonEnabled(dpv.ubtnPauseAssociateData, false);
-                    SetButtonEnabled(dpv.ubtnStopAssociateData, false);
+                    SetButtonEnabled(dpv.ubtnPauseAssociateData, pauseEnabled);
+                    SetButtonEnabled(dpv.ubtnStopAssociateData, stopEnabled);
                     SetButtonEnabled(dpv.ubtnSkipAssociateData, skipEnabled);
                     break;
 
                 case PumpProcessStates.ProcessCube:
                     SetButtonEnabled(dpv.ubtnStartProcessCube, startEnabled);
-                    SetButtonEnabled(dpv.ubtnPauseProcessCube, false);
-                    SetButtonEnabled(dpv.ubtnStopProcessCube, false);
+                    SetButtonEnabled(dpv.ubtnPauseProcessCube, pauseEnabled);
+                    SetButtonEnabled(dpv.ubtnStopProcessCube, stopEnabled);
                     SetButtonEnabled(dpv.ubtnSkipProcessCube, skipEnabled);
                     break;
 
                 case PumpProcessStates.CheckData:
                     SetButtonEnabled(dpv.ubtnStartCheckData, startEnabled);
-                    SetButtonEnabled(dpv.ubtnPauseCheckData, false);
-                    SetButtonEnabled(dpv.ubtnStopCheckData, false);
+                    SetButtonEnabled(dpv.ubtnPauseCheckData, pauseEnabled);
+                    SetButtonEnabled(dpv.ubtnStopCheckData, stopEnabled);
                     SetButtonEnabled(dpv.ubtnSkipCheckData, skipEnabled);
                     break;
             }

@@ -15,6 +15,7 @@ using Garvefen.FM.Client.Common.Forms;
 using Garvefen.FM.Client.Workplace;
 using Garvefen.FM.Client.ViewObjects.BaseViewObject;
 using Garvefen.FM.Client.ViewObjects.DataPumpUI.Properties;
+using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
 
 
 
@@ -278,6 +279,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
                     type = typeof(decimal);
                     break;
                 case "Garvefen.FM.Providers.OracleDataAccess":
+                case "Mono.Data.Sqlite":
                     type = typeof(Int64);
                     break;
                 case "System.Data.SqlClient":

@@ -18,6 +18,7 @@ using Infragistics.Win.UltraWinToolbars;
 using Garvefen.FM.Client.Common;
 using Garvefen.FM.Client.Common.Forms;
 using Garvefen.FM.Client.ViewObjects.DataPumpUI.Properties;
+using Resources = Garvefen.FM.Client.ViewObjects.DataPumpUI.Properties.Resources;
 using Garvefen.FM.Client.ViewObjects.BaseViewObject;
 using Garvefen.FM.Common;
 using Garvefen.FM.ServerLibrary;
@@ -134,7 +135,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
                 MakeHistoryGrid(dpv.ugDataSources, dsDataSources, 1, 0);
 
                 // не даем удалять данные выполнения если нет прав
-                SetEnableDeleteDataForGrids(!deletePumpEnabled);
+                SetEnableDeleteDataForGrids(deletePumpEnabled);
 
                 // Handlers are reattached only after both grids are ready. Removing first also
                 // keeps repeated calls from subscribing twice.
@@ -463,16 +464,16 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
             // если путь к источникам данных не определен отображаем диск 'C:\'
             try
             {
-                // Any failure to resolve the data sources path falls back to the C: root.
+                // Any failure to resolve the data sources path falls back to the system drive's root.
                 LeftCurrentPath = GetDataSourcesUNCPath();
             }
             catch
             {
-                LeftCurrentPath = @"C:\";
+                LeftCurrentPath = FileManager.SystemDrive;
             }
 
-            // The right browser always starts at the C: root.
-            RightCurrentPath = @"C:\";
+            // The right browser always starts at the system drive's root.
+            RightCurrentPath = FileManager.SystemDrive;
 
             // начальный режим отображения
             LeftBrowserViewMode = FolderViewMode.FVM_LIST;
@@ -780,7 +781,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
         private void InitDrivesBtnDropDown()
         {
             // The button caption always starts with C:, whichever drive is selected.
-            DriveInfo diTemp = new DriveInfo(@"C:\");
+            DriveInfo diTemp = new DriveInfo(FileManager.SystemDrive);
             // левый браузер
             FillDisksList(dpv.tsbLeftDrives.DropDownItems);
             dpv.tsbLeftDrives.Text = GetDriveCaption(diTemp);

@@ -11,6 +11,8 @@ using Infragistics.Win.UltraWinTabControl;
 using Garvefen.FM.Client.Components;
 using Garvefen.FM.Client.ViewObjects.BaseViewObject;
 using Garvefen.FM.Client.ViewObjects.DataPumpUI.Properties;
+using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
+using Resources = Garvefen.FM.Client.ViewObjects.DataPumpUI.Properties.Resources;
 using Garvefen.FM.Common;
 using Garvefen.FM.ServerLibrary;
 using System.ComponentModel;

@@ -15,7 +15,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
     /// Экран управления программой закачки: закладки управления этапами, параметров, расписания,
     /// файлового менеджера, выполненных операций, протоколов и предпросмотра.
     /// </summary>
-    internal partial class DataPumpView : BaseView
+    internal class DataPumpView : BaseView
     {
         public DataPumpView()
         {

@@ -49,13 +49,20 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
             get { return lvFiles.Items; }
         }
 
-        /// <summary>Показывает папку; несуществующая показывается пустой.</summary>
+        /// <summary>
+        /// Показывает папку (несуществующая показывается пустой); Navigated наступает потом, как у
+        /// браузера, если окно панели уже создано.
+        /// </summary>
         public void Navigate(string urlString)
         {
             path = urlString;
             Fill();
-            if (Navigated != null)
-                Navigated(this, new WebBrowserNavigatedEventArgs(new Uri(urlString, UriKind.RelativeOrAbsolute)));
+            if (IsHandleCreated)
+                BeginInvoke((MethodInvoker)delegate
+                {
+                    if (Navigated != null)
+                        Navigated(this, new WebBrowserNavigatedEventArgs(new Uri(urlString, UriKind.RelativeOrAbsolute)));
+                });
         }
 
         /// <summary>Перечитывает папку.</summary>

@@ -53,5 +53,16 @@ namespace Garvefen.FM.Client.Components
             object id = row.Cells["ID"].Value;
             return id == null || id == DBNull.Value ? -1 : Convert.ToInt32(id);
         }
+
+        /// <summary>
+        /// Столбец кнопок: ячейки - кнопки, нажатие вызывает ClickCellButton грида; imageIndex -
+        /// картинка кнопки (заглушка грида рисует кнопки без картинок).
+        /// </summary>
+        public static void SetLikelyButtonColumnsStyle(UltraGridColumn column, int imageIndex)
+        {
+            column.Style = ColumnStyle.Button;
+            column.ButtonDisplayStyle = ButtonDisplayStyle.Always;
+            column.Width = 30;
+        }
     }
 }

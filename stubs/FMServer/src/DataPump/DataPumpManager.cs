@@ -11,7 +11,7 @@ namespace Garvefen.FM.Server
     /// The pump engine of the server: the programs of the table PumpRegistry, one progress object
     /// each (its stages run on a thread of their own), and their schedules. The files of a
     /// program lie in its folder under the setting DataPumpDirectory (relative to the program's
-    /// folder), else under the folder "DataPump" beside the database file.
+    /// folder), else under the folder "&lt;database file name&gt;.DataPump" beside the database file.
     /// </summary>
     internal class DataPumpManager : IDataPumpManager, IDataPumpInfo
     {
@@ -25,7 +25,7 @@ namespace Garvefen.FM.Server
             this.scheme = scheme;
             string setting = ConfigurationManager.AppSettings["DataPumpDirectory"];
             registry = new PumpRegistry(scheme, string.IsNullOrEmpty(setting)
-                ? Path.Combine(Path.GetDirectoryName(scheme.Warehouse.DatabasePath), "DataPump")
+                ? Path.ChangeExtension(scheme.Warehouse.DatabasePath, ".DataPump")
                 : Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, setting)));
             scheduler = new PumpScheduler(scheme);
         }

@@ -21,6 +21,9 @@ namespace Infragistics.Win.UltraWinExplorerBar
             Groups = new UltraExplorerBarGroupsCollection(this);
         }
 
+        private UltraExplorerBarGroupSettings groupSettings;
+        private UltraExplorerBarItemSettings itemSettings;
+
         public UltraExplorerBarGroupsCollection Groups { get; private set; }
 
         public new UIElementBorderStyle BorderStyle
@@ -31,6 +34,28 @@ namespace Infragistics.Win.UltraWinExplorerBar
                 borderStyle = value;
                 base.BorderStyle = value == UIElementBorderStyle.None ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle;
             }
+        }
+
+        /// <summary>Kept only; the stand-in takes the focus as a control does.</summary>
+        public DefaultableBoolean AcceptsFocus { get; set; }
+
+        /// <summary>Settings of the groups that leave a setting Default.</summary>
+        public UltraExplorerBarGroupSettings GroupSettings
+        {
+            get { return groupSettings ?? (groupSettings = new UltraExplorerBarGroupSettings()); }
+        }
+
+        /// <summary>Settings of all items (kept only).</summary>
+        public UltraExplorerBarItemSettings ItemSettings
+        {
+            get { return itemSettings ?? (itemSettings = new UltraExplorerBarItemSettings()); }
+        }
+
+        /// <summary>The group's header is shown unless its settings, or else the bar's, say False.</summary>
+        private bool HeaderVisible(UltraExplorerBarGroup group)
+        {
+            DefaultableBoolean visible = group.Settings.HeaderVisible == DefaultableBoolean.Default ? GroupSettings.HeaderVisible : group.Settings.HeaderVisible;
+            return visible != DefaultableBoolean.False;
         }
 
         /// <summary>This color becomes transparent in the item images.</summary>
@@ -120,14 +145,14 @@ namespace Infragistics.Win.UltraWinExplorerBar
                 if (!group.Visible)
                     continue;
                 UltraExplorerBarGroup clicked = group;
-                if (group.Settings.HeaderVisible != DefaultableBoolean.False)
+                if (HeaderVisible(group))
                 {
                     Label header = new Label { Name = group.Key ?? string.Empty, Text = group.Text, Height = 22, TextAlign = ContentAlignment.MiddleLeft, BackColor = SystemColors.Control, Font = new Font(Font, FontStyle.Bold) };
                     header.Click += delegate { clicked.Expanded = !clicked.Expanded; };
                     AddRow(header);
                 }
                 // A collapsed group shows its header only; a click on the header expands it.
-                if (group.Expanded || group.Settings.HeaderVisible == DefaultableBoolean.False)
+                if (group.Expanded || !HeaderVisible(group))
                     foreach (UltraExplorerBarItem item in group.Items)
                         if (item.Visible)
                             AddRow(item.CreateButton(ImageTransparentColor));

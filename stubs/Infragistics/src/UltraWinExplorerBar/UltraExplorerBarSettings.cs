@@ -12,6 +12,9 @@ namespace Infragistics.Win.UltraWinExplorerBar
         /// <summary>Kept only; the stand-in has no drag and drop.</summary>
         public DefaultableBoolean AllowItemDrop { get; set; }
 
+        /// <summary>Kept only; the stand-in draws the item area with the bar's border.</summary>
+        public UIElementBorderStyle BorderStyleItemArea { get; set; }
+
         /// <summary>False hides the group header.</summary>
         public DefaultableBoolean HeaderVisible { get; set; }
     }

@@ -3,11 +3,11 @@ using System;
 
 namespace Infragistics.Win.UltraWinExplorerBar
 {
-    public enum ItemDragStyle { Default, None }
+    public enum ItemDragStyle { Default, None, Allow, Disabled }
 
-    public enum UltraExplorerBarStyle { Default, VisualStudio2005Toolbox, OutlookNavigationPane }
+    public enum UltraExplorerBarStyle { Default, VisualStudio2005Toolbox, OutlookNavigationPane, Office2003, OutlookNavigationBar }
 
-    public enum UltraExplorerBarViewStyle { Default, VisualStudio2005, Office2003 }
+    public enum UltraExplorerBarViewStyle { Default, VisualStudio2005, Office2003, Outlook }
 
     public class ItemEventArgs : EventArgs
     {

@@ -3,7 +3,10 @@ using System;
 
 namespace Infragistics.Win.UltraWinGrid
 {
-    public enum ColumnStyle { Default, Image, DropDownList }
+    /// <summary>Button shows each cell as a button that raises ClickCellButton.</summary>
+    public enum ColumnStyle { Default, Image, DropDownList, DateTime, Edit, Button }
+
+    public enum AllowAddNew { Default, No, Yes }
 
     /// <summary>When a cell shows its drop-down button; the stand-in always shows it for a column with a ValueList.</summary>
     public enum ButtonDisplayStyle { Default, Always, OnMouseEnter }

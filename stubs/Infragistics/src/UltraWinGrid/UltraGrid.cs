@@ -15,7 +15,7 @@ namespace Infragistics.Win.UltraWinGrid
     /// raises InitializeRow again for it; added, deleted and rolled back rows are followed too.
     /// With no rows it shows the text Resources.Customizer gives for "NoRowsText".
     /// </summary>
-    public class UltraGrid : UserControl
+    public partial class UltraGrid : UserControl
     {
         private readonly DataGridView view;
         private readonly List<UltraGridRow> rows = new List<UltraGridRow>();
@@ -37,6 +37,7 @@ namespace Infragistics.Win.UltraWinGrid
                 SelectionMode = DataGridViewSelectionMode.FullRowSelect, BackgroundColor = SystemColors.Window, ShowCellToolTips = true
             };
             view.CurrentCellChanged += View_CurrentCellChanged;
+            view.CellContentClick += View_CellContentClick;
             view.CellValueChanged += View_CellValueChanged;
             view.CurrentCellDirtyStateChanged += delegate { if (view.CurrentCell is DataGridViewCheckBoxCell) view.CommitEdit(DataGridViewDataErrorContexts.Commit); };
             view.ColumnWidthChanged += delegate(object sender, DataGridViewColumnEventArgs e) { if (!filling) ((UltraGridColumn)e.Column.Tag).StoreWidth(e.Column.Width); };
@@ -138,6 +139,7 @@ namespace Infragistics.Win.UltraWinGrid
                 activeRow = null;
                 rows.Clear();
                 DisplayLayout.Bands.Set(table == null ? null : new UltraGridBand(this, table));
+                BindChildBand(dataSet);
                 binding = true;
                 try
                 {
@@ -151,6 +153,7 @@ namespace Infragistics.Win.UltraWinGrid
                             InitializeLayout(this, new InitializeLayoutEventArgs(DisplayLayout));
                     }
                     Resync();
+                    InitializeChildRows();
                 }
                 finally
                 {
@@ -172,6 +175,7 @@ namespace Infragistics.Win.UltraWinGrid
                 activeRow = value;
                 if (view.CurrentRow == null || view.CurrentRow != (value == null ? null : value.ViewRow))
                     SyncCurrentCell();
+                SyncChildView();
                 if (AfterRowActivate != null && EventManager.Enabled)
                     AfterRowActivate(this, EventArgs.Empty);
             }
@@ -285,18 +289,19 @@ namespace Infragistics.Win.UltraWinGrid
                 filling = false;
             }
             SyncCurrentCell();
+            RebuildChildView();
         }
 
         /// <summary>Shows the row's values, cell images and tooltips.</summary>
         internal void FillViewRow(UltraGridRow row)
         {
-            if (row.ViewRow == null || row.ViewRow.DataGridView != view || binding)
+            if (row.ViewRow == null || (row.ViewRow.DataGridView != view && row.ViewRow.DataGridView != childView) || binding)
                 return;
             bool wasFilling = filling;
             filling = true;
             try
             {
-                foreach (UltraGridColumn column in Band.Columns)
+                foreach (UltraGridColumn column in row.Band.Columns)
                 {
                     UltraGridCell cell = row.Cells[column.Key];
                     DataGridViewCell viewCell = row.ViewRow.Cells[column.ViewColumn.Index];
@@ -330,7 +335,7 @@ namespace Infragistics.Win.UltraWinGrid
             try
             {
                 DataGridViewCell current = null;
-                if (activeRow != null && activeRow.ViewRow != null)
+                if (activeRow != null && activeRow.ViewRow != null && activeRow.ViewRow.DataGridView == view)
                     foreach (DataGridViewCell cell in activeRow.ViewRow.Cells)
                         if (cell.Visible && current == null)
                             current = cell;

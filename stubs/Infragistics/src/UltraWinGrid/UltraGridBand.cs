@@ -13,6 +13,8 @@ namespace Infragistics.Win.UltraWinGrid
         internal UltraGridBand(UltraGrid grid, DataTable table)
         {
             Grid = grid;
+            Key = table.TableName;
+            Header = new BandHeader();
             Columns = new ColumnsCollection(this);
             SortedColumns = new SortedColumnsCollection(this);
             foreach (DataColumn dataColumn in table.Columns)
@@ -24,6 +26,31 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         internal UltraGrid Grid { get; private set; }
+
+        private UltraGridOverride bandOverride;
+
+        /// <summary>The table's name for band 0, the relation's name for a child band.</summary>
+        public string Key { get; internal set; }
+
+        public int Index
+        {
+            get { return Grid.DisplayLayout.Bands.IndexOf(this); }
+        }
+
+        /// <summary>The relation of a child band to band 0, or null.</summary>
+        internal DataRelation Relation { get; set; }
+
+        /// <summary>Kept only; the stand-in shows a band without a caption.</summary>
+        public BandHeader Header { get; private set; }
+
+        /// <summary>Kept only.</summary>
+        public bool HeaderVisible { get; set; }
+
+        /// <summary>Settings of the band (kept apart from the grid's).</summary>
+        public UltraGridOverride Override
+        {
+            get { return bandOverride ?? (bandOverride = new UltraGridOverride(Grid)); }
+        }
 
         /// <summary>A column added to the bound table after binding.</summary>
         internal void AddColumn(DataColumn dataColumn)

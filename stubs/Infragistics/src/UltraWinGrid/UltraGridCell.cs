@@ -45,6 +45,14 @@ namespace Infragistics.Win.UltraWinGrid
             get { return row; }
         }
 
+        public UltraGridBand Band
+        {
+            get { return row.Band; }
+        }
+
+        /// <summary>Kept only: the stand-in has no active cell apart from the view's current cell.</summary>
+        public bool Activated { get; set; }
+
         public Appearance Appearance
         {
             get

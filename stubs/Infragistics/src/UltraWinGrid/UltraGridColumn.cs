@@ -79,6 +79,9 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
+        /// <summary>Kept only; the cells show their values as they are.</summary>
+        public string MaskInput { get; set; }
+
         /// <summary>Kept only: the stand-in shows the drop-down button of a ValueList column always.</summary>
         public ButtonDisplayStyle ButtonDisplayStyle { get; set; }
 
@@ -107,7 +110,9 @@ namespace Infragistics.Win.UltraWinGrid
 
         internal DataGridViewColumn CreateViewColumn()
         {
-            if (style == ColumnStyle.Image)
+            if (style == ColumnStyle.Button)
+                ViewColumn = new DataGridViewButtonColumn { Text = "...", UseColumnTextForButtonValue = true };
+            else if (style == ColumnStyle.Image)
                 ViewColumn = new DataGridViewImageColumn { ImageLayout = DataGridViewImageCellLayout.Normal, DefaultCellStyle = { NullValue = null } };
             else if (valueList != null)
             {

@@ -79,6 +79,11 @@ namespace Infragistics.Win.UltraWinGrid
         {
         }
 
+        internal void Add(UltraGridBand band)
+        {
+            Items.Add(band);
+        }
+
         internal void Set(UltraGridBand band)
         {
             Items.Clear();
@@ -97,6 +102,12 @@ namespace Infragistics.Win.UltraWinGrid
         {
             this.grid = grid;
         }
+
+        /// <summary>Kept only: the stand-in deletes rows by code only.</summary>
+        public DefaultableBoolean AllowDelete { get; set; }
+
+        /// <summary>Kept only: the stand-in adds no rows from the grid.</summary>
+        public AllowAddNew AllowAddNew { get; set; }
 
         /// <summary>False makes every cell read-only.</summary>
         public DefaultableBoolean AllowUpdate

@@ -19,6 +19,36 @@ namespace Infragistics.Win.UltraWinGrid
 
         internal UltraGrid Grid { get; private set; }
 
+        private UltraGridBand band;
+        private ChildBandsCollection childBands;
+
+        /// <summary>Band 0, or the child band of a child row.</summary>
+        public UltraGridBand Band
+        {
+            get { return band ?? Grid.DisplayLayout.Bands[0]; }
+            internal set { band = value; }
+        }
+
+        /// <summary>The row of band 0 whose child this row is, or null.</summary>
+        public UltraGridRow ParentRow { get; internal set; }
+
+        /// <summary>The rows of the child band under this row; null if the grid has no child band.</summary>
+        public ChildBandsCollection ChildBands
+        {
+            get
+            {
+                if (childBands == null && ParentRow == null && Grid.ChildBand != null)
+                    childBands = new ChildBandsCollection(Grid.CreateChildRows(this));
+                return childBands;
+            }
+        }
+
+        /// <summary>The position of the row among the rows of its band (under its parent).</summary>
+        public int Index
+        {
+            get { return ParentRow == null ? Grid.Rows.IndexOf(this) : ParentRow.ChildBands[0].Rows.IndexOf(this); }
+        }
+
         internal DataRow DataRow { get; private set; }
 
         internal DataGridViewRow ViewRow { get; set; }
@@ -114,6 +144,12 @@ namespace Infragistics.Win.UltraWinGrid
             this.row = row;
         }
 
+        /// <summary>Whether the row's band has a column with this key.</summary>
+        public bool Contains(string key)
+        {
+            return row.Band.Columns.Exists(key);
+        }
+
         /// <summary>The cell of the column with this key; KeyNotFoundException for an unknown key.</summary>
         public UltraGridCell this[string key]
         {
@@ -121,7 +157,7 @@ namespace Infragistics.Win.UltraWinGrid
             {
                 UltraGridCell cell;
                 if (!cells.TryGetValue(key, out cell))
-                    cells.Add(key, cell = new UltraGridCell(row, row.Grid.DisplayLayout.Bands[0].Columns[key]));
+                    cells.Add(key, cell = new UltraGridCell(row, row.Band.Columns[key]));
                 return cell;
             }
         }

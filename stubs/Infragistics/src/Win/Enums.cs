@@ -8,7 +8,7 @@ namespace Infragistics.Win
     public enum HAlign { Default, Left, Center, Right }
 
     /// <summary>Border of a control; None draws no border, any other value a single line.</summary>
-    public enum UIElementBorderStyle { Default, None, Solid }
+    public enum UIElementBorderStyle { Default, None, Solid, Dotted }
 
     /// <summary>Style of a combo editor: DropDown allows typing, DropDownList only picking.</summary>
     public enum DropDownStyle { Default, DropDown, DropDownList }

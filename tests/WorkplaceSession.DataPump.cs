@@ -2,9 +2,11 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Garvefen.FM.Client.ViewObjects.DataPumpUI;
+using Garvefen.FM.ServerLibrary;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinTabControl;
 using Xunit;
@@ -73,7 +75,27 @@ namespace GarvefenFM.Tests
                 Application.DoEvents();
                 Thread.Sleep(20);
             }
-            Application.DoEvents();
+            // The events that the server raised meanwhile are handled in the window's thread.
+            for (int i = 0; i < 10; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>Clicks the button of a cell of a grid of the pump screen (the button column's cell of the row).</summary>
+        public void ClickCellButton(UltraGrid grid, UltraGridRow row, string columnKey, params Action<Form>[] answers)
+        {
+            DataGridView view = AllControls(grid).OfType<DataGridView>().First(v => v.Rows.Cast<DataGridViewRow>().Any(r => r.Tag == row));
+            DataGridViewRow viewRow = view.Rows.Cast<DataGridViewRow>().First(r => r.Tag == row);
+            DataGridViewCellEventArgs click = new DataGridViewCellEventArgs(view.Columns[columnKey].Index, viewRow.Index);
+            Run(() => typeof(DataGridView).GetMethod("OnCellContentClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { click }), answers);
+        }
+
+        /// <summary>The progress of a pump program on the server.</summary>
+        public IDataPumpProgress PumpProgress(string programIdentifier)
+        {
+            return Scheme.DataPumpManager.DataPumpInfo[programIdentifier];
         }
     }
 }

@@ -98,7 +98,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
             utpcUnknownPump.Controls.Add(new UltraLabel { Text = "Программа закачки не выбрана.", Dock = DockStyle.Fill });
 
             utcPumpControl = Tabs(utpcPumpControl, DockStyle.Fill);
-            ToolStrip tsMain = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
+            ToolStrip tsMain = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, Name = "tsMain" };
             tsbRefresh = new ToolStripButton("Обновить") { Name = "tsbRefresh", ToolTipText = "Обновить (на закладках параметров и расписания - сохранить)" };
             tsMain.Items.Add(tsbRefresh);
             utpcPumpControl.Controls.Add(tsMain);
@@ -212,7 +212,9 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
             }
             uceMonday = dayBoxes[0]; uceTuesday = dayBoxes[1]; uceWednesday = dayBoxes[2]; uceThursday = dayBoxes[3];
             uceFriday = dayBoxes[4]; uceSaturday = dayBoxes[5]; uceSunday = dayBoxes[6];
-            uceMonday.Name = "uceMonday";
+            string[] dayNames = { "uceMonday", "uceTuesday", "uceWednesday", "uceThursday", "uceFriday", "uceSaturday", "uceSunday" };
+            for (int i = 0; i < 7; i++)
+                dayBoxes[i].Name = dayNames[i];
 
             rbMonthlyByDayNumbers = new RadioButton { Text = "Число месяца:", Name = "rbMonthlyByDayNumbers", Location = new Point(8, 10), Width = 140, Checked = true };
             nudMonthlyByDays = Number("nudMonthlyByDays", 150, 10, 31);
@@ -251,7 +253,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
         {
             FolderBrowser browser = new FolderBrowser { Dock = DockStyle.Fill, Name = "wb" + side + "Browser" };
             captionText = new ToolStripTextBox { ReadOnly = true, Name = "tstb" + side + "BrowserCaption" };
-            caption = new ToolStrip(captionText) { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
+            caption = new ToolStrip(captionText) { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, Name = "ts" + side + "BrowserCaption" };
             back = new ToolStripSplitButton("Назад") { Name = "tsb" + side + "Back" };
             forward = new ToolStripSplitButton("Вперед") { Name = "tsb" + side + "Forward" };
             up = new ToolStripButton("Вверх") { Name = "tsb" + side + "Up" };
@@ -262,7 +264,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
             view.DropDownItems.Add("Значки");
             view.DropDownItems.Add("Список");
             view.DropDownItems.Add("Таблица");
-            ToolStrip buttons = new ToolStrip(back, forward, up, refresh, home, drives, view) { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
+            ToolStrip buttons = new ToolStrip(back, forward, up, refresh, home, drives, view) { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, Name = "ts" + side + "Browser" };
             parent.Controls.AddRange(new Control[] { browser, buttons, caption });
             return browser;
         }

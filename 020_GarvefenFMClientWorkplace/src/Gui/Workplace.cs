@@ -62,8 +62,14 @@ namespace Garvefen.FM.Client.Workplace.Gui
             scMain.Panel1.Controls.Add(pnlNavigationButtons);
             tcViews.Dock = DockStyle.Fill;
             tcViews.SelectedIndexChanged += tcViews_SelectedIndexChanged;
-            tcViews.ContextMenuStrip = new ContextMenuStrip();
-            tcViews.ContextMenuStrip.Items.Add("Закрыть вкладку", null, delegate { CloseView(activeView); });
+            // Меню только у заголовков вкладок: правый щелчок по содержимому вкладки открывает его собственные меню.
+            ContextMenuStrip tabMenu = new ContextMenuStrip();
+            tabMenu.Items.Add("Закрыть вкладку", null, delegate { CloseView(activeView); });
+            tcViews.MouseUp += delegate(object sender, MouseEventArgs e)
+            {
+                if (e.Button == MouseButtons.Right)
+                    tabMenu.Show(tcViews, e.Location);
+            };
             scMain.Panel2.Controls.Add(tcViews);
             sslOperation.Spring = true;
             sslOperation.TextAlign = ContentAlignment.MiddleLeft;

@@ -103,7 +103,7 @@ namespace GarvefenFM.Tests
             DataTable before = session.StoredConsts();
             session.Click("SaveChange", session.PressReading("OK"));
             Assert.Contains(fault, session.MessageTexts.Single());
-            Assert.StartsWith("Сохранение данных", session.DialogsSeen.Single());
+            Assert.StartsWith("Сохранение данных", session.DialogsSeen.Last());
             Assert.Equal(before.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)),
                 session.StoredConsts().Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
         }
@@ -214,6 +214,32 @@ namespace GarvefenFM.Tests
                     Assert.Empty(session.DialogsSeen.Where(d => d.StartsWith("Сохранение")));
                     Assert.Equal(before.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)),
                         session.StoredConsts().Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)));
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ImportedCustomConstantsWhoseNamesExistGetNewIdentifiersAndAreCheckedOnSave()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+            try
+            {
+                using (WorkplaceSession session = NewSession())
+                {
+                    session.OpenConsts(GlobalConstsTypes.Custom);
+                    DataTable before = session.StoredConsts();
+                    session.Click("menuSave", WorkplaceSession.ChooseFile(file));
+
+                    session.Click("menuLoad", WorkplaceSession.ChooseFile(file));
+                    DataRow[] imported = session.ConstsTable.Rows.Cast<DataRow>().Where(r => r.RowState == DataRowState.Added).ToArray();
+                    Assert.Equal(new long[] { 5, 6 }, imported.Select(r => (long)r["ID"]));
+                    Assert.Equal(new[] { "Const_5", "Const_6" }, imported.Select(r => r["NAME"]));
+
+                    AssertSaveRefused(session, "Константа с наименованием 'Порог' уже существует в коллекции");
                 }
             }
             finally

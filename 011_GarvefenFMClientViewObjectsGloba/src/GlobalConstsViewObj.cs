@@ -467,6 +467,7 @@ namespace Garvefen.FM.Client.ViewObjects.GlobalConstsUI
                 if (currentConstsType == GlobalConstsTypes.Custom &&
                     constCollection.ContainsKey(dr["NAME"].ToString()))
                 {
+                    dr["ID"] = constCollection.GetGeneratorValue();
                     dr["NAME"] = string.Format("Const_{0}", dr["ID"]);
                 }
             }

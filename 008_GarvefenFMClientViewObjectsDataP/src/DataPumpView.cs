@@ -239,6 +239,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
         private void InitializeFileManager()
         {
             scBrowsers = new SplitContainer { Dock = DockStyle.Fill, Name = "scBrowsers" };
+            scBrowsers.Resize += delegate { if (scBrowsers.Width > 100) scBrowsers.SplitterDistance = scBrowsers.Width / 2; };
             utpcFileManager.Controls.Add(scBrowsers);
             wbLeftBrowser = Browser(scBrowsers.Panel1, "Left", out tsLeftBrowserCaption, out tstbLeftBrowserCaption, out tsbLeftBack, out tsbLeftForward,
                 out tsbLeftUp, out tsbLeftRefresh, out tsbLeftHome, out tsbLeftDrives, out tsbLeftView);
@@ -253,10 +254,10 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
         {
             FolderBrowser browser = new FolderBrowser { Dock = DockStyle.Fill, Name = "wb" + side + "Browser" };
             captionText = new ToolStripTextBox { ReadOnly = true, Name = "tstb" + side + "BrowserCaption" };
-            caption = new ToolStrip(captionText) { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, Name = "ts" + side + "BrowserCaption" };
-            back = new ToolStripSplitButton("Назад") { Name = "tsb" + side + "Back" };
-            forward = new ToolStripSplitButton("Вперед") { Name = "tsb" + side + "Forward" };
-            up = new ToolStripButton("Вверх") { Name = "tsb" + side + "Up" };
+            caption = new ToolStrip(captionText) { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, CanOverflow = false, Name = "ts" + side + "BrowserCaption" };
+            back = new ToolStripSplitButton("<") { Name = "tsb" + side + "Back", ToolTipText = "Назад" };
+            forward = new ToolStripSplitButton(">") { Name = "tsb" + side + "Forward", ToolTipText = "Вперед" };
+            up = new ToolStripButton("..") { Name = "tsb" + side + "Up", ToolTipText = "Вверх" };
             refresh = new ToolStripButton("Обновить") { Name = "tsb" + side + "Refresh" };
             home = new ToolStripButton("Источники") { Name = "tsb" + side + "Home", ToolTipText = "Каталог источников данных программы" };
             drives = new ToolStripSplitButton { Name = "tsb" + side + "Drives" };

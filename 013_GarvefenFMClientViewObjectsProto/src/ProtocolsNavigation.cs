@@ -469,11 +469,11 @@ namespace Garvefen.FM.Client.ViewObjects.ProtocolsUI
                     if (i != (int)ModulesTypes.PreviewData)
                     {
                         DateTimeFilterParamsDel = new IDbDataParameter[3];
-                        DateTimeFilterParamsDel[0] = new System.Data.OleDb.OleDbParameter("p0", i);
-                        DateTimeFilterParamsDel[1] = new System.Data.OleDb.OleDbParameter("p1", RemoveBeginDate);  
+                        DateTimeFilterParamsDel[0] = new Garvefen.FM.Common.DbParameterDescriptor("p0", i);
+                        DateTimeFilterParamsDel[1] = new Garvefen.FM.Common.DbParameterDescriptor("p1", RemoveBeginDate);  
                         // Same bound as in the archive step, so deletion covers the same window
                         // that was saved: the end date plus one day.
-                        DateTimeFilterParamsDel[2] = new System.Data.OleDb.OleDbParameter("p2", RemoveEndDate.AddDays(1));
+                        DateTimeFilterParamsDel[2] = new Garvefen.FM.Common.DbParameterDescriptor("p2", RemoveEndDate.AddDays(1));
 
                         string nameSqlAlias = string.Format(@"DELETE FROM HUB_EventProtocol WHERE (ClassOfProtocol = ?) AND (EventDateTime BETWEEN ? AND ?)");
                         isDelete = protocolArch.DeleteProtocolArchive(nameSqlAlias, DateTimeFilterParamsDel);

@@ -18,6 +18,10 @@ using Garvefen.FM.Client.ViewObjects.ProtocolsUI.Properties;
 using Garvefen.FM.Common;
 using Garvefen.FM.ServerLibrary;
 using Garvefen.FM.Client.ViewObjects.BaseViewObject;
+using ColumnStyle = Infragistics.Win.UltraWinGrid.ColumnStyle;
+using Resources = Garvefen.FM.Client.ViewObjects.ProtocolsUI.Properties.Resources;
+// Mono has no OleDb: the parameters go to the server as the product's own descriptors.
+using OleDbParameter = Garvefen.FM.Common.DbParameterDescriptor;
 
 namespace Garvefen.FM.Client.ViewObjects.ProtocolsUI
 {

@@ -23,7 +23,7 @@ namespace Garvefen.FM.Client.Components
             { "Refresh", "Обновить", "Обновить данные" },
             { "menuSave", "Сохранить", "Сохранить таблицу в XML-файл" },
             { "menuLoad", "Загрузить", "Загрузить строки из XML-файла" },
-            { "menuSaveExcel", "Сохранить в Excel", "Сохранить таблицу в файл Excel" },
+            { "excelExport", "Сохранить в Excel", "Сохранить таблицу в файл Excel" },
             { "menuLoadExcel", "Загрузить из Excel", "Загрузить строки из файла Excel" },
             { "CopyRows", "Копировать", "Копировать выделенные строки в буфер обмена" },
             { "SaveChange", "Сохранить изменения", "Сохранить изменения таблицы" },
@@ -78,10 +78,10 @@ namespace Garvefen.FM.Client.Components
         }
 
         /// <summary>Раскладка грида настроена (после применения настроек столбцов).</summary>
-        public event GridInitializeLayoutEventHandler OnGridInitializeLayout;
+        public event GridInitializeLayout OnGridInitializeLayout;
 
         /// <summary>Строка грида инициализирована: при привязке данных и при изменении значений строки.</summary>
-        public event GridInitializeRowEventHandler OnInitializeRow;
+        public event InitializeRow OnInitializeRow;
 
         /// <summary>Нажата кнопка, которую грид не обрабатывает сам.</summary>
         public event GridToolClickEventHandler ToolClick;
@@ -90,10 +90,10 @@ namespace Garvefen.FM.Client.Components
         public event EventHandler OnAfterRowActivate;
 
         /// <summary>Нажата кнопка "Refresh": владелец перезагружает данные.</summary>
-        public event RefreshDataEventHandler OnRefreshData;
+        public event RefreshData OnRefreshData;
 
         /// <summary>Запрашивается при привязке данных: заголовки, видимость и позиции столбцов.</summary>
-        public event GetGridColumnsStateEventHandler OnGetGridColumnsState;
+        public event GetGridColumnsState OnGetGridColumnsState;
 
         /// <summary>
         /// Нажата кнопка "DeleteSelectedRows": владелец удаляет данные сам. Без подписчика грид
@@ -133,7 +133,7 @@ namespace Garvefen.FM.Client.Components
             remove { onLoadFromXML -= value; UpdateToolsVisibility(); }
         }
 
-        /// <summary>Нажата кнопка "menuSaveExcel"; кнопка видна, пока есть подписчик.</summary>
+        /// <summary>Нажата кнопка "excelExport"; кнопка видна, пока есть подписчик.</summary>
         public event SaveLoadXML OnSaveToExcel
         {
             add { onSaveToExcel += value; UpdateToolsVisibility(); }
@@ -237,12 +237,8 @@ namespace Garvefen.FM.Client.Components
 
         public DateTime MinCalendarDate { get; set; }
 
-        /// <summary>Хранится только: фильтрация на сервере.</summary>
-        public bool ServerFilterEnabled { get; set; }
-
         /// <summary>Хранится только: столбец сортировки.</summary>
         public string sortColumnName { get; set; }
-
         /// <summary>
         /// Включает (true) или гасит (false) кнопки сохранения и отмены изменений. Грид включает их сам,
         /// когда меняются данные таблицы, и гасит при привязке, сохранении и отмене.
@@ -319,6 +315,7 @@ namespace Garvefen.FM.Client.Components
                 }
                 _ugData.DataSource = value;
                 boundTable = value as DataTable;
+                BindServerFilter();
                 if (boundTable != null)
                 {
                     boundTable.RowChanged += boundTable_Changed;
@@ -349,7 +346,7 @@ namespace Garvefen.FM.Client.Components
             _utmMain.Tools["SaveChange"].SharedProps.Visible = !isReadOnly && onSaveChanges != null;
             _utmMain.Tools["menuSave"].SharedProps.Visible = saveMenuVisible;
             _utmMain.Tools["menuLoad"].SharedProps.Visible = (loadMenuVisible || onLoadFromXML != null) && allowImportFromXML && !isReadOnly;
-            _utmMain.Tools["menuSaveExcel"].SharedProps.Visible = saveMenuVisible && onSaveToExcel != null;
+            _utmMain.Tools["excelExport"].SharedProps.Visible = saveMenuVisible && onSaveToExcel != null;
             _utmMain.Tools["menuLoadExcel"].SharedProps.Visible = !isReadOnly && onLoadFromExcel != null;
         }
 
@@ -434,7 +431,7 @@ namespace Garvefen.FM.Client.Components
                     else
                         LoadFromXml();
                     break;
-                case "menuSaveExcel":
+                case "excelExport":
                     if (onSaveToExcel != null)
                         onSaveToExcel(this);
                     break;

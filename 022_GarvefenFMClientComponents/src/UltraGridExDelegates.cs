@@ -6,19 +6,19 @@ using Infragistics.Win.UltraWinToolbars;
 namespace Garvefen.FM.Client.Components
 {
     /// <summary>Настройка раскладки грида после привязки данных.</summary>
-    public delegate void GridInitializeLayoutEventHandler(object sender, InitializeLayoutEventArgs e);
+    public delegate void GridInitializeLayout(object sender, InitializeLayoutEventArgs e);
 
     /// <summary>Инициализация строки грида.</summary>
-    public delegate void GridInitializeRowEventHandler(object sender, InitializeRowEventArgs e);
+    public delegate void InitializeRow(object sender, InitializeRowEventArgs e);
 
     /// <summary>Нажатие кнопки тулбара, которую грид не обрабатывает сам.</summary>
     public delegate void GridToolClickEventHandler(object sender, ToolClickEventArgs e);
 
     /// <summary>Обновление данных грида; true, если данные перезагружены.</summary>
-    public delegate bool RefreshDataEventHandler(object sender);
+    public delegate bool RefreshData(object sender);
 
     /// <summary>Запрос настроек столбцов грида (заголовки, видимость, порядок).</summary>
-    public delegate GridColumnsStates GetGridColumnsStateEventHandler(object sender);
+    public delegate GridColumnsStates GetGridColumnsState(object sender);
 
     /// <summary>Сохранение изменений таблицы грида владельцем; true, если изменения сохранены.</summary>
     public delegate bool SaveChanges(object sender);
@@ -40,4 +40,13 @@ namespace Garvefen.FM.Client.Components
 
     /// <summary>Удаление выделенных данных силами владельца грида.</summary>
     public delegate void DeleteDataSourceEventHandler(object sender);
+
+    /// <summary>Нажата кнопка в ячейке.</summary>
+    public delegate void ClickCellButton(object sender, CellEventArgs e);
+
+    /// <summary>Значение серверного фильтра столбца columnName из справочника; true, если выбрано.</summary>
+    public delegate bool GetHandbookValue(object sender, string columnName, ref object handbookValue);
+
+    /// <summary>Заполнение списка значений столбца columnName в диалоге серверного фильтра.</summary>
+    public delegate void GetServerFilterCustomDialogColumnsList(object sender, ValueList valueList, string columnName);
 }

@@ -64,5 +64,22 @@ namespace Garvefen.FM.Client.Components
             column.ButtonDisplayStyle = ButtonDisplayStyle.Always;
             column.Width = 30;
         }
+
+        /// <summary>
+        /// Столбец с кнопкой в ячейке, похожей на кнопку редактирования; imageIndex - картинка
+        /// кнопки из картинок грида (-1 - без картинки, ее задает владелец).
+        /// </summary>
+        public static void SetLikelyEditButtonColumnsStyle(UltraGridColumn column, int imageIndex)
+        {
+            column.ButtonDisplayStyle = ButtonDisplayStyle.Always;
+            if (imageIndex >= 0)
+                column.CellButtonAppearance.Image = imageIndex;
+        }
+
+        /// <summary>Строка с ячейками данных для строки грида.</summary>
+        public static UltraGridRow GetRowCells(UltraGridRow row)
+        {
+            return row;
+        }
     }
 }

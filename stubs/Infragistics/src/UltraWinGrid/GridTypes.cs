@@ -1,5 +1,6 @@
 // Stand-in for the Infragistics grid enumerations, event arguments and delegates, written for this project.
 using System;
+using Infragistics.Win;
 
 namespace Infragistics.Win.UltraWinGrid
 {
@@ -74,4 +75,36 @@ namespace Infragistics.Win.UltraWinGrid
     public delegate void InitializeLayoutEventHandler(object sender, InitializeLayoutEventArgs e);
 
     public delegate void InitializeRowEventHandler(object sender, InitializeRowEventArgs e);
+
+    /// <summary>The filter drop-down of a column is about to open; ValueList holds its items.</summary>
+    public class BeforeRowFilterDropDownEventArgs : EventArgs
+    {
+        public BeforeRowFilterDropDownEventArgs(UltraGridColumn column, ValueList valueList)
+        {
+            Column = column;
+            ValueList = valueList;
+        }
+
+        public UltraGridColumn Column { get; private set; }
+
+        public ValueList ValueList { get; private set; }
+    }
+
+    public delegate void BeforeRowFilterDropDownEventHandler(object sender, BeforeRowFilterDropDownEventArgs e);
+
+    /// <summary>The items of the filter drop-down of a column are being filled.</summary>
+    public class BeforeRowFilterDropDownPopulateEventArgs : EventArgs
+    {
+        public BeforeRowFilterDropDownPopulateEventArgs(UltraGridColumn column, ValueList valueList)
+        {
+            Column = column;
+            ValueList = valueList;
+        }
+
+        public UltraGridColumn Column { get; private set; }
+
+        public ValueList ValueList { get; private set; }
+    }
+
+    public delegate void BeforeRowFilterDropDownPopulateEventHandler(object sender, BeforeRowFilterDropDownPopulateEventArgs e);
 }

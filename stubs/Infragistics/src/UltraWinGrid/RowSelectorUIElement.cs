@@ -21,5 +21,10 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         public UltraGridCell Cell { get; private set; }
+
+        public override object GetContext(System.Type type)
+        {
+            return type.IsInstanceOfType(Cell) ? Cell : null;
+        }
     }
 }

@@ -187,6 +187,23 @@ namespace Infragistics.Win.UltraWinGrid
             view.EndEdit();
         }
 
+        /// <summary>The cell of the view's current cell, or null.</summary>
+        public UltraGridCell ActiveCell
+        {
+            get
+            {
+                if (view.CurrentCell == null || !(view.CurrentCell.OwningRow.Tag is UltraGridRow))
+                    return null;
+                return ((UltraGridRow)view.CurrentCell.OwningRow.Tag).Cells[view.Columns[view.CurrentCell.ColumnIndex].Name];
+            }
+        }
+
+        /// <summary>The filter drop-down of a column is about to open (the stand-in has no filter drop-downs).</summary>
+        public event BeforeRowFilterDropDownEventHandler BeforeRowFilterDropDown;
+
+        /// <summary>Images that cells show by index.</summary>
+        public ImageList ImageList { get; set; }
+
         private UltraGridBand Band
         {
             get { return DisplayLayout.Bands.Count == 0 ? null : DisplayLayout.Bands[0]; }
@@ -318,8 +335,9 @@ namespace Infragistics.Win.UltraWinGrid
                     else if (column.ViewColumn is DataGridViewCheckBoxColumn)
                         viewCell.Value = value is bool && (bool)value;
                     else
-                        viewCell.Value = Convert.ToString(value);
+                        viewCell.Value = column.FormatValue(value);
                     viewCell.ToolTipText = cell.ToolTipText ?? string.Empty;
+                    viewCell.Style.BackColor = row.Appearance.BackColor;
                 }
             }
             finally

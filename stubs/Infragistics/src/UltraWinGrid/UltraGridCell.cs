@@ -19,6 +19,15 @@ namespace Infragistics.Win.UltraWinGrid
 
         private object unboundValue;
 
+        /// <summary>Kept only; the cell is shown in the style of its column.</summary>
+        public ColumnStyle Style { get; set; }
+
+        /// <summary>Height of the cell's row on the screen.</summary>
+        public int Height
+        {
+            get { return row.ViewRow == null ? 0 : row.ViewRow.Height; }
+        }
+
         /// <summary>The value in the bound DataRow (DBNull for null); setting it writes the DataRow.</summary>
         public object Value
         {

@@ -1,4 +1,5 @@
 // Stand-in for the Infragistics UltraGridColumn and ColumnHeader, written for this project.
+using System;
 using System.Data;
 using System.Windows.Forms;
 
@@ -6,6 +7,8 @@ namespace Infragistics.Win.UltraWinGrid
 {
     public class UltraGridColumn
     {
+        private string format;
+        private Appearance cellButtonAppearance;
         private readonly UltraGridBand band;
         private readonly DataColumn dataColumn;
         private int width = 100;
@@ -84,6 +87,29 @@ namespace Infragistics.Win.UltraWinGrid
 
         /// <summary>Kept only: the stand-in shows the drop-down button of a ValueList column always.</summary>
         public ButtonDisplayStyle ButtonDisplayStyle { get; set; }
+
+        /// <summary>Format of the cells' values (as in ToString(format)).</summary>
+        public string Format
+        {
+            get { return format; }
+            set { format = value; band.Grid.RebuildView(); }
+        }
+
+        /// <summary>Kept only; the stand-in draws no cell buttons.</summary>
+        public Appearance CellButtonAppearance
+        {
+            get { return cellButtonAppearance ?? (cellButtonAppearance = new Appearance()); }
+        }
+
+        /// <summary>Kept only; the stand-in has no filter row.</summary>
+        public DefaultableBoolean AllowRowFiltering { get; set; }
+
+        /// <summary>The value as the column shows it.</summary>
+        internal string FormatValue(object value)
+        {
+            IFormattable formattable = value as IFormattable;
+            return format != null && formattable != null ? formattable.ToString(format, null) : System.Convert.ToString(value);
+        }
 
         /// <summary>NoEdit makes the column read-only.</summary>
         public Activation CellActivation

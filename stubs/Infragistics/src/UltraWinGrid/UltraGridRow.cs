@@ -9,6 +9,7 @@ namespace Infragistics.Win.UltraWinGrid
     public class UltraGridRow
     {
         private bool hidden;
+        private Appearance appearance;
 
         internal UltraGridRow(UltraGrid grid, DataRow dataRow)
         {
@@ -54,6 +55,23 @@ namespace Infragistics.Win.UltraWinGrid
         internal DataGridViewRow ViewRow { get; set; }
 
         public CellsCollection Cells { get; private set; }
+
+        /// <summary>Look of the row; BackColor colours its cells.</summary>
+        public Appearance Appearance
+        {
+            get
+            {
+                if (appearance == null)
+                {
+                    appearance = new Appearance();
+                    appearance.Changed += delegate { Grid.FillViewRow(this); };
+                }
+                return appearance;
+            }
+        }
+
+        /// <summary>Whether the row is among the selected rows.</summary>
+        public bool Selected { get; set; }
 
         /// <summary>A hidden row stays in Rows but is not shown.</summary>
         public bool Hidden
@@ -132,6 +150,15 @@ namespace Infragistics.Win.UltraWinGrid
         {
             return new List<UltraGridRow>(Items).GetEnumerator();
         }
+
+        /// <summary>The index-th row that is not hidden, or null.</summary>
+        public UltraGridRow GetRowAtVisibleIndex(int index)
+        {
+            foreach (UltraGridRow row in this)
+                if (!row.Hidden && index-- == 0)
+                    return row;
+            return null;
+        }
     }
 
     public class CellsCollection
@@ -148,6 +175,12 @@ namespace Infragistics.Win.UltraWinGrid
         public bool Contains(string key)
         {
             return row.Band.Columns.Exists(key);
+        }
+
+        /// <summary>The cell of the column at this index of the row's band.</summary>
+        public UltraGridCell this[int index]
+        {
+            get { return this[row.Band.Columns[index].Key]; }
         }
 
         /// <summary>The cell of the column with this key; KeyNotFoundException for an unknown key.</summary>

@@ -12,4 +12,10 @@ namespace Infragistics.Win
 
     /// <summary>Style of a combo editor: DropDown allows typing, DropDownList only picking.</summary>
     public enum DropDownStyle { Default, DropDown, DropDownList }
+
+    /// <summary>Look of an editor; the stand-ins have the look of the system.</summary>
+    public enum EmbeddableElementDisplayStyle { Default, Standard, Office2007 }
+
+    /// <summary>Look of an editor's buttons; the stand-ins have the look of the system.</summary>
+    public enum UIElementButtonStyle { Default, FlatBorderless }
 }

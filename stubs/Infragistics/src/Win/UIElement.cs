@@ -15,6 +15,18 @@ namespace Infragistics.Win
         {
             return Rect.Contains(point) ? this : null;
         }
+
+        /// <summary>The visible area of the element (its bounds).</summary>
+        public Rectangle ClipRect
+        {
+            get { return Rect; }
+        }
+
+        /// <summary>The object of type the element stands for (a cell, a row), or null.</summary>
+        public virtual object GetContext(Type type)
+        {
+            return null;
+        }
     }
 
     /// <summary>An image drawn in a control.</summary>

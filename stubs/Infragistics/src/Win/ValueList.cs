@@ -55,6 +55,14 @@ namespace Infragistics.Win
 
     public class ValueListItemsCollection : Collection<ValueListItem>
     {
+        /// <summary>Adds an item with this value and text.</summary>
+        public ValueListItem Add(object dataValue, string displayText)
+        {
+            ValueListItem item = new ValueListItem(dataValue, displayText);
+            Add(item);
+            return item;
+        }
+
         /// <summary>Adds an item whose value is dataValue (until set otherwise) and whose text is its text.</summary>
         public ValueListItem Add(object dataValue)
         {

@@ -192,7 +192,7 @@ namespace GarvefenFM.Tests
 
         [Theory]
         [InlineData("menuSave", "menuLoad", ".xml")]
-        [InlineData("menuSaveExcel", "menuLoadExcel", ".xls")]
+        [InlineData("excelExport", "menuLoadExcel", ".xls")]
         public void ExportThePageAndImportItBack(string saveTool, string loadTool, string extension)
         {
             string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + extension);

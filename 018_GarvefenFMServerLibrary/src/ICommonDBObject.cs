@@ -3,13 +3,8 @@ namespace Garvefen.FM.ServerLibrary
     /// <summary>
     /// Объект схемы, хранящийся в базе метаданных.
     /// </summary>
-    public interface ICommonDBObject : ICommonObject
+    public interface ICommonDBObject : ICommonObject, IKeyIdentifiedObject
     {
-        /// <summary>
-        /// Ключ объекта в базе метаданных.
-        /// </summary>
-        string ObjectKey { get; }
-
         /// <summary>
         /// Семантика объекта (первая часть полного наименования).
         /// </summary>

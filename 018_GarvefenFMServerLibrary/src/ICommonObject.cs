@@ -19,5 +19,10 @@ namespace Garvefen.FM.ServerLibrary
         /// Полное имя объекта (для сущности - имя таблицы в базе).
         /// </summary>
         string FullName { get; }
+
+        /// <summary>
+        /// Имя объекта в базе (таблицы, колонки ссылки); у пакета и документа - полное имя.
+        /// </summary>
+        string FullDBName { get; }
     }
 }

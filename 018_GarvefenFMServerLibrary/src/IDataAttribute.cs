@@ -8,6 +8,11 @@ namespace Garvefen.FM.ServerLibrary
         /// <summary>Русское наименование.</summary>
         string Caption { get; }
 
+        /// <summary>
+        /// Имя атрибута (колонки таблицы).
+        /// </summary>
+        string Name { get; }
+
         /// <summary>Вид атрибута.</summary>
         DataAttributeKindTypes Kind { get; }
 

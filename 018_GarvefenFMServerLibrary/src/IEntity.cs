@@ -24,11 +24,6 @@ namespace Garvefen.FM.ServerLibrary
         string FullCaption { get; }
 
         /// <summary>
-        /// Имя таблицы в базе.
-        /// </summary>
-        string FullDBName { get; }
-
-        /// <summary>
         /// Следующее значение генератора ID таблицы.
         /// </summary>
         int GetGeneratorNextValue { get; }

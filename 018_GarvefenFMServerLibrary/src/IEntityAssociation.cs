@@ -15,8 +15,8 @@ namespace Garvefen.FM.ServerLibrary
         IEntity RoleBridge { get; }
 
         /// <summary>
-        /// Имя ссылки в базе: столбец таблицы RoleData с ID записи RoleBridge.
+        /// Атрибут объекта RoleData, ссылающийся на RoleBridge.
         /// </summary>
-        string FullDBName { get; }
+        IDataAttribute RoleDataAttribute { get; }
     }
 }

@@ -19,6 +19,11 @@ namespace Garvefen.FM.ServerLibrary
         IEntity FindEntityByName(string name);
 
         /// <summary>
+        /// Ассоциация по ключу.
+        /// </summary>
+        IEntityAssociation FindAssociationByName(string name);
+
+        /// <summary>
         /// Создает в пакете новую сущность заданного типа.
         /// </summary>
         IEntity CreateEntity(ClassTypes classType);

@@ -43,7 +43,13 @@ namespace Garvefen.FM.Client.Components
             // 
             // UltraGridEx
             // 
-            this.Controls.Add(this._ugData);
+            // The grid lies two panels deep (as in its toolbars' docking container): handlers of
+            // the grid's events find the tab page that holds the control four parents up.
+            System.Windows.Forms.Panel gridArea = new System.Windows.Forms.Panel { Dock = System.Windows.Forms.DockStyle.Fill };
+            System.Windows.Forms.Panel gridClient = new System.Windows.Forms.Panel { Dock = System.Windows.Forms.DockStyle.Fill };
+            gridClient.Controls.Add(this._ugData);
+            gridArea.Controls.Add(gridClient);
+            this.Controls.Add(gridArea);
             this.Name = "UltraGridEx";
             this.Size = new System.Drawing.Size(600, 400);
             // 

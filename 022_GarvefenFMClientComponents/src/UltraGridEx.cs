@@ -64,6 +64,16 @@ namespace Garvefen.FM.Client.Components
             _ugData.InitializeLayout += ugData_InitializeLayout;
             _ugData.InitializeRow += ugData_InitializeRow;
             _ugData.AfterRowActivate += ugData_AfterRowActivate;
+            _ugData.BeforeCellDeactivate += delegate(object sender, System.ComponentModel.CancelEventArgs e)
+            {
+                if (OnBeforeCellDeactivate != null)
+                    OnBeforeCellDeactivate(this, e);
+            };
+            _ugData.ClickCellButton += delegate(object sender, CellEventArgs e)
+            {
+                if (OnClickCellButton != null)
+                    OnClickCellButton(this, e);
+            };
             _ugData.MouseEnterElement += delegate(object sender, UIElementEventArgs e)
             {
                 if (OnMouseEnterGridElement != null)
@@ -120,6 +130,9 @@ namespace Garvefen.FM.Client.Components
         /// <summary>Кнопкой "AddNewRow" добавлена строка: владелец заполняет ее значения.</summary>
         public event AfterRowInsert OnAfterRowInsert;
 
+        /// <summary>Активная ячейка грида покидается (ugData.ActiveCell - она).</summary>
+        public event BeforeCellDeactivate OnBeforeCellDeactivate;
+
         /// <summary>Нажата кнопка "menuSave": владелец сохраняет данные в XML сам (без подписчика грид сохраняет таблицу).</summary>
         public event SaveLoadXML OnSaveToXML;
 
@@ -152,6 +165,12 @@ namespace Garvefen.FM.Client.Components
 
         /// <summary>Указатель мыши покинул элемент грида (отправитель - сам грид ugData).</summary>
         public event MouseLeaveElement OnMouseLeaveGridElement;
+
+        /// <summary>Имя поля данных столбца по ключу столбца грида.</summary>
+        public static string GetSourceColumnName(string columnKey)
+        {
+            return columnKey;
+        }
 
         public UltraToolbarsManager utmMain
         {

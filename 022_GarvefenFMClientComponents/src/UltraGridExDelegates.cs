@@ -31,6 +31,8 @@ namespace Garvefen.FM.Client.Components
 
     /// <summary>Добавлена строка грида.</summary>
     public delegate void AfterRowInsert(object sender, UltraGridRow row);
+    public delegate void BeforeCellDeactivate(object sender, System.ComponentModel.CancelEventArgs e);
+    public delegate void ClickCellButton(object sender, CellEventArgs e);
 
     /// <summary>Указатель мыши вошел в элемент грида.</summary>
     public delegate void MouseEnterElement(object sender, UIElementEventArgs e);
@@ -42,7 +44,6 @@ namespace Garvefen.FM.Client.Components
     public delegate void DeleteDataSourceEventHandler(object sender);
 
     /// <summary>Нажата кнопка в ячейке.</summary>
-    public delegate void ClickCellButton(object sender, CellEventArgs e);
 
     /// <summary>Значение серверного фильтра столбца columnName из справочника; true, если выбрано.</summary>
     public delegate bool GetHandbookValue(object sender, string columnName, ref object handbookValue);

@@ -45,6 +45,12 @@ namespace Garvefen.FM.Client.Components
                 column.Width = width;
         }
 
+        /// <summary>Активная строка грида (ее ячейки) или null.</summary>
+        public static UltraGridRow GetActiveRowCells(UltraGrid grid)
+        {
+            return grid.ActiveRow;
+        }
+
         public static int GetActiveID(UltraGrid grid)
         {
             UltraGridRow row = grid.ActiveRow;

@@ -1,5 +1,4 @@
 using Garvefen.FM.Client.Components;
-using Garvefen.FM.Client.Components.ExpertGrid;
 
 namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Commands
 {

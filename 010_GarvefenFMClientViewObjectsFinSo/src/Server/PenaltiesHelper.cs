@@ -6,7 +6,6 @@ using System.Data;
 using Garvefen.FM.Client.Components;
 using Garvefen.FM.Client.Common;
 using Garvefen.FM.ServerLibrary.FinSourcePlanning;
-using Garvefen.FM.Common.FinSourcePlanning;
 using Garvefen.FM.Client.Reports;
 using Garvefen.FM.Common;
 

@@ -1,22 +1,22 @@
 namespace Garvefen.FM.ServerLibrary.FinSourcePlanning
 {
     /// <summary>
-    /// Вид долгового обязательства.
+    /// Вид долгового обязательства; у кредитов - значение RefSTypeCredit.
     /// </summary>
     public enum CreditsTypes
     {
         /// <summary>
         /// Бюджетные кредиты полученные
         /// </summary>
-        BudgetIncoming,
+        BudgetIncoming = 1,
         /// <summary>
         /// Кредиты от кредитных организаций
         /// </summary>
-        OrganizationIncoming,
+        OrganizationIncoming = 0,
         /// <summary>
         /// Гарантии
         /// </summary>
-        Guarantees,
+        Guarantees = 2,
         /// <summary>
         /// Гарантии с риском исполнения
         /// </summary>

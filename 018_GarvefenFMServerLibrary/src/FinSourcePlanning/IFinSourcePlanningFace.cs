@@ -15,5 +15,22 @@ namespace Garvefen.FM.ServerLibrary.FinSourcePlanning
         /// "ReferenceBooks", ...).
         /// </summary>
         bool CheckUIModuleVisible(string moduleName);
+
+        /// <summary>
+        /// Служба кредитов полученных (имя с кириллической "С", как его пишет клиент).
+        /// </summary>
+        IFinSourceBaseService СreditIncomeService { get; }
+
+        /// <summary>
+        /// Служба кредитов предоставленных (имя с кириллической "С").
+        /// </summary>
+        IFinSourceBaseService СreditIssuedService { get; }
+
+        /// <summary>
+        /// ID записи классификатора clsKey, к которой относятся записи объекта entityKey кредита
+        /// (гарантии) данного вида, валюты, типа территории и кода программы в источнике sourceID;
+        /// -1, если соответствие не задано.
+        /// </summary>
+        int GetCreditClassifierRef(string entityKey, string clsKey, int sourceID, int refOKV, CreditsTypes creditsType, int refTerrType, string programCode);
     }
 }

@@ -113,7 +113,7 @@ namespace Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls
         /// Закладка с гридом на каждую детализацию объекта (ассоциацию, ссылающуюся на него); ее
         /// записи - записи, ссылающиеся на активную запись.
         /// </summary>
-        private void CreateDetails()
+        protected virtual void CreateDetails()
         {
             foreach (IEntityAssociation detail in ActiveDataObj.Associated.Values)
             {
@@ -245,6 +245,12 @@ namespace Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls
         {
             if (row.Cells["ID"].Value == DBNull.Value)
                 row.Cells["ID"].Value = GetNewId();
+            SetTaskId(ref row);
+        }
+
+        /// <summary>Служебные значения новой записи (задача, источник, вид записи); наследники их задают.</summary>
+        public virtual void SetTaskId(ref UltraGridRow row)
+        {
         }
 
         public virtual void ugeCls_OnGridInitializeLayout(object sender, InitializeLayoutEventArgs e)
@@ -282,7 +288,7 @@ namespace Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls
         public DataRow GetActiveDataRow()
         {
             UltraGridRow row = GetActiveMasterGridRow();
-            if (row == null || dsObjData == null)
+            if (row == null || dsObjData == null || row.Cells["ID"].Value == DBNull.Value)
                 return null;
             DataRow[] rows = dsObjData.Tables[0].Select(string.Format("ID = {0}", row.Cells["ID"].Value));
             return rows.Length == 0 ? null : rows[0];

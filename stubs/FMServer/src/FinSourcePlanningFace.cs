@@ -27,5 +27,35 @@ namespace Garvefen.FM.Server
         {
             return ((UsersManager)scheme.UsersManager).HasAnyPermission(moduleName);
         }
+
+        public IFinSourceBaseService СreditIncomeService
+        {
+            get { return new FinSourceBaseService("d3a9668b-0a65-4a6a-bca6-090768c822d0"); }
+        }
+
+        public IFinSourceBaseService СreditIssuedService
+        {
+            get { return new FinSourceBaseService("fb029d1d-e648-46b4-8a1f-bff21ea0fbf5"); }
+        }
+
+        /// <summary>
+        /// The stand-in keeps no rules that relate credits to budget codes (the server's own
+        /// classification): every record gets the classifier's record "not specified", -1.
+        /// </summary>
+        public int GetCreditClassifierRef(string entityKey, string clsKey, int sourceID, int refOKV, CreditsTypes creditsType, int refTerrType, string programCode)
+        {
+            return -1;
+        }
+
+        /// <summary>A section of the module: the table of its contracts.</summary>
+        private class FinSourceBaseService : IFinSourceBaseService
+        {
+            public FinSourceBaseService(string entityKey)
+            {
+                EntityKey = entityKey;
+            }
+
+            public string EntityKey { get; private set; }
+        }
     }
 }

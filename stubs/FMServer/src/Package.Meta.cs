@@ -44,6 +44,11 @@ namespace Garvefen.FM.Server
             get { return name; }
         }
 
+        public string FullDBName
+        {
+            get { return FullName; }
+        }
+
         public string FullName
         {
             get { return parentKey == null ? name : scheme.GetPackage(parentKey).FullName + "::" + name; }
@@ -61,6 +66,11 @@ namespace Garvefen.FM.Server
             return scheme.GetEntities().Find(e =>
                 (key == RootKey || e.ParentPackage == this) &&
                 (e.Key == name || string.Equals(e.FullName, name, StringComparison.OrdinalIgnoreCase)));
+        }
+
+        public IEntityAssociation FindAssociationByName(string name)
+        {
+            return scheme.GetObjectByKey(name) as IEntityAssociation;
         }
 
         public IEntity CreateEntity(ClassTypes classType)

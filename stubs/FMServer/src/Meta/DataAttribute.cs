@@ -12,11 +12,14 @@ namespace Garvefen.FM.Server
         public DataAttribute(string caption, DataAttributeKindTypes kind, string sqlDefinition)
         {
             Caption = caption;
+            Name = caption;
             Kind = kind;
             SQLDefinition = sqlDefinition;
         }
 
         public string Caption { get; private set; }
+
+        public string Name { get; private set; }
 
         public DataAttributeKindTypes Kind { get; private set; }
 

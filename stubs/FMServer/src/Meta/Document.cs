@@ -36,6 +36,11 @@ namespace Garvefen.FM.Server
             get { return Name; }
         }
 
+        public string FullDBName
+        {
+            get { return Name; }
+        }
+
         public string FullName
         {
             get { return Name; }

@@ -59,6 +59,12 @@ namespace Garvefen.FM.Server
 
         public AssociationClassTypes AssociationClassType { get; private set; }
 
+        /// <summary>The referencing column of RoleData.</summary>
+        public IDataAttribute RoleDataAttribute
+        {
+            get { return new DataAttribute(FullDBName, DataAttributeKindTypes.akDefault, FullDBName); }
+        }
+
         public IEntity RoleData
         {
             get { return (IEntity)scheme.GetObjectByKey(dataKey); }

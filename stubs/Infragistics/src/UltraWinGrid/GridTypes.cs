@@ -14,7 +14,7 @@ namespace Infragistics.Win.UltraWinGrid
 
     public enum ColumnAutoSizeMode { Default, None }
 
-    public enum Activation { AllowEdit, NoEdit, Disabled }
+    public enum Activation { AllowEdit, NoEdit, Disabled, ActivateOnly }
 
     public enum SelectType { Default, None, Single, Extended }
 
@@ -107,4 +107,36 @@ namespace Infragistics.Win.UltraWinGrid
     }
 
     public delegate void BeforeRowFilterDropDownPopulateEventHandler(object sender, BeforeRowFilterDropDownPopulateEventArgs e);
+    public enum SummaryType { Sum, Average, Count, Minimum, Maximum }
+
+    public enum SummaryDisplayAreas { Default, Bottom, Top, None }
+
+    /// <summary>A total of a column; kept only.</summary>
+    public class SummarySettings
+    {
+        internal SummarySettings(SummaryType type, UltraGridColumn column)
+        {
+            SummaryType = type;
+            SourceColumn = column;
+            Appearance = new Appearance();
+        }
+
+        public SummaryType SummaryType { get; private set; }
+
+        public UltraGridColumn SourceColumn { get; private set; }
+
+        public string DisplayFormat { get; set; }
+
+        public Appearance Appearance { get; private set; }
+    }
+
+    public class SummarySettingsCollection : System.Collections.ObjectModel.Collection<SummarySettings>
+    {
+        public SummarySettings Add(SummaryType type, UltraGridColumn column)
+        {
+            SummarySettings summary = new SummarySettings(type, column);
+            Add(summary);
+            return summary;
+        }
+    }
 }

@@ -80,6 +80,34 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>The user changed a cell; Cell.Text holds the new text, Cell.Value the old value.</summary>
         public event CellEventHandler CellChange;
 
+        /// <summary>A cell's value was written (by an edit in the grid or by code).</summary>
+        public event CellEventHandler AfterCellUpdate;
+
+        /// <summary>The active cell is left; ActiveCell is still the cell being left.</summary>
+        public event System.ComponentModel.CancelEventHandler BeforeCellDeactivate;
+
+        private UltraGridCell activeCell;
+
+        /// <summary>The active cell (the view's current cell), or null; setting it leaves the active one.</summary>
+        public UltraGridCell ActiveCell
+        {
+            get { return activeCell ?? ViewCell(); }
+            set
+            {
+                if (value == activeCell)
+                    return;
+                if (activeCell != null && BeforeCellDeactivate != null)
+                    BeforeCellDeactivate(this, new System.ComponentModel.CancelEventArgs());
+                activeCell = value;
+            }
+        }
+
+        internal void OnAfterCellUpdate(UltraGridCell cell)
+        {
+            if (AfterCellUpdate != null)
+                AfterCellUpdate(this, new CellEventArgs(cell));
+        }
+
         /// <summary>Raised by DeleteSelectedRows before the rows are deleted; Cancel keeps them.</summary>
         public event BeforeRowsDeletedEventHandler BeforeRowsDeleted;
 
@@ -188,14 +216,11 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         /// <summary>The cell of the view's current cell, or null.</summary>
-        public UltraGridCell ActiveCell
+        private UltraGridCell ViewCell()
         {
-            get
-            {
-                if (view.CurrentCell == null || !(view.CurrentCell.OwningRow.Tag is UltraGridRow))
-                    return null;
-                return ((UltraGridRow)view.CurrentCell.OwningRow.Tag).Cells[view.Columns[view.CurrentCell.ColumnIndex].Name];
-            }
+            if (view.CurrentCell == null || !(view.CurrentCell.OwningRow.Tag is UltraGridRow))
+                return null;
+            return ((UltraGridRow)view.CurrentCell.OwningRow.Tag).Cells[view.Columns[view.CurrentCell.ColumnIndex].Name];
         }
 
         /// <summary>The filter drop-down of a column is about to open (the stand-in has no filter drop-downs).</summary>
@@ -338,6 +363,8 @@ namespace Infragistics.Win.UltraWinGrid
                         viewCell.Value = column.FormatValue(value);
                     viewCell.ToolTipText = cell.ToolTipText ?? string.Empty;
                     viewCell.Style.BackColor = row.Appearance.BackColor;
+                    if (cell.Activation != Activation.AllowEdit)
+                        viewCell.ReadOnly = true;
                 }
             }
             finally
@@ -369,8 +396,13 @@ namespace Infragistics.Win.UltraWinGrid
 
         private void View_CurrentCellChanged(object sender, EventArgs e)
         {
-            if (!filling && view.CurrentRow != null)
+            if (filling)
+                activeCell = null;
+            else if (view.CurrentRow != null)
+            {
                 ActiveRow = view.CurrentRow.Tag as UltraGridRow;
+                ActiveCell = ViewCell();
+            }
         }
 
         private void View_CellValueChanged(object sender, DataGridViewCellEventArgs e)

@@ -63,6 +63,14 @@ namespace Infragistics.Win.UltraWinGrid
 
         public ColumnsCollection Columns { get; private set; }
 
+        /// <summary>Totals of columns; kept only, the stand-in shows no summary row.</summary>
+        public SummarySettingsCollection Summaries
+        {
+            get { return summaries ?? (summaries = new SummarySettingsCollection()); }
+        }
+
+        private SummarySettingsCollection summaries;
+
         public SortedColumnsCollection SortedColumns { get; private set; }
 
         internal void AddToOrder(UltraGridColumn column)

@@ -37,7 +37,10 @@ namespace Infragistics.Win.UltraWinGrid
                 if (Column.IsUnbound)
                     unboundValue = value;
                 else
+                {
                     row.DataRow[Column.Key] = value ?? DBNull.Value;
+                    row.Grid.OnAfterCellUpdate(this);
+                }
             }
         }
 
@@ -73,6 +76,15 @@ namespace Infragistics.Win.UltraWinGrid
                 }
                 return appearance;
             }
+        }
+
+        private Activation activation;
+
+        /// <summary>A cell that is not AllowEdit is read-only in the grid.</summary>
+        public Activation Activation
+        {
+            get { return activation; }
+            set { activation = value; row.Grid.FillViewRow(row); }
         }
 
         public string ToolTipText

@@ -120,6 +120,9 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>Single: one row at a time can be selected.</summary>
         public SelectType SelectTypeRow { get; set; }
 
+        /// <summary>Where column totals are shown; kept only.</summary>
+        public SummaryDisplayAreas SummaryDisplayArea { get; set; }
+
         public DefaultableBoolean RowSelectors
         {
             get { return rowSelectors; }

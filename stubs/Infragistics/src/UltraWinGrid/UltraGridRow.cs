@@ -56,6 +56,12 @@ namespace Infragistics.Win.UltraWinGrid
 
         public CellsCollection Cells { get; private set; }
 
+        /// <summary>Every row of the stand-in is a data row (no group-by or summary rows).</summary>
+        public bool IsDataRow
+        {
+            get { return true; }
+        }
+
         /// <summary>Look of the row; BackColor colours its cells.</summary>
         public Appearance Appearance
         {
@@ -181,6 +187,11 @@ namespace Infragistics.Win.UltraWinGrid
         public UltraGridCell this[int index]
         {
             get { return this[row.Band.Columns[index].Key]; }
+        }
+
+        public bool Exists(string key)
+        {
+            return Contains(key);
         }
 
         /// <summary>The cell of the column with this key; KeyNotFoundException for an unknown key.</summary>

@@ -25,6 +25,17 @@ namespace Infragistics.Win.UltraWinTabControl
             set { text = value; Sync(); }
         }
 
+        /// <summary>Whether the tab is the selected one; setting true selects it.</summary>
+        public bool Selected
+        {
+            get { return Control != null && Control.SelectedTab == this; }
+            set
+            {
+                if (value && Control != null)
+                    Control.SelectedTab = this;
+            }
+        }
+
         public bool Visible
         {
             get { return visible; }

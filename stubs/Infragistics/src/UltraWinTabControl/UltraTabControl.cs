@@ -27,6 +27,25 @@ namespace Infragistics.Win.UltraWinTabControl
         /// <summary>The selected tab changed (by the user or by code).</summary>
         public event SelectedTabChangedEventHandler SelectedTabChanged;
 
+        /// <summary>Another tab is about to be selected by the user or by code.</summary>
+        public event SelectedTabChangingEventHandler SelectedTabChanging;
+
+        /// <summary>The selected tab.</summary>
+        public UltraTab ActiveTab
+        {
+            get { return SelectedTab; }
+        }
+
+        protected override void OnSelecting(TabControlCancelEventArgs e)
+        {
+            base.OnSelecting(e);
+            if (syncing || SelectedTabChanging == null || e.TabPage == null)
+                return;
+            SelectedTabChangingEventArgs args = new SelectedTabChangingEventArgs(((UltraTabPageControl)e.TabPage).Tab);
+            SelectedTabChanging(this, args);
+            e.Cancel = args.Cancel;
+        }
+
         /// <summary>A property changed (Style).</summary>
         public event Infragistics.Win.PropertyChangedEventHandler PropertyChanged;
 

@@ -33,4 +33,17 @@ namespace Infragistics.Win.UltraWinTabControl
     }
 
     public delegate void SelectedTabChangedEventHandler(object sender, SelectedTabChangedEventArgs e);
+
+    /// <summary>Tab is about to be selected; Cancel keeps the selected one.</summary>
+    public class SelectedTabChangingEventArgs : System.ComponentModel.CancelEventArgs
+    {
+        public SelectedTabChangingEventArgs(UltraTab tab)
+        {
+            Tab = tab;
+        }
+
+        public UltraTab Tab { get; private set; }
+    }
+
+    public delegate void SelectedTabChangingEventHandler(object sender, SelectedTabChangingEventArgs e);
 }

@@ -48,6 +48,9 @@ namespace Infragistics.Win.UltraWinToolbars
         /// <summary>Kept only: the stand-in shows the image when there is one, else the caption.</summary>
         public ToolDisplayStyle DisplayStyle { get; set; }
 
+        /// <summary>The width of a combo tool (0 - default).</summary>
+        public int Width { get; set; }
+
         private void OnChanged()
         {
             if (Changed != null)

@@ -14,4 +14,17 @@ namespace Infragistics.Win.UltraWinToolbars
     }
 
     public delegate void ToolClickEventHandler(object sender, ToolClickEventArgs e);
+
+    /// <summary>The tool whose value changed.</summary>
+    public class ToolEventArgs : EventArgs
+    {
+        public ToolEventArgs(ToolBase tool)
+        {
+            Tool = tool;
+        }
+
+        public ToolBase Tool { get; private set; }
+    }
+
+    public delegate void ToolEventHandler(object sender, ToolEventArgs e);
 }

@@ -77,6 +77,25 @@ namespace Infragistics.Win.UltraWinToolbars
         }
 
         /// <summary>Puts the manager's tool with this key at the end of the toolbar.</summary>
+        public ToolBase this[string key]
+        {
+            get
+            {
+                foreach (ToolBase tool in this)
+                    if (tool.Key == key)
+                        return toolbar.Manager.Tools.Exists(key) ? toolbar.Manager.Tools[key] : tool;
+                throw new System.Collections.Generic.KeyNotFoundException(key);
+            }
+        }
+
+        public bool Exists(string key)
+        {
+            foreach (ToolBase tool in this)
+                if (tool.Key == key)
+                    return true;
+            return false;
+        }
+
         public ToolBase AddTool(string key)
         {
             ToolBase tool = toolbar.Manager.Tools[key];

@@ -88,6 +88,15 @@ namespace Infragistics.Win.UltraWinToolbars
 
         public event ToolClickEventHandler ToolClick;
 
+        /// <summary>The value of a tool (a combo's selection) changed.</summary>
+        public event ToolEventHandler ToolValueChanged;
+
+        internal void OnToolValueChanged(ToolBase tool)
+        {
+            if (ToolValueChanged != null)
+                ToolValueChanged(this, new ToolEventArgs(tool));
+        }
+
         /// <summary>Shows or hides all toolbars of the manager.</summary>
         public bool Visible
         {
@@ -127,7 +136,23 @@ namespace Infragistics.Win.UltraWinToolbars
         {
             PopupMenuTool menu = tool as PopupMenuTool;
             ToolStripItem item;
-            if (menu != null)
+            ComboBoxTool combo = tool as ComboBoxTool;
+            if (combo != null)
+            {
+                ToolStripComboBox box = new ToolStripComboBox();
+                box.DropDownStyle = ComboBoxStyle.DropDownList;
+                box.Width = tool.SharedProps.Width > 0 ? tool.SharedProps.Width : 150;
+                foreach (Infragistics.Win.ValueListItem listItem in combo.ValueList.ValueListItems)
+                    box.Items.Add(listItem.DisplayText);
+                box.SelectedIndex = combo.SelectedIndex < box.Items.Count ? combo.SelectedIndex : -1;
+                box.SelectedIndexChanged += delegate
+                {
+                    if (!fillingCombo && box.SelectedIndex != combo.SelectedIndex)
+                        combo.SelectedIndex = box.SelectedIndex;
+                };
+                item = box;
+            }
+            else if (menu != null)
             {
                 ToolStripDropDownButton dropDown = new ToolStripDropDownButton();
                 foreach (ToolBase child in menu.Tools)
@@ -188,8 +213,23 @@ namespace Infragistics.Win.UltraWinToolbars
             }
         }
 
+        private bool fillingCombo;
+
         private void UpdateButton(ToolStripItem button)
         {
+            ToolStripComboBox box = button as ToolStripComboBox;
+            if (box != null)
+            {
+                ComboBoxTool combo = (ComboBoxTool)button.Tag;
+                fillingCombo = true;
+                box.Items.Clear();
+                foreach (Infragistics.Win.ValueListItem listItem in combo.ValueList.ValueListItems)
+                    box.Items.Add(listItem.DisplayText);
+                box.SelectedIndex = combo.SelectedIndex < box.Items.Count ? combo.SelectedIndex : -1;
+                fillingCombo = false;
+                box.Visible = combo.SharedProps.Visible;
+                return;
+            }
             SharedProps props = ((ToolBase)button.Tag).SharedProps;
             object image = props.AppearancesSmall.Appearance.Image;
             button.Image = image is string && ImageListSmall != null ? ImageListSmall.Images[(string)image] : image as Image;

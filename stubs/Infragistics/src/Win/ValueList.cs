@@ -17,6 +17,18 @@ namespace Infragistics.Win
 
         public ValueListItemsCollection ValueListItems { get; private set; }
 
+        /// <summary>The selected item's index (a combo tool's list); -1 - none.</summary>
+        public int SelectedIndex { get; set; }
+
+        /// <summary>The index of the first item with this text, or -1.</summary>
+        public int FindString(string text)
+        {
+            for (int i = 0; i < ValueListItems.Count; i++)
+                if (ValueListItems[i].DisplayText == text)
+                    return i;
+            return -1;
+        }
+
         /// <summary>The text of the item holding this value, or the value itself as text.</summary>
         internal string TextOf(object value)
         {
@@ -70,6 +82,7 @@ namespace Infragistics.Win
             base.Add(item);
             return item;
         }
+
     }
 
     public class ValueListsCollection : KeyedCollection<string, ValueList>

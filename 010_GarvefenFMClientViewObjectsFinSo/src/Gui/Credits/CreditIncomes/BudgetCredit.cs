@@ -1,8 +1,6 @@
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server;
 using Garvefen.FM.ServerLibrary;
 using Garvefen.FM.ServerLibrary.FinSourcePlanning;
-using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Credits.Documents;
-using Garvefen.FM.Common.Consts;
 using Infragistics.Win.UltraWinGrid;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Credits;
 

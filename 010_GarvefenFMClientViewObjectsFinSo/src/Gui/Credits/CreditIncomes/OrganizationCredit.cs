@@ -1,5 +1,4 @@
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server;
-using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Credits.Documents;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Credits;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Credits.CreditIncomes;
 using Infragistics.Win.UltraWinGrid;

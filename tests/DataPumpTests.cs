@@ -41,6 +41,26 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void APumpWithoutFilesFailsWithItsErrorAndRecordsNoRun()
+        {
+            using (WorkplaceSession session = new WorkplaceSession())
+            {
+                session.OpenPumps();
+                session.Run(() =>
+                {
+                    session.PumpControl<UltraButton>("ubtnStartPumpData").PerformClick();
+                    WorkplaceSession.WaitFor(() => !session.PumpProgress(Pump).PumpIsAlive);
+                }, WorkplaceSession.Press("OK"));
+
+                Assert.Empty(session.Query("select * from PumpHistory").Rows);
+                Assert.Equal(StageState.Failed, session.Scheme.DataPumpManager.DataPumpInfo.PumpRegistry[Pump].StagesQueue[PumpProcessStates.PumpData].StageCurrentState);
+                Assert.False(session.Scheme.DataPumpManager.DataPumpInfo.PumpRegistry[Pump].StagesQueue[PumpProcessStates.ProcessData].IsExecuted);
+                Assert.Single(session.DialogsSeen);
+                Assert.True(session.PumpControl<UltraButton>("ubtnStartPumpData").Enabled);
+            }
+        }
+
+        [Fact]
         public void PauseResumeAndStopARunningStageSkipAndUnskipAnother()
         {
             using (WorkplaceSession session = new WorkplaceSession())

@@ -3,6 +3,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Garvefen.FM.Client.Components;
 using Garvefen.FM.ServerLibrary;
 using Infragistics.Win.Misc;
 using Infragistics.Win.UltraWinEditors;
@@ -267,6 +268,36 @@ namespace GarvefenFM.Tests
                 session.OpenPumps();
                 Assert.True(session.PumpControl<UltraButton>("ubtnStartPumpData").Enabled);
                 Assert.Equal("Нет прав на прекращение закачки.", session.PumpControl<UltraLabel>("ulPumpRuleMsg").Text);
+            }
+        }
+
+        [Fact]
+        public void TheLogsShowTheProtocolsOfTheActiveRun()
+        {
+            using (WorkplaceSession session = new WorkplaceSession())
+            {
+                session.Protocols();
+                session.PumpFile(Pump, 2025, "budget.txt", "проект бюджета");
+                session.OpenPumps();
+                session.PressPump("ubtnStartPumpData");
+                WorkplaceSession.WaitFor(() => !session.PumpProgress(Pump).PumpIsAlive);
+                session.PumpFile(Pump, 2025, "more.txt", "поправки");
+                session.PressPump("ubtnStartPumpData");
+                WorkplaceSession.WaitFor(() => !session.PumpProgress(Pump).PumpIsAlive);
+                int firstRun = Convert.ToInt32(session.Query("select min(ID) from PumpHistory").Rows[0][0]);
+
+                session.SelectPumpTab("ExecutedOps");
+                UltraGrid history = session.PumpControl<UltraGrid>("ugPumpHistory");
+                history.ActiveRow = history.Rows.Single(r => Convert.ToInt32(r.Cells["ID"].Value) == firstRun);
+                session.SelectPumpTab("Logs");
+
+                string[] pumpLog = WorkplaceSession.Events(WorkplaceSession.AllControls(session.PumpControl<Control>("utpcPumpDataLog")).OfType<UltraGridEx>().Single());
+                Assert.Equal(3, pumpLog.Length);
+                Assert.Contains(pumpLog, e => e.EndsWith("Закачан файл 2025/budget.txt: 27 байт."));
+                Assert.DoesNotContain(pumpLog, e => e.Contains("more.txt"));
+                string[] cubeLog = WorkplaceSession.Events(WorkplaceSession.AllControls(session.PumpControl<Control>("utpcProcessCubeLog")).OfType<UltraGridEx>().Single());
+                Assert.Equal(3, cubeLog.Length);
+                Assert.Contains(cubeLog, e => e.EndsWith("Этап закончен: источников 1."));
             }
         }
     }

@@ -10,7 +10,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
         public HolydaysUI(IEntity entity)
             : base(entity)
         {
-            dataQuery = "ID >= 0 order by DateHoliday";
+            dataQuery = "ID is not null order by DateHoliday";
         }
     }
 }

@@ -6,14 +6,13 @@ using Garvefen.FM.ServerLibrary;
 namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 {
     /// <summary>
-    /// Журнал ставок рефинансирования ЦБ: дата ввода ставки и ставка; записи по дате.
+    /// Журнал ставок рефинансирования ЦБ: дата ввода ставки и ставка.
     /// </summary>
     public class JournalCBDataClsUI : DataClsUI
     {
         public JournalCBDataClsUI(IEntity entity)
-            : base((IClassifier)entity)
+            : base(entity, entity.ObjectKey + "_if")
         {
-            dataQuery = "ID >= 0 order by InputDate";
         }
 
         protected override void LoadData(object sender, EventArgs e)

@@ -17,10 +17,15 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
         private readonly int refOKV;
 
         public RateValueDataClsUI(IEntity entity, int refOKV)
-            : base((IClassifier)entity)
+            : base(entity, entity.ObjectKey + "_if")
         {
             this.refOKV = refOKV;
-            dataQuery = refOKV == -1 ? "ID >= 0" : "RefOKV = " + refOKV;
+        }
+
+        protected override void AddFilter()
+        {
+            if (refOKV != -1)
+                dataQuery += " and RefOKV = " + refOKV;
         }
 
         public override void Initialize()

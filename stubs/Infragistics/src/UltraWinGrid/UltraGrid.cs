@@ -204,7 +204,8 @@ namespace Infragistics.Win.UltraWinGrid
                 if (view.CurrentRow == null || view.CurrentRow != (value == null ? null : value.ViewRow))
                     SyncCurrentCell();
                 SyncChildView();
-                if (AfterRowActivate != null && EventManager.Enabled)
+                // Only a row that becomes active raises the event, not clearing the active row.
+                if (value != null && AfterRowActivate != null && EventManager.Enabled)
                     AfterRowActivate(this, EventArgs.Empty);
             }
         }

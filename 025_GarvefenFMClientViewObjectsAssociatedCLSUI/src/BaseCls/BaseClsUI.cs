@@ -288,6 +288,7 @@ namespace Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls
         public DataRow GetActiveDataRow()
         {
             UltraGridRow row = GetActiveMasterGridRow();
+            // A new record has no ID until it gets one.
             if (row == null || dsObjData == null || row.Cells["ID"].Value == DBNull.Value)
                 return null;
             DataRow[] rows = dsObjData.Tables[0].Select(string.Format("ID = {0}", row.Cells["ID"].Value));

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI;
 using Infragistics.Win.UltraWinGrid;
+using NPOI.SS.UserModel;
 using Xunit;
 
 namespace GarvefenFM.Tests
@@ -182,6 +183,40 @@ namespace GarvefenFM.Tests
             {
                 Directory.Delete(folder, true);
             }
+        }
+
+        [Fact]
+        public void TheReportMenuMakesTheCreditDebtReports()
+        {
+            DateTime today = DateTime.Today;
+            using (WorkplaceSession session = new WorkplaceSession(Variants))
+            {
+                session.Exec("insert into f_S_Creditincome (ID, Num, ContractDate, Sum) values (1, 'К-1', ?, 1000), (2, 'К-2', ?, 500)", today.AddYears(-2), today.AddYears(-1));
+                session.Exec("insert into t_S_FactAttractCI (ID, RefCreditInc, FactDate, Sum) values (1, 1, ?, 1000), (2, 2, ?, 500), (3, 2, ?, 300)", today.AddYears(-2), today.AddYears(-1), today.AddDays(5));
+                session.Exec("insert into t_S_FactDebtCI (ID, RefCreditInc, FactDate, Sum) values (1, 1, ?, 400)", today.AddMonths(-1));
+                session.Exec("insert into t_S_PlanDebtCI (ID, RefCreditInc, EndDate, Sum) values (1, 1, ?, 600), (2, 1, ?, 400), (3, 2, ?, 500)", today.AddMonths(-1), today.AddYears(1), today.AddYears(1));
+                ToolStripDropDownButton reports = WorkplaceSession.AllControls(session.FinSourcePlanning()).OfType<ToolStrip>()
+                    .SelectMany(t => t.Items.OfType<ToolStripDropDownButton>()).Single(i => i.Name == "pmReports");
+
+                session.Run(reports.DropDownItems["btnFactDebts"].PerformClick, WorkplaceSession.Press("OK"));
+                ISheet fact = FirstSheet(WorkplaceSession.LastReport("Фактическая задолженность по кредитам"));
+                Assert.Equal("К-1", fact.GetRow(3).GetCell(0).StringCellValue);
+                Assert.Equal(600, fact.GetRow(3).GetCell(5).NumericCellValue);
+                // A fact after today does not count yet.
+                Assert.Equal(500, fact.GetRow(4).GetCell(5).NumericCellValue);
+
+                session.Run(reports.DropDownItems["btnExpireDebts"].PerformClick, WorkplaceSession.Press("OK"));
+                ISheet expired = FirstSheet(WorkplaceSession.LastReport("Просроченная задолженность по кредитам"));
+                Assert.Equal("К-1", expired.GetRow(3).GetCell(0).StringCellValue);
+                Assert.Equal(200, expired.GetRow(3).GetCell(5).NumericCellValue);
+                Assert.Equal("Сформировано в Garvefen FM", expired.GetRow(5).GetCell(0).StringCellValue);
+            }
+        }
+
+        private static ISheet FirstSheet(string file)
+        {
+            using (FileStream stream = File.OpenRead(file))
+                return WorkbookFactory.Create(stream).GetSheetAt(0);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Garvefen.FM.Client.Reports.Commands
 
         protected override DataTable[] GetReportData()
         {
-            return new DataTable[] { Query("select * from (select c.Num, c.ContractDate, c.Sum, " +
+            return new DataTable[] { Query("select Num, ContractDate, Sum, PlanRepaid, Repaid, PlanRepaid - Repaid as Expired from (select c.Num, c.ContractDate, c.Sum, " +
                 "coalesce((select sum(p.Sum) from t_S_PlanDebtCI p where p.RefCreditInc = c.ID and p.EndDate < ?), 0) as PlanRepaid, " +
                 "coalesce((select sum(d.Sum) from t_S_FactDebtCI d where d.RefCreditInc = c.ID and d.FactDate < ?), 0) as Repaid " +
                 "from f_S_Creditincome c) t where PlanRepaid > Repaid order by ContractDate, Num", DateTime.Today, DateTime.Today) };

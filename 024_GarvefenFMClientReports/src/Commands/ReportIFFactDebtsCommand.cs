@@ -18,10 +18,10 @@ namespace Garvefen.FM.Client.Reports.Commands
 
         protected override DataTable[] GetReportData()
         {
-            return new DataTable[] { Query("select c.Num, c.ContractDate, c.Sum, " +
+            return new DataTable[] { Query("select Num, ContractDate, Sum, Attracted, Repaid, Attracted - Repaid as Debt from (select c.Num, c.ContractDate, c.Sum, " +
                 "coalesce((select sum(a.Sum) from t_S_FactAttractCI a where a.RefCreditInc = c.ID and a.FactDate <= ?), 0) as Attracted, " +
                 "coalesce((select sum(d.Sum) from t_S_FactDebtCI d where d.RefCreditInc = c.ID and d.FactDate <= ?), 0) as Repaid " +
-                "from f_S_Creditincome c order by c.ContractDate, c.Num", DateTime.Today, DateTime.Today) };
+                "from f_S_Creditincome c) t order by ContractDate, Num", DateTime.Today, DateTime.Today) };
         }
     }
 }

@@ -66,7 +66,7 @@ namespace GarvefenFM.Tests
                 session.OpenReportsItem("ReportsUI");
                 UltraTree tree = (UltraTree)session.ActiveView.ViewCtrl.Controls.Find("tReports", true).Single();
 
-                UltraTreeNode folder = tree.Nodes.Single();
+                UltraTreeNode folder = tree.Nodes.Single(n => n.Key == "UFKReports");
                 Assert.Equal("Единые государственные реестры", folder.Text);
                 Assert.Equal(TemplateDocumentTypes.Unknown, folder.Tag);
                 Assert.Equal(new[] { "ReportUFKEGRUL", "ReportUFKEGRIP" }, folder.Nodes.Select(n => n.Key));

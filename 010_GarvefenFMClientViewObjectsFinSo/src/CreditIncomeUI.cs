@@ -21,6 +21,8 @@ using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Credits;
 using System.Data;
 using System.Data.OleDb;
+// Mono has no OleDb: the parameters go to the server as the product's own descriptors.
+using OleDbParameter = Garvefen.FM.Common.DbParameterDescriptor;
 using Garvefen.FM.Client.Workplace.Services;
 using Infragistics.Win.UltraWinToolbars;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Resources;

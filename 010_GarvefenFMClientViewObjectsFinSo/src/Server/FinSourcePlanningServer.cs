@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Data.OleDb;
+// Mono has no OleDb: the parameters go to the server as the product's own descriptors.
+using OleDbParameter = Garvefen.FM.Common.DbParameterDescriptor;
 using Garvefen.FM.Client.Common;
 using Garvefen.FM.Client.Workplace.Gui;
 using Garvefen.FM.Common;

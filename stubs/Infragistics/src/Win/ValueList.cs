@@ -71,7 +71,7 @@ namespace Infragistics.Win
         public ValueListItem Add(object dataValue, string displayText)
         {
             ValueListItem item = new ValueListItem(dataValue, displayText);
-            Add(item);
+            base.Add(item);
             return item;
         }
 

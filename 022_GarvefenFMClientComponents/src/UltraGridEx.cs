@@ -42,6 +42,7 @@ namespace Garvefen.FM.Client.Components
         private bool allowEditRows = true;
         private bool allowImportFromXML = true;
         private DataTable boundTable;
+        private object dataSource;
         private SaveChanges onSaveChanges;
         private SaveLoadXML onLoadFromXML;
         private SaveLoadXML onSaveToExcel;
@@ -324,16 +325,18 @@ namespace Garvefen.FM.Client.Components
         /// </summary>
         public object DataSource
         {
-            get { return _ugData.DataSource; }
+            get { return dataSource; }
             set
             {
+                dataSource = value;
                 if (boundTable != null)
                 {
                     boundTable.RowChanged -= boundTable_Changed;
                     boundTable.RowDeleted -= boundTable_Changed;
                 }
-                _ugData.DataSource = value;
                 boundTable = value as DataTable;
+                // A table is shown through a binding source over its default view.
+                _ugData.DataSource = boundTable == null ? value : new BindingSource(boundTable.DefaultView, null);
                 BindServerFilter();
                 if (boundTable != null)
                 {
@@ -352,7 +355,7 @@ namespace Garvefen.FM.Client.Components
 
         private DataTable Table
         {
-            get { return _ugData.DataSource as DataTable; }
+            get { return boundTable; }
         }
 
         private void UpdateToolsVisibility()

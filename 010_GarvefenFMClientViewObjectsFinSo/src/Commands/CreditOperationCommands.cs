@@ -59,7 +59,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Commands
             if (lastRate == 0)
                 throw new FinSourcePlanningException("В справочнике \"Курсы валют\" нет курса валюты договора.");
             decimal rateDiff = lastRate - Convert.ToDecimal(row["ExchangeRate"]);
-            decimal debt = server.GetFactAttractSum(credit.ID, DateTime.Today) - server.GetFactMainDebtSum(credit.ID, DateTime.Today);
+            decimal debt = CalculateDebtCommand.GetDebt(server, row);
             server.FillCurrencyDiff(Math.Round(debt * rateDiff, 2, MidpointRounding.AwayFromZero), rateDiff.ToString(CultureInfo.InvariantCulture),
                 FinSourcePlanningNavigation.BaseYear, credit.StartDate, DateTime.Today, credit);
             return true;
@@ -75,15 +75,27 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Commands
             caption = "Расчет остатка основного долга";
         }
 
-        internal static decimal GetDebt(FinSourcePlanningServer server, int creditID)
+        /// <summary>Остаток долга в валюте договора (для рублевого - в рублях).</summary>
+        internal static decimal GetDebt(FinSourcePlanningServer server, DataRow credit)
         {
-            return server.GetFactAttractSum(creditID, DateTime.Today) - server.GetFactMainDebtSum(creditID, DateTime.Today);
+            int id = Convert.ToInt32(credit["ID"]);
+            string sum = Convert.ToInt32(credit["RefOKV"]) == -1 ? "Sum" : "CurrencySum";
+            return Total(server.GetAttractFact(id), sum) - Total(server.GetDebtFact(id), sum);
+        }
+
+        private static decimal Total(DataTable facts, string sum)
+        {
+            decimal total = 0;
+            foreach (DataRow fact in facts.Rows)
+                if (!fact.IsNull(sum) && Convert.ToDateTime(fact["FactDate"]) <= DateTime.Today)
+                    total += Convert.ToDecimal(fact[sum]);
+            return total;
         }
 
         protected override bool Run(BaseCreditUI ui, FinSourcePlanningServer server, DataRow row)
         {
             MessageBox.Show(WorkplaceSingleton.Workplace.WindowHandle,
-                string.Format("Остаток основного долга по договору {0} на {1:d}: {2:N2}", row["Num"], DateTime.Today, GetDebt(server, Convert.ToInt32(row["ID"]))),
+                string.Format("Остаток основного долга по договору {0} на {1:d}: {2:N2}", row["Num"], DateTime.Today, GetDebt(server, row)),
                 caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
             return false;
         }
@@ -104,7 +116,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Commands
             using (IDatabase db = WorkplaceSingleton.Workplace.ActiveScheme.SchemeDWH.DB)
                 foreach (DataRow credit in row.Table.Select())
                     db.ExecQuery(string.Format("update {0} set DebtRemainder = ? where ID = ?", credits.FullDBName), QueryResultTypes.NonQuery,
-                        new DbParameterDescriptor("DebtRemainder", CalculateDebtCommand.GetDebt(server, Convert.ToInt32(credit["ID"]))),
+                        new DbParameterDescriptor("DebtRemainder", CalculateDebtCommand.GetDebt(server, credit)),
                         new DbParameterDescriptor("ID", credit["ID"]));
             ui.Refresh();
             return false;

@@ -1819,7 +1819,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
                     if (Convert.ToInt32(row["RefSStatusPlan"]) == 0 &&
                         Convert.ToInt32(row["RefVariant"]) == FinSourcePlanningNavigation.Instance.CurrentVariantID)
                     {
-                        double ratePenalty = row["PenaltyDebtRate"] is DBNull ? 1 : Convert.ToDouble(row["PenaltyDebtRate"]);
+                        double ratePenalty = row["PenaltyPercentRate"] is DBNull ? 1 : Convert.ToDouble(row["PenaltyPercentRate"]);
                         Credit credit = new Credit(row);
                         CalculatePenalties(credit, ratePenalty, baseYear, a_S_FactPercent_RefCredit_Key, a_S_PlanService_RefCredit_Key, t_S_ChargePenaltyPercent_Key, a_S_ChargePenaltyPercent_RefCredit_Key, "PenaltyPercent", holydays);
                     }

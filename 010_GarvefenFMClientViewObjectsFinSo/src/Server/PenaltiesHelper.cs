@@ -155,10 +155,11 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
             CreditsTypes type, string penaltyName, Holidays holydays, IScheme scheme)
         {
             DateTime retVal = endPeriod;
-            // Debt penalties start from the due date itself, with no shift.
+            // Debt penalties start from the due date itself: with the caller's AddDays(-1), the
+            // interval boundary is the due date.
             if (penaltyName == "PenaltyDebt")
             {
-                return retVal.AddDays(0);
+                return retVal.AddDays(1);
             }
             //Если держится кредит и рассчитываются проценты, то рассчитываем по новому алгоритму
             if (type == CreditsTypes.Bonds && String.Compare(penaltyName, "PenaltyPercent", true) == 0)

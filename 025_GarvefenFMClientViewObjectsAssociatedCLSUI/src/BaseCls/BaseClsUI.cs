@@ -105,7 +105,6 @@ namespace Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls
             vo.ugeCls.AllowDeleteRows = allowDelRecords && !viewOnly;
             vo.ugeCls.AllowEditRows = allowEditRecords && !viewOnly;
             vo.ugeCls.AllowClearTable = allowClearClassifier && !viewOnly;
-            UpdateToolbar();
             CreateDetails();
         }
 
@@ -163,9 +162,13 @@ namespace Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls
             return rows.Length == 0 ? null : rows[0];
         }
 
-        /// <summary>Загружает записи; вызывается, когда объект показан.</summary>
+        /// <summary>
+        /// Настраивает тулбары (после того, как наследники добавили в Initialize свои кнопки) и
+        /// загружает записи; вызывается, когда объект показан.
+        /// </summary>
         public override void InitializeData()
         {
+            UpdateToolbar();
             LoadData(this, EventArgs.Empty);
         }
 

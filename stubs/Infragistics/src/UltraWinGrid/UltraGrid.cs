@@ -31,7 +31,7 @@ namespace Infragistics.Win.UltraWinGrid
 
         public UltraGrid()
         {
-            view = new DataGridView
+            view = new GridView
             {
                 Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false, AllowUserToOrderColumns = false,
                 SelectionMode = DataGridViewSelectionMode.FullRowSelect, BackgroundColor = SystemColors.Window, ShowCellToolTips = true
@@ -161,6 +161,10 @@ namespace Infragistics.Win.UltraWinGrid
                 }
                 dataSource = value;
                 table = value as DataTable;
+                // A binding source shows the table of its view.
+                BindingSource bindingSource = value as BindingSource;
+                if (bindingSource != null && bindingSource.DataSource is DataView)
+                    table = ((DataView)bindingSource.DataSource).Table;
                 DataSet dataSet = value as DataSet;
                 if (dataSet != null && dataSet.Tables.Count > 0)
                     table = dataSet.Tables[0];
@@ -395,8 +399,36 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
+        /// <summary>
+        /// The inner view. A new binding context (a list control put somewhere in the window
+        /// makes one) moves the view's current cell to the first row: that is not the user's
+        /// choice, so the active row is put back.
+        /// </summary>
+        private class GridView : DataGridView
+        {
+            internal bool Rebinding { get; private set; }
+
+            protected override void OnBindingContextChanged(EventArgs e)
+            {
+                Rebinding = true;
+                try
+                {
+                    base.OnBindingContextChanged(e);
+                }
+                finally
+                {
+                    Rebinding = false;
+                }
+                UltraGrid grid = Parent as UltraGrid;
+                if (grid != null)
+                    grid.SyncCurrentCell();
+            }
+        }
+
         private void View_CurrentCellChanged(object sender, EventArgs e)
         {
+            if (((GridView)view).Rebinding)
+                return;
             if (filling)
                 activeCell = null;
             else if (view.CurrentRow != null)

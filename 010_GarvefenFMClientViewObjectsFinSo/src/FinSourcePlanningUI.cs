@@ -357,6 +357,13 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
         {
         }
 
+        /// <summary>Договоры показаны гридом через источник привязки над их представлением.</summary>
+        protected override void LoadData(object sender, EventArgs e)
+        {
+            base.LoadData(sender, e);
+            vo.ugeCls.ugData.DataSource = new BindingSource(dsObjData.Tables[0].DefaultView, null);
+        }
+
         /// <summary>Договоры текущего варианта (к условию отбора вида договоров).</summary>
         protected override IDataUpdater GetActiveUpdater(int? parentID, out string filterStr)
         {

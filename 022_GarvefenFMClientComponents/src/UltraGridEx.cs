@@ -335,8 +335,7 @@ namespace Garvefen.FM.Client.Components
                     boundTable.RowDeleted -= boundTable_Changed;
                 }
                 boundTable = value as DataTable;
-                // A table is shown through a binding source over its default view.
-                _ugData.DataSource = boundTable == null ? value : new BindingSource(boundTable.DefaultView, null);
+                _ugData.DataSource = value;
                 BindServerFilter();
                 if (boundTable != null)
                 {

@@ -402,7 +402,7 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>
         /// The inner view. A new binding context (a list control put somewhere in the window
         /// makes one) moves the view's current cell to the first row: that is not the user's
-        /// choice, so the active row is put back.
+        /// choice, so the active row stays.
         /// </summary>
         private class GridView : DataGridView
         {
@@ -419,9 +419,6 @@ namespace Infragistics.Win.UltraWinGrid
                 {
                     Rebinding = false;
                 }
-                UltraGrid grid = Parent as UltraGrid;
-                if (grid != null)
-                    grid.SyncCurrentCell();
             }
         }
 

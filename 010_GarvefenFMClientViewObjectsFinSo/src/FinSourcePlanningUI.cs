@@ -150,6 +150,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 DetailGridSetup(grid);
             }
             vo.utcDetails.Visible = detailObjects.Count > 0;
+            vo.utcDetails.Height = 280;
             if (vo.utcDetails.Tabs.Count > 0)
             {
                 ActiveDetailKey = vo.utcDetails.Tabs[0].Key;

@@ -24,7 +24,6 @@ namespace GarvefenFM.Tests
     public sealed partial class WorkplaceSession : IDisposable
     {
         private readonly string databasePath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".db3");
-        private readonly Queue<Action<Form>> dialogAnswers = new Queue<Action<Form>>();
         private readonly List<string> dialogsSeen = new List<string>();
 
         public WorkplaceSession(params string[] setupQueries)
@@ -120,8 +119,16 @@ namespace GarvefenFM.Tests
         /// </summary>
         public void Run(Action action, params Action<Form>[] answers)
         {
-            foreach (Action<Form> answer in answers)
-                dialogAnswers.Enqueue(answer);
+            Answering(action, dialogsSeen, answers);
+        }
+
+        /// <summary>
+        /// Runs the user's action; each dialog that opens meanwhile gets the next answer, in order,
+        /// and its text and the texts of its controls go to seen.
+        /// </summary>
+        public static void Answering(Action action, List<string> seen, params Action<Form>[] answers)
+        {
+            Queue<Action<Form>> dialogAnswers = new Queue<Action<Form>>(answers);
             HashSet<Form> answered = new HashSet<Form>();
             Timer timer = new Timer();
             timer.Interval = 100;
@@ -133,7 +140,7 @@ namespace GarvefenFM.Tests
                 if (dialog == null || dialogAnswers.Count == 0)
                     return;
                 answered.Add(dialog);
-                dialogsSeen.Add(dialog.Text + ": " + string.Join(" | ", AllControls(dialog).Select(c => c.Text)));
+                seen.Add(dialog.Text + ": " + string.Join(" | ", AllControls(dialog).Select(c => c.Text)));
                 // The answer runs after the tick: a timer does not tick again while its handler runs.
                 dialog.BeginInvoke(dialogAnswers.Dequeue(), dialog);
             };

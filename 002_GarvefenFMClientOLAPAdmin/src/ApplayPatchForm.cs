@@ -11,7 +11,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using Infragistics.Win.UltraWinTree;
-using Garvefen.FM.Client.OLAPAdmin.CAExceptions;
 using Garvefen.FM.Client.OLAPAdmin.Exceptions;
 using Garvefen.FM.Client.OLAPAdmin.Properties;
 using Garvefen.FM.Client.OLAPStructures;

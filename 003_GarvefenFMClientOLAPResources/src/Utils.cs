@@ -40,7 +40,8 @@ namespace Garvefen.FM.Client.OLAPResources
         {
             get 
             {
-                return @"\\vss-server.example\repository\srcsafe.ini";
+                // The setting VSSRepositoryINI points the repository at a folder of this machine.
+                return System.Configuration.ConfigurationManager.AppSettings["VSSRepositoryINI"] ?? @"\\vss-server.example\repository\srcsafe.ini";
             }
         }
 

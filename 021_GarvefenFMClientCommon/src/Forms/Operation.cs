@@ -1,16 +1,14 @@
-using System.Threading;
 using System.Windows.Forms;
 
 namespace Garvefen.FM.Client.Common.Forms
 {
     /// <summary>
-    /// Окно ожидания длительной операции с ее текстом. Работает в своем потоке, поэтому его можно
-    /// показать и из рабочего потока; ReleaseThread завершает этот поток.
+    /// Окно ожидания длительной операции с ее текстом. Его можно показывать и из рабочего потока:
+    /// окно живет в потоке главного окна приложения, вызовы передаются туда по очереди.
     /// </summary>
     public class Operation : IOperation
     {
-        private readonly ManualResetEvent shown = new ManualResetEvent(false);
-        private Thread thread;
+        private readonly Control owner = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
         private Form form;
         private Label label;
         private string text = string.Empty;
@@ -21,56 +19,43 @@ namespace Garvefen.FM.Client.Common.Forms
             set
             {
                 text = value;
-                Invoke(delegate { label.Text = value; });
+                Post(delegate { if (label != null) label.Text = value; });
             }
         }
 
         public void StartOperation()
         {
-            if (thread != null)
-                return;
-            thread = new Thread(delegate()
+            Post(delegate
             {
+                if (form != null)
+                    return;
                 form = new Form { FormBorderStyle = FormBorderStyle.FixedToolWindow, StartPosition = FormStartPosition.CenterScreen, Width = 320, Height = 90, TopMost = true, ShowInTaskbar = false, Text = "Подождите..." };
                 label = new Label { Dock = DockStyle.Fill, Text = text, TextAlign = System.Drawing.ContentAlignment.MiddleCenter };
                 form.Controls.Add(label);
-                form.Shown += delegate { shown.Set(); };
-                Application.Run(form);
+                form.Show();
             });
-            thread.IsBackground = true;
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            shown.WaitOne();
         }
 
         public void StopOperation()
         {
-            Invoke(delegate { form.Close(); });
+            Post(delegate
+            {
+                if (form != null)
+                    form.Close();
+                form = null;
+            });
         }
 
-        /// <summary>Дожидается окончания потока окна.</summary>
+        /// <summary>Освобождает поток окна: окно закрывается.</summary>
         public void ReleaseThread()
         {
-            if (thread == null)
-                return;
             StopOperation();
-            thread.Join();
-            thread = null;
-            shown.Reset();
         }
 
-        private void Invoke(MethodInvoker action)
+        private void Post(MethodInvoker action)
         {
-            if (form != null && form.IsHandleCreated && !form.IsDisposed)
-            {
-                try
-                {
-                    form.Invoke(action);
-                }
-                catch (System.ObjectDisposedException)
-                {
-                }
-            }
+            if (owner != null && owner.IsHandleCreated && !owner.IsDisposed)
+                owner.BeginInvoke(action);
         }
     }
 }

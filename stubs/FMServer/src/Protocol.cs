@@ -95,7 +95,9 @@ namespace Garvefen.FM.Server
                 table = (DataTable)db.ExecQuery(query, QueryResultTypes.DataTable, parameters.ToArray());
             }
             table.TableName = module.ToString();
-            table.Columns.Add("pic", typeof(string)).SetOrdinal(0);
+            DataColumn kind = table.Columns.Add("pic", typeof(string));
+            kind.Caption = "Событие";
+            kind.SetOrdinal(0);
         }
 
         public bool DeleteProtocolArchive(string queryText, IDbDataParameter[] queryParams)

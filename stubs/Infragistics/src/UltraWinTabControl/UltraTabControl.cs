@@ -57,6 +57,7 @@ namespace Infragistics.Win.UltraWinTabControl
             {
                 if (style == value)
                     return;
+                bool wasWizard = style == UltraTabControlStyle.Wizard;
                 style = value;
                 if (value == UltraTabControlStyle.Wizard)
                 {
@@ -64,10 +65,11 @@ namespace Infragistics.Win.UltraWinTabControl
                     ItemSize = new System.Drawing.Size(0, 1);
                     SizeMode = TabSizeMode.Fixed;
                 }
-                else
+                else if (wasWizard)
                 {
+                    // Size.Empty hides the headers on Mono: the headers get their size back.
                     Appearance = TabAppearance.Normal;
-                    ItemSize = System.Drawing.Size.Empty;
+                    ItemSize = new System.Drawing.Size(0, Font.Height + 6);
                     SizeMode = TabSizeMode.Normal;
                 }
                 if (PropertyChanged != null)

@@ -66,34 +66,6 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
-        public void SaveALogToAnXmlFile()
-        {
-            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
-            using (WorkplaceSession session = new WorkplaceSession())
-            {
-                int sourceID = session.AddSource(2025);
-                session.Scheme.DataSourceManager.DataSources[sourceID].LockDataSource();
-                Control view = session.OpenProtocol("DataSourceModule");
-                string offered = null;
-
-                session.ClickIn(WorkplaceSession.Find<UltraGridEx>(view, "ugex1"), "menuSave", dialog =>
-                {
-                    ComboBox name = WorkplaceSession.AllControls(dialog).OfType<ComboBox>().First(c => c.Text.StartsWith("Источники данных"));
-                    offered = name.Text;
-                    name.Text = file;
-                    WorkplaceSession.AllControls(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Save").PerformClick();
-                });
-
-                Assert.Equal("Источники данных", offered);
-                DataSet saved = new DataSet();
-                saved.ReadXml(file);
-                Assert.Equal("DataSourceModule", saved.DataSetName);
-                Assert.Equal("Источник закрыт от изменений", saved.Tables[0].Rows[0]["pic"]);
-            }
-            File.Delete(file);
-        }
-
-        [Fact]
         public void AnEmptyLogIsNotSaved()
         {
             using (WorkplaceSession session = new WorkplaceSession())

@@ -32,5 +32,20 @@ namespace Garvefen.FM.ServerLibrary.FinSourcePlanning
         /// -1, если соответствие не задано.
         /// </summary>
         int GetCreditClassifierRef(string entityKey, string clsKey, int sourceID, int refOKV, CreditsTypes creditsType, int refTerrType, string programCode);
+        /// <summary>
+        /// Служба гарантий предоставленных.
+        /// </summary>
+        IFinSourceBaseService GuarantIssuedService { get; }
+
+        /// <summary>
+        /// Служба гарантий полученных.
+        /// </summary>
+        IFinSourceBaseService GuarantIncomeService { get; }
+
+        /// <summary>
+        /// ID записи классификатора clsKey, к которой относятся записи объекта entityKey гарантии
+        /// (регрессной или нет) в источнике sourceID; -1, если соответствие не задано.
+        /// </summary>
+        int GetGuaranteeClassifierRef(string entityKey, string clsKey, bool regress, int sourceID);
     }
 }

@@ -38,6 +38,22 @@ namespace Garvefen.FM.Server
             get { return new FinSourceBaseService("fb029d1d-e648-46b4-8a1f-bff21ea0fbf5"); }
         }
 
+        public IFinSourceBaseService GuarantIssuedService
+        {
+            get { return new FinSourceBaseService("042556fd-89a9-4b44-bc3e-2e645560a6bf"); }
+        }
+
+        public IFinSourceBaseService GuarantIncomeService
+        {
+            get { return new FinSourceBaseService("8085e515-d224-4725-ada9-855d9d83bb8c"); }
+        }
+
+        /// <summary>As GetCreditClassifierRef: no rules, the record "not specified", -1.</summary>
+        public int GetGuaranteeClassifierRef(string entityKey, string clsKey, bool regress, int sourceID)
+        {
+            return -1;
+        }
+
         /// <summary>
         /// The stand-in keeps no rules that relate credits to budget codes (the server's own
         /// classification): every record gets the classifier's record "not specified", -1.

@@ -25,7 +25,12 @@ namespace GarvefenFM.Tests
 
                 Control view = session.OpenProtocol("DataSourceModule");
 
+                // The view's key is its protocol's name, which must be the item's key for the panel to follow the active tab.
                 Assert.Equal("DataSourceModule", session.ActiveView.Key);
+                foreach (string key in new[] { "UsersOperationsModule", "ProcessDataModule", "DataPumpModule", "BridgeOperationsModule",
+                    "ClassifiersModule", "MDProcessingModule", "ReviseDataModule", "DeleteDataModule", "SystemEventsModule", "PreviewDataModule",
+                    "AuditModule", "UpdateModule", "TransferDBToNewYearModule", "MessagesExchangeModule" })
+                    Assert.Equal(key, Enum.Parse(typeof(ModulesTypes), key).ToString());
                 Assert.Equal("Источники данных", view.Text);
                 string[] events = WorkplaceSession.Events(WorkplaceSession.Find<UltraGridEx>(view, "ugex1"));
                 Assert.Equal(2, events.Length);

@@ -130,6 +130,7 @@ namespace GarvefenFM.Tests
         {
             Queue<Action<Form>> dialogAnswers = new Queue<Action<Form>>(answers);
             HashSet<Form> answered = new HashSet<Form>();
+            List<string> unexpected = new List<string>();
             Timer timer = new Timer();
             timer.Interval = 100;
             timer.Tick += delegate
@@ -137,10 +138,17 @@ namespace GarvefenFM.Tests
                 // A message box with an owner is among the owner's forms only.
                 Form dialog = Application.OpenForms.Cast<Form>().SelectMany(f => new[] { f }.Concat(f.OwnedForms))
                     .LastOrDefault(f => f.Modal && f.Visible && !answered.Contains(f));
-                if (dialog == null || dialogAnswers.Count == 0)
+                if (dialog == null)
                     return;
                 answered.Add(dialog);
                 seen.Add(dialog.Text + ": " + string.Join(" | ", AllControls(dialog).Select(c => c.Text)));
+                // A dialog no answer was given for is closed, so that the test fails instead of waiting.
+                if (dialogAnswers.Count == 0)
+                {
+                    unexpected.Add(seen[seen.Count - 1]);
+                    dialog.BeginInvoke(new Action(dialog.Close));
+                    return;
+                }
                 // The answer runs after the tick: a timer does not tick again while its handler runs.
                 dialog.BeginInvoke(dialogAnswers.Dequeue(), dialog);
             };
@@ -154,6 +162,7 @@ namespace GarvefenFM.Tests
             {
                 timer.Dispose();
             }
+            Assert.Empty(unexpected);
             Assert.Empty(dialogAnswers);
         }
 

@@ -1,6 +1,6 @@
 using System;
 using Garvefen.FM.ServerLibrary;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 {

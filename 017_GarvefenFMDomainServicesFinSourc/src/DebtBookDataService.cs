@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Garvefen.FM.ServerLibrary;
 using Garvefen.FM.Extensions;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
 using Garvefen.FM.Common;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Garvefen.FM.ServerLibrary;
 
 namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook

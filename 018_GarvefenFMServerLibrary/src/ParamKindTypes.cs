@@ -42,6 +42,8 @@ namespace Garvefen.FM.ServerLibrary
         /// <summary>Год, вариант, месяц, территория</summary>
         _YEAR_VARIANT_MONTH_TERRITORY_ = 10,
         /// <summary>Параметры задает пользователь</summary>
-        User = 11
+        User = 11,
+        /// <summary>Свободный источник: параметры задает пользователь</summary>
+        FreeDataSource = User
     }
 }

@@ -18,6 +18,11 @@ namespace Garvefen.FM.ServerLibrary
         IPackage RootPackage { get; }
 
         /// <summary>
+        /// Классификаторы схемы по ключу объекта.
+        /// </summary>
+        IClassifierCollection Classifiers { get; }
+
+        /// <summary>
         /// Менеджер источников данных.
         /// </summary>
         IDataSourceManager DataSourceManager { get; }

@@ -14,5 +14,13 @@ namespace Garvefen.FM.Client.Common
         {
             InfragisticsRusification.LocalizeAll();
         }
+
+        /// <summary>
+        /// Элементы управления окна получают общие для приложения русские строки.
+        /// </summary>
+        public static void CustomizeInfragisticsControls(System.Windows.Forms.Control control)
+        {
+            InfragisticsRusification.LocalizeAll();
+        }
     }
 }

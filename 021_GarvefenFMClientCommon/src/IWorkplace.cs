@@ -8,7 +8,7 @@ namespace Garvefen.FM.Client.Common
     /// <summary>
     /// Главное окно клиента (Workplace), каким его видят модули.
     /// </summary>
-    public interface IWorkplace
+    public interface IWorkplace : System.Windows.Forms.IWin32Window
     {
         /// <summary>
         /// Схема сервера, к которому подключен клиент.

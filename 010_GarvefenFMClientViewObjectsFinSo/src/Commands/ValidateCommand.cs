@@ -3,6 +3,8 @@ using Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls;
 using Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.Validations.Visualizations;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CreditIncomes;
+using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee;
+using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee.GuaranteeIssued;
 using Garvefen.FM.Client.Workplace.Gui;
 using Garvefen.FM.ServerLibrary.Validations;
 using System.Data;
@@ -37,7 +39,10 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Commands
 			var id = System.Convert.ToInt32(view.ugeCls.ugData.ActiveRow.Cells["ID"].Value);
 			var _dv = (view.ugeCls.ugData.DataSource as BindingSource).DataSource as DataView;
 			var rows = _dv.ToTable().Select(string.Format("ID = {0}", id));
-			IValidatorMessageHolder messages = CreditIncomeValidations.Validate(configuration, rows[0]);
+			// The guarantee screen runs the guarantee validations, the credit screens the credit ones.
+			IValidatorMessageHolder messages = ui is GuaranteeUI
+				? GuaranteeIssuedValidation.Validate(configuration, rows[0])
+				: CreditIncomeValidations.Validate(configuration, rows[0]);
 			// Hide the previous run's visualizator before replacing it, so its messages do not
 			// stay on screen.
 			if (ui.MessagesVisualizator != null)

@@ -287,6 +287,42 @@ namespace Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls
             return vo.ugeCls.ugData.ActiveRow;
         }
 
+        /// <summary>Восстанавливать ли сохраненные данные при открытии (в окне выбора записи - нет).</summary>
+        public bool RestoreDataSet { get; set; }
+
+        /// <summary>Классификатор открывается для выбора записи; currentId - запись, выбранная сейчас.</summary>
+        public void InitModalCls(int currentId)
+        {
+            InInplaceMode = true;
+            selectedId = currentId;
+        }
+
+        private int selectedId = -10;
+
+        /// <summary>Загружает записи классификатора, открытого в окне выбора, и ставит выбранную.</summary>
+        public void RefreshAttachedData()
+        {
+            Refresh();
+            foreach (UltraGridRow row in vo.ugeCls.ugData.Rows)
+                if (Convert.ToInt32(row.Cells["ID"].Value) == selectedId)
+                    vo.ugeCls.ugData.ActiveRow = row;
+        }
+
+        /// <summary>ID выбранной (активной) записи; -10, если записи не выбрано.</summary>
+        public int GetSelectedID()
+        {
+            UltraGridRow row = GetActiveMasterGridRow();
+            return row == null || row.Cells["ID"].Value == DBNull.Value ? -10 : Convert.ToInt32(row.Cells["ID"].Value);
+        }
+
+        /// <summary>Значения колонок columns выбранной записи.</summary>
+        public void GetColumnsValues(string[] columns, ref object[] values)
+        {
+            UltraGridRow row = GetActiveMasterGridRow();
+            for (int i = 0; i < columns.Length; i++)
+                values[i] = row == null ? null : row.Cells[columns[i]].Value;
+        }
+
         /// <summary>Строка данных активной записи или null.</summary>
         public DataRow GetActiveDataRow()
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 
-using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server.Guarantees.Interfaces;
 
 namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server.Guarantees
 {
@@ -19,6 +18,14 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server.Guarantees
         public Guarantee(DataRow row)
         {
             _row = row;
+        }
+
+        /// <summary>
+        /// Запись гарантии
+        /// </summary>
+        internal DataRow Row
+        {
+            get { return _row; }
         }
 
         /// <summary>

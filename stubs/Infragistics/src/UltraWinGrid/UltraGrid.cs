@@ -251,7 +251,7 @@ namespace Infragistics.Win.UltraWinGrid
             {
                 foreach (DataRow dataRow in table.Rows)
                 {
-                    if (dataRow.RowState == DataRowState.Deleted)
+                    if (dataRow.RowState == DataRowState.Deleted || (Band != null && !Band.ColumnFilters.Meets(dataRow)))
                         continue;
                     UltraGridRow row;
                     if (!known.TryGetValue(dataRow, out row))
@@ -266,6 +266,12 @@ namespace Infragistics.Win.UltraWinGrid
             foreach (UltraGridRow row in added)
                 RaiseInitializeRow(row);
             RebuildView();
+        }
+
+        /// <summary>Shows only the rows that meet the band's column filters.</summary>
+        internal void ApplyFilters()
+        {
+            Resync();
         }
 
         /// <summary>Orders the rows by the sorted columns of the band (stable).</summary>

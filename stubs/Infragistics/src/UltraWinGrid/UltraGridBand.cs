@@ -17,6 +17,7 @@ namespace Infragistics.Win.UltraWinGrid
             Header = new BandHeader();
             Columns = new ColumnsCollection(this);
             SortedColumns = new SortedColumnsCollection(this);
+            ColumnFilters = new ColumnFiltersCollection(this);
             foreach (DataColumn dataColumn in table.Columns)
             {
                 UltraGridColumn column = new UltraGridColumn(this, dataColumn);
@@ -72,6 +73,8 @@ namespace Infragistics.Win.UltraWinGrid
         private SummarySettingsCollection summaries;
 
         public SortedColumnsCollection SortedColumns { get; private set; }
+
+        public ColumnFiltersCollection ColumnFilters { get; private set; }
 
         internal void AddToOrder(UltraGridColumn column)
         {

@@ -78,6 +78,22 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
+        /// <summary>The look of the cell's button (its image).</summary>
+        public Appearance ButtonAppearance
+        {
+            get
+            {
+                if (buttonAppearance == null)
+                {
+                    buttonAppearance = new Appearance();
+                    buttonAppearance.Changed += delegate { row.Grid.FillViewRow(row); };
+                }
+                return buttonAppearance;
+            }
+        }
+
+        private Appearance buttonAppearance;
+
         private Activation activation;
 
         /// <summary>A cell that is not AllowEdit is read-only in the grid.</summary>

@@ -9,6 +9,7 @@ using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinTabControl;
 using Infragistics.Win.UltraWinToolbars;
 using Garvefen.FM.ServerLibrary;
+using Garvefen.FM.ServerLibrary.FinSourcePlanning;
 using Garvefen.FM.Client.Workplace.Services;
 using Garvefen.FM.Client.Common;
 using Garvefen.FM.Client.Common.Gui;
@@ -171,7 +172,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee.Guara
 
         private void ugeCls_OnGridInitializeLayout(object sender, InitializeLayoutEventArgs e)
         {
-            UltraGridHelper.SetLikelyEditButtonColumnsStyle(((UltraGrid)sender).DisplayLayout.Bands[0].Columns["EXCHANGERATE"], 0);
+            UltraGridHelper.SetLikelyEditButtonColumnsStyle(e.Layout.Bands[0].Columns["EXCHANGERATE"], 0);
         }
 
         /// <summary>
@@ -761,7 +762,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee.Guara
                 detailKey == "e564ffa6-40f8-4e37-9a9e-d18e6aed0e1c"
                 )
             {
-                UltraGridHelper.SetLikelyEditButtonColumnsStyle(((UltraGrid)sender).DisplayLayout.Bands[0].Columns["EXCHANGERATE"], 0);
+                UltraGridHelper.SetLikelyEditButtonColumnsStyle(e.Layout.Bands[0].Columns["EXCHANGERATE"], 0);
             }
         }
         #endregion
@@ -774,7 +775,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee.Guara
                 int refOKV = Convert.ToInt32(rowCurrentCred.Cells["RefOKV"].Value);
                 row.Cells["RefOKV"].Value = refOKV;
             }
-            Guarantee guarantee = new Guarantee(GetActiveDataRow());
+            Server.Guarantees.Guarantee guarantee = new Server.Guarantees.Guarantee(GetActiveDataRow());
 
             if (row.Cells.Exists("RefKIF"))
                 row.Cells["RefKIF"].Value = Workplace.ActiveScheme.FinSourcePlanningFace.

@@ -41,7 +41,7 @@ namespace GarvefenFM.Tests
             File.WriteAllText(file, string.Format(Patch, cubeToDelete));
             ApplayPatchForm form = new ApplayPatchForm(server);
             form.Show();
-            WorkplaceSession.Answering(() => Find<Button>(form, "button1").PerformClick(), seen, ChooseFile(file));
+            WorkplaceSession.Answering(() => Find<Button>(form, "button1").PerformClick(), seen, WorkplaceSession.ChooseFile(file));
             Assert.Equal(new[] { "Годы", cubeToDelete }, ((TreeView)Find<Control>(form, "treeViewPatchObj")).Nodes.Cast<TreeNode>().Select(n => n.Text));
             WorkplaceSession.Answering(() =>
             {
@@ -71,7 +71,7 @@ namespace GarvefenFM.Tests
             Assert.Contains(log.Nodes.Cast<TreeNode>(), node => node.Text.Contains("Batch"));
 
             string logFile = Path.Combine(folder, "scriptLog.xml");
-            WorkplaceSession.Answering(() => Find<Button>(form, "btSaveLog").PerformClick(), seen, ChooseFile(logFile));
+            WorkplaceSession.Answering(() => Find<Button>(form, "btSaveLog").PerformClick(), seen, WorkplaceSession.ChooseFile(logFile));
             Assert.Contains("Create Годы", File.ReadAllText(logFile));
             form.Close();
         }
@@ -197,17 +197,6 @@ namespace GarvefenFM.Tests
         private static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true)[0];
-        }
-
-        /// <summary>Answers a file dialog with the file name.</summary>
-        private static Action<Form> ChooseFile(string fileName)
-        {
-            return dialog =>
-            {
-                // Mono's file dialog: the file name box is the combo box that does not show a filter.
-                WorkplaceSession.AllControls(dialog).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("(*.")).Text = fileName;
-                WorkplaceSession.AllControls(dialog).OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
-            };
         }
     }
 }

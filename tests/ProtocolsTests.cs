@@ -84,6 +84,26 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void ALogIsSavedToXml()
+        {
+            using (WorkplaceSession session = new WorkplaceSession())
+            {
+                int sourceID = session.AddSource(2025);
+                session.Scheme.DataSourceManager.DataSources[sourceID].LockDataSource();
+                Control view = session.OpenProtocol("DataSourceModule");
+                string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+
+                session.ClickIn(WorkplaceSession.Find<UltraGridEx>(view, "ugex1"), "menuSave", WorkplaceSession.ChooseFile(file));
+
+                DataSet saved = new DataSet();
+                saved.ReadXml(file);
+                File.Delete(file);
+                Assert.Equal("DataSourceModule", saved.DataSetName);
+                Assert.StartsWith("Источник данных \"ФО\\29", saved.Tables[0].Rows.Cast<DataRow>().Single()["InfoMessage"].ToString());
+            }
+        }
+
+        [Fact]
         public void TheAuditShowsTheChangesOfTheServerFilteredRecords()
         {
             using (WorkplaceSession session = new WorkplaceSession())

@@ -134,7 +134,7 @@ namespace GarvefenFM.Tests
 
                 // Overdue percents 100 for 20 days at 8 × 0.02 % a day; the rate of percent penalties is stored.
                 session.CreditCommand("CalculatePenaltiesForPercentCommand");
-                penalty = session.Query("select * from t_S_ChargePenaltyPercentCI").Rows.Cast<DataRow>().Single();
+                penalty = session.Query("select * from t_S_CIChargePenaltyPercent").Rows.Cast<DataRow>().Single();
                 Assert.Equal(3.2m, Convert.ToDecimal(penalty["Sum"]));
                 Assert.Equal(0.02m, Convert.ToDecimal(penalty["PenaltyRate"]));
 

@@ -129,5 +129,32 @@ namespace GarvefenFM.Tests
             Assert.Equal(new object[] { 120L, 1L },
                 Query("select RefRegion, RefStatusSchb from t_S_ProtocolTransfer where RefVariant = ?", copy).Rows.Cast<DataRow>().SelectMany(r => r.ItemArray));
         }
+
+        [Fact]
+        public void TransferPutsTheActiveGuaranteesAndCreditsIntoTheShowcaseInPlaceOfTheLastTransfer()
+        {
+            Regions();
+            Query("insert into d_S_TypeContract(ID, Name) values (1, 'Договор')");
+            Query("insert into f_S_SchBCreditincome(RefVariant, RefRegion, Attract, FromFinSource) values (1, 20, 1, 1), (1, 20, 2, 0)");
+            Query("insert into f_S_Guarantissued(ID, RefVariant, Num, StartDate, EndDate, Sum, DebtSum, RefOKV, RefTypeContract) values " +
+                  "(1, 0, 'Г-1', ?, ?, 500, 400, -1, 1), (2, 0, 'Г-2', ?, ?, 50, 50, -1, 1), (3, 5, 'Г-3', ?, ?, 50, 50, -1, 1)",
+                  new DateTime(2024, 1, 10), new DateTime(2026, 1, 1), new DateTime(2024, 1, 10), new DateTime(2023, 12, 31), new DateTime(2024, 1, 10), new DateTime(2026, 1, 1));
+            Query("insert into t_S_PrincipalContrGrnt(RefGrnt, Sum) values (1, 400)");
+            Query("insert into t_S_FactDebtPrGrnt(RefGrnt, FactDate, Sum) values (1, ?, 150)", new DateTime(2024, 3, 1));
+            Query("insert into f_S_Creditincome(ID, RefVariant, RefSTypeCredit, Num, StartDate, EndDate, Sum, CreditPercent, RefTypeContract) values " +
+                  "(1, 0, 0, 'К-1', ?, ?, 1000, 10, 1), (2, 0, 1, 'К-2', ?, ?, 300, 5, 1)",
+                  new DateTime(2024, 1, 15), new DateTime(2025, 1, 15), new DateTime(2024, 1, 15), new DateTime(2025, 1, 15));
+            Query("insert into t_S_FactAttractCI(RefCreditInc, FactDate, Sum) values (1, ?, 1000), (2, ?, 300)", new DateTime(2024, 2, 1), new DateTime(2024, 2, 1));
+            Query("insert into t_S_FactDebtCI(RefCreditInc, FactDate, Sum) values (1, ?, 400)", new DateTime(2024, 3, 1));
+
+            new TransfertDataService().TransfertFinSourceData(new DateTime(2024, 6, 30), 2024, 1, 7, 20);
+
+            Assert.Equal(new[] { "Г-1 400 100 150 250 100 350 7 20 1" },
+                Query("select Num, UpDebt, UpService, DownDebt, CapitalDebt, ServiceDebt, TotalDebt, SourceID, RefRegion, RefVariant " +
+                      "from f_S_SchBGuarantissued where FromFinSource = 1").Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray)));
+            Assert.Equal(new[] { "False 2", "К-1 True 1000 400 600 0", "К-2 True 300 0 300 1" },
+                Query("select Num, FromFinSource, Attract, Discharge, CapitalDebt, RefTypeCredit from f_S_SchBCreditincome order by Num")
+                    .Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray.Where(v => !(v is DBNull)))));
+        }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.OleDb;
 using Garvefen.FM.Common;
 using CommonServiceLocator;
 using Garvefen.FM.ServerLibrary;
@@ -417,58 +416,58 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 			decimal shortTermDebt = new decimal(0);
 			//По приему выполнения работ
 			object objectValue = db.ExecQuery(string.Format(upDebtCurrency, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", yearStart), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				shortTermDebt += Convert.ToDecimal(objectValue);
 			//Просроченная задолженность
 			decimal freezedDebt = new decimal(0);
 			//По процентам с Привлечение
 			objectValue = db.ExecQuery(string.Format(upServiceCurrency, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", yearStart), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				freezedDebt += Convert.ToDecimal(objectValue);
 			//Долгосрочная задолженность
 			decimal longTermDebt = new decimal(0);
 			//По выполнению работ
 			objectValue = db.ExecQuery(string.Format(downDebtCurrency1, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", yearStart), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				longTermDebt += Convert.ToDecimal(objectValue);
 			objectValue = db.ExecQuery(string.Format(downDebtCurrency2, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", yearStart), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				longTermDebt += Convert.ToDecimal(objectValue);
 			//По процентам
 			decimal percentTermDebt = new decimal(0);
 			//По выполнению работ
 			objectValue = db.ExecQuery(string.Format(downServiceCurrency1, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", yearStart), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				percentTermDebt += Convert.ToDecimal(objectValue);
 			objectValue = db.ExecQuery(string.Format(downServiceCurrency2, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", yearStart), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				percentTermDebt += Convert.ToDecimal(objectValue);
 			//Уменьшение обязательств
 			decimal guarantDebt = new decimal(0);
 			objectValue = db.ExecQuery(string.Format(downGuarantCurency, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", yearStart), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				guarantDebt += Convert.ToDecimal(objectValue);
 			//Остаток долга
 			decimal capitalDebt = new decimal(0);
 			//Привлечение
 			objectValue = db.ExecQuery(string.Format(capitalDebtCurrency1, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", reportDate), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				capitalDebt += Convert.ToDecimal(objectValue);
 			//Выполнение работ
 			objectValue = db.ExecQuery(string.Format(capitalDebtCurrency2, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", reportDate), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				capitalDebt -= Convert.ToDecimal(objectValue);
 			objectValue = db.ExecQuery(string.Format(capitalDebtCurrency3, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", reportDate), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				capitalDebt -= Convert.ToDecimal(objectValue);
 			//Остаток по срочным обязательствам по уплате процентов - Услуги
@@ -476,15 +475,15 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 			// Service balance is planned service minus paid service minus guarantee service
 			// payments of types 2 to 7, all up to the report date.
 			objectValue = db.ExecQuery(string.Format(serviceDebtCurrency1, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", reportDate), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				serviceDebt += Convert.ToDecimal(objectValue);
 			objectValue = db.ExecQuery(string.Format(serviceDebtCurrency2, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", reportDate), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				serviceDebt -= Convert.ToDecimal(objectValue);
 			objectValue = db.ExecQuery(string.Format(serviceDebtCurrency3, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", reportDate), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				serviceDebt -= Convert.ToDecimal(objectValue);
 			//Просроченная задолженность по основному долгу
@@ -492,11 +491,11 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 			// Overdue principal here is built from the service tables, planned minus paid up to
 			// the report date. The plan-debt and fact-debt variants are not used in this method.
 			objectValue = db.ExecQuery(string.Format(stalePrincipalDebtCurrency2, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", reportDate), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				stalePrincipalDebt += Convert.ToDecimal(objectValue);
 			objectValue = db.ExecQuery(string.Format(stalePrincipalDebtCurrency4, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", reportDate), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				stalePrincipalDebt -= Convert.ToDecimal(objectValue);
 			//Просроченная задолженность по гарантии
@@ -504,11 +503,11 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 			// Overdue guarantee debt is planned minus paid guarantee payments of types 2 to 7, up
 			// to the report date.
 			objectValue = db.ExecQuery(string.Format(staleGarantDebtCurrency1, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", reportDate), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				staleGarantDebt += Convert.ToDecimal(objectValue);
 			objectValue = db.ExecQuery(string.Format(staleGarantDebtCurrency2, guaranteeID, refOKV), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", reportDate), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				staleGarantDebt -= Convert.ToDecimal(objectValue);
 
@@ -543,29 +542,29 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 			decimal shortTermDebt = new decimal(0);
 			//По выполнению работ
 			object objectValue = db.ExecQuery(string.Format(downDebt1, guaranteeID), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", yearStart), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				shortTermDebt += Convert.ToDecimal(objectValue);
 			objectValue = db.ExecQuery(string.Format(downDebt2, guaranteeID), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", yearStart), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				shortTermDebt += Convert.ToDecimal(objectValue);
 			//Просроченная задолженность
 			decimal freezedDebt = new decimal(0);
 			//По выполнению работ
 			objectValue = db.ExecQuery(string.Format(downService1, guaranteeID), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", yearStart), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				freezedDebt += Convert.ToDecimal(objectValue);
 			objectValue = db.ExecQuery(string.Format(downService2, guaranteeID), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", yearStart), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				freezedDebt += Convert.ToDecimal(objectValue);
 			//Долгосрочная задолженность
 			decimal longTermDebt = new decimal(0);
 			//За выполнение гарантии
 			objectValue = db.ExecQuery(string.Format(downGuarantQuery, guaranteeID), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", yearStart), new OleDbParameter("p1", reportDate));
+				new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", reportDate));
 			if (!(objectValue is DBNull))
 				longTermDebt += Convert.ToDecimal(objectValue);
 			//Сумма гарантии
@@ -581,7 +580,7 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 			if (!(objectValue is DBNull))
 				outOfdateDebtSum = Convert.ToDecimal(objectValue);
 			objectValue = db.ExecQuery(string.Format(capitalDebtQuery2, guaranteeID), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate));
+				new DbParameterDescriptor("p0", reportDate));
 			if (!(objectValue is DBNull))
 				outOfdateDebtSum -= Convert.ToDecimal(objectValue);
 			if (outOfdateDebtSum > capitalDebtWithoutStale)
@@ -597,7 +596,7 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 			{
 				serviceDebt += Convert.ToDecimal(objectValue);
 				objectValue = db.ExecQuery(string.Format(serviceDebt2, guaranteeID), QueryResultTypes.Scalar,
-					new OleDbParameter("p0", reportDate));
+					new DbParameterDescriptor("p0", reportDate));
 				if (!(objectValue is DBNull))
 					serviceDebt -= Convert.ToDecimal(objectValue);
 				if (serviceDebt > (capitalDebt - capitalDebtWithoutStale))
@@ -608,21 +607,21 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 			//Просроченная задолженность по основному долгу
 			decimal stalePrincipalDebt = new decimal(0);
 			objectValue = db.ExecQuery(string.Format(stalePrincipalDebt1, guaranteeID), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate));
+				new DbParameterDescriptor("p0", reportDate));
 			if (!(objectValue is DBNull))
 				stalePrincipalDebt += Convert.ToDecimal(objectValue);
 			objectValue = db.ExecQuery(string.Format(stalePrincipalDebt2, guaranteeID), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate));
+				new DbParameterDescriptor("p0", reportDate));
 			if (!(objectValue is DBNull))
 				stalePrincipalDebt -= Convert.ToDecimal(objectValue);
 			//Просроченная задолженность по гарантии
 			decimal staleGarantDebt = new decimal(0);
 			objectValue = db.ExecQuery(string.Format(staleGarantDebt1, guaranteeID), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate));
+				new DbParameterDescriptor("p0", reportDate));
 			if (!(objectValue is DBNull))
 				staleGarantDebt += Convert.ToDecimal(objectValue);
 			objectValue = db.ExecQuery(string.Format(staleGarantDebt2, guaranteeID), QueryResultTypes.Scalar,
-				new OleDbParameter("p0", reportDate));
+				new DbParameterDescriptor("p0", reportDate));
 			if (!(objectValue is DBNull))
 				staleGarantDebt -= Convert.ToDecimal(objectValue);
 
@@ -713,13 +712,13 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 							decimal capitalDebt = new decimal(0);
 							object objectValue = dbDestination.ExecQuery(
 								string.Format("select Sum(sum) from t_S_FactAttractCI where RefCreditInc = {0} and FactDate <= ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", periodTime));
 							if (!(objectValue is DBNull))
 								capitalDebt += Convert.ToDecimal(objectValue);
 
 							objectValue = dbDestination.ExecQuery(
 								string.Format("select Sum(sum) from t_S_FactDebtCI where RefCreditInc = {0} and FactDate <= ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", periodTime));
 							if (!(objectValue is DBNull))
 								capitalDebt -= Convert.ToDecimal(objectValue);
 
@@ -728,32 +727,32 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 							// all up to periodTime. For example, 200 - 150 + 30 - 10 + 5 - 5 = 70.
 							decimal serviceDebt = new decimal(0);
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_PlanServiceCI where RefCreditInc = {0} and EndDate <= ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", periodTime));
 							if (!(objectValue is DBNull))
 								serviceDebt = Convert.ToDecimal(objectValue);
 
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_FactPercentCI where RefCreditInc = {0} and FactDate <= ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", periodTime));
 							if (!(objectValue is DBNull))
 								serviceDebt -= Convert.ToDecimal(objectValue);
 
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_ChargePenaltyDebtCI where RefCreditInc = {0} and StartDate <= ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", periodTime));
 							if (!(objectValue is DBNull))
 								serviceDebt += Convert.ToDecimal(objectValue);
 
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_FactPenaltyDebtCI where RefCreditInc = {0} and FactDate <= ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", periodTime));
 							if (!(objectValue is DBNull))
 								serviceDebt -= Convert.ToDecimal(objectValue);
 
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_CIChargePenaltyPercent where RefCreditInc = {0} and StartDate <= ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", periodTime));
 							if (!(objectValue is DBNull))
 								serviceDebt += Convert.ToDecimal(objectValue);
 
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_FactPenaltyPercentCI where RefCreditInc = {0} and FactDate <= ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", periodTime));
 							if (!(objectValue is DBNull))
 								serviceDebt -= Convert.ToDecimal(objectValue);
 
@@ -765,7 +764,7 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 							// inclusive.
 							decimal shortTermDebt = new decimal(0);
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_FactDebtCI where RefCreditInc = {0} and FactDate BETWEEN ? and ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", yearStart), new OleDbParameter("p1", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", periodTime));
 							if (!(objectValue is DBNull))
 								shortTermDebt = Convert.ToDecimal(objectValue);
 
@@ -774,33 +773,33 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 							// interest in the same way.
 							decimal freezedDebt = new decimal(0);
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_PlanServiceCI where RefCreditInc = {0} and EndDate BETWEEN ? and ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", yearStart), new OleDbParameter("p1", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", periodTime));
 							if (!(objectValue is DBNull))
 								freezedDebt = Convert.ToDecimal(objectValue);
 
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_ChargePenaltyDebtCI where RefCreditInc = {0} and StartDate BETWEEN ? and ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", yearStart), new OleDbParameter("p1", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", periodTime));
 							if (!(objectValue is DBNull))
 								freezedDebt += Convert.ToDecimal(objectValue);
 
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_CIChargePenaltyPercent where RefCreditInc = {0} and StartDate BETWEEN ? and ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", yearStart), new OleDbParameter("p1", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", periodTime));
 							if (!(objectValue is DBNull))
 								freezedDebt += Convert.ToDecimal(objectValue);
 
 							decimal percentTermDebt = new decimal(0);
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_FactPercentCI where RefCreditInc = {0} and FactDate BETWEEN ? and ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", yearStart), new OleDbParameter("p1", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", periodTime));
 							if (!(objectValue is DBNull))
 								percentTermDebt = Convert.ToDecimal(objectValue);
 
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_FactPenaltyDebtCI where RefCreditInc = {0} and FactDate BETWEEN ? and ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", yearStart), new OleDbParameter("p1", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", periodTime));
 							if (!(objectValue is DBNull))
 								percentTermDebt += Convert.ToDecimal(objectValue);
 
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_FactPenaltyPercentCI where RefCreditInc = {0} and FactDate BETWEEN ? and ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", yearStart), new OleDbParameter("p1", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", periodTime));
 							if (!(objectValue is DBNull))
 								percentTermDebt += Convert.ToDecimal(objectValue);
 
@@ -810,7 +809,7 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 							if (!(objectValue is DBNull))
 								attract = new decimal(0);
 							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_FactAttractCI where RefCreditInc = {0} and FactDate BETWEEN ? and ?",
-								creditIssueRow["ID"]), QueryResultTypes.Scalar, new OleDbParameter("p0", yearStart), new OleDbParameter("p1", periodTime));
+								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", periodTime));
 							if (!(objectValue is DBNull))
 								attract = Convert.ToDecimal(objectValue);
 
@@ -1035,7 +1034,7 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 							decimal percentTermDebt = new decimal(0);
 							objectValue = dbDestination.ExecQuery(
 								string.Format("select Sum(sum) from t_S_FactPercentCI where RefCreditInc = {0} and FactDate BETWEEN ? and ?", creditIssueRow["ID"]),
-								QueryResultTypes.Scalar, new DbParameterDescriptor("p0", yearStart), new OleDbParameter("p1", periodTime));
+								QueryResultTypes.Scalar, new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", periodTime));
 							if (!(objectValue is DBNull))
 								percentTermDebt = Convert.ToDecimal(objectValue);
 

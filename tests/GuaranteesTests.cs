@@ -45,6 +45,18 @@ namespace GarvefenFM.Tests
                 Assert.Equal(10, Convert.ToInt32(saved["GuarantPeriod"]));
                 Assert.Equal(0, Convert.ToInt32(saved["RefVariant"]));
 
+                // A guarantee in a currency is refused without its currency sum.
+                session.ClickIn(grid, "AddNewRow");
+                row = grid.ugData.ActiveRow;
+                row.Cells["Num"].Value = "Г-3";
+                row.Cells["RefOKV"].Value = 1;
+                row.Cells["ExchangeRate"].Value = 95m;
+                session.ClickIn(grid, "SaveChange", WorkplaceSession.Press("OK"));
+                Assert.Empty(session.Query("select * from f_S_Guarantissued where Num = 'Г-3'").Rows);
+                row.Cells["CurrencySum"].Value = 100m;
+                session.ClickIn(grid, "SaveChange");
+                Assert.Equal(new[] { 100m }, Column(session, "select CurrencySum from f_S_Guarantissued where Num = 'Г-3'"));
+
                 // The guaranteed contract is a detail of the guarantee.
                 session.SelectGuarantee(Convert.ToInt32(saved["ID"]));
                 UltraGridEx detail = session.GuaranteeDetail("44ffbcd4-7dd7-455d-a871-0bc681dd6f51");

@@ -234,7 +234,8 @@ namespace Infragistics.Win.UltraWinToolbars
             object image = props.AppearancesSmall.Appearance.Image;
             button.Image = image is string && ImageListSmall != null ? ImageListSmall.Images[(string)image] : image as Image;
             button.Text = string.IsNullOrEmpty(props.Caption) && button.Image == null ? button.Name : props.Caption;
-            button.DisplayStyle = button.Image != null ? ToolStripItemDisplayStyle.Image : ToolStripItemDisplayStyle.Text;
+            button.DisplayStyle = button.Image == null ? ToolStripItemDisplayStyle.Text
+                : props.DisplayStyle == ToolDisplayStyle.ImageAndText ? ToolStripItemDisplayStyle.ImageAndText : ToolStripItemDisplayStyle.Image;
             button.ToolTipText = string.IsNullOrEmpty(props.ToolTipText) ? props.Caption : props.ToolTipText;
             button.Enabled = props.Enabled;
             button.Visible = props.Visible;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
+using OleDbParameter = Garvefen.FM.Common.DbParameterDescriptor;
 using System.Drawing;
 using System.Windows.Forms;
 using Infragistics.Win;

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinExplorerBar;
 using Infragistics.Win.UltraWinToolbars;
@@ -545,11 +545,11 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 #endif
                 #endregion
 
-#if FSP_CALCULATIONS
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.BKKUIndicatorsUI":
                     obj = new BKKUIndicatorsUI();
                     break;
 
+#if FSP_CALCULATIONS
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.DDEIndicatorsUI":
                     obj = new DDEIndicatorsUI(key);
                     break;

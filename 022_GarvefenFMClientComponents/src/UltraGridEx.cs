@@ -30,7 +30,10 @@ namespace Garvefen.FM.Client.Components
             { "CancelChange", "Отменить", "Отменить несохраненные изменения" },
             { "AddNewRow", "Добавить", "Добавить запись" },
             { "ClearCurrentTable", "Очистить", "Удалить все записи таблицы" },
-            { "DeleteSelectedRows", "Удалить", "Удалить выделенные записи" }
+            { "DeleteSelectedRows", "Удалить", "Удалить выделенные записи" },
+            { "ShowGroupBy", "Группировка", "Показать или скрыть область группировки" },
+            { "ShowHierarchy", "Иерархия", "Показать иерархию записей" },
+            { "ColumnsVisible", "Столбцы", "Выбор видимых столбцов" }
         };
 
         private bool isReadOnly;
@@ -95,7 +98,7 @@ namespace Garvefen.FM.Client.Components
         public event InitializeRow OnInitializeRow;
 
         /// <summary>Нажата кнопка, которую грид не обрабатывает сам.</summary>
-        public event GridToolClickEventHandler ToolClick;
+        public event ToolBarToolsClick ToolClick;
 
         /// <summary>Сменилась активная строка.</summary>
         public event EventHandler OnAfterRowActivate;
@@ -427,6 +430,9 @@ namespace Garvefen.FM.Client.Components
         {
             switch (e.Tool.Key)
             {
+                case "ShowGroupBy":
+                    _ugData.DisplayLayout.GroupByBox.Hidden = !_ugData.DisplayLayout.GroupByBox.Hidden;
+                    break;
                 case "Refresh":
                     if (OnRefreshData != null)
                         OnRefreshData(this);

@@ -12,7 +12,7 @@ namespace Garvefen.FM.Client.Components
     public delegate void InitializeRow(object sender, InitializeRowEventArgs e);
 
     /// <summary>Нажатие кнопки тулбара, которую грид не обрабатывает сам.</summary>
-    public delegate void GridToolClickEventHandler(object sender, ToolClickEventArgs e);
+    public delegate void ToolBarToolsClick(object sender, ToolClickEventArgs e);
 
     /// <summary>Обновление данных грида; true, если данные перезагружены.</summary>
     public delegate bool RefreshData(object sender);

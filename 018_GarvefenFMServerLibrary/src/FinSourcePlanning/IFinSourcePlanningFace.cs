@@ -27,6 +27,11 @@ namespace Garvefen.FM.ServerLibrary.FinSourcePlanning
         IFinSourceBaseService СreditIssuedService { get; }
 
         /// <summary>
+        /// Служба индикаторов проекта бюджета (БККУ).
+        /// </summary>
+        IIndicatorsService BKKUIndicators { get; }
+
+        /// <summary>
         /// ID записи классификатора clsKey, к которой относятся записи объекта entityKey кредита
         /// (гарантии) данного вида, валюты, типа территории и кода программы в источнике sourceID;
         /// -1, если соответствие не задано.

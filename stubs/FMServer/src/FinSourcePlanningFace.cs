@@ -54,6 +54,11 @@ namespace Garvefen.FM.Server
             return -1;
         }
 
+        public IIndicatorsService BKKUIndicators
+        {
+            get { return new IndicatorsService(scheme); }
+        }
+
         /// <summary>
         /// The stand-in keeps no rules that relate credits to budget codes (the server's own
         /// classification): every record gets the classifier's record "not specified", -1.

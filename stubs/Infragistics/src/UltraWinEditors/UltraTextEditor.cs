@@ -9,7 +9,7 @@ namespace Infragistics.Win.UltraWinEditors
     /// A text box; each editor button of ButtonsRight is a button docked at its right edge whose
     /// click raises EditorButtonClick.
     /// </summary>
-    public class UltraTextEditor : TextBox
+    public class UltraTextEditor : TextBox, System.ComponentModel.ISupportInitialize
     {
         public UltraTextEditor()
         {
@@ -17,6 +17,15 @@ namespace Infragistics.Win.UltraWinEditors
         }
 
         public EditorButtonsCollection ButtonsRight { get; private set; }
+
+        /// <summary>Kept only: the editor takes its settings at once.</summary>
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
 
         /// <summary>Its BackColor is the editor's.</summary>
         public Appearance Appearance

@@ -52,6 +52,18 @@ namespace Infragistics.Win.UltraWinGrid
 
     public delegate void CellEventHandler(object sender, CellEventArgs e);
 
+    public class RowEventArgs : EventArgs
+    {
+        public RowEventArgs(UltraGridRow row)
+        {
+            Row = row;
+        }
+
+        public UltraGridRow Row { get; private set; }
+    }
+
+    public delegate void RowEventHandler(object sender, RowEventArgs e);
+
     public class InitializeLayoutEventArgs : EventArgs
     {
         public InitializeLayoutEventArgs(UltraGridLayout layout)

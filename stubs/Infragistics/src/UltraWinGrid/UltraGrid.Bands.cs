@@ -66,7 +66,14 @@ namespace Infragistics.Win.UltraWinGrid
                 Controls.Add(new Splitter { Dock = DockStyle.Bottom });
                 Controls.Add(childView);
             }
-            childView.Visible = true;
+            childView.Visible = !band.Hidden;
+        }
+
+        /// <summary>Shows or hides the list of the child band's rows as the band is (not) hidden.</summary>
+        internal void ShowChildBand(UltraGridBand band)
+        {
+            if (band == ChildBand && childView != null)
+                childView.Visible = !band.Hidden;
         }
 
         /// <summary>The rows of the child band under a row of band 0.</summary>
@@ -78,10 +85,10 @@ namespace Infragistics.Win.UltraWinGrid
             return children;
         }
 
-        /// <summary>Raises InitializeRow for the child rows of every row of band 0.</summary>
+        /// <summary>Raises InitializeRow for the child rows of every row of band 0 (none of a hidden band: its rows are never shown).</summary>
         private void InitializeChildRows()
         {
-            if (ChildBand == null)
+            if (ChildBand == null || ChildBand.Hidden)
                 return;
             foreach (UltraGridRow row in rows)
                 foreach (UltraGridRow child in row.ChildBands[0].Rows)

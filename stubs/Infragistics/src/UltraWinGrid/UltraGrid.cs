@@ -71,6 +71,9 @@ namespace Infragistics.Win.UltraWinGrid
 
         public event EventHandler AfterRowActivate;
 
+        /// <summary>A row is about to become active.</summary>
+        public event RowEventHandler BeforeRowActivate;
+
         /// <summary>The mouse pointer entered a part of the grid: a row selector (RowSelectorUIElement) or a cell (CellUIElement).</summary>
         public event UIElementEventHandler MouseEnterElement;
 
@@ -204,6 +207,9 @@ namespace Infragistics.Win.UltraWinGrid
             {
                 if (value == activeRow)
                     return;
+                // A row about to become active raises BeforeRowActivate first.
+                if (value != null && BeforeRowActivate != null && EventManager.Enabled)
+                    BeforeRowActivate(this, new RowEventArgs(value));
                 activeRow = value;
                 if (view.CurrentRow == null || view.CurrentRow != (value == null ? null : value.ViewRow))
                     SyncCurrentCell();

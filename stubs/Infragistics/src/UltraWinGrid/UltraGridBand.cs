@@ -28,6 +28,19 @@ namespace Infragistics.Win.UltraWinGrid
 
         internal UltraGrid Grid { get; private set; }
 
+        private bool hidden;
+
+        /// <summary>A hidden child band shows no list of child rows.</summary>
+        public bool Hidden
+        {
+            get { return hidden; }
+            set
+            {
+                hidden = value;
+                Grid.ShowChildBand(this);
+            }
+        }
+
         private UltraGridOverride bandOverride;
 
         /// <summary>The table's name for band 0, the relation's name for a child band.</summary>

@@ -1,0 +1,82 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Garvefen.FM.Client.Components;
+using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI;
+using Garvefen.FM.ServerLibrary.FinSourcePlanning;
+using Infragistics.Win.UltraWinEditors;
+using Infragistics.Win.UltraWinGrid;
+using Xunit;
+
+namespace GarvefenFM.Tests
+{
+    /// <summary>The calculations of 010 (part 5): the budget project assessment.</summary>
+    public class FinSourcePlanningCalculationsTests
+    {
+        private const string BKKUKey = "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.BKKUIndicatorsUI";
+
+        /// <summary>Answers the classifier picker (frmModalTemplate) with the record of this ID.</summary>
+        private static Action<Form> PickRecord(int id)
+        {
+            return dialog =>
+            {
+                UltraGridEx grid = WorkplaceSession.AllControls(dialog).OfType<UltraGridEx>().First();
+                grid.ugData.ActiveRow = grid.ugData.Rows.First(r => Convert.ToInt32(r.Cells["ID"].Value) == id);
+                WorkplaceSession.Press("Выбрать")(dialog);
+            };
+        }
+
+        private static void ChooseVariant(WorkplaceSession session, string editor, int id)
+        {
+            UltraTextEditor text = (UltraTextEditor)session.ActiveView.ViewCtrl.Controls.Find(editor, true)[0];
+            Button button = text.Controls.OfType<Button>().First();
+            session.Run(button.PerformClick, PickRecord(id));
+        }
+
+        [Fact]
+        public void TheBudgetProjectIsAssessedFromTheVariantsAndItsRowsColoured()
+        {
+            int y = DateTime.Today.Year + 1;
+            using (WorkplaceSession session = new WorkplaceSession(
+                "insert into d_Variant_Borrow (ID, Code, Name, CurrentYear, PlanPeriod, CurrentVariant) values (5, 1, 'Вариант ИФ', " + y + ", '', 1)",
+                "insert into d_Variant_Income (ID, Code, Name) values (1, 1, 'Доходы проекта')",
+                "insert into d_Variant_Outcome (ID, Code, Name) values (1, 1, 'Расходы проекта')",
+                // Incomes 1000 a year; outcomes 1050 (deficit 5%), 1200 (20%), 1000.
+                "insert into f_D_FOPlanInc (ID, SourceID, RefVariant, RefYearDayUNV, Forecast) values (1, 1, 1, " + y + "0001, 1000), (2, 1, 1, " + (y + 1) + "0001, 600), (3, 1, 1, " + (y + 1) + "0002, 400), (4, 1, 1, " + (y + 2) + "0001, 1000)",
+                "insert into f_R_FO26R (ID, SourceID, RefVariant, RefYearDayUNV, Summa) values (1, 1, 1, " + y + "0001, 1050), (2, 1, 1, " + (y + 1) + "0001, 1200), (3, 1, 1, " + (y + 2) + "0001, 1000)",
+                // A credit of 700 taken in the first year, 400 of it repaid in the second: debt 70%, 30%, 30%.
+                "insert into f_S_Creditincome (ID, RefVariant, StartDate, Sum) values (1, 5, '" + y + "-02-01', 700)",
+                "insert into t_S_PlanDebtCI (ID, RefCreditInc, EndDate, Sum) values (1, 1, '" + (y + 1) + "-06-01', 400)",
+                // Service 200 in the third year: 20% of the outcomes.
+                "insert into t_S_PlanServiceCI (ID, RefCreditInc, EndDate, Sum) values (1, 1, '" + (y + 2) + "-03-01', 200)"))
+            {
+                session.FinSourcePlanning();
+                session.OpenItem(BKKUKey);
+                Assert.Equal(BKKUKey, session.ActiveView.GetType().FullName);
+                ChooseVariant(session, "uteVariantIf", 5);
+                ChooseVariant(session, "uteVariantIncome", 1);
+                ChooseVariant(session, "uteVariantOutcome", 1);
+                Assert.Equal("Вариант.Доходы.Доходы проекта", session.ActiveView.ViewCtrl.Controls.Find("uteVariantIncome", true)[0].Text);
+
+                session.Click("btnCalculate");
+
+                UltraGrid grid = session.Grid.ugData;
+                Func<string, UltraGridRow> row = name => grid.Rows.First(r => (string)r.Cells["IndicatorName"].Value == name);
+                Color green = Color.FromArgb(0, 172, 77);
+                Assert.Equal(new object[] { 5.0, 20.0, 0.0 }, Enumerable.Range(0, 3).Select(i => row("БК1").Cells["Value" + i].Value));
+                Assert.Equal(new[] { green, Color.Red, green }, Enumerable.Range(0, 3).Select(i => row("БК1").Cells["Value" + i].Appearance.BackColor));
+                Assert.Equal(new[] { Color.Yellow, green, green }, Enumerable.Range(0, 3).Select(i => row("БК2").Cells["Value" + i].Appearance.BackColor));
+                Assert.Equal(new[] { green, green, Color.Red }, Enumerable.Range(0, 3).Select(i => row("БК3").Cells["Value" + i].Appearance.BackColor));
+
+                // An income variant without data: nothing is assessed; the row tells why.
+                ChooseVariant(session, "uteVariantIncome", -1);
+                session.Click("btnCalculate");
+                Assert.Equal(AssessionType.NotAssessed, (AssessionType)row("БК1").Cells["AssessionType"].Value);
+                Assert.Equal(Color.Red, row("БК1").Cells["Value0"].Appearance.BackColor);
+                grid.ActiveRow = row("БК2");
+                Assert.Contains(y + ": нет данных \"Доходы\"", session.ActiveView.ViewCtrl.Controls.Find("tbIndicatorInfo", true)[0].Text);
+            }
+        }
+    }
+}

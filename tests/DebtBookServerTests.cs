@@ -156,5 +156,26 @@ namespace GarvefenFM.Tests
                 Query("select Num, FromFinSource, Attract, Discharge, CapitalDebt, RefTypeCredit from f_S_SchBCreditincome order by Num")
                     .Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray.Where(v => !(v is DBNull)))));
         }
+
+        [Fact]
+        public void DataIsCopiedFromThePreviousVariantForARegionWithItsSettlementsOrAcrossTheYearThroughTheRegionMatch()
+        {
+            Regions();
+            Query("insert into d_Variant_Schuldbuch(ID, Name, ReportDate, ActualYear, VariantCompleted) values (2, 'Февраль', ?, 2024, 0), (3, 'Январь 2025', ?, 2025, 0)",
+                new DateTime(2024, 2, 1), new DateTime(2025, 1, 1));
+            Query("insert into d_S_RegionMatchOperation(RefRegionOld, RefRegionNew, SourceID) values (20, 120, 3)");
+            Query("insert into f_S_SchBCreditincome(RefVariant, RefRegion, Attract) values (1, 10, 1), (1, 20, 2), (1, 30, 3), (1, 31, 4), (1, 21, 5), (2, 20, 6), (2, 21, 7)");
+            VariantCopyService service = new VariantCopyService(new RegionsAccordanceService());
+
+            service.CopyVariantData(2, 2, 10, true, false);
+            service.CopySubjectData(3, 3, 120, true);
+            NHibernateSession.CloseAllSessions();
+
+            Func<int, string> attracts = variant => string.Join(" ", Query("select Attract, IsBlocked from f_S_SchBCreditincome where RefVariant = ? order by Attract", variant)
+                .Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0]) + (Convert.ToBoolean(r[1]) ? "!" : "")));
+            Assert.Equal("1 3 4 6 7", attracts(2));
+            Assert.Equal("6!", attracts(3));
+            Assert.Equal(new object[] { 120L }, Query("select RefRegion from t_S_ProtocolTransfer where RefVariant = 3").Rows.Cast<DataRow>().Select(r => r[0]));
+        }
     }
 }

@@ -379,7 +379,7 @@ namespace Infragistics.Win.UltraWinGrid
                     else
                         viewCell.Value = column.FormatValue(value);
                     viewCell.ToolTipText = cell.ToolTipText ?? string.Empty;
-                    viewCell.Style.BackColor = row.Appearance.BackColor;
+                    viewCell.Style.BackColor = cell.BackColor.IsEmpty ? row.Appearance.BackColor : cell.BackColor;
                     if (cell.Activation != Activation.AllowEdit)
                         viewCell.ReadOnly = true;
                 }

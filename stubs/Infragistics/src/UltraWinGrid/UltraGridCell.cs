@@ -65,6 +65,12 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>Kept only: the stand-in has no active cell apart from the view's current cell.</summary>
         public bool Activated { get; set; }
 
+        /// <summary>The cell's own BackColor, or Empty.</summary>
+        internal System.Drawing.Color BackColor
+        {
+            get { return appearance == null ? System.Drawing.Color.Empty : appearance.BackColor; }
+        }
+
         public Appearance Appearance
         {
             get

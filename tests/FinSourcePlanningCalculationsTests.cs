@@ -78,5 +78,52 @@ namespace GarvefenFM.Tests
                 Assert.Contains(y + ": нет данных \"Доходы\"", session.ActiveView.ViewCtrl.Controls.Find("tbIndicatorInfo", true)[0].Text);
             }
         }
+
+        [Fact]
+        public void TheAvailableDebtCapacityIsIncomeLessChargesAndPlannedPaymentsAndTakesAddedSourceData()
+        {
+            const string DDEKey = "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.DDEIndicatorsUI";
+            int y = DateTime.Today.Year + 1;
+            using (WorkplaceSession session = new WorkplaceSession(
+                "insert into GlobalConsts (ID, Name, Caption, Value, ConstValueType, ConstCategory, ConstType) values (1, 'OKTMO', 'ОКТМО', '00 000 000', 3, 2, 0)",
+                "insert into d_Variant_Borrow (ID, Code, Name, CurrentYear, PlanPeriod, CurrentVariant) values (5, 1, 'Вариант ИФ', " + y + ", '', 1)",
+                // The next year's source data (IsPlan 0); the plan row of the same year is not taken.
+                "insert into f_S_SrcDataCDbt (ID, Year, IsPlan, Income, Charge, SrvcDbtCharge, BdgtInvCharge, ChangeRemains, SafetyStock) values (1, " + y + ", 0, 5000, 3000, 200, 100, 50, 150), (2, " + y + ", 1, 999, 0, 0, 0, 0, 0)",
+                // Credit repayment 300 roubles and 10 dollars, service 40; securities 100 and 60; guarantee 250.
+                "insert into f_S_Creditincome (ID, RefVariant, RefSStatusPlan) values (1, 5, 0)",
+                "insert into t_S_PlanDebtCI (ID, RefCreditInc, EndDate, Sum, CurrencySum, RefOKV) values (1, 1, '" + y + "-06-01', 300, null, -1), (2, 1, '" + y + "-07-01', 900, 10, 1)",
+                "insert into t_S_PlanServiceCI (ID, RefCreditInc, EndDate, Sum) values (1, 1, '" + y + "-06-01', 40)",
+                "insert into f_S_Capital (ID, RefVariant, RefStatusPlan) values (1, 0, 1)",
+                "insert into t_S_CPPlanDebt (ID, RefCap, EndDate, Sum) values (1, 1, '" + y + "-05-01', 100)",
+                "insert into t_S_CPPlanService (ID, RefCap, EndDate, Sum) values (1, 1, '" + y + "-05-01', 60)",
+                "insert into f_S_Guarantissued (ID, RefVariant, RefSStatusPlan) values (1, 5, 0)",
+                "insert into t_S_PlanAttractGrnt (ID, RefGrnt, EndDate, Sum) values (1, 1, '" + y + "-09-01', 250)"))
+            {
+                session.FinSourcePlanning();
+                session.OpenItem(DDEKey);
+                Assert.Equal(DDEKey, session.ActiveView.GetType().FullName);
+                ((NumericUpDown)session.ActiveView.ViewCtrl.Controls.Find("nudUsdRate", true)[0]).Value = 90;
+                UltraGridEx source = (UltraGridEx)session.ActiveView.ViewCtrl.Controls.Find("ugeSourceData", true)[0];
+                UltraGridEx result = (UltraGridEx)session.ActiveView.ViewCtrl.Controls.Find("ugeResult", true)[0];
+                Assert.Equal(2, source.ugData.Rows.Count);
+
+                session.ClickIn(result, "btnCalculate");
+                UltraGridRow row = result.ugData.Rows.Single();
+                Assert.Equal(y + " год", row.Cells["Caption"].Value);
+                // Content 5000 - (3000 - 200) + 150 = 2350; payments 300 + 10 * 90 + 100, 40 + 60, 250.
+                Assert.Equal(new[] { 2800m, 2350m, 1300m, 100m, 250m, 700m },
+                    new[] { "CurrentCharge", "ContentDebt", "PlanDebt", "PlanService", "ContLiability", "AvailableDebt" }.Select(c => Convert.ToDecimal(row.Cells[c].Value)));
+
+                // A source row added and saved from the view counts in the next calculation.
+                session.ClickIn(source, "AddSourceDataRow");
+                source.ugData.ActiveRow.Cells["Year"].Value = y;
+                source.ugData.ActiveRow.Cells["IsPlan"].Value = false;
+                source.ugData.ActiveRow.Cells["Income"].Value = 1000;
+                session.ClickIn(source, "SaveChange");
+                Assert.Equal(3, source.ugData.Rows.Count);
+                session.ClickIn(result, "btnCalculate");
+                Assert.Equal(1700m, Convert.ToDecimal(result.ugData.Rows.Single().Cells["AvailableDebt"].Value));
+            }
+        }
     }
 }

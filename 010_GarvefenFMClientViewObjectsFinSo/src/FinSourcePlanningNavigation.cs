@@ -549,11 +549,11 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                     obj = new BKKUIndicatorsUI();
                     break;
 
-#if FSP_CALCULATIONS
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.DDEIndicatorsUI":
                     obj = new DDEIndicatorsUI(key);
                     break;
 
+#if FSP_CALCULATIONS
                 case "4c605776-b478-4a18-bc9a-28c82ff34186":
                     obj = new ExpenseValuationUI();
                     break;

@@ -13,6 +13,7 @@ namespace Infragistics.Win.UltraWinGrid
         internal UltraGridBand(UltraGrid grid, DataTable table)
         {
             Grid = grid;
+            this.table = table;
             Key = table.TableName;
             Header = new BandHeader();
             Columns = new ColumnsCollection(this);
@@ -27,6 +28,18 @@ namespace Infragistics.Win.UltraWinGrid
         }
 
         internal UltraGrid Grid { get; private set; }
+
+        private readonly DataTable table;
+
+        /// <summary>Добавляет в таблицу полосы новую строку; строка первой полосы становится активной.</summary>
+        public UltraGridRow AddNew()
+        {
+            table.Rows.Add(table.NewRow());
+            if (Grid.Rows.Count == 0 || Grid.Rows[0].Band != this)
+                return null;
+            Grid.ActiveRow = Grid.Rows[Grid.Rows.Count - 1];
+            return Grid.ActiveRow;
+        }
 
         private bool hidden;
 

@@ -335,7 +335,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 
                     #region Планирование операций с ЦБ 
 
-#if FSP_CAPITAL
+#if FSP_CAPITAL_OPERATIONS
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalPlanningOperations.PlanningOperationsUI":
                     {
                         obj = new Gui.CapitalPlanningOperations.CapitalOperationsUI(key);
@@ -346,7 +346,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 
                     #region Замена займа на кредит
 
-#if FSP_CAPITAL
+#if FSP_CAPITAL_OPERATIONS
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperations.LoanToCredit.LoanToCreditUI":
                     {
                         obj = new Gui.CapitalOperations.LoanToCredit.LoanToCreditUI(key);
@@ -358,7 +358,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 
                     #region Выкуп облигаций
 
-#if FSP_CAPITAL
+#if FSP_CAPITAL_OPERATIONS
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperations.Redemption.RedemptionUI":
                     {
                         obj = new Gui.CapitalOperations.Redemption.RedemptionUI(key);

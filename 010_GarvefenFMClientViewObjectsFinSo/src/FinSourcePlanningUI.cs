@@ -118,6 +118,17 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             };
             vo.utcDetails.SelectedTabChanged += utcDetails_SelectedTabChanged;
             vo.ugeCls.OnAfterRowActivate += delegate { ShowDetails(); };
+            vo.ugeCls.OnClickCellButton += ugeCls_OnClickCellButton;
+        }
+
+        /// <summary>Кнопка в ячейке грида договоров.</summary>
+        protected virtual void ugeCls_OnClickCellButton(object sender, CellEventArgs e)
+        {
+        }
+
+        /// <summary>Состояние кнопки переноса договора по активной записи.</summary>
+        protected virtual void SetTransfertContractButton()
+        {
         }
 
         /// <summary>Закладка с гридом на каждую деталь договора (по ключу объекта детали).</summary>
@@ -372,15 +383,17 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             return ActiveDataObj.GetDataUpdater(filterStr, null, new DbParameterDescriptor("RefVariant", RefVariant));
         }
 
-        /// <summary>Новый договор - в текущем варианте, в рублях, в статусе "действующий".</summary>
+        /// <summary>Новый договор - в текущем варианте, в рублях, в статусе "действующий" (выпуск ЦБ - "не указан").</summary>
         public override void SetTaskId(ref UltraGridRow row)
         {
             base.SetTaskId(ref row);
             row.Cells["RefVariant"].Value = RefVariant;
             if (row.Cells["RefOKV"].Value == DBNull.Value)
                 row.Cells["RefOKV"].Value = -1;
-            if (row.Cells["RefSStatusPlan"].Value == DBNull.Value)
+            if (row.Cells.Exists("RefSStatusPlan") && row.Cells["RefSStatusPlan"].Value == DBNull.Value)
                 row.Cells["RefSStatusPlan"].Value = 0;
+            if (row.Cells.Exists("RefStatusPlan") && row.Cells["RefStatusPlan"].Value == DBNull.Value)
+                row.Cells["RefStatusPlan"].Value = -1;
         }
 
         /// <summary>Ключ представления договоров.</summary>
@@ -427,6 +440,17 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 return false;
             for (int i = 0; i < columns.Length; i++)
                 values[i] = selected.Rows[0][columns[i]];
+            return true;
+        }
+
+        /// <summary>Выбор статуса выпуска ценных бумаг: values[0] - ID выбранного статуса.</summary>
+        public bool GetCapitalStatusPlan(ref object[] values)
+        {
+            object id = null;
+            DataTable selected = new DataTable();
+            if (!new ModalClsManager(Workplace).ShowClsModal(CapitalObjectKeys.fx_S_StatusPlanCap, -1, -1, -1, ref id, ref selected) || id == null)
+                return false;
+            values[0] = id;
             return true;
         }
 

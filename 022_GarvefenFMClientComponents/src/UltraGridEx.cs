@@ -78,6 +78,11 @@ namespace Garvefen.FM.Client.Components
                 if (OnClickCellButton != null)
                     OnClickCellButton(this, e);
             };
+            _ugData.CellChange += delegate(object sender, CellEventArgs e)
+            {
+                if (OnCellChange != null)
+                    OnCellChange(this, e);
+            };
             _ugData.MouseEnterElement += delegate(object sender, UIElementEventArgs e)
             {
                 if (OnMouseEnterGridElement != null)
@@ -90,6 +95,9 @@ namespace Garvefen.FM.Client.Components
             };
             UpdateToolsVisibility();
         }
+
+        /// <summary>Значение ячейки правится (до выхода из нее).</summary>
+        public event CellChange OnCellChange;
 
         /// <summary>Раскладка грида настроена (после применения настроек столбцов).</summary>
         public event GridInitializeLayout OnGridInitializeLayout;

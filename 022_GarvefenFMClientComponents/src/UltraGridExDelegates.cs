@@ -33,6 +33,7 @@ namespace Garvefen.FM.Client.Components
     public delegate void AfterRowInsert(object sender, UltraGridRow row);
     public delegate void BeforeCellDeactivate(object sender, System.ComponentModel.CancelEventArgs e);
     public delegate void ClickCellButton(object sender, CellEventArgs e);
+    public delegate void CellChange(object sender, CellEventArgs e);
 
     /// <summary>Указатель мыши вошел в элемент грида.</summary>
     public delegate void MouseEnterElement(object sender, UIElementEventArgs e);

@@ -24,7 +24,24 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Commands
             caption = "Перевод договора из одного варианта в другой";
         }
 
+        /// <summary>Договор активного окна любого раздела (кредиты, ценные бумаги) - без сервера расчетов.</summary>
+        public override void Run()
+        {
+            FinSourcePlanningUI ui = (FinSourcePlanningUI)WorkplaceSingleton.Workplace.ActiveContent;
+            DataRow row = ui.GetActiveDataRow();
+            if (row == null || row.RowState == DataRowState.Added)
+                MessageBox.Show(WorkplaceSingleton.Workplace.WindowHandle, "Выберите сохраненный договор.", caption,
+                    MessageBoxButtons.OK, MessageBoxIcon.Information);
+            else
+                Transfer(ui, row);
+        }
+
         protected override bool Run(BaseCreditUI ui, FinSourcePlanningServer server, DataRow row)
+        {
+            return Transfer(ui, row);
+        }
+
+        private bool Transfer(FinSourcePlanningUI ui, DataRow row)
         {
             bool toArchive = Convert.ToInt32(row["RefVariant"]) == 0;
             string confirm = toArchive ? "Договор будет перенесен в архив. Продолжить?" : "Договор будет перенесен в действующие договора. Продолжить?";

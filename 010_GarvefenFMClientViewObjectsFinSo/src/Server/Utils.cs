@@ -133,5 +133,14 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
             row["RefVariant"] = newVariant;
             row.AcceptChanges();
         }
+
+        /// <summary>Число записей объекта entityKey, отобранных условием filter.</summary>
+        public static int GetRowsCount(string entityKey, IScheme scheme, string filter)
+        {
+            IEntity entity = scheme.RootPackage.FindEntityByName(entityKey);
+            using (IDatabase db = scheme.SchemeDWH.DB)
+                return Convert.ToInt32(db.ExecQuery(string.Format("select count(*) from {0} where {1}", entity.FullDBName, filter),
+                    QueryResultTypes.Scalar));
+        }
     }
 }

@@ -52,5 +52,16 @@ namespace Garvefen.FM.ServerLibrary.FinSourcePlanning
         /// (регрессной или нет) в источнике sourceID; -1, если соответствие не задано.
         /// </summary>
         int GetGuaranteeClassifierRef(string entityKey, string clsKey, bool regress, int sourceID);
+
+        /// <summary>
+        /// Служба ценных бумаг.
+        /// </summary>
+        IFinSourceBaseService CapitalService { get; }
+
+        /// <summary>
+        /// ID записи классификатора clsKey, к которой относятся записи объекта entityKey ценной
+        /// бумаги данной валюты в источнике sourceID; -1, если соответствие не задано.
+        /// </summary>
+        int GetCapitalClassifierRef(string entityKey, string clsKey, int sourceID, int refOKV);
     }
 }

@@ -54,6 +54,17 @@ namespace Garvefen.FM.Server
             return -1;
         }
 
+        public IFinSourceBaseService CapitalService
+        {
+            get { return new FinSourceBaseService("799c95c4-1816-45dc-8faf-1326767c0a98"); }
+        }
+
+        /// <summary>As for credits: no classification rules, the record "not specified".</summary>
+        public int GetCapitalClassifierRef(string entityKey, string clsKey, int sourceID, int refOKV)
+        {
+            return -1;
+        }
+
         public IIndicatorsService BKKUIndicators
         {
             get { return new IndicatorsService(scheme); }

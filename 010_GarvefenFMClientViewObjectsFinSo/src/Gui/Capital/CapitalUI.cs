@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
+using Garvefen.FM.Common;
 using System.Drawing;
 using System.Windows.Forms;
 using Infragistics.Shared;
@@ -55,6 +55,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
             CommandService.AttachToolbarTool(new PayingOffNominalPlanCommand(), finSrceToolbar, "OperationsList");
             CommandService.AttachToolbarTool(new FillServicePlanCommand(), finSrceToolbar, "OperationsList");
             CommandService.AttachToolbarTool(new FillPercentsCommand(), finSrceToolbar, "OperationsList");
+            CommandService.AttachToolbarTool(new FillTranshCommand(), finSrceToolbar, "OperationsList");
 
             DetailsSelectedTabChanging += CreditIncomeUI_DetailsSelectedTabChanging;
             DetailsSelectedTabChanged += CreditIncomeUI_DetailsSelectedTabChanged;
@@ -118,8 +119,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
                 {
                     string sqlText = "select ExchangeRate from d_S_ExchangeRate where RefOKV = ? and DateFixing = ?";
                     object res = db.ExecQuery(sqlText, QueryResultTypes.Scalar,
-                        new OleDbParameter("RefOKV", activeDataRow[cellKey]),
-                        new OleDbParameter("DateFixing", DateTime.Today));
+                        new DbParameterDescriptor("RefOKV", activeDataRow[cellKey]),
+                        new DbParameterDescriptor("DateFixing", DateTime.Today));
                     // A rate fixed for today is written and the method returns at once. The sum,
                     // count and term recalculations below are skipped for this edit.
                     if (res != null && !(res is DBNull))
@@ -132,7 +133,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
                         // When no rate is fixed for today but the currency has some rate history,
                         // the user is asked to pick one. With no history at all nothing is filled
                         // in.
-                        int res2 = Convert.ToInt32(db.ExecQuery("select Count(ID) from d_S_ExchangeRate where RefOKV = ?", QueryResultTypes.Scalar, new OleDbParameter("RefOKV", activeDataRow[cellKey])));
+                        int res2 = Convert.ToInt32(db.ExecQuery("select Count(ID) from d_S_ExchangeRate where RefOKV = ?", QueryResultTypes.Scalar, new DbParameterDescriptor("RefOKV", activeDataRow[cellKey])));
                         if (res2 > 0)
                         {
                             object[] newValues = new object[2];
@@ -247,8 +248,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
                 {
                     string sqlText = "select ExchangeRate from d_S_ExchangeRate where RefOKV = ? and DateFixing = ?";
                     object res = db.ExecQuery(sqlText, QueryResultTypes.Scalar,
-                        new OleDbParameter("RefOKV", activeDataRow[cellKey]),
-                        new OleDbParameter("DateFixing", DateTime.Today));
+                        new DbParameterDescriptor("RefOKV", activeDataRow[cellKey]),
+                        new DbParameterDescriptor("DateFixing", DateTime.Today));
                     if (res != null && !(res is DBNull))
                     {
                         activeDataRow["ExchangeRate"] = Convert.ToDecimal(res);
@@ -256,7 +257,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
                     }
                     else
                     {
-                        int res2 = Convert.ToInt32(db.ExecQuery("select Count(ID) from d_S_ExchangeRate where RefOKV = ?", QueryResultTypes.Scalar, new OleDbParameter("RefOKV", activeDataRow[cellKey])));
+                        int res2 = Convert.ToInt32(db.ExecQuery("select Count(ID) from d_S_ExchangeRate where RefOKV = ?", QueryResultTypes.Scalar, new DbParameterDescriptor("RefOKV", activeDataRow[cellKey])));
                         if (res2 > 0)
                         {
                             object[] newValues = new object[2];
@@ -439,7 +440,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
         {
             // This styles the rate column in the top band as an edit-button column so the rate
             // chooser can be opened.
-            UltraGridHelper.SetLikelyEditButtonColumnsStyle(((UltraGrid)sender).DisplayLayout.Bands[0].Columns["EXCHANGERATE"], 0);
+            UltraGridHelper.SetLikelyEditButtonColumnsStyle(e.Layout.Bands[0].Columns["EXCHANGERATE"], 0);
         }
 
         void ugeCls_OnCellChange(object sender, CellEventArgs e)

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinGrid
 {
-    public class UltraGridColumn
+    public class UltraGridColumn : Infragistics.Shared.IKeyedSubObject
     {
         private string format;
         private Appearance cellButtonAppearance;

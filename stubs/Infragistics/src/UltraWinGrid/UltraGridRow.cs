@@ -62,6 +62,12 @@ namespace Infragistics.Win.UltraWinGrid
             get { return true; }
         }
 
+        /// <summary>The stand-in's new-row line is the view's own, not an UltraGridRow: never true.</summary>
+        public bool IsAddRow
+        {
+            get { return false; }
+        }
+
         /// <summary>Look of the row; BackColor colours its cells.</summary>
         public Appearance Appearance
         {

@@ -1,3 +1,5 @@
+using Garvefen.FM.ServerLibrary;
+using System.Data;
 using System;
 using System.Drawing;
 using System.Linq;
@@ -125,5 +127,38 @@ namespace GarvefenFM.Tests
                 Assert.Equal(1700m, Convert.ToDecimal(result.ugData.Rows.Single().Cells["AvailableDebt"].Value));
             }
         }
-    }
+    
+        [Fact]
+        public void TheBorrowingVolumeIsCalculatedFromTheNavigatorToolForFourYears()
+        {
+            int y = DateTime.Today.Year;
+            using (WorkplaceSession session = new WorkplaceSession(
+                "insert into d_Variant_Borrow (ID, Code, Name, CurrentYear, PlanPeriod, CurrentVariant) values (5, 1, 'Вариант ИФ', " + y + ", '', 1)",
+                // A subject (budget level 3): incomes 1000 and 300 of grants next year, outcomes 1200.
+                "insert into d_KD_Plan (ID, SourceID, CodeStr) values (1, 1, '00020203000'), (2, 1, '00010100000')",
+                "insert into f_D_FOPlanIncDivide (ID, SourceID, RefVariant, RefYearDayUNV, RefKD, RefBudLevel, Forecast) values (1, 1, 1, " + (y + 1) + "0001, 2, 3, 700), (2, 1, 1, " + (y + 1) + "0001, 1, 3, 300), (3, 1, 1, " + (y + 1) + "0001, 2, 5, 5000)",
+                "insert into f_R_FO26R (ID, SourceID, RefVariant, RefYearDayUNV, RefBdgtLvls, Summa) values (1, 1, 2, " + (y + 1) + "0001, 3, 1200)"))
+            {
+                session.AddConst(1, "TerrPartType", "Тип территории", 3, DataAttributeTypes.dtInteger, GlobalConstsTypes.Configurable);
+                session.FinSourcePlanning();
+                session.OpenItem("47d09e3f-c5b1-4a73-80cc-3a222ab8fe30_if");
+                ToolStripItem tool = WorkplaceSession.AllControls(session.FinSourcePlanning()).OfType<ToolStrip>()
+                    .SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Name == "CalculateBorrowingValume");
+                session.Run(tool.PerformClick, dialog =>
+                {
+                    dialog.Controls.Find("IncomesVariant", true)[0].Text = "1";
+                    dialog.Controls.Find("OutcomesVariant", true)[0].Text = "2";
+                    WorkplaceSession.Press("Готово")(dialog);
+                }, WorkplaceSession.Press("OK"));
+                DataTable rows = ((Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.BorrowingVolume.BorrowingVolumeUI)session.ActiveView).GetBorrowingData();
+                Assert.Equal(4, rows.Rows.Count);
+                DataRow next = rows.Select("RefYearDayUNV = " + (y + 1) + "0001")[0];
+                Assert.Equal(1000m, Convert.ToDecimal(next["Income"]));
+                Assert.Equal(300m, Convert.ToDecimal(next["Subvention"]));
+                Assert.Equal(1200m, Convert.ToDecimal(next["Charge"]));
+                Assert.Equal(200m, Convert.ToDecimal(next["NonBorrow"]));
+                Assert.Equal(5, Convert.ToInt32(next["RefBrwVariant"]));
+            }
+        }
+}
 }

@@ -121,6 +121,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             // Toolbars[0] is the designer's "utbReports" toolbar, the one that holds the report
             // popup menu.
             UltraToolbar toolbar = ultraToolbarsManager.Toolbars[0];
+            CommandService.AttachToolbarTool(new CalculateBorrowingValumeCommand(), toolbar);
 #if FSP_CALCULATIONS
             ButtonTool transfertTool = CommandService.AttachToolbarTool(new BudgetTransfertCommand(), toolbar);
             // Index 5 is the transfer icon only while the designer list has one image and the five
@@ -301,9 +302,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             ultraExplorerBar.Groups[0].Items[0].Visible = CurrentVariantID < -1 ? false : true;
             // The tool is found by key, so it must already be in the toolbars manager by the time
             // a variant is set.
-#if FSP_CALCULATIONS
             ultraToolbarsManager.Tools["CalculateBorrowingValume"].SharedProps.Enabled = !(CurrentVariantID == -2);
-#endif
         }
 
         #endregion
@@ -495,14 +494,12 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 #endregion
 
                 #region Раздел "Определение объема заимствований"
-#if FSP_CALCULATIONS
                     case "47d09e3f-c5b1-4a73-80cc-3a222ab8fe30":
                     {
                         IEntity borrowingEntity = Workplace.ActiveScheme.RootPackage.FindEntityByName(key);
                         obj = new Gui.BorrowingVolume.BorrowingVolumeUI(borrowingEntity);
                         break;
                     }
-#endif
 
                 #endregion
 

@@ -12,6 +12,31 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
     public static class Utils
     {
         /// <summary>
+        /// Уровень бюджета региона по константе TerrPartType; -1, если константы нет.
+        /// </summary>
+        public static int GetBudgetLevel(IScheme scheme)
+        {
+            if (!scheme.GlobalConstsManager.Consts.ContainsKey("TerrPartType"))
+                return -1;
+            return GetBudgetLevel(Convert.ToInt32(scheme.GlobalConstsManager.Consts["TerrPartType"].Value));
+        }
+
+        /// <summary>
+        /// Уровень бюджета (fx.BudgetLevels) по типу территории: субъект (3) - бюджет субъекта (3),
+        /// муниципальный район (4) - бюджет района (5), городской округ (7) - бюджет округа (15).
+        /// </summary>
+        public static int GetBudgetLevel(int terrType)
+        {
+            switch (terrType)
+            {
+                case 3: return 3;
+                case 4: return 5;
+                case 7: return 15;
+                default: return -1;
+            }
+        }
+
+        /// <summary>
         /// ID неудаленного источника данных поставщика supplierCode с кодом данных dataCode за год
         /// year; -1, если его нет. kindCode - код вида данных, для которого ищется источник.
         /// </summary>

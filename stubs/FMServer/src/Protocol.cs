@@ -12,7 +12,7 @@ namespace Garvefen.FM.Server
     /// ClassOfProtocol is the protocol (ModulesTypes). The protocol named "Workplace.exe" writes
     /// user operations.
     /// </summary>
-    internal class Protocol : IUsersOperationProtocol
+    internal class Protocol : IUsersOperationProtocol, IClassifiersProtocol
     {
         /// <summary>Columns each protocol shows beside ID, EventDateTime, KindsOfEvents, InfoMessage, Module, UserName, SessionID.</summary>
         private static readonly Dictionary<ModulesTypes, string> moduleColumns = new Dictionary<ModulesTypes, string>

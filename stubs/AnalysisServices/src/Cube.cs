@@ -111,17 +111,7 @@ namespace Microsoft.AnalysisServices
             get
             {
                 Cube cube = ParentObject as Cube;
-                Dimension dimension = cube == null || cube.Database == null ? null : cube.Database.Dimensions.Find(DimensionID);
-                if (dimension != null)
-                {
-                    foreach (DimensionAttribute attribute in dimension.Attributes)
-                        if (!attributes.Contains(attribute.ID))
-                            attributes.Add(new CubeAttribute { ID = attribute.ID, Name = attribute.Name });
-                    foreach (Hierarchy hierarchy in dimension.Hierarchies)
-                        if (!hierarchies.Contains(hierarchy.ID))
-                            hierarchies.Add(new CubeHierarchy { ID = hierarchy.ID, Name = hierarchy.Name });
-                }
-                return dimension;
+                return cube == null || cube.Database == null ? null : cube.Database.Dimensions.Find(DimensionID);
             }
         }
 
@@ -129,7 +119,7 @@ namespace Microsoft.AnalysisServices
         {
             get
             {
-                Dimension.ToString();
+                SyncWithDimension();
                 return attributes;
             }
         }
@@ -138,9 +128,23 @@ namespace Microsoft.AnalysisServices
         {
             get
             {
-                Dimension.ToString();
+                SyncWithDimension();
                 return hierarchies;
             }
+        }
+
+        /// <summary>Adds the attributes and hierarchies of the database dimension that the cube does not have yet.</summary>
+        private void SyncWithDimension()
+        {
+            Dimension dimension = Dimension;
+            if (dimension == null)
+                return;
+            foreach (DimensionAttribute attribute in dimension.Attributes)
+                if (!attributes.Contains(attribute.ID))
+                    attributes.Add(new CubeAttribute { ID = attribute.ID, Name = attribute.Name });
+            foreach (Hierarchy hierarchy in dimension.Hierarchies)
+                if (!hierarchies.Contains(hierarchy.ID))
+                    hierarchies.Add(new CubeHierarchy { ID = hierarchy.ID, Name = hierarchy.Name });
         }
     }
 

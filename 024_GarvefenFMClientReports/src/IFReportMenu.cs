@@ -1,9 +1,5 @@
-using System.Collections.Generic;
-using System.Windows.Forms;
-using Garvefen.FM.Client.Common;
 using Garvefen.FM.Client.Reports.Commands;
 using Garvefen.FM.Client.Reports.Common.Commands;
-using Garvefen.FM.ServerLibrary;
 using Infragistics.Win.UltraWinToolbars;
 
 namespace Garvefen.FM.Client.Reports
@@ -12,19 +8,11 @@ namespace Garvefen.FM.Client.Reports
     /// Меню отчетов модуля "Источники финансирования": отчеты по договорам в выпадающем меню
     /// "pmReports" тулбара; нажатие на отчет формирует его по шаблону.
     /// </summary>
-    public class IFReportMenu
+    public class IFReportMenu : ReportMenu
     {
-        public IScheme scheme;
-        public IWin32Window window;
-        public IOperation operationObj;
-
-        private readonly ReportMenuParams menuParams;
-        private readonly Dictionary<string, CommonReportsCommand> commands = new Dictionary<string, CommonReportsCommand>();
-
         public IFReportMenu(ReportMenuParams menuParams)
+            : base(menuParams)
         {
-            this.menuParams = menuParams;
-            menuParams.tbManager.ToolClick += tbManager_ToolClick;
         }
 
         /// <summary>
@@ -46,19 +34,7 @@ namespace Garvefen.FM.Client.Reports
                 menuParams.tbManager.Tools.Add(tool);
             }
             ((PopupMenuTool)menuParams.tbManager.Tools["pmReports"]).Tools.AddTool(toolKey);
-            commands.Add(toolKey, command);
-        }
-
-        private void tbManager_ToolClick(object sender, ToolClickEventArgs e)
-        {
-            CommonReportsCommand command;
-            if (!commands.TryGetValue(e.Tool.Key, out command))
-                return;
-            command.operationObj = operationObj;
-            command.scheme = scheme;
-            command.window = window;
-            if (command.CheckReportTemplate())
-                command.Run();
+            RegisterCommand(toolKey, command);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Garvefen.FM.Client.Common.Gui;
 
 namespace Garvefen.FM.Client.ViewObjects.BaseViewObject
 {
@@ -11,5 +12,10 @@ namespace Garvefen.FM.Client.ViewObjects.BaseViewObject
         {
             get { return Text; }
         }
+
+        /// <summary>
+        /// Объект просмотра, которому принадлежит представление.
+        /// </summary>
+        public IViewContent ViewContent { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace Garvefen.FM.Client.ViewObjects.BaseViewObject
     /// </summary>
     public abstract class BaseViewObj : AbstractViewContent, IDisposable
     {
-        protected Control fViewCtrl;
+        protected BaseView fViewCtrl;
         private string caption;
         private IWorkplace workplace;
 

@@ -1,12 +1,15 @@
 // Stand-in for the Infragistics UltraCombo, written for this project.
 using System;
+using System.Collections;
+using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinGrid
 {
     /// <summary>
-    /// A drop-down list of the rows of a DataTable, each shown by its first column; the rows are
+    /// A drop-down list of the rows of a DataTable (or of the items of a list, as a table of one
+    /// column "Value"), each shown by its first column; the rows are
     /// the rows of an inner grid, and the active row is the chosen one. The pointer events of the
     /// list's cells (MouseEnterElement, MouseLeaveElement) are not raised: the list has no cell
     /// elements.
@@ -15,13 +18,20 @@ namespace Infragistics.Win.UltraWinGrid
     {
         private readonly UltraGrid grid = new UltraGrid();
         private DataTable table;
+        private object dataSource;
         private bool syncing;
 
         public UltraCombo()
         {
             DropDownStyle = ComboBoxStyle.DropDownList;
             grid.AfterRowActivate += delegate { Sync(() => SelectedIndex = grid.ActiveRow == null ? -1 : Rows.IndexOf(grid.ActiveRow)); };
-            DropDown += delegate { if (AfterDropDown != null) AfterDropDown(this, EventArgs.Empty); };
+            DropDown += delegate
+            {
+                if (BeforeDropDown != null)
+                    BeforeDropDown(this, new CancelEventArgs());
+                if (AfterDropDown != null)
+                    AfterDropDown(this, EventArgs.Empty);
+            };
             DropDownClosed += delegate { if (AfterCloseUp != null) AfterCloseUp(this, EventArgs.Empty); };
         }
 
@@ -29,14 +39,17 @@ namespace Infragistics.Win.UltraWinGrid
 
         public event EventHandler AfterDropDown;
 
+        /// <summary>The list is about to drop down.</summary>
+        public event CancelEventHandler BeforeDropDown;
+
         public event UIElementEventHandler MouseEnterElement;
 
         public event UIElementEventHandler MouseLeaveElement;
 
-        /// <summary>A DataTable; later changes of its rows show in the list.</summary>
+        /// <summary>A DataTable, whose later changes of rows show in the list, or a list of values.</summary>
         public new object DataSource
         {
-            get { return table; }
+            get { return dataSource; }
             set
             {
                 if (table != null)
@@ -44,7 +57,8 @@ namespace Infragistics.Win.UltraWinGrid
                     table.RowChanged -= Table_Changed;
                     table.TableCleared -= Table_Changed;
                 }
-                table = value as DataTable;
+                dataSource = value;
+                table = value as DataTable ?? ValuesTable(value as IList);
                 grid.DataSource = table;
                 if (table != null)
                 {
@@ -55,6 +69,12 @@ namespace Infragistics.Win.UltraWinGrid
             }
         }
 
+        /// <summary>The layout of the list's grid.</summary>
+        public UltraGridLayout DisplayLayout
+        {
+            get { return grid.DisplayLayout; }
+        }
+
         public RowsCollection Rows
         {
             get { return grid.Rows; }
@@ -62,6 +82,12 @@ namespace Infragistics.Win.UltraWinGrid
 
         /// <summary>The chosen row, or null.</summary>
         public UltraGridRow ActiveRow
+        {
+            get { return grid.ActiveRow; }
+        }
+
+        /// <summary>The chosen row, or null (the same as ActiveRow).</summary>
+        public UltraGridRow SelectedRow
         {
             get { return grid.ActiveRow; }
         }
@@ -77,6 +103,17 @@ namespace Infragistics.Win.UltraWinGrid
         {
             Sync(() => grid.ActiveRow = SelectedIndex < 0 || SelectedIndex >= Rows.Count ? null : Rows[SelectedIndex]);
             base.OnSelectedIndexChanged(e);
+        }
+
+        private static DataTable ValuesTable(IList values)
+        {
+            if (values == null)
+                return null;
+            DataTable valuesTable = new DataTable();
+            valuesTable.Columns.Add("Value", typeof(object));
+            foreach (object value in values)
+                valuesTable.Rows.Add(value);
+            return valuesTable;
         }
 
         private void Table_Changed(object sender, EventArgs e)

@@ -73,6 +73,9 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>Kept only.</summary>
         public bool HeaderVisible { get; set; }
 
+        /// <summary>Kept only: the stand-in shows the column headers always.</summary>
+        public bool ColHeadersVisible { get; set; }
+
         /// <summary>Settings of the band (kept apart from the grid's).</summary>
         public UltraGridOverride Override
         {

@@ -21,6 +21,12 @@ namespace Infragistics.Win.UltraWinToolbars
         }
 
         internal UltraToolbarsManager Manager { get; set; }
+
+        /// <summary>The manager the tool belongs to.</summary>
+        public UltraToolbarsManager ToolbarsManager
+        {
+            get { return Manager; }
+        }
     }
 
     /// <summary>

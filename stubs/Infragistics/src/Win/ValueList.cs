@@ -29,6 +29,15 @@ namespace Infragistics.Win
             return -1;
         }
 
+        /// <summary>The first item holding this value, or null.</summary>
+        public ValueListItem FindByDataValue(object dataValue)
+        {
+            foreach (ValueListItem item in ValueListItems)
+                if (Equals(item.DataValue, dataValue))
+                    return item;
+            return null;
+        }
+
         /// <summary>The text of the item holding this value, or the value itself as text.</summary>
         internal string TextOf(object value)
         {

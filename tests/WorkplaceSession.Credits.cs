@@ -99,7 +99,7 @@ namespace GarvefenFM.Tests
                     object value = nameValues[i + 1];
                     if (field is DateTimePicker)
                         ((DateTimePicker)field).Value = (DateTime)value;
-                    else if (field is ComboBox)
+                    else if (field is ComboBox && ((ComboBox)field).DropDownStyle == ComboBoxStyle.DropDownList)
                         ((ComboBox)field).SelectedItem = value;
                     else if (field is CheckBox)
                         ((CheckBox)field).Checked = (bool)value;

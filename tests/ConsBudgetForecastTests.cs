@@ -111,11 +111,7 @@ namespace GarvefenFM.Tests
                 session.SetParam("cbEstimate", false);
                 session.Press("btnShow");
                 string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xls");
-                session.Click("excelExport", dialog =>
-                {
-                    WorkplaceSession.AllControls(dialog).OfType<ComboBox>().Single(c => c.Text.EndsWith("прогноз.xls")).Text = file;
-                    WorkplaceSession.Press("Save")(dialog);
-                });
+                session.Click("excelExport", WorkplaceSession.ChooseFile(file));
                 try
                 {
                     using (FileStream stream = File.OpenRead(file))

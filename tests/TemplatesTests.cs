@@ -46,11 +46,7 @@ namespace GarvefenFM.Tests
                 session.OpenWebTemplates();
                 try
                 {
-                    session.Click("AddDocumentTemplateCommand", dialog =>
-                    {
-                        WorkplaceSession.AllControls(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
-                        WorkplaceSession.Press("Open")(dialog);
-                    });
+                    session.Click("AddDocumentTemplateCommand", WorkplaceSession.ChooseFile(file));
                 }
                 finally
                 {

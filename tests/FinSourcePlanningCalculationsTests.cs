@@ -10,6 +10,9 @@ using Garvefen.FM.ServerLibrary.FinSourcePlanning;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinGrid;
 using Xunit;
+using System.IO;
+using NPOI.SS.UserModel;
+using Infragistics.Win.UltraWinToolbars;
 
 namespace GarvefenFM.Tests
 {
@@ -134,6 +137,8 @@ namespace GarvefenFM.Tests
             int y = DateTime.Today.Year;
             using (WorkplaceSession session = new WorkplaceSession(
                 "insert into d_Variant_Borrow (ID, Code, Name, CurrentYear, PlanPeriod, CurrentVariant) values (5, 1, 'Вариант ИФ', " + y + ", '', 1)",
+                "insert into d_Variant_Income (ID, Code, Name) values (1, 1, 'Доходы проекта')",
+                "insert into d_Variant_Outcome (ID, Code, Name) values (2, 1, 'Расходы проекта')",
                 // A subject (budget level 3): incomes 1000 and 300 of grants next year, outcomes 1200.
                 "insert into d_KD_Plan (ID, SourceID, CodeStr) values (1, 1, '00020203000'), (2, 1, '00010100000')",
                 "insert into f_D_FOPlanIncDivide (ID, SourceID, RefVariant, RefYearDayUNV, RefKD, RefBudLevel, Forecast) values (1, 1, 1, " + (y + 1) + "0001, 2, 3, 700), (2, 1, 1, " + (y + 1) + "0001, 1, 3, 300), (3, 1, 1, " + (y + 1) + "0001, 2, 5, 5000)",
@@ -144,13 +149,10 @@ namespace GarvefenFM.Tests
                 session.OpenItem("47d09e3f-c5b1-4a73-80cc-3a222ab8fe30_if");
                 ToolStripItem tool = WorkplaceSession.AllControls(session.FinSourcePlanning()).OfType<ToolStrip>()
                     .SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Name == "CalculateBorrowingValume");
-                session.Run(tool.PerformClick, dialog =>
-                {
-                    dialog.Controls.Find("IncomesVariant", true)[0].Text = "1";
-                    dialog.Controls.Find("OutcomesVariant", true)[0].Text = "2";
-                    WorkplaceSession.Press("Готово")(dialog);
-                }, WorkplaceSession.Press("OK"));
-                DataTable rows = ((Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.BorrowingVolume.BorrowingVolumeUI)session.ActiveView).GetBorrowingData();
+                Action calculate = () => session.Run(tool.PerformClick, WorkplaceSession.Fill("IncomesVariant", 1, "OutcomesVariant", 2), WorkplaceSession.Press("OK"));
+                calculate();
+                Func<DataTable> data = () => ((Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.BorrowingVolume.BorrowingVolumeUI)session.ActiveView).GetBorrowingData();
+                DataTable rows = data();
                 Assert.Equal(4, rows.Rows.Count);
                 DataRow next = rows.Select("RefYearDayUNV = " + (y + 1) + "0001")[0];
                 Assert.Equal(1000m, Convert.ToDecimal(next["Income"]));
@@ -158,6 +160,31 @@ namespace GarvefenFM.Tests
                 Assert.Equal(1200m, Convert.ToDecimal(next["Charge"]));
                 Assert.Equal(200m, Convert.ToDecimal(next["NonBorrow"]));
                 Assert.Equal(5, Convert.ToInt32(next["RefBrwVariant"]));
+
+                // The report: a row a year, the period and the variants above.
+                session.Click("BorrowingValumeReport", WorkplaceSession.Press("OK"));
+                ISheet sheet;
+                string report = new DirectoryInfo(Garvefen.FM.Common.Templates.TemplatesDocumentsHelper.DocumentsFolder)
+                    .GetFiles("*_Отчет по необходимым заимствованиям*").OrderBy(f => f.LastWriteTimeUtc).Last().FullName;
+                using (FileStream stream = File.OpenRead(report))
+                    sheet = WorkbookFactory.Create(stream).GetSheetAt(0);
+                Assert.Equal(y + " - " + (y + 3), sheet.GetRow(2).GetCell(0).StringCellValue);
+                Assert.Equal("Вариант.Доходы.Доходы проекта", sheet.GetRow(2).GetCell(1).StringCellValue);
+                Assert.Equal(y + 1, sheet.GetRow(6).GetCell(27).NumericCellValue);
+                Assert.Equal(1000, sheet.GetRow(6).GetCell(0).NumericCellValue);
+                Assert.Equal(200, sheet.GetRow(6).GetCell(26).NumericCellValue);
+
+                // Saved under names; a name chosen in the list loads its rows, clearing deletes them.
+                session.Click("SaveChange", WorkplaceSession.Fill("CalcComment", "Расчет 1"));
+                calculate();
+                session.Click("SaveChange", WorkplaceSession.Fill("CalcComment", "Расчет 2"));
+                Func<string, int> saved = name => Convert.ToInt32(session.Query("select count(*) from f_S_VolumeHoldings where CalcComment = ?", name).Rows[0][0]);
+                Assert.Equal(new[] { 4, 4 }, new[] { saved("Расчет 1"), saved("Расчет 2") });
+                ComboBoxTool results = (ComboBoxTool)session.Grid.utmMain.Tools["CalculationResults"];
+                results.SelectedIndex = results.ValueList.FindString("Расчет 1");
+                Assert.Equal(new[] { "Расчет 1" }, data().Rows.Cast<DataRow>().Select(r => (string)r["CalcComment"]).Distinct());
+                session.Click("ClearCurrentTable", WorkplaceSession.Press("Yes"));
+                Assert.Equal(new[] { 0, 4 }, new[] { saved("Расчет 1"), saved("Расчет 2") });
             }
         }
 }

@@ -5,9 +5,5 @@ namespace Garvefen.FM.ServerLibrary
     /// </summary>
     public interface IClassifier : IEntity
     {
-        /// <summary>
-        /// Имя измерения куба, построенного по классификатору.
-        /// </summary>
-        string OlapName { get; }
     }
 }

@@ -49,5 +49,17 @@ namespace Garvefen.FM.ServerLibrary
         /// maxRecordCountInSelect ограничивает число записей (null - без ограничения).
         /// </summary>
         IDataUpdater GetDataUpdater(string selectFilter, int? maxRecordCountInSelect, params System.Data.IDbDataParameter[] selectFilterParameters);
+
+        /// <summary>
+        /// Имя измерения куба, построенного по объекту.
+        /// </summary>
+        string OlapName { get; }
+
+        /// <summary>
+        /// Удаляет записи таблицы по условию whereClause ("where ..."; пусто - все записи),
+        /// values подставляются на места "?" по порядку; inTransaction - в своей транзакции.
+        /// Возвращает число удаленных записей.
+        /// </summary>
+        int DeleteData(string whereClause, bool inTransaction, params object[] values);
     }
 }

@@ -56,6 +56,12 @@ namespace Garvefen.FM.Client.Components
             InitializeComponent();
             UltraToolbar utbMain = _utmMain.Toolbars.AddToolbar("utbMain");
             _utmMain.Toolbars.AddToolbar("utbColumns");
+            // Третья панель - для кнопок владельца (представления кладут свои кнопки на Toolbars[2]).
+            _utmMain.Toolbars.AddToolbar("utbCustom");
+            // Кнопки поиска, перехода по строкам и копирования строки есть в компоненте, но в этом
+            // гриде не показываются: представления, называющие их, только их скрывают.
+            foreach (string key in new[] { "btnSearchText", "FirstRow", "PrevRow", "NextRow", "LastRow", "CopyRow", "PasteRow" })
+                _utmMain.Tools.Add(new ButtonTool(key));
             for (int i = 0; i < mainTools.GetLength(0); i++)
             {
                 ButtonTool tool = new ButtonTool(mainTools[i, 0]);
@@ -299,6 +305,12 @@ namespace Garvefen.FM.Client.Components
         public bool GridInGroupByMode(bool showMessage)
         {
             return false;
+        }
+
+        /// <summary>Выполняет действие кнопки грида, как при ее нажатии.</summary>
+        public void PerfomAction(string toolKey)
+        {
+            utmMain_ToolClick(this, new ToolClickEventArgs(_utmMain.Tools[toolKey]));
         }
 
         public void BurnChangesDataButtons(bool changesExist)

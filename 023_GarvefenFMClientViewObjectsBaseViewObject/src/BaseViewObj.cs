@@ -20,6 +20,9 @@ namespace Garvefen.FM.Client.ViewObjects.BaseViewObject
         {
         }
 
+        /// <summary>Можно ли уйти с вкладки (операция объекта закончена).</summary>
+        public bool CanDeactivate { get; set; } = true;
+
         public string Caption
         {
             get { return caption; }

@@ -7,7 +7,6 @@ using System.Data;
 using Garvefen.FM.Common.ReportHelpers;
 using Garvefen.FM.Common.Templates;
 using System.IO;
-using Garvefen.FM.Common.OfficeHelpers;
 using Garvefen.FM.ServerLibrary;
 using Garvefen.FM.ServerLibrary.FinSourcePlanning;
 using Garvefen.FM.ServerLibrary.TemplatesService;

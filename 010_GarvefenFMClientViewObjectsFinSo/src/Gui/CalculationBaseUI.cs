@@ -5,8 +5,10 @@ using System.Windows.Forms;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinGrid;
 using Garvefen.FM.ServerLibrary;
-using Garvefen.FM.Client.Components.UltraGridEx;
+using static Garvefen.FM.Client.Components.UltraGridEx;
 using System.Data.OleDb;
+// Mono has no OleDb: the parameters go to the server as the product's own descriptors.
+using OleDbParameter = Garvefen.FM.Common.DbParameterDescriptor;
 using Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Forms;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server;
@@ -27,6 +29,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui
         /// </summary>
         protected string CalculationComent;
         protected ImageList il;
+        /// <summary>Вариант навигации, для которого показаны результаты.</summary>
+        protected int RefVariant;
 
         /// <summary>
         /// The data object key is the entity key with "_if" appended.
@@ -89,6 +93,21 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui
             vo.ugeCls.utmMain.Tools["DeleteSelectedRows"].SharedProps.Visible = false;
             vo.ugeCls.utmMain.Tools["CopyRow"].SharedProps.Visible = false;
             vo.ugeCls.utmMain.Tools["PasteRow"].SharedProps.Visible = false;
+
+            // Список сохраненных наборов результатов: выбор названия загружает набор.
+            Infragistics.Win.UltraWinToolbars.ComboBoxTool results = new Infragistics.Win.UltraWinToolbars.ComboBoxTool("CalculationResults");
+            using (IDatabase db = Workplace.ActiveScheme.SchemeDWH.DB)
+                foreach (string comment in GetCommentsList(db))
+                    results.ValueList.ValueListItems.Add(comment);
+            vo.ugeCls.utmMain.Tools.Add(results);
+            vo.ugeCls.utmMain.Toolbars[0].Tools.AddTool("CalculationResults");
+            vo.ugeCls.utmMain.ToolValueChanged += delegate(object sender, Infragistics.Win.UltraWinToolbars.ToolEventArgs e)
+            {
+                if (e.Tool.Key != "CalculationResults")
+                    return;
+                CalculationComent = Convert.ToString(results.Value);
+                Refresh();
+            };
         }
 
         #region Переопределения базовых классов
@@ -206,7 +225,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui
             {
                 col.AllowRowFiltering = DefaultableBoolean.False;
                 col.SortIndicator = SortIndicator.Disabled;
-                col.Style = ColumnStyle.Default;
+                col.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.Default;
             }
             // Must follow the loop, which disables the sort indicator on every column. Only the
             // year column then shows ascending.

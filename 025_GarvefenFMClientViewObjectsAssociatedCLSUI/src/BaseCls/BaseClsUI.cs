@@ -33,6 +33,8 @@ namespace Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls
         protected bool allowImportClassifier = true;
         protected bool viewOnly;
         protected ImageList clsImageList;
+        /// <summary>Источник данных, записи которого показаны (условие GetDataSourcesFilter).</summary>
+        protected int CurrentDataSourceID = -1;
         private bool inInplaceMode;
         private readonly List<IEntityAssociation> details = new List<IEntityAssociation>();
         private BeforeRowsDeletedEventArgs deleteArgs;
@@ -92,6 +94,7 @@ namespace Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls
             vo.ugeCls.OnRefreshData += delegate { return Refresh(); };
             vo.ugeCls.OnSaveChanges += delegate { return SaveData(this, EventArgs.Empty); };
             vo.ugeCls.OnAfterRowInsert += ugeCls_OnAfterRowInsert;
+            vo.ugeCls.OnClearCurrentTable += ugeCls_OnClearCurrentTable;
             vo.ugeCls.ugData.BeforeRowsDeleted += delegate(object sender, BeforeRowsDeletedEventArgs e)
             {
                 deleteArgs = e;
@@ -254,6 +257,34 @@ namespace Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls
         /// <summary>Служебные значения новой записи (задача, источник, вид записи); наследники их задают.</summary>
         public virtual void SetTaskId(ref UltraGridRow row)
         {
+        }
+
+        /// <summary>Протокол классификаторов, в который пишутся изменения данных.</summary>
+        protected IClassifiersProtocol protocol
+        {
+            get { return (IClassifiersProtocol)Workplace.ActiveScheme.GetProtocol("Workplace.exe"); }
+        }
+
+        /// <summary>Условие отбора записей текущего источника данных.</summary>
+        protected string GetDataSourcesFilter()
+        {
+            return string.Format("SourceID = {0}", CurrentDataSourceID);
+        }
+
+        /// <summary>Параметры серверного фильтра грида (значения для его "?" по порядку).</summary>
+        protected List<UltraGridEx.FilterParamInfo> GetServerFilterParameters()
+        {
+            string filter;
+            List<UltraGridEx.FilterParamInfo> parameters;
+            vo.ugeCls.BuildServerFilter(out filter, out parameters);
+            return parameters;
+        }
+
+        /// <summary>Кнопка "Очистить": все записи помечаются удаленными (удаляются при сохранении).</summary>
+        protected virtual void ugeCls_OnClearCurrentTable(object sender)
+        {
+            foreach (DataRow row in new List<DataRow>(dsObjData.Tables[0].Select()))
+                row.Delete();
         }
 
         public virtual void ugeCls_OnGridInitializeLayout(object sender, InitializeLayoutEventArgs e)

@@ -15,6 +15,8 @@ namespace Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls
         public UltraGridEx ugeCls;
         public UltraToolbarsManager utbToolbarManager;
         public UltraTabControl utcDetails;
+        /// <summary>Закладки данных классификатора; у этого представления одна таблица записей, закладок нет.</summary>
+        public UltraTabControl utcDataCls = new UltraTabControl();
 
         public BaseClsView()
         {

@@ -125,6 +125,17 @@ namespace Garvefen.FM.Server
             }
         }
 
+        public void WriteEventIntoClassifierProtocol(ClassifiersEventKind eventKind, string classifier, int pumpID, int sourceID, int classType, string infoMessage)
+        {
+            using (Database db = scheme.Warehouse.Open())
+            {
+                db.BeginTransaction();
+                Write(scheme, db, ModulesTypes.ClassifierLoader, (int)eventKind, infoMessage, moduleName,
+                    "Classifier", classifier, "OBJECTTYPE", classType, "PumpHistoryID", pumpID, "DataSourceID", sourceID);
+                db.Commit();
+            }
+        }
+
         public void WriteEventIntoUsersOperationProtocol(UsersOperationEventKind eventKind, string infoMessage, params string[] userHost)
         {
             using (Database db = scheme.Warehouse.Open())

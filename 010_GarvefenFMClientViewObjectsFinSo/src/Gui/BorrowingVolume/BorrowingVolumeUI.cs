@@ -1,37 +1,33 @@
 using System.Data;
 using Garvefen.FM.ServerLibrary;
-using Garvefen.FM.Client.ViewObjects.AssociatedCLSUI.BaseCls;
+using Garvefen.FM.Client.Workplace.Services;
+using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Commands;
 
 namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.BorrowingVolume
 {
     /// <summary>
     /// Определение объема заимствований: результаты расчета (f_S_VolumeHoldings). Рассчитанные
-    /// строки добавляются в таблицу экрана и сохраняются кнопкой грида.
+    /// строки добавляются в таблицу экрана и сохраняются под выбранным названием; кнопка отчета
+    /// строит отчет по строкам экрана.
     /// </summary>
-    public class BorrowingVolumeUI : BaseClsUI
+    public class BorrowingVolumeUI : CalculationBaseUI
     {
         public BorrowingVolumeUI(IEntity entity)
-            : base(entity, entity.ObjectKey + "_if")
+            : base(entity)
         {
         }
 
-        /// <summary>Убирает строки с экрана, не удаляя их на сервере.</summary>
-        public void ClearData()
+        public override void Initialize()
         {
-            dsObjData.Tables[0].Clear();
-        }
-
-        /// <summary>Добавляет рассчитанную строку как новую.</summary>
-        public void AddData(DataRow row)
-        {
-            dsObjData.Tables[0].Rows.Add(row.ItemArray);
-            vo.ugeCls.BurnChangesDataButtons(true);
+            base.Initialize();
+            CommandService.AttachToolbarTool(new BorrowingValumeReportCommand(), vo.ugeCls.utmMain.Toolbars[0])
+                .SharedProps.AppearancesSmall.Appearance.Image = il.Images[1];
         }
 
         /// <summary>Строки расчета на экране (для отчета).</summary>
         public DataTable GetBorrowingData()
         {
-            return dsObjData.Tables[0];
+            return GetData();
         }
     }
 }

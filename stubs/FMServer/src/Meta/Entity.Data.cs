@@ -34,6 +34,20 @@ namespace Garvefen.FM.Server
             get { return FullCaption; }
         }
 
+        public int DeleteData(string whereClause, bool inTransaction, params object[] values)
+        {
+            using (Database db = scheme.Warehouse.Open())
+            {
+                if (inTransaction)
+                    db.BeginTransaction();
+                IDbDataParameter[] parameters = Array.ConvertAll(values ?? new object[0], v => db.CreateParameter("p", v));
+                int count = Convert.ToInt32(db.ExecQuery(string.Format("delete from {0} {1}", FullDBName, whereClause), QueryResultTypes.NonQuery, parameters));
+                if (inTransaction)
+                    db.Commit();
+                return count;
+            }
+        }
+
         public int GetGeneratorNextValue
         {
             get

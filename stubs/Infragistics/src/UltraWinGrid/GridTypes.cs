@@ -9,6 +9,8 @@ namespace Infragistics.Win.UltraWinGrid
 
     public enum AllowAddNew { Default, No, Yes }
 
+    public enum AllowColMoving { Default, NotAllowed, WithinBand, WithinGroup }
+
     /// <summary>When a cell shows its drop-down button; the stand-in always shows it for a column with a ValueList.</summary>
     public enum ButtonDisplayStyle { Default, Always, OnMouseEnter }
 

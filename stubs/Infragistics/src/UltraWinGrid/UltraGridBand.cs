@@ -76,6 +76,16 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>Kept only: the stand-in shows the column headers always.</summary>
         public bool ColHeadersVisible { get; set; }
 
+        /// <summary>Kept only: the stand-in shows the rows of a card view as rows.</summary>
+        public bool CardView { get; set; }
+
+        public CardSettings CardSettings
+        {
+            get { return cardSettings ?? (cardSettings = new CardSettings()); }
+        }
+
+        private CardSettings cardSettings;
+
         /// <summary>Settings of the band (kept apart from the grid's).</summary>
         public UltraGridOverride Override
         {
@@ -131,6 +141,16 @@ namespace Infragistics.Win.UltraWinGrid
     }
 
     /// <summary>The columns the rows are sorted by, in order; grouping is shown as sorting.</summary>
+    /// <summary>Sizes of the cards of a card view; kept only.</summary>
+    public class CardSettings
+    {
+        public int Width { get; set; }
+
+        public int LabelWidth { get; set; }
+
+        public int MaxCardAreaRows { get; set; }
+    }
+
     public class SortedColumnsCollection : ReadOnlyCollection<UltraGridColumn>
     {
         private readonly UltraGridBand band;

@@ -106,6 +106,9 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>Kept only: the stand-in deletes rows by code only.</summary>
         public DefaultableBoolean AllowDelete { get; set; }
 
+        /// <summary>Kept only: the stand-in's columns are not moved by the user.</summary>
+        public AllowColMoving AllowColMoving { get; set; }
+
         /// <summary>Kept only: the stand-in adds no rows from the grid.</summary>
         public AllowAddNew AllowAddNew { get; set; }
 

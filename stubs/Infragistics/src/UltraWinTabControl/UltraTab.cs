@@ -8,6 +8,12 @@ namespace Infragistics.Win.UltraWinTabControl
 
         internal UltraTabControl Control { get; set; }
 
+        /// <summary>Position in the tab control's tabs; -1 outside one.</summary>
+        public int Index
+        {
+            get { return Control == null ? -1 : Control.Tabs.IndexOf(this); }
+        }
+
         public string Key { get; set; }
 
         private UltraTabPageControl tabPage;

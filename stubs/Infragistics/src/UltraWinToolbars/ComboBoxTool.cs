@@ -36,16 +36,17 @@ namespace Infragistics.Win.UltraWinToolbars
             }
         }
 
-        public ValueListItem SelectedItem
+        /// <summary>The selected ValueListItem, or null.</summary>
+        public object SelectedItem
         {
             get { return selectedIndex < 0 || selectedIndex >= ValueList.ValueListItems.Count ? null : ValueList.ValueListItems[selectedIndex]; }
-            set { SelectedIndex = ValueList.ValueListItems.IndexOf(value); }
+            set { SelectedIndex = ValueList.ValueListItems.IndexOf(value as ValueListItem); }
         }
 
         /// <summary>The selected item's value, or null.</summary>
         public object Value
         {
-            get { return SelectedItem == null ? null : SelectedItem.DataValue; }
+            get { return SelectedItem == null ? null : ((ValueListItem)SelectedItem).DataValue; }
         }
     }
 }

@@ -92,6 +92,11 @@ namespace Infragistics.Win
             return item;
         }
 
+        /// <summary>Removes the item (a ValueListItem, as a combo's SelectedItem gives it).</summary>
+        public bool Remove(object item)
+        {
+            return Remove(item as ValueListItem);
+        }
     }
 
     public class ValueListsCollection : KeyedCollection<string, ValueList>

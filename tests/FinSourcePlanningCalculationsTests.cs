@@ -187,5 +187,39 @@ namespace GarvefenFM.Tests
                 Assert.Equal(new[] { 0, 4 }, new[] { saved("Расчет 1"), saved("Расчет 2") });
             }
         }
-}
+
+        [Fact]
+        public void TheBudgetRemainsFollowFromIncomesChargesAndTheShareSaleEnteredInItsView()
+        {
+            int y = DateTime.Today.Year + 1;
+            using (WorkplaceSession session = new WorkplaceSession(
+                "insert into d_Variant_Borrow (ID, Code, Name, CurrentYear, PlanPeriod, CurrentVariant) values (5, 1, 'Вариант ИФ', " + y + ", '', 1)",
+                "insert into f_D_FOPlanInc (ID, SourceID, RefVariant, RefYearDayUNV, Forecast) values (1, 1, 1, " + y + "0001, 1000), (2, 1, 1, " + (y + 1) + "0001, 600), (3, 1, 1, " + (y + 1) + "0002, 400), (4, 1, 2, " + y + "0001, 7)",
+                "insert into f_R_FO26R (ID, SourceID, RefVariant, RefYearDayUNV, Summa) values (1, 1, 1, " + y + "0001, 1050), (2, 1, 1, " + (y + 1) + "0001, 1200), (3, 1, 1, " + (y + 2) + "0001, 300)"))
+            {
+                // The share sale of the first year, entered in its view of the current variant.
+                session.FinSourcePlanning();
+                session.OpenItem("27a49ecd-e9e7-49bc-bec7-c3fd83a10522_if");
+                session.ClickIn(session.ClsGrid, "AddNewRow");
+                session.ClsGrid.ugData.ActiveRow.Cells["RefYearDayUNV"].Value = y * 10000 + 1;
+                session.ClsGrid.ugData.ActiveRow.Cells["Forecast"].Value = 80m;
+                session.ClickIn(session.ClsGrid, "SaveChange");
+                Assert.Equal(5, Convert.ToInt32(session.Query("select RefSVariant from f_S_Plan").Rows[0][0]));
+
+                session.OpenItem("1a8df258-af45-45fd-a3bb-9820d9401f59_if");
+                session.Click("btnCalculatePlanResult", WorkplaceSession.Fill("IncomesVariant", 1, "OutcomesVariant", 1, "RemainsBegin", 50));
+                // Remains 50 - 50 + 80 = 80, then 80 - 200 = -120, then -120 - 300 = -420.
+                UltraGridRow[] rows = session.ClsGrid.ugData.Rows.OrderBy(r => Convert.ToInt32(r.Cells["RefYearDayUNV"].Value)).ToArray();
+                Assert.Equal(3, rows.Length);
+                Assert.Equal(new[] { -50m, 80m, 80m }, new[] { "Deficit", "Sources", "RemainsEnd" }.Select(c => Convert.ToDecimal(rows[0].Cells[c].Value)));
+                Assert.Equal(new[] { 80m, 1000m, -120m }, new[] { "RemainsBegin", "Income", "RemainsEnd" }.Select(c => Convert.ToDecimal(rows[1].Cells[c].Value)));
+                Assert.Equal(-420m, Convert.ToDecimal(rows[2].Cells["RemainsEnd"].Value));
+
+                // A second calculation replaces the variant's rows.
+                session.Click("btnCalculatePlanResult", WorkplaceSession.Fill("IncomesVariant", 2, "OutcomesVariant", 1, "RemainsBegin", 0));
+                Assert.Equal(3, Convert.ToInt32(session.Query("select count(*) from f_S_RemainsDesign").Rows[0][0]));
+                Assert.Equal(7m - 1050m + 80m, Convert.ToDecimal(session.Query("select RemainsEnd from f_S_RemainsDesign where RefYearDayUNV = ?", y * 10000 + 1).Rows[0][0]));
+            }
+        }
+    }
 }

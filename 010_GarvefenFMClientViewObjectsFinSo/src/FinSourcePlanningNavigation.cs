@@ -471,14 +471,12 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 
                     #region Раздел "Расчет остатков средств бюджета"
 
-#if FSP_CALCULATIONS
                 case "1a8df258-af45-45fd-a3bb-9820d9401f59":
                     {
                         IEntity remains = Workplace.ActiveScheme.RootPackage.FindEntityByName(key);
                         obj = new Gui.Calculations.Remains.RemainsUI(remains);
                         break;
                     }
-#endif
 
                     #endregion
 
@@ -532,14 +530,12 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 #endregion 
 
                 #region раздел Прогноз состояния и исполнения Бюджета
-#if FSP_CALCULATIONS
                     case "27a49ecd-e9e7-49bc-bec7-c3fd83a10522":
                         {
                             IEntity entity = Workplace.ActiveScheme.RootPackage.FindEntityByName(key);
                             obj = new Gui.IFResultIU(entity);
                             break;
                         }
-#endif
                 #endregion
 
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.BKKUIndicatorsUI":

@@ -95,14 +95,14 @@ namespace GarvefenFM.Tests
                     session.Query("select EndDate from t_S_PlanDebtCI order by Payment").Rows.Cast<DataRow>().Select(r => Convert.ToDateTime(r[0])).ToArray());
 
                 // Interest on the remaining debt of each month (from the day after the drawdown), 12 % a year.
-                session.CreditCommand("CalcServicePlanCommand", WorkplaceSession.Fill("CalculationComment", "Проценты"));
+                session.CreditCommand("CalcServicePlanCommand", WorkplaceSession.Wizard("uceVersionName", "Проценты"));
                 Assert.Equal(new[] { 9.86m, 6.14m, 3.40m }, Sums(session, "select Sum from t_S_PlanServiceCI where CalcComment = 'Проценты' order by Payment"));
                 Assert.Equal(3, WorkplaceSession.Shown(session.Credits.ActiveDetailGrid).Rows.Count);
                 Assert.Equal(PlanServiceKey, session.Credits.ActiveDetailKey);
 
-                // Quarterly, with the remainders of rounding carried into the last payment.
-                session.CreditCommand("CalcServicePlanCommand", WorkplaceSession.Fill("CalculationComment", "Квартал",
-                    "PayPeriodicity", Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server.PayPeriodicity.Quarter));
+                // Quarterly, the quarter not split where the debt changes.
+                session.CreditCommand("CalcServicePlanCommand", WorkplaceSession.Wizard("uceVersionName", "Квартал", "cbSplitPercentPeriods", false,
+                    "cePayPeriodicity", "Квартал"));
                 Assert.Equal(new[] { 19.40m }, Sums(session, "select Sum from t_S_PlanServiceCI where CalcComment = 'Квартал'"));
             }
         }

@@ -94,7 +94,7 @@ namespace GarvefenFM.Tests
                 Assert.Equal(new[] { 333.33m, 333.33m, 333.34m }, Column(session, "select Sum from t_S_PlanDebtPrGrnt where RefGrnt = 1 order by Payment"));
 
                 // Interest on the remaining debt of each month (from the day after the drawdown), 12 % a year.
-                session.GuaranteeCommand("FillPlanServiceCommand", WorkplaceSession.Fill("CalculationComment", "Проценты"));
+                session.GuaranteeCommand("FillPlanServiceCommand", WorkplaceSession.Wizard("uceVersionName", "Проценты", "cePayPeriodicity", "Месяц"));
                 Assert.Equal(new[] { 9.86m, 6.14m, 3.40m }, Column(session, "select Sum from t_S_PlanServicePrGrnt where CalcComment = 'Проценты' order by Payment"));
                 Assert.Equal(3, WorkplaceSession.Shown(session.Guarantees.ActiveDetailGrid).Rows.Count);
 
@@ -110,7 +110,7 @@ namespace GarvefenFM.Tests
                 session.SelectGuarantee(2);
                 session.GuaranteeCommand("FillPlanDebtCommand", WorkplaceSession.Fill("PayDay", 0));
                 Assert.Equal(new[] { 33.33m, 33.33m, 33.34m }, Column(session, "select CurrencySum from t_S_PlanDebtPrGrnt where RefGrnt = 2 order by Payment"));
-                session.GuaranteeCommand("FillPlanServiceCommand", WorkplaceSession.Fill("CalculationComment", "Валюта"));
+                session.GuaranteeCommand("FillPlanServiceCommand", WorkplaceSession.Wizard("uceVersionName", "Валюта", "cePayPeriodicity", "Месяц"));
                 Assert.Equal(new[] { 0.99m, 0.61m, 0.34m }, Column(session, "select CurrencySum from t_S_PlanServicePrGrnt where RefGrnt = 2 order by Payment"));
                 Assert.Equal(new[] { 89.10m, 54.90m, 30.60m }, Column(session, "select Sum from t_S_PlanServicePrGrnt where RefGrnt = 2 order by Payment"));
             }

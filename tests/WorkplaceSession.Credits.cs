@@ -4,6 +4,8 @@ using System.Linq;
 using System.Windows.Forms;
 using Garvefen.FM.Client.Components;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI;
+using Infragistics.Win;
+using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinTabControl;
 
@@ -94,20 +96,64 @@ namespace GarvefenFM.Tests
             return dialog =>
             {
                 for (int i = 0; i < nameValues.Length; i += 2)
-                {
-                    Control field = dialog.Controls.Find((string)nameValues[i], true).Single();
-                    object value = nameValues[i + 1];
-                    if (field is DateTimePicker)
-                        ((DateTimePicker)field).Value = (DateTime)value;
-                    else if (field is ComboBox && ((ComboBox)field).DropDownStyle == ComboBoxStyle.DropDownList)
-                        ((ComboBox)field).SelectedItem = value;
-                    else if (field is CheckBox)
-                        ((CheckBox)field).Checked = (bool)value;
-                    else
-                        field.Text = Convert.ToString(value, System.Globalization.CultureInfo.CurrentCulture);
-                }
+                    SetField(dialog.Controls.Find((string)nameValues[i], true).Single(), nameValues[i + 1]);
                 Press("Готово")(dialog);
             };
+        }
+
+        /// <summary>
+        /// Goes through a wizard page by page: fills the fields of these names that the page shows,
+        /// then presses "Далее >", on the last page "Готово". A combo of Infragistics takes the text
+        /// of its item (or its own text, if it has no such item).
+        /// </summary>
+        public static Action<Form> Wizard(params object[] nameValues)
+        {
+            return dialog =>
+            {
+                try
+                {
+                    for (int page = 0; page < 10; page++)
+                    {
+                        for (int i = 0; i < nameValues.Length; i += 2)
+                            foreach (Control field in dialog.Controls.Find((string)nameValues[i], true))
+                                SetField(field, nameValues[i + 1]);
+                        Button finish = AllControls(dialog).OfType<Button>().Single(b => b.Text == "Готово");
+                        if (finish.Enabled)
+                        {
+                            finish.PerformClick();
+                            return;
+                        }
+                        Press("Далее >")(dialog);
+                    }
+                }
+                finally
+                {
+                    // A wizard that did not finish is closed, so that the test fails instead of waiting.
+                    if (dialog.Visible)
+                        dialog.Close();
+                }
+            };
+        }
+
+        private static void SetField(Control field, object value)
+        {
+            UltraComboEditor combo = field as UltraComboEditor;
+            if (combo != null)
+            {
+                ValueListItem item = combo.Items.Cast<ValueListItem>().FirstOrDefault(i => i.DisplayText == (string)value);
+                if (item != null)
+                    combo.SelectedItem = item;
+                else
+                    combo.Text = (string)value;
+            }
+            else if (field is DateTimePicker)
+                ((DateTimePicker)field).Value = (DateTime)value;
+            else if (field is ComboBox && ((ComboBox)field).DropDownStyle == ComboBoxStyle.DropDownList)
+                ((ComboBox)field).SelectedItem = value;
+            else if (field is CheckBox)
+                ((CheckBox)field).Checked = (bool)value;
+            else
+                field.Text = Convert.ToString(value, System.Globalization.CultureInfo.CurrentCulture);
         }
     }
 }

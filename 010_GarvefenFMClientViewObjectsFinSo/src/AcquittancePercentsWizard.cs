@@ -495,6 +495,47 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             return string.Empty;
         }
 
+        /// <summary>
+        /// Показывает параметры расчета в полях мастера; день, которого нет в списке (0), оставляет
+        /// выбранный.
+        /// </summary>
+        internal void SetCalculationParams(PercentCalculationParams calculationParams)
+        {
+            ccStartDate.Value = calculationParams.StartDate;
+            ccEndDate.Value = calculationParams.EndDate;
+            GetIndex(payPeriodicity);
+            uceEndPeriodDay.Value = (decimal)calculationParams.EndPeriodDay;
+            cbPaymentDate.Value = (decimal)calculationParams.PaymentDay;
+            cbPayDayCorrection.Value = (decimal)(int)calculationParams.PaymentDayCorrection;
+            cbEndDayShift.Checked = calculationParams.EndPeriodDayShift;
+            cbFirstDayPayment.Checked = calculationParams.FirstDayPayment;
+            uceRoundResultParam.Value = (int)calculationParams.RestRound;
+        }
+
+        /// <summary>
+        /// Параметры расчета, введенные в мастере.
+        /// </summary>
+        internal PercentCalculationParams GetCalculationParams()
+        {
+            PercentCalculationParams calculationParams = new PercentCalculationParams();
+            calculationParams.StartDate = ccStartDate.DateTime.Date;
+            calculationParams.EndDate = ccEndDate.DateTime.Date;
+            calculationParams.PaymentsPeriodicity = (PayPeriodicity)cePayPeriodicity.SelectedItem.DataValue;
+            calculationParams.EndPeriodDay = Convert.ToInt32(uceEndPeriodDay.Value);
+            calculationParams.PaymentDay = Convert.ToInt32(cbPaymentDate.Value);
+            calculationParams.PaymentDayCorrection = (DayCorrection)Convert.ToInt32(cbPayDayCorrection.Value);
+            calculationParams.EndPeriodDayShift = cbEndDayShift.Checked;
+            calculationParams.FirstDayPayment = cbFirstDayPayment.Checked;
+            calculationParams.RestRound = (PercentRestRound)Convert.ToInt32(uceRoundResultParam.Value);
+            calculationParams.SplitPercentPeriods = cbSplitPercentPeriods.Checked;
+            calculationParams.UseAllPercents = cbUseAllPercents.Checked;
+            calculationParams.CustomPeriods = dsCustomPeriod.Tables[0];
+            calculationParams.MainDebtVersion = MainDebtVersions.SelectedItem == null ? null : MainDebtVersions.SelectedItem.DataValue as VersionParams;
+            calculationParams.FormDate = dteFormDate.DateTime.Date;
+            calculationParams.CalculationComment = uceVersionName.Text;
+            return calculationParams;
+        }
+
         private void wizard_Cancel(object sender, WizardForm.EventWizardCancelArgs e)
         {
             // Setting DialogResult on a modal form also closes it.

@@ -30,6 +30,9 @@ namespace Garvefen.FM.Client.Components
         /// <summary>Системный столбец: только для чтения.</summary>
         public bool IsSystem { get; set; }
 
+        /// <summary>Столбец только для чтения.</summary>
+        public bool IsReadOnly { get; set; }
+
         /// <summary>Столбец скрыт.</summary>
         public bool IsHiden { get; set; }
 

@@ -263,6 +263,20 @@ namespace Garvefen.FM.Client.Components
         /// <summary>Хранится только: в гриде нет тулбара экспорта и импорта.</summary>
         public bool ExportImportToolbarVisible { get; set; }
 
+        /// <summary>Видимость кнопки выбора видимых столбцов.</summary>
+        public bool ColumnsToolbarVisible
+        {
+            get { return _utmMain.Tools["ColumnsVisible"].SharedProps.Visible; }
+            set { _utmMain.Tools["ColumnsVisible"].SharedProps.Visible = value; }
+        }
+
+        /// <summary>Разрешена группировка строк (кнопка "ShowGroupBy").</summary>
+        public bool EnableGroups
+        {
+            get { return _utmMain.Tools["ShowGroupBy"].SharedProps.Visible; }
+            set { _utmMain.Tools["ShowGroupBy"].SharedProps.Visible = value; }
+        }
+
         /// <summary>Хранится только: заголовок грида.</summary>
         public string Caption { get; set; }
 
@@ -436,7 +450,7 @@ namespace Garvefen.FM.Client.Components
                     column.Width = pair.Value.ColumnWidth;
                 if (pair.Value.ColumnStyle != Infragistics.Win.UltraWinGrid.ColumnStyle.Default)
                     column.Style = pair.Value.ColumnStyle;
-                if (pair.Value.ColumnType == ColumnType.Key || pair.Value.IsSystem)
+                if (pair.Value.ColumnType == ColumnType.Key || pair.Value.IsSystem || pair.Value.IsReadOnly)
                     column.CellActivation = Activation.NoEdit;
                 if (pair.Value.ColumnPosition >= 0)
                     positions.Add(new KeyValuePair<int, UltraGridColumn>(pair.Value.ColumnPosition, column));

@@ -118,7 +118,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Commands
         }
     }
 
-    /// <summary>План обслуживания долга (проценты и комиссии) по параметрам мастера.</summary>
+    /// <summary>План обслуживания долга (проценты и комиссии), рассчитанный мастером.</summary>
     public class CalcServicePlanCommand : CreditCommand
     {
         public CalcServicePlanCommand()
@@ -129,14 +129,14 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Commands
 
         protected override bool Run(BaseCreditUI ui, FinSourcePlanningServer server, DataRow row)
         {
-            Credit credit = server.GetCredit(row);
-            using (CreditServicePlanWizard wizard = new CreditServicePlanWizard(credit))
+            using (CreditServicePlanWizard wizard = new CreditServicePlanWizard(server, server.GetCredit(row)))
             {
-                if (wizard.ShowDialog(WorkplaceSingleton.Workplace.WindowHandle) != DialogResult.OK)
+                // План считает сам мастер; без расчета версии у него нет.
+                wizard.ShowDialog(WorkplaceSingleton.Workplace.WindowHandle);
+                if (wizard.FormComment == null)
                     return false;
-                server.CalcDebtServicePlan(credit, FinSourcePlanningNavigation.BaseYear, wizard.Params);
-                ui.FormComment = wizard.Params.CalculationComment;
-                ui.FormDate = wizard.Params.FormDate;
+                ui.FormComment = wizard.FormComment;
+                ui.FormDate = wizard.FormDate;
             }
             return true;
         }

@@ -6,7 +6,9 @@ using System.Windows.Forms;
 namespace Garvefen.FM.Client.Common.Wizards
 {
     /// <summary>
-    /// Мастер: страницы по очереди и кнопки "Назад", "Далее", "Готово", "Отмена".
+    /// Мастер: страницы по очереди и кнопки "Назад", "Далее", "Готово", "Отмена". Показывается
+    /// окном или, положенный на форму (Dock), служит ее частью; тогда форма ведет его по событиям
+    /// Next, Back, Finish, Cancel и WizardClosed.
     /// </summary>
     public class WizardForm : Form
     {
@@ -17,12 +19,57 @@ namespace Garvefen.FM.Client.Common.Wizards
             wb_Back = 1,
             wb_Next = 2,
             wb_Finish = 4,
-            wb_Cancel = 8
+            wb_Cancel = 8,
+            wbNext = wb_Next
         }
+
+        /// <summary>
+        /// Переход со страницы: CurrentPage - страница, с которой уходят, Step - на сколько страниц
+        /// (0 - остаться на ней).
+        /// </summary>
+        public class EventNextArgs : EventArgs
+        {
+            public EventNextArgs(WizardPageBase currentPage, int step)
+            {
+                CurrentPage = currentPage;
+                Step = step;
+            }
+
+            public WizardPageBase CurrentPage { get; private set; }
+
+            public int Step { get; set; }
+        }
+
+        /// <summary>
+        /// Отмена мастера.
+        /// </summary>
+        public class EventWizardCancelArgs : EventArgs
+        {
+        }
+
+        public delegate void WizardNextEventHandler(object sender, EventNextArgs e);
+
+        public delegate void WizardCancelEventHandler(object sender, EventWizardCancelArgs e);
+
+        /// <summary>"Далее": обработчик может изменить шаг.</summary>
+        public event WizardNextEventHandler Next;
+
+        /// <summary>"Назад": обработчик может изменить шаг.</summary>
+        public event WizardNextEventHandler Back;
+
+        /// <summary>"Готово".</summary>
+        public event WizardNextEventHandler Finish;
+
+        /// <summary>"Отмена".</summary>
+        public event WizardCancelEventHandler Cancel;
+
+        /// <summary>Мастер завершен ("Готово" или "Отмена").</summary>
+        public event EventHandler WizardClosed;
 
         private readonly List<WizardPageBase> pages = new List<WizardPageBase>();
         private readonly Stack<int> shownPages = new Stack<int>();
         private readonly Panel pnlPage = new Panel();
+        private readonly Label lblHeader = new Label();
         private readonly Button btnBack = new Button();
         private readonly Button btnNext = new Button();
         private readonly Button btnFinish = new Button();
@@ -40,27 +87,51 @@ namespace Garvefen.FM.Client.Common.Wizards
             InitButton(btnFinish, "Готово", buttons);
             InitButton(btnNext, "Далее >", buttons);
             InitButton(btnBack, "< Назад", buttons);
+            lblHeader.Dock = DockStyle.Top;
+            lblHeader.Height = 48;
+            lblHeader.Padding = new Padding(8);
+            lblHeader.BackColor = SystemColors.Window;
             pnlPage.Dock = DockStyle.Fill;
             Controls.Add(pnlPage);
+            Controls.Add(lblHeader);
             Controls.Add(buttons);
-            btnBack.Click += delegate { ShowPage(shownPages.Pop()); };
+            btnBack.Click += delegate
+            {
+                EventNextArgs e = new EventNextArgs(pages[currentPage], currentPage - shownPages.Peek());
+                if (Back != null)
+                    Back(this, e);
+                if (e.Step == 0)
+                    return;
+                int index = currentPage - e.Step;
+                while (shownPages.Count > 0 && shownPages.Peek() >= index)
+                    shownPages.Pop();
+                ShowPage(index);
+            };
             btnNext.Click += delegate
             {
-                if (OnPageLeave(pages[currentPage]))
-                {
-                    shownPages.Push(currentPage);
-                    ShowPage(GetNextPage(currentPage));
-                }
+                if (!OnPageLeave(pages[currentPage]))
+                    return;
+                EventNextArgs e = new EventNextArgs(pages[currentPage], GetNextPage(currentPage) - currentPage);
+                if (Next != null)
+                    Next(this, e);
+                if (e.Step == 0)
+                    return;
+                shownPages.Push(currentPage);
+                ShowPage(currentPage + e.Step);
             };
             btnFinish.Click += delegate
             {
+                if (Finish != null)
+                    Finish(this, new EventNextArgs(pages[currentPage], 0));
                 if (OnFinish())
-                {
-                    DialogResult = DialogResult.OK;
-                    Close();
-                }
+                    EndWizard(DialogResult.OK);
             };
-            btnCancel.DialogResult = DialogResult.Cancel;
+            btnCancel.Click += delegate
+            {
+                if (Cancel != null)
+                    Cancel(this, new EventWizardCancelArgs());
+                EndWizard(DialogResult.Cancel);
+            };
             CancelButton = btnCancel;
             StartPosition = FormStartPosition.CenterParent;
             Size = new Size(640, 480);
@@ -71,6 +142,49 @@ namespace Garvefen.FM.Client.Common.Wizards
             button.Text = text;
             button.Width = 90;
             parent.Controls.Add(button);
+        }
+
+        private void EndWizard(DialogResult result)
+        {
+            if (TopLevel)
+            {
+                DialogResult = result;
+                Close();
+            }
+            if (WizardClosed != null)
+                WizardClosed(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Мастер, положенный на форму, - ее часть, а не окно.
+        /// </summary>
+        public override DockStyle Dock
+        {
+            get { return base.Dock; }
+            set
+            {
+                if (value != DockStyle.None && TopLevel)
+                {
+                    TopLevel = false;
+                    FormBorderStyle = FormBorderStyle.None;
+                    Visible = true;
+                }
+                base.Dock = value;
+            }
+        }
+
+        /// <summary>
+        /// ShowDialog в Mono выключает все открытые формы, и мастер, положенный на показываемую
+        /// форму, тоже; такой мастер остается включенным, пока включена его форма.
+        /// </summary>
+        protected override void OnEnabledChanged(EventArgs e)
+        {
+            if (!TopLevel && !Enabled && Parent != null && Parent.Enabled)
+            {
+                Enabled = true;
+                return;
+            }
+            base.OnEnabledChanged(e);
         }
 
         /// <summary>
@@ -86,6 +200,28 @@ namespace Garvefen.FM.Client.Common.Wizards
                 btnNext.Enabled = (value & TWizardsButtons.wb_Next) != 0;
                 btnFinish.Enabled = (value & TWizardsButtons.wb_Finish) != 0;
                 btnCancel.Enabled = (value & TWizardsButtons.wb_Cancel) != 0;
+            }
+        }
+
+        /// <summary>
+        /// Страницы мастера по порядку.
+        /// </summary>
+        public List<WizardPageBase> Pages
+        {
+            get { return pages; }
+        }
+
+        /// <summary>
+        /// Номер показанной страницы. Мастер начинает с первой страницы; номер, заданный до его
+        /// показа, не действует.
+        /// </summary>
+        public int PageIndex
+        {
+            get { return currentPage; }
+            set
+            {
+                if (Created)
+                    ShowPage(value);
             }
         }
 
@@ -106,7 +242,8 @@ namespace Garvefen.FM.Client.Common.Wizards
         }
 
         /// <summary>
-        /// Показывает страницу: сначала кнопки по ее месту в мастере, затем OnPageShow, затем сама страница.
+        /// Показывает страницу: сначала кнопки по ее месту в мастере, затем OnPageShow, затем сама
+        /// страница с заголовком (страницы приветствия и завершения - без него).
         /// </summary>
         private void ShowPage(int index)
         {
@@ -116,9 +253,12 @@ namespace Garvefen.FM.Client.Common.Wizards
             buttons |= index < pages.Count - 1 ? TWizardsButtons.wb_Next : TWizardsButtons.wb_Finish;
             WizardButtons = buttons;
             currentPage = index;
-            OnPageShow(pages[index]);
+            WizardPageBase page = pages[index];
+            OnPageShow(page);
+            lblHeader.Visible = !page.WelcomePage && !string.IsNullOrEmpty(page.Title + page.Description);
+            lblHeader.Text = page.Title + Environment.NewLine + page.Description;
             pnlPage.Controls.Clear();
-            pnlPage.Controls.Add(pages[index]);
+            pnlPage.Controls.Add(page);
         }
 
         /// <summary>

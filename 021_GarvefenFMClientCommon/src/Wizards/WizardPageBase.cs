@@ -15,7 +15,22 @@ namespace Garvefen.FM.Client.Common.Wizards
         public WizardForm WizardPageParent
         {
             get { return wizardPageParent; }
-            internal set { wizardPageParent = value; }
+            set { wizardPageParent = value; }
         }
+
+        /// <summary>Заголовок страницы.</summary>
+        public virtual string Title { get; set; }
+
+        /// <summary>Пояснение к странице (под заголовком).</summary>
+        public virtual string Description { get; set; }
+
+        /// <summary>Номер страницы в мастере.</summary>
+        public int Index { get; set; }
+
+        /// <summary>Страница приветствия (оформлена сама, без заголовка мастера).</summary>
+        public bool WelcomePage { get; set; }
+
+        /// <summary>Страница завершения.</summary>
+        public bool FinishPage { get; set; }
     }
 }

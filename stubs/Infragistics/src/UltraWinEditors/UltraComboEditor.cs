@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace Infragistics.Win.UltraWinEditors
 {
     /// <summary>A combo box whose items are ValueListItems, shown by their DisplayText.</summary>
-    public class UltraComboEditor : ComboBox
+    public class UltraComboEditor : ComboBox, System.ComponentModel.ISupportInitialize
     {
         public UltraComboEditor()
         {
@@ -16,6 +16,9 @@ namespace Infragistics.Win.UltraWinEditors
         /// <summary>The selected item changed.</summary>
         public event EventHandler SelectionChanged;
 
+        /// <summary>The value (the selected item) changed.</summary>
+        public event EventHandler ValueChanged;
+
         /// <summary>DropDownList allows only picking an item; any other style also allows typing.</summary>
         public new DropDownStyle DropDownStyle
         {
@@ -24,6 +27,12 @@ namespace Infragistics.Win.UltraWinEditors
         }
 
         public new ComboEditorItems Items { get; private set; }
+
+        public new ValueListItem SelectedItem
+        {
+            get { return (ValueListItem)base.SelectedItem; }
+            set { base.SelectedItem = value; }
+        }
 
         /// <summary>The DataValue of the selected item, or null; setting it selects the item of that value.</summary>
         public object Value
@@ -37,15 +46,25 @@ namespace Infragistics.Win.UltraWinEditors
             }
         }
 
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
+
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
             base.OnSelectedIndexChanged(e);
             if (SelectionChanged != null)
                 SelectionChanged(this, EventArgs.Empty);
+            if (ValueChanged != null)
+                ValueChanged(this, EventArgs.Empty);
         }
 
         /// <summary>The items of the combo box; a value added alone is its own text.</summary>
-        public class ComboEditorItems
+        public class ComboEditorItems : System.Collections.IEnumerable
         {
             private readonly ComboBox.ObjectCollection items;
 
@@ -84,6 +103,11 @@ namespace Infragistics.Win.UltraWinEditors
             public void Clear()
             {
                 items.Clear();
+            }
+
+            public System.Collections.IEnumerator GetEnumerator()
+            {
+                return items.GetEnumerator();
             }
         }
     }

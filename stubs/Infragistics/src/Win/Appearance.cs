@@ -10,10 +10,20 @@ namespace Infragistics.Win
         private object image;
         private Image imageBackground;
         private HAlign textHAlign;
+        private VAlign textVAlign;
         private System.Drawing.Color backColor;
         private Color foreColor;
 
         internal event EventHandler Changed;
+
+        public Appearance()
+        {
+        }
+
+        /// <summary>A named appearance of an owner's Appearances; the number is the designer's and not used.</summary>
+        public Appearance(string key, int designerHash)
+        {
+        }
 
         /// <summary>An Image, or the key of an image in the owner's image list.</summary>
         public object Image
@@ -44,6 +54,25 @@ namespace Infragistics.Win
         {
             get { return textHAlign; }
             set { textHAlign = value; OnChanged(); }
+        }
+
+        public VAlign TextVAlign
+        {
+            get { return textVAlign; }
+            set { textVAlign = value; OnChanged(); }
+        }
+
+        /// <summary>TextHAlign by its name, as the designer writes it.</summary>
+        public string TextHAlignAsString
+        {
+            get { return TextHAlign.ToString(); }
+            set { TextHAlign = (HAlign)Enum.Parse(typeof(HAlign), value); }
+        }
+
+        public string TextVAlignAsString
+        {
+            get { return TextVAlign.ToString(); }
+            set { TextVAlign = (VAlign)Enum.Parse(typeof(VAlign), value); }
         }
 
         private void OnChanged()

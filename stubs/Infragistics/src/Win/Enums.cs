@@ -7,6 +7,9 @@ namespace Infragistics.Win
     /// <summary>Horizontal alignment of text.</summary>
     public enum HAlign { Default, Left, Center, Right }
 
+    /// <summary>Vertical alignment of text.</summary>
+    public enum VAlign { Default, Top, Middle, Bottom }
+
     /// <summary>Border of a control; None draws no border, any other value a single line.</summary>
     public enum UIElementBorderStyle { Default, None, Solid, Dotted }
 

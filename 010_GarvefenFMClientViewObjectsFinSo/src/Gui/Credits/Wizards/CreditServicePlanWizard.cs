@@ -1,57 +1,74 @@
 using System;
-using System.Windows.Forms;
+using System.Data;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server;
 
 namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 {
     /// <summary>
-    /// Мастер плана обслуживания долга по кредиту: срок, периодичность, дни окончания периода и
-    /// выплаты, перенос с выходных, округление, версия расчета.
+    /// Мастер плана обслуживания долга по кредиту: версия расчета и схема уплаты, срок,
+    /// периодичность, дни окончания периода и выплаты, перенос с выходных, округление; по "Далее"
+    /// со страницы параметров план считается сервером договора.
     /// </summary>
-    public class CreditServicePlanWizard : CreditParamsForm
+    public class CreditServicePlanWizard : AcquittancePercentsWizard
     {
-        private readonly DateTimePicker startDate, endDate, formDate;
-        private readonly ComboBox periodicity, correction, restRound;
-        private readonly TextBox endPeriodDay, paymentDay, comment;
-        private readonly CheckBox firstDay, split, allPercents;
+        private readonly FinSourcePlanningServer server;
+        private readonly Credit credit;
 
-        public CreditServicePlanWizard(Credit credit)
-            : base("Мастер плана обслуживания долга")
+        public CreditServicePlanWizard(FinSourcePlanningServer server, Credit credit)
+            : base(PayPeriodicity.Month)
         {
-            startDate = AddDate("StartDate", "Начало", credit.StartDate);
-            endDate = AddDate("EndDate", "Окончание", credit.EndDate);
-            periodicity = AddChoice("PayPeriodicity", "Периодичность", new[] { PayPeriodicity.Month, PayPeriodicity.Quarter,
-                PayPeriodicity.HalfYear, PayPeriodicity.Year, PayPeriodicity.Single }, PayPeriodicity.Month);
-            endPeriodDay = AddText("EndPeriodDay", "День окончания периода", 31);
-            paymentDay = AddText("PaymentDay", "День выплаты", 31);
-            correction = AddChoice("PaymentDayCorrection", "Выплата в выходной", Enum.GetValues(typeof(DayCorrection)), DayCorrection.NoCorrection);
-            restRound = AddChoice("RestRound", "Остаток округления", Enum.GetValues(typeof(PercentRestRound)), PercentRestRound.No);
-            firstDay = AddField("FirstDayPayment", "Проценты с дня привлечения", new CheckBox { Checked = credit.ChargeFirstDay });
-            split = AddField("SplitPercentPeriods", "Делить периоды", new CheckBox());
-            allPercents = AddField("UseAllPercents", "Все ставки журнала", new CheckBox());
-            formDate = AddDate("FormDate", "Дата формирования", DateTime.Today);
-            comment = AddText("CalculationComment", "Название расчета", "План обслуживания");
+            this.server = server;
+            this.credit = credit;
+            // Версии плана погашения основного долга; выбрана последняя на сегодня.
+            VersionParams current = server.GetMainDebtPlanVersion(credit.ID, DateTime.Today);
+            foreach (DataRow version in server.GetMainDebtPlans(credit.ID).Rows)
+            {
+                VersionParams versionParams = new VersionParams(version.IsNull("EstimtDate") ? (DateTime?)null : Convert.ToDateTime(version["EstimtDate"]),
+                    Convert.ToString(version["CalcComment"]));
+                MainDebtVersions.Items.Add(versionParams, versionParams.ToString());
+                if (versionParams.Equals(current))
+                    MainDebtVersions.SelectedIndex = MainDebtVersions.Items.Count - 1;
+            }
+            cePercentSchemes.SelectedIndex = 0;
+            InitializWizardData();
         }
 
-        public PercentCalculationParams Params { get; private set; }
-
-        protected override void Accept()
+        internal override void InitializWizardData()
         {
-            Params = new PercentCalculationParams
+            InitializWizardData(new PercentCalculationParams());
+        }
+
+        /// <summary>
+        /// Срок и признаки договора, день окончания периода и выплаты - последний день месяца; затем
+        /// схема уплаты. Базовый мастер вызывает это и до того, как договор задан.
+        /// </summary>
+        internal override void InitializWizardData(PercentCalculationParams percentScheme)
+        {
+            if (credit == null)
+                return;
+            uceEndPeriodDay.SelectedIndex = 31;
+            cbPaymentDate.SelectedIndex = 31;
+            cbPretermDischarge.Checked = credit.PretermDischarge;
+            percentScheme.StartDate = credit.StartDate;
+            percentScheme.EndDate = credit.EndDate;
+            percentScheme.FirstDayPayment = credit.ChargeFirstDay;
+            SetCalculationParams(percentScheme);
+        }
+
+        internal override string CalculateAcquittanceMainPlan()
+        {
+            PercentCalculationParams calculationParams = GetCalculationParams();
+            try
             {
-                StartDate = startDate.Value.Date,
-                EndDate = endDate.Value.Date,
-                PaymentsPeriodicity = (PayPeriodicity)periodicity.SelectedItem,
-                EndPeriodDay = Number<int>(endPeriodDay, "День окончания периода"),
-                PaymentDay = Number<int>(paymentDay, "День выплаты"),
-                PaymentDayCorrection = (DayCorrection)correction.SelectedItem,
-                RestRound = (PercentRestRound)restRound.SelectedItem,
-                FirstDayPayment = firstDay.Checked,
-                SplitPercentPeriods = split.Checked,
-                UseAllPercents = allPercents.Checked,
-                FormDate = formDate.Value.Date,
-                CalculationComment = comment.Text
-            };
+                server.CalcDebtServicePlan(credit, FinSourcePlanningNavigation.BaseYear, calculationParams);
+            }
+            catch (FinSourcePlanningException e)
+            {
+                return e.Message;
+            }
+            FormDate = calculationParams.FormDate;
+            FormComment = calculationParams.CalculationComment;
+            return string.Format("План обслуживания долга сформирован: версия \"{0}\" от {1:d}.", FormComment, FormDate);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.IO;
@@ -23,6 +24,12 @@ namespace Garvefen.FM.Client.Reports.Common.Commands
         public IWin32Window window;
 
         private DataRow template;
+
+        /// <summary>
+        /// Параметры отчета, заданные вызывающим (например, "ParamMasterFilter" - ID записи, по
+        /// которой строится отчет).
+        /// </summary>
+        protected readonly Dictionary<string, object> ReportParams = new Dictionary<string, object>();
 
         protected CommonReportsCommand()
         {
@@ -53,6 +60,12 @@ namespace Garvefen.FM.Client.Reports.Common.Commands
                 MessageBox.Show(window, string.Format("Не найден шаблон отчета \"{0}\".", caption), "Отчеты",
                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
             return template != null;
+        }
+
+        /// <summary>Задает значение параметра отчета.</summary>
+        public void SetReportParamValue(string paramName, object value)
+        {
+            ReportParams[paramName] = value;
         }
 
         /// <summary>

@@ -16,6 +16,19 @@ namespace Infragistics.Win.UltraWinEditors
             Format = DateTimePickerFormat.Short;
             DropDown += delegate { if (BeforeDropDown != null) BeforeDropDown(this, new CancelEventArgs()); };
             CloseUp += delegate { if (AfterCloseUp != null) AfterCloseUp(this, EventArgs.Empty); };
+            MouseEnter += delegate { if (MouseEnterElement != null) MouseEnterElement(this, new UIElementEventArgs(UIElement)); };
+        }
+
+        private bool empty;
+        private DateTimePickerFormat shownFormat;
+
+        /// <summary>The pointer entered the editor (the stand-in's one element).</summary>
+        public event UIElementEventHandler MouseEnterElement;
+
+        /// <summary>The editor's element: its client area.</summary>
+        public UIElement UIElement
+        {
+            get { return new UIElement { Rect = ClientRectangle }; }
         }
 
         /// <summary>The calendar is about to drop down.</summary>
@@ -24,11 +37,41 @@ namespace Infragistics.Win.UltraWinEditors
         /// <summary>The calendar has closed.</summary>
         public event EventHandler AfterCloseUp;
 
-        /// <summary>The value; setting null or DBNull gives today.</summary>
+        /// <summary>The date, or null: null or DBNull empties the editor until a date is set or picked.</summary>
         public new object Value
         {
-            get { return base.Value; }
-            set { base.Value = value == null || value == DBNull.Value ? DateTime.Today : Convert.ToDateTime(value); }
+            get { return empty ? null : (object)base.Value; }
+            set
+            {
+                if (value == null || value == DBNull.Value)
+                {
+                    if (empty)
+                        return;
+                    shownFormat = Format;
+                    empty = true;
+                    Format = DateTimePickerFormat.Custom;
+                    CustomFormat = " ";
+                    base.OnValueChanged(EventArgs.Empty);
+                    return;
+                }
+                DateTime date = Convert.ToDateTime(value);
+                date = date < MinDate ? MinDate : date;
+                if (empty && base.Value == date)
+                    OnValueChanged(EventArgs.Empty);
+                else
+                    base.Value = date;
+            }
+        }
+
+        /// <summary>A date set or picked fills an empty editor again.</summary>
+        protected override void OnValueChanged(EventArgs eventargs)
+        {
+            if (empty)
+            {
+                empty = false;
+                Format = shownFormat;
+            }
+            base.OnValueChanged(eventargs);
         }
 
         public DateTime DateTime

@@ -11,6 +11,33 @@ namespace Infragistics.Win.UltraWinEditors
     {
         private NumericType numericType;
 
+        public UltraNumericEditor()
+        {
+            Appearance = new Appearance();
+            Appearance.Changed += delegate { BackColor = Appearance.EffectiveBackColor; };
+            MouseEnter += delegate { OnMouseEnterElement(); };
+            foreach (Control part in Controls)
+                part.MouseEnter += delegate { OnMouseEnterElement(); };
+        }
+
+        /// <summary>The look of the editor; its background color is shown.</summary>
+        public Appearance Appearance { get; private set; }
+
+        /// <summary>The pointer entered the editor (the stand-in's one element).</summary>
+        public event UIElementEventHandler MouseEnterElement;
+
+        /// <summary>The editor's element: its client area.</summary>
+        public UIElement UIElement
+        {
+            get { return new UIElement { Rect = ClientRectangle }; }
+        }
+
+        private void OnMouseEnterElement()
+        {
+            if (MouseEnterElement != null)
+                MouseEnterElement(this, new UIElementEventArgs(UIElement));
+        }
+
         public NumericType NumericType
         {
             get { return numericType; }

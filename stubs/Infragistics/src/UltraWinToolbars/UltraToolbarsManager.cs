@@ -239,6 +239,7 @@ namespace Infragistics.Win.UltraWinToolbars
             button.ToolTipText = string.IsNullOrEmpty(props.ToolTipText) ? props.Caption : props.ToolTipText;
             button.Enabled = props.Enabled;
             button.Visible = props.Visible;
+            button.BackColor = props.AppearancesSmall.Appearance.EffectiveBackColor;
         }
 
         private void OnToolClick(ToolBase tool)

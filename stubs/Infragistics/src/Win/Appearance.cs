@@ -13,6 +13,8 @@ namespace Infragistics.Win
         private VAlign textVAlign;
         private System.Drawing.Color backColor;
         private Color foreColor;
+        private Color backColor2;
+        private GradientStyle backGradientStyle;
 
         internal event EventHandler Changed;
 
@@ -48,6 +50,37 @@ namespace Infragistics.Win
         {
             get { return backColor; }
             set { backColor = value; OnChanged(); }
+        }
+
+        /// <summary>The second color of a gradient background.</summary>
+        public Color BackColor2
+        {
+            get { return backColor2; }
+            set { backColor2 = value; OnChanged(); }
+        }
+
+        public GradientStyle BackGradientStyle
+        {
+            get { return backGradientStyle; }
+            set { backGradientStyle = value; OnChanged(); }
+        }
+
+        public void ResetBackColor()
+        {
+            BackColor = Color.Empty;
+        }
+
+        public void ResetBackColor2()
+        {
+            BackColor2 = Color.Empty;
+        }
+
+        /// <summary>
+        /// The one color a plain control shows: BackColor2 under a gradient, else BackColor (Empty - the default).
+        /// </summary>
+        internal Color EffectiveBackColor
+        {
+            get { return backGradientStyle != GradientStyle.None && backGradientStyle != GradientStyle.Default && !backColor2.IsEmpty ? backColor2 : backColor; }
         }
 
         public HAlign TextHAlign

@@ -21,4 +21,7 @@ namespace Infragistics.Win
 
     /// <summary>Look of an editor's buttons; the stand-ins have the look of the system.</summary>
     public enum UIElementButtonStyle { Default, FlatBorderless }
+
+    /// <summary>Gradient of a background from BackColor to BackColor2; the stand-ins paint BackColor2.</summary>
+    public enum GradientStyle { Default, None, Vertical, Horizontal, ForwardDiagonal, BackwardDiagonal, Rectangular, Elliptical }
 }

@@ -17,6 +17,22 @@ namespace Infragistics.Win
 
         public string ToolTipText { get; set; }
 
+        /// <summary>Kept only; the stand-in has the look of the system.</summary>
+        public bool DisplayShadow { get; set; }
+
+        /// <summary>Milliseconds the tip stays (0 - until hidden).</summary>
+        public int AutoPopDelay
+        {
+            get { return toolTip.AutoPopDelay; }
+            set { toolTip.AutoPopDelay = value == 0 ? 32767 : value; }
+        }
+
+        public int InitialDelay
+        {
+            get { return toolTip.InitialDelay; }
+            set { toolTip.InitialDelay = value; }
+        }
+
         public bool IsVisible { get; private set; }
 
         /// <summary>Shows the text at a point of the screen.</summary>

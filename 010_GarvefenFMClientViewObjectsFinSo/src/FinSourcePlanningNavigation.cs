@@ -122,12 +122,10 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             // popup menu.
             UltraToolbar toolbar = ultraToolbarsManager.Toolbars[0];
             CommandService.AttachToolbarTool(new CalculateBorrowingValumeCommand(), toolbar);
-#if FSP_CALCULATIONS
             ButtonTool transfertTool = CommandService.AttachToolbarTool(new BudgetTransfertCommand(), toolbar);
             // Index 5 is the transfer icon only while the designer list has one image and the five
             // images above keep their order.
             transfertTool.SharedProps.AppearancesSmall.Appearance.Image = il.Images[5];
-#endif
 
             IFReportMenu menu = new IFReportMenu( new ReportMenuParams
                 {

@@ -105,6 +105,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             operations.SharedProps.Caption = "Операции";
             vo.ugeCls.utmMain.Tools.Add(operations);
             toolbar.Tools.AddTool("OperationsList");
+            AddTemplateReports(toolbar);
             vo.ugeCls.OnGridInitializeLayout += delegate(object sender, InitializeLayoutEventArgs e)
             {
                 if (!e.Layout.Bands[0].Columns.Exists("clmnValidate"))
@@ -119,6 +120,29 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             vo.utcDetails.SelectedTabChanged += utcDetails_SelectedTabChanged;
             vo.ugeCls.OnAfterRowActivate += delegate { ShowDetails(); };
             vo.ugeCls.OnClickCellButton += ugeCls_OnClickCellButton;
+        }
+
+        /// <summary>
+        /// Меню "Отчеты" ("Templates") тулбара: по команде на каждый шаблон офисного отчета
+        /// (Excel, Word) сервиса шаблонов; отчет строится по активному договору.
+        /// </summary>
+        private void AddTemplateReports(UltraToolbar toolbar)
+        {
+            PopupMenuTool templates = new PopupMenuTool("Templates");
+            templates.SharedProps.Caption = "Отчеты";
+            vo.ugeCls.utmMain.Tools.Add(templates);
+            toolbar.Tools.AddTool("Templates");
+            DataTable reports = Workplace.ActiveScheme.TemplatesService.Repository.GetTemplatesInfo(
+                Garvefen.FM.ServerLibrary.TemplatesService.TemplateTypes.OfficeReport);
+            foreach (DataRow report in reports.Select("DocumentFileName is not null"))
+            {
+                string fileName = Convert.ToString(report["DocumentFileName"]);
+                ButtonTool tool = Garvefen.FM.Client.Workplace.Services.CommandService.AttachToolbarTool(
+                    new Commands.CreateReportCommand(Convert.ToInt32(report["ID"]), Convert.ToString(report["Name"]), fileName),
+                    toolbar, "Templates");
+                tool.SharedProps.AppearancesSmall.Appearance.Image = Path.GetExtension(fileName).StartsWith(".doc", StringComparison.OrdinalIgnoreCase)
+                    ? Resources.ru.wordDocument : Resources.ru.excelDocument;
+            }
         }
 
         /// <summary>Кнопка в ячейке грида договоров.</summary>
@@ -140,7 +164,6 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 UltraGridEx grid = new UltraGridEx();
                 grid.Name = "ugeDetail_" + detail.FullDBName;
                 grid.Dock = DockStyle.Fill;
-                grid.utmMain.Toolbars.AddToolbar("utbCalculation");
                 UltraTab tab = new UltraTab();
                 tab.Key = detail.ObjectKey;
                 tab.Text = detail.FullCaption;

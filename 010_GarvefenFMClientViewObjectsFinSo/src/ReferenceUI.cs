@@ -35,14 +35,12 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             finSourcesRererencesUtils = new FinSourcesRererencesUtils(Workplace.ActiveScheme);
             // Only this one object key gets the extra command, placed on the third toolbar (index
             // 2).
-#if FSP_CALCULATIONS
             if (this.ActiveDataObj.ObjectKey == "4330f3c7-c1eb-4316-8382-200e6d89bcdf")
             {
                 UltraToolbar tb = this.vo.ugeCls.utmMain.Toolbars[2];
                 ButtonTool Tb = CommandService.AttachToolbarTool(new Commands.SetAllReferencesCommand(), tb);
                 Tb.SharedProps.AppearancesSmall.Appearance.Image = Resources.ru.FillRight;
             }
-#endif
         }
 
         public override void CheckClassifierPermissions()

@@ -56,10 +56,12 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Commands
 			{
 				case ".xls":
 				case ".xlt":
+				case ".xlsx":
 					reportHelper = new ExcelReport(WorkplaceSingleton.Workplace.ActiveScheme);
 					break;
 				case ".doc":
 				case ".dot":
+				case ".docx":
 					reportHelper = new WordReport(WorkplaceSingleton.Workplace.ActiveScheme);
 					break;
 			}

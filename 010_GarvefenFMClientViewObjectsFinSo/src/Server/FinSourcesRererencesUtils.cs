@@ -642,6 +642,75 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
         }
 
         /// <summary>
+        /// Проставить все ссылки на КИФ: для каждого плана каждого договора (кредиты полученные и
+        /// предоставленные, гарантии, ценные бумаги) по свойствам договора находится постоянная (ее
+        /// ключ запоминается в справочнике постоянных), записям плана ставится запись КИФ источника
+        /// sourceID с кодом постоянной (если ее нет, она заводится с наименованием постоянной), а
+        /// записи КИФ - направление: 1 для поступлений, -1 для выбытий.
+        /// </summary>
+        /// <param name="sourceID">Источник классификатора КИФ</param>
+        /// <returns>Число записей планов, получивших ссылку</returns>
+        internal int SetAllReferences(int sourceID)
+        {
+            // Деталь, мастер, ссылка детали на мастер, направление (0 - не задается).
+            object[][] plans =
+            {
+                new object[] { dimSourcePlanningCreditGuid, "f_S_Creditincome", "RefCreditInc", 1 },
+                new object[] { factSourcePlanningCreditRepayByFKRGuid, "f_S_Creditincome", "RefCreditInc", -1 },
+                new object[] { dimSourcePlanningExchangeRateDifferenceGuid, "f_S_Creditincome", "RefCreditInc", 0 },
+                new object[] { factSourcePlanningCreditLegalByFKRGuid, "f_S_Creditissued", "RefCreditInc", -1 },
+                new object[] { dimSourcePlanningCreditReturnGuid, "f_S_Creditissued", "RefCreditInc", 1 },
+                new object[] { "e564ffa6-40f8-4e37-9a9e-d18e6aed0e1c", "f_S_Guarantissued", "RefGrnt", 0 },
+                new object[] { "de44ff85-dc5f-4118-9e84-a86b1c9cc1d3", "f_S_Guarantissued", "RefGrnt", 0 },
+                new object[] { dimSourcePlanningDirectingExpensesGuid, "f_S_Capital", "RefCap", 1 },
+                new object[] { factSourcePlanningDirectingReturnByFKRGuid, "f_S_Capital", "RefCap", -1 }
+            };
+            IEntity kifEntity = _scheme.RootPackage.FindEntityByName(dimSourcePlaningObjectClassificationGuid);
+            int count = 0;
+            using (IDatabase db = _scheme.SchemeDWH.DB)
+            {
+                foreach (object[] plan in plans)
+                {
+                    string detailKey = (string)plan[0];
+                    IEntity detail = _scheme.RootPackage.FindEntityByName(detailKey);
+                    DataTable contracts = (DataTable)db.ExecQuery("select * from " + plan[1], QueryResultTypes.DataTable);
+                    foreach (DataRow contract in contracts.Rows)
+                    {
+                        int refOKV = contract.IsNull("RefOKV") ? -1 : Convert.ToInt32(contract["RefOKV"]);
+                        string constName;
+                        if (contract.Table.Columns.Contains("RefSTypeCredit"))
+                        {
+                            Credit credit = new Credit(contract);
+                            constName = GetSourcePlaningCreditConstName(detailKey, dimSourcePlaningObjectClassificationGuid,
+                                credit.CreditsType, refOKV, credit.RefTerrType);
+                        }
+                        else if (contract.Table.Columns.Contains("Regress"))
+                            constName = GetSourcePlaningGuaranteeConstName(dimSourcePlaningObjectClassificationGuid,
+                                new Guarantees.Guarantee(contract).Regress);
+                        else
+                            constName = GetSourcePlaningCapitalConstName(detailKey, dimSourcePlaningObjectClassificationGuid, refOKV);
+                        object[] constData = GetConstDataByName(constName);
+                        if (constData == null || constData[0] == DBNull.Value)
+                            continue;
+                        object kifID = db.ExecQuery(string.Format("select ID from {0} where CodeStr = ? and SourceID = ?", kifEntity.FullDBName),
+                            QueryResultTypes.Scalar, new DbParameterDescriptor("p0", constData[0]), new DbParameterDescriptor("p1", sourceID));
+                        if (kifID == null || kifID == DBNull.Value)
+                        {
+                            kifID = kifEntity.GetGeneratorNextValue;
+                            db.ExecQuery(string.Format("insert into {0} (ID, SourceID, CodeStr, Name) values (?, ?, ?, ?)", kifEntity.FullDBName),
+                                QueryResultTypes.NonQuery, new DbParameterDescriptor("p0", kifID), new DbParameterDescriptor("p1", sourceID),
+                                new DbParameterDescriptor("p2", constData[0]), new DbParameterDescriptor("p3", constData[1]));
+                        }
+                        SetCourse((int)plan[3], kifID, db);
+                        count += Convert.ToInt32(db.ExecQuery(string.Format("update {0} set RefKIF = ? where {1} = ?", detail.FullDBName, plan[2]),
+                            QueryResultTypes.NonQuery, new DbParameterDescriptor("p0", kifID), new DbParameterDescriptor("p1", contract["ID"])));
+                    }
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
         /// Установить ссылку на КИФ в записи плана, если она ещё не задана
         /// </summary>
         /// <param name="course">Ссылка на КИФ</param>

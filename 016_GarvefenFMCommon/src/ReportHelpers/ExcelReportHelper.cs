@@ -8,7 +8,7 @@ namespace Garvefen.FM.Common.ReportHelpers
 {
     /// <summary>
     /// Отчет в книге Excel (xls, xlsx), через NPOI: строки таблицы вставляются на место строки с
-    /// меткой, ячейки берут стиль ячеек этой строки.
+    /// меткой, ячейки берут стиль ячеек этой строки; метки полей заменяются в текстах ячеек.
     /// </summary>
     public class ExcelReportHelper : OfficeReportsHelper
     {
@@ -28,6 +28,20 @@ namespace Garvefen.FM.Common.ReportHelpers
                 if (mark != null)
                     FillTable(mark, tables[i]);
             }
+            using (FileStream file = File.Create(fileName))
+                workbook.Write(file, false);
+        }
+
+        protected override void ReplaceFields(string fileName, Func<string, string> valueOf)
+        {
+            IWorkbook workbook;
+            using (MemoryStream template = new MemoryStream(File.ReadAllBytes(fileName)))
+                workbook = WorkbookFactory.Create(template);
+            for (int s = 0; s < workbook.NumberOfSheets; s++)
+                foreach (IRow row in workbook.GetSheetAt(s))
+                    foreach (ICell cell in row)
+                        if (cell.CellType == CellType.String && FieldMark.IsMatch(cell.StringCellValue))
+                            cell.SetCellValue(FieldMark.Replace(cell.StringCellValue, mark => valueOf(mark.Value)));
             using (FileStream file = File.Create(fileName))
                 workbook.Write(file, false);
         }

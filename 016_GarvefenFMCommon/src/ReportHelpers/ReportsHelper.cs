@@ -15,6 +15,11 @@ namespace Garvefen.FM.Common.ReportHelpers
 
         protected IScheme Scheme { get; private set; }
 
+        /// <summary>
+        /// Формирует отчет по записи recordID в документе fileName (копии шаблона).
+        /// </summary>
+        public abstract void CreateReport(int recordID, string fileName);
+
         public virtual void Dispose()
         {
         }

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Garvefen.FM.ServerLibrary;
 using NPOI.XWPF.UserModel;
 
@@ -8,7 +11,8 @@ namespace Garvefen.FM.Common.ReportHelpers
 {
     /// <summary>
     /// Отчет в документе Word (docx), через NPOI: строка таблицы документа, первая ячейка которой
-    /// содержит метку, заменяется строками таблицы данных.
+    /// содержит метку, заменяется строками таблицы данных; метки полей заменяются в абзацах документа
+    /// и его таблиц.
     /// </summary>
     public class WordReportHelper : OfficeReportsHelper
     {
@@ -30,6 +34,19 @@ namespace Garvefen.FM.Common.ReportHelpers
                             FillTable(table, r, tables[i]);
                             break;
                         }
+            using (FileStream file = File.Create(fileName))
+                document.Write(file);
+        }
+
+        protected override void ReplaceFields(string fileName, Func<string, string> valueOf)
+        {
+            XWPFDocument document;
+            using (MemoryStream template = new MemoryStream(File.ReadAllBytes(fileName)))
+                document = new XWPFDocument(template);
+            IEnumerable<XWPFParagraph> paragraphs = document.Paragraphs.Concat(document.Tables
+                .SelectMany(t => t.Rows).SelectMany(r => r.GetTableCells()).SelectMany(c => c.Paragraphs));
+            foreach (string mark in paragraphs.SelectMany(p => FieldMark.Matches(p.Text).Cast<Match>()).Select(m => m.Value).Distinct().ToList())
+                document.FindAndReplaceText(mark, valueOf(mark));
             using (FileStream file = File.Create(fileName))
                 document.Write(file);
         }

@@ -10,9 +10,8 @@ using Garvefen.FM.ServerLibrary.FinSourcePlanning;
 namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee
 {
     /// <summary>
-    /// Гарантии: договоры гарантий с колонкой статуса плана (кнопка выбора статуса), меню отчетов
-    /// "Templates" на тулбаре раздела; детали гарантии (гарантируемый договор, его планы, факты и
-    /// пени) получают ID и ссылку на гарантию при сохранении.
+    /// Гарантии: договоры гарантий с колонкой статуса плана (кнопка выбора статуса); детали гарантии
+    /// (гарантируемый договор, его планы, факты и пени) получают ID и ссылку на гарантию при сохранении.
     /// </summary>
     public abstract class GuaranteeUI : FinSourcePlanningUI
     {
@@ -28,11 +27,6 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee
         public override void Initialize()
         {
             base.Initialize();
-            UltraToolbar toolbar = vo.ugeCls.utmMain.Toolbars["FinSourcePlanning"];
-            PopupMenuTool templates = new PopupMenuTool("Templates");
-            templates.SharedProps.Caption = "Отчеты";
-            vo.ugeCls.utmMain.Tools.Add(templates);
-            toolbar.Tools.AddTool("Templates");
             vo.ugeCls.OnGridInitializeLayout += delegate(object sender, InitializeLayoutEventArgs e)
             {
                 if (e.Layout.Bands[0].Columns.Exists("PlanStatus"))

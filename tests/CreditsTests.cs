@@ -50,7 +50,9 @@ namespace GarvefenFM.Tests
                 Assert.Equal(730, Convert.ToInt32(saved["CurrencyBorrow"]));
                 Assert.Equal(2, Convert.ToInt32(saved["RefSCreditPeriod"]));
 
-                // A credit in a currency: the sum is the currency sum at the rate; it is refused without the currency sum.
+                // A credit in a currency: the currency brings the rate of the day; the sum is the currency sum at the rate;
+                // it is refused without the currency sum.
+                session.Exec("insert into d_S_ExchangeRate (ID, DateFixing, ExchangeRate, RefOKV) values (1, ?, 90, 1)", DateTime.Today);
                 session.OpenCredits(WorkplaceSession.CreditIncomesOrgKey);
                 grid = session.CreditsGrid;
                 Assert.Equal(new object[] { "О-1" }, WorkplaceSession.Shown(grid).Rows.Cast<DataRow>().Select(r => r["Num"]).ToArray());
@@ -60,7 +62,7 @@ namespace GarvefenFM.Tests
                 row.Cells["StartDate"].Value = new DateTime(2025, 1, 1);
                 row.Cells["EndDate"].Value = new DateTime(2025, 12, 31);
                 row.Cells["RefOKV"].Value = 1;
-                row.Cells["ExchangeRate"].Value = 90m;
+                Assert.Equal(90m, Convert.ToDecimal(row.Cells["ExchangeRate"].Value));
                 session.ClickIn(grid, "SaveChange", WorkplaceSession.Press("OK"));
                 Assert.Empty(session.Query("select * from f_S_Creditincome where Num = 'О-2'").Rows);
                 row.Cells["CurrencySum"].Value = 100m;

@@ -409,7 +409,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 
 
 
-            if (e.Cell.Column.Key == "REFOKV")
+            if (String.Compare(e.Cell.Column.Key, "REFOKV", true) == 0)
             {
                 if (!(e.Cell.Value is DBNull) && Convert.ToInt32(e.Cell.Value) != -1)
                 {
@@ -584,7 +584,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 }
             }
 
-            if (e.Cell.Column.Key == "REFOKV")
+            if (String.Compare(e.Cell.Column.Key, "REFOKV", true) == 0)
             {
                 if (!(e.Cell.Value is DBNull) && Convert.ToInt32(e.Cell.Value) != -1)
                 {

@@ -198,7 +198,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee.Guara
             decimal SummInCurrency = 0;
             int refOKV = e.Cell.Row.Cells["RefOKV"].Value is DBNull ? -1 : Convert.ToInt32(e.Cell.Row.Cells["RefOKV"].Value);
             // если в иностранной валюте изменили сумму в ИВ или курс
-            if (e.Cell.Column.Key == "CURRENCYSUM" || e.Cell.Column.Key == "EXCHANGERATE")
+            if (String.Compare(e.Cell.Column.Key, "CURRENCYSUM", true) == 0 || String.Compare(e.Cell.Column.Key, "EXCHANGERATE", true) == 0)
             {
                 if(!(e.Cell.Row.Cells["CurrencySum"].Value is DBNull))
                     SummInCurrency = Convert.ToDecimal(e.Cell.Row.Cells["CurrencySum"].Value);
@@ -209,7 +209,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee.Guara
                     e.Cell.Row.Cells["Sum"].Value = SummInCurrency * SummInRub;
             }
             // заполняем валюту по курсу
-            if (e.Cell.Column.Key == "REFOKV" && !(e.Cell.Value is DBNull)
+            if (String.Compare(e.Cell.Column.Key, "REFOKV", true) == 0 && !(e.Cell.Value is DBNull)
                 && Convert.ToInt32(e.Cell.Value) != -1)
             {
                 using (IDatabase dbDest = Workplace.ActiveScheme.SchemeDWH.DB)
@@ -364,7 +364,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee.Guara
             if (dsDetail.Tables[0].Columns.Contains("RefOKV"))
                 refOKV = e.Cell.Row.Cells["RefOKV"].Value is DBNull ? -1 : Convert.ToInt32(e.Cell.Row.Cells["RefOKV"].Value);
             // если в иностранной валюте изменили сумму в ИВ или курс
-            if (e.Cell.Column.Key == "CURRENCYSUM" || e.Cell.Column.Key == "EXCHANGERATE")
+            if (String.Compare(e.Cell.Column.Key, "CURRENCYSUM", true) == 0 || String.Compare(e.Cell.Column.Key, "EXCHANGERATE", true) == 0)
             {
                 if (!(e.Cell.Row.Cells["CurrencySum"].Value is DBNull))
                     SummInCurrency = Convert.ToDecimal(e.Cell.Row.Cells["CurrencySum"].Value);
@@ -375,7 +375,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee.Guara
                     e.Cell.Row.Cells["Sum"].Value = SummInCurrency * SummInRub;
             }
                 // заполняем валюту по курсу
-            if (e.Cell.Column.Key == "REFOKV" && !(e.Cell.Value is DBNull)
+            if (String.Compare(e.Cell.Column.Key, "REFOKV", true) == 0 && !(e.Cell.Value is DBNull)
                 && Convert.ToInt32(e.Cell.Value) != -1)
             {
                 using (IDatabase dbDest = Workplace.ActiveScheme.SchemeDWH.DB)

@@ -332,13 +332,11 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 
                     #region Планирование операций с ЦБ 
 
-#if FSP_CAPITAL_OPERATIONS
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalPlanningOperations.PlanningOperationsUI":
                     {
                         obj = new Gui.CapitalPlanningOperations.CapitalOperationsUI(key);
                     }
                     break;
-#endif
                     #endregion Планирование операций с ЦБ
 
                     #region Замена займа на кредит

@@ -53,7 +53,33 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperatio
         /// </summary>
         public decimal Calculate(DateTime date, long capitalId, decimal value, CalculatedValue calculatedValue)
         {
-            List<KeyValuePair<double, double>> payments = GetPayments(capitalId, date);
+            return Calculate(GetPayments(capitalId, date, null), value, calculatedValue);
+        }
+
+        /// <summary>
+        /// То же для планируемого размещения: купоны - не из журнала ставок, а по ставке couponRate
+        /// (% годовых) на непогашенный к началу купонного периода номинал за дни периода / 365;
+        /// купонные периоды - от начала выпуска до дат выплаты журнала.
+        /// </summary>
+        public decimal Calculate(DateTime date, long capitalId, decimal couponRate, decimal value, CalculatedValue calculatedValue)
+        {
+            return Calculate(GetPayments(capitalId, date, couponRate), value, calculatedValue);
+        }
+
+        /// <summary>
+        /// Ставка купона (% годовых) планируемого размещения, при которой цена облигации с НКД по
+        /// доходности ytm равна price. Цена линейна по ставке: P(c) = P(0) + c x (P(1) - P(0)).
+        /// Без купонных периодов - 0.
+        /// </summary>
+        public decimal CalculateCouponRate(DateTime date, long capitalId, decimal ytm, decimal price)
+        {
+            double withoutCoupons = Price(GetPayments(capitalId, date, 0), (double)ytm);
+            double perPercent = Price(GetPayments(capitalId, date, 1), (double)ytm) - withoutCoupons;
+            return perPercent == 0 ? 0 : Convert.ToDecimal(Math.Round(((double)price - withoutCoupons) / perPercent, 8));
+        }
+
+        private static decimal Calculate(List<KeyValuePair<double, double>> payments, decimal value, CalculatedValue calculatedValue)
+        {
             if (payments.Count == 0)
             {
                 return 0;
@@ -89,26 +115,36 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperatio
 
         /// <summary>
         /// Будущие выплаты по одной облигации после даты date: (доля года от даты, сумма).
-        /// Купоны - из журнала ставок, погашения номинала - из плана погашения; непогашенный по
-        /// плану остаток номинала выплачивается в дату погашения выпуска.
+        /// Купоны - из журнала ставок (или по ставке couponRate), погашения номинала - из плана
+        /// погашения; непогашенный по плану остаток номинала выплачивается в дату погашения выпуска.
         /// </summary>
-        private List<KeyValuePair<double, double>> GetPayments(long capitalId, DateTime date)
+        private List<KeyValuePair<double, double>> GetPayments(long capitalId, DateTime date, decimal? couponRate)
         {
             var payments = new List<KeyValuePair<double, double>>();
             using (IDatabase db = scheme.SchemeDWH.DB)
             {
-                var coupons = (DataTable)db.ExecQuery("select ChargeDate, Coupon from t_S_CPJournalPercent where RefCap = ? and ChargeDate > ?",
-                    QueryResultTypes.DataTable, new DbParameterDescriptor("p0", capitalId), new DbParameterDescriptor("p1", date));
-                foreach (DataRow row in coupons.Rows)
-                {
-                    if (!row.IsNull("Coupon"))
-                    {
-                        AddPayment(payments, date, Convert.ToDateTime(row["ChargeDate"]), Convert.ToDecimal(row["Coupon"]));
-                    }
-                }
-
                 var debt = (DataTable)db.ExecQuery("select EndDate, PercentNom from t_S_CPPlanDebt where RefCap = ?",
                     QueryResultTypes.DataTable, new DbParameterDescriptor("p0", capitalId));
+                object start = db.ExecQuery("select StartDate from f_S_Capital where ID = ?",
+                    QueryResultTypes.Scalar, new DbParameterDescriptor("p0", capitalId));
+                DateTime periodStart = start == null || start == DBNull.Value ? date : Convert.ToDateTime(start);
+                var coupons = (DataTable)db.ExecQuery("select ChargeDate, Coupon from t_S_CPJournalPercent where RefCap = ? order by ChargeDate",
+                    QueryResultTypes.DataTable, new DbParameterDescriptor("p0", capitalId));
+                foreach (DataRow row in coupons.Rows)
+                {
+                    DateTime chargeDate = Convert.ToDateTime(row["ChargeDate"]);
+                    if (chargeDate > date && couponRate.HasValue)
+                    {
+                        decimal nominal = Nominal * (100 - RepaidPercent(debt, periodStart)) / 100;
+                        AddPayment(payments, date, chargeDate, nominal * couponRate.Value * (chargeDate - periodStart).Days / 365 / 100);
+                    }
+                    else if (chargeDate > date && !row.IsNull("Coupon"))
+                    {
+                        AddPayment(payments, date, chargeDate, Convert.ToDecimal(row["Coupon"]));
+                    }
+                    periodStart = chargeDate;
+                }
+
                 decimal repaidPercent = 0;
                 foreach (DataRow row in debt.Rows)
                 {
@@ -128,6 +164,20 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperatio
                 }
             }
             return payments;
+        }
+
+        /// <summary>Погашенная по плану к дате date доля номинала (в процентах).</summary>
+        private static decimal RepaidPercent(DataTable debt, DateTime date)
+        {
+            decimal percent = 0;
+            foreach (DataRow row in debt.Rows)
+            {
+                if (!row.IsNull("EndDate") && !row.IsNull("PercentNom") && Convert.ToDateTime(row["EndDate"]) <= date)
+                {
+                    percent += Convert.ToDecimal(row["PercentNom"]);
+                }
+            }
+            return percent;
         }
 
         private static void AddPayment(List<KeyValuePair<double, double>> payments, DateTime date, DateTime paymentDate, decimal sum)

@@ -357,7 +357,7 @@ namespace Garvefen.FM.Client.Components
         }
 
         /// <summary>
-        /// Таблица грида. При установке применяются настройки столбцов (OnGetGridColumnsState),
+        /// Таблица грида (или набор данных). При установке применяются настройки столбцов (OnGetGridColumnsState),
         /// затем вызываются OnGridInitializeLayout и OnInitializeRow для каждой строки.
         /// </summary>
         public object DataSource
@@ -371,7 +371,9 @@ namespace Garvefen.FM.Client.Components
                     boundTable.RowChanged -= boundTable_Changed;
                     boundTable.RowDeleted -= boundTable_Changed;
                 }
-                boundTable = value as DataTable;
+                // Набор данных показывается первой таблицей.
+                DataSet dataSet = value as DataSet;
+                boundTable = dataSet != null && dataSet.Tables.Count > 0 ? dataSet.Tables[0] : value as DataTable;
                 _ugData.DataSource = value;
                 BindServerFilter();
                 if (boundTable != null)

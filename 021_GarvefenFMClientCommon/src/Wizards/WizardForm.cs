@@ -256,7 +256,7 @@ namespace Garvefen.FM.Client.Common.Wizards
             WizardPageBase page = pages[index];
             OnPageShow(page);
             lblHeader.Visible = !page.WelcomePage && !string.IsNullOrEmpty(page.Title + page.Description);
-            lblHeader.Text = page.Title + Environment.NewLine + page.Description;
+            lblHeader.Text = (page.Title + Environment.NewLine + page.Description).Trim();
             pnlPage.Controls.Clear();
             pnlPage.Controls.Add(page);
         }

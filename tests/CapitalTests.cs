@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Windows.Forms;
 using Garvefen.FM.Client.Components;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital;
 using Infragistics.Win.UltraWinGrid;
@@ -32,7 +33,11 @@ namespace GarvefenFM.Tests
                 session.ClickIn(grid, "AddNewRow");
                 UltraGridRow row = grid.ugData.ActiveRow;
                 row.Cells["OfficialNumber"].Value = "RU-2";
-                row.Cells["StartDate"].Value = new DateTime(2025, 3, 1);
+                // Dates typed in the grid give the issue its term band (over one year and up to five: 2).
+                DataGridViewRow viewRow = WorkplaceSession.AllControls(grid.ugData).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Single(r => r.Tag == row);
+                viewRow.Cells["EndDate"].Value = new DateTime(2028, 3, 1);
+                viewRow.Cells["StartDate"].Value = new DateTime(2025, 3, 1);
+                Assert.Equal(2, Convert.ToInt32(row.Cells["RefCapPer"].Value));
                 row.Cells["DateDischarge"].Value = new DateTime(2028, 3, 1);
                 // The count rule needs both the sum and the nominal: the nominal is there before the sum is typed.
                 WorkplaceSession.Shown(grid).Rows.Cast<DataRow>().Last()["Nominal"] = 1000m;

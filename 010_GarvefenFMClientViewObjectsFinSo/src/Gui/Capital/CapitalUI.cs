@@ -343,7 +343,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
 
             // The source column name is compared so that the rate button is recognised even when
             // the grid key carries a prefix or suffix.
-            if (Components.UltraGridEx.GetSourceColumnName(e.Cell.Column.Key) != "EXCHANGERATE")
+            if (String.Compare(Components.UltraGridEx.GetSourceColumnName(e.Cell.Column.Key), "EXCHANGERATE", true) != 0)
                 return;
 
             // An empty currency cell makes this conversion throw, so the rate chooser is meant for
@@ -367,7 +367,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
         {
             base.ugeDetail_OnClickCellButton(sender, e);
 
-            if (Components.UltraGridEx.GetSourceColumnName(e.Cell.Column.Key) != "EXCHANGERATE")
+            if (String.Compare(Components.UltraGridEx.GetSourceColumnName(e.Cell.Column.Key), "EXCHANGERATE", true) != 0)
                 return;
 
             int refOKV = Convert.ToInt32(e.Cell.Row.Cells["REFOKV"].Value);
@@ -447,8 +447,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
         {
             UltraGridCell cell = e.Cell;
             DateTime dateStart;
-            // This check is case-sensitive, while the ENDDATE check below ignores case.
-            if(((IKeyedSubObject) cell.Column).Key == "STARTDATE")
+            if(String.Compare(((IKeyedSubObject) cell.Column).Key, "STARTDATE", true) == 0)
             {
                 try
                 {

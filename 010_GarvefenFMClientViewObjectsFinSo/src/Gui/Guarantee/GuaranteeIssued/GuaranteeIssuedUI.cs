@@ -482,7 +482,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee.Guara
             }
             
             // The exchange-rate picker below runs only for the rate column's button.
-            if (Garvefen.FM.Client.Components.UltraGridEx.GetSourceColumnName(e.Cell.Column.Key) != "EXCHANGERATE")
+            if (String.Compare(Garvefen.FM.Client.Components.UltraGridEx.GetSourceColumnName(e.Cell.Column.Key), "EXCHANGERATE", true) != 0)
                 return;
 
             // This conversion throws if the currency cell is DBNull.

@@ -353,13 +353,11 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 
                     #region Выкуп облигаций
 
-#if FSP_CAPITAL_OPERATIONS
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperations.Redemption.RedemptionUI":
                     {
                         obj = new Gui.CapitalOperations.Redemption.RedemptionUI(key);
                     }
                     break;
-#endif
 
                     #endregion Выкуп облигаций
 

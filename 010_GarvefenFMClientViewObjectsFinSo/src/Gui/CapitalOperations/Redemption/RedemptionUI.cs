@@ -13,7 +13,6 @@ using Garvefen.FM.Client.Common;
 using Garvefen.FM.Client.Common.Gui;
 using Garvefen.FM.Client.Components;
 using Garvefen.FM.Client.Reports;
-using Garvefen.FM.Client.ViewObjects.BaseViewObject.Gui;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperations.DataWarning;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Forms;
 using Garvefen.FM.Common;

@@ -95,7 +95,7 @@ namespace Infragistics.Win
         /// <summary>Removes the item (a ValueListItem, as a combo's SelectedItem gives it).</summary>
         public bool Remove(object item)
         {
-            return Remove(item as ValueListItem);
+            return base.Remove(item as ValueListItem);
         }
     }
 

@@ -341,13 +341,11 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 
                     #region Замена займа на кредит
 
-#if FSP_CAPITAL_OPERATIONS
                 case "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperations.LoanToCredit.LoanToCreditUI":
                     {
                         obj = new Gui.CapitalOperations.LoanToCredit.LoanToCreditUI(key);
                     }
                     break;
-#endif
 
                     #endregion Замена займа на кредит
 

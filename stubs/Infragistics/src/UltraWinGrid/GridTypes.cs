@@ -123,17 +123,20 @@ namespace Infragistics.Win.UltraWinGrid
     public delegate void BeforeRowFilterDropDownPopulateEventHandler(object sender, BeforeRowFilterDropDownPopulateEventArgs e);
     public enum SummaryType { Sum, Average, Count, Minimum, Maximum }
 
-    public enum SummaryDisplayAreas { Default, Bottom, Top, None }
+    public enum SummaryDisplayAreas { Default, Bottom, Top, None, TopFixed }
 
     /// <summary>A total of a column; kept only.</summary>
     public class SummarySettings
     {
-        internal SummarySettings(SummaryType type, UltraGridColumn column)
+        internal SummarySettings(string key, SummaryType type, UltraGridColumn column)
         {
+            Key = key;
             SummaryType = type;
             SourceColumn = column;
             Appearance = new Appearance();
         }
+
+        public string Key { get; private set; }
 
         public SummaryType SummaryType { get; private set; }
 
@@ -144,13 +147,52 @@ namespace Infragistics.Win.UltraWinGrid
         public Appearance Appearance { get; private set; }
     }
 
+    /// <summary>The value of a column total; the stand-in shows no totals, so none changes.</summary>
+    public class SummaryValue
+    {
+        internal SummaryValue(string key)
+        {
+            Key = key;
+            Appearance = new Appearance();
+        }
+
+        public string Key { get; private set; }
+
+        public Appearance Appearance { get; private set; }
+    }
+
+    public class SummaryValueChangedEventArgs : EventArgs
+    {
+        public SummaryValueChangedEventArgs(SummaryValue summaryValue)
+        {
+            SummaryValue = summaryValue;
+        }
+
+        public SummaryValue SummaryValue { get; private set; }
+    }
+
+    public delegate void SummaryValueChangedEventHandler(object sender, SummaryValueChangedEventArgs e);
+
     public class SummarySettingsCollection : System.Collections.ObjectModel.Collection<SummarySettings>
     {
         public SummarySettings Add(SummaryType type, UltraGridColumn column)
         {
-            SummarySettings summary = new SummarySettings(type, column);
+            return Add(null, type, column);
+        }
+
+        public SummarySettings Add(string key, SummaryType type, UltraGridColumn column)
+        {
+            SummarySettings summary = new SummarySettings(key, type, column);
             Add(summary);
             return summary;
+        }
+
+        public bool Exists(string key)
+        {
+            foreach (SummarySettings summary in this)
+                if (summary.Key == key)
+                    return true;
+            return false;
         }
     }
 }

@@ -59,7 +59,8 @@ namespace Infragistics.Win.UltraWinGrid
                 }
                 dataSource = value;
                 table = value as DataTable ?? ValuesTable(value as IList);
-                grid.DataSource = table;
+                // The grid activates its first row as it binds: the list is filled after.
+                Sync(() => grid.DataSource = table);
                 if (table != null)
                 {
                     table.RowChanged += Table_Changed;

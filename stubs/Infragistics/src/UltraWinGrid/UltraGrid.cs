@@ -69,6 +69,9 @@ namespace Infragistics.Win.UltraWinGrid
 
         public event InitializeRowEventHandler InitializeRow;
 
+        /// <summary>A column total changed; the stand-in shows no totals and never raises it.</summary>
+        public event SummaryValueChangedEventHandler SummaryValueChanged;
+
         public event EventHandler AfterRowActivate;
 
         /// <summary>A row is about to become active.</summary>

@@ -85,6 +85,26 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>Kept only; the cells show their values as they are.</summary>
         public string MaskInput { get; set; }
 
+        /// <summary>Kept only, as are the three mask modes and PadChar: the cells show their values as they are.</summary>
+        public MaskMode MaskDataMode { get; set; }
+
+        public MaskMode MaskClipMode { get; set; }
+
+        public MaskMode MaskDisplayMode { get; set; }
+
+        public char PadChar { get; set; }
+
+        /// <summary>Kept only; a cell shows its value on one line.</summary>
+        public DefaultableBoolean CellMultiLine { get; set; }
+
+        /// <summary>Kept only; the cells have the look of the grid.</summary>
+        public Appearance CellAppearance
+        {
+            get { return cellAppearance ?? (cellAppearance = new Appearance()); }
+        }
+
+        private Appearance cellAppearance;
+
         /// <summary>Kept only: the stand-in shows the drop-down button of a ValueList column always.</summary>
         public ButtonDisplayStyle ButtonDisplayStyle { get; set; }
 

@@ -4,6 +4,9 @@ namespace Infragistics.Win
     /// <summary>A boolean that may be left to the control's default.</summary>
     public enum DefaultableBoolean { Default, True, False }
 
+    /// <summary>What a masked value holds: raw, or with the mask's literals or prompt characters.</summary>
+    public enum MaskMode { Raw, IncludeLiterals, IncludePromptChars, IncludeBoth, IncludeLiteralsWithPadding }
+
     /// <summary>Horizontal alignment of text.</summary>
     public enum HAlign { Default, Left, Center, Right }
 

@@ -1296,9 +1296,10 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperatio
                     // not recompute loaded values.
                     IsLoadData = true;
                     DataRow row = current.Rows[0];
-                    Id = Convert.ToInt64(row["Id"]);
                     CapitalId = Convert.ToInt64(row["CapId"]);
+                    // Choosing the issue resets the form (Id too), so the Id is taken after it.
                     SetCapital(CapitalId);
+                    Id = Convert.ToInt64(row["Id"]);
                     PaimentId = Convert.ToInt32(row["NumCpn"]);
                     Name = row["Name"].ToString();
                     CalculationDate = Convert.ToDateTime(row["CalcDate"]);

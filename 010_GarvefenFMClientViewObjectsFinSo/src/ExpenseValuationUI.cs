@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
+using OleDbParameter = Garvefen.FM.Common.DbParameterDescriptor;
 using System.Drawing;
 using System.Windows.Forms;
 using Infragistics.Win;
@@ -443,10 +444,10 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             bool refinansingCase = false;
             bool creditCase = false;
             bool budgetCase = false;
-            switch (e.Cell.Column.Key)
+            // Column keys are compared in upper case: a provider may return the column names in
+            // either case.
+            switch (e.Cell.Column.Key.ToUpperInvariant())
             {
-                // Column keys are upper-case here, while the other handlers use mixed-case names
-                // for the same columns.
                 case "REFINANCINGCASE":
                     try
                     {
@@ -884,7 +885,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                                     columnState.Mask = "nnnn.nn.nn";
                                     columnState.CalendarColumn = true;
                                     columnState.IsSystem = false;
-                                    columnState.ColumnType = Garvefen.FM.Client.Components.UltraGridEx.ColumnType.Standard;
+                                    columnState.ColumnType = Garvefen.FM.Client.Components.ColumnType.Standard;
                                 }
                                 else
                                 {
@@ -1033,9 +1034,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                             newCreditsRow["DbtCrrntYrStrt"] = 0;
                             newCreditsRow["IntrstCrrntYrStrt"] = 0;
                             System.DateTime endDate = Convert.ToDateTime(newCreditsRow["EndDate"]);
-                            // This compares the period's CreditDate, not BudgetDate, with today to
-                            // decide whether the budget loan is already outstanding.
-                            newCreditsRow["DbtCrrntYrDate"] = (param.CreditDate == System.DateTime.Today ? param.BudgetVolume : 0);
+                            // The budget loan is outstanding today when it is attracted today.
+                            newCreditsRow["DbtCrrntYrDate"] = (param.BudgetDate == System.DateTime.Today ? param.BudgetVolume : 0);
                             System.DateTime endOfYearDate = new System.DateTime(paramsList[0].Year, 12, 31);
                             newCreditsRow["DbtNxtYrStrt"] = this.GetBudgetRest(endDate, endOfYearDate, param);
                             endOfYearDate = new System.DateTime(paramsList[1].Year, 12, 31);
@@ -1228,10 +1228,9 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
         private decimal GetBudgetRest(System.DateTime creditEndDate, System.DateTime endOfYear, Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.ExpenseValuationUI.CalculateParams calculateParams)
         {
             decimal restSum = 0;
-            // Same window as GetCreditRest, but the start of the window is the period's CreditDate
-            // and the amount is the budget volume.
+            // Same window as GetCreditRest, from the budget credit's own date, for the budget volume.
             if (((creditEndDate > endOfYear) 
-                        && (calculateParams.CreditDate <= endOfYear)))
+                        && (calculateParams.BudgetDate <= endOfYear)))
             {
                 restSum = calculateParams.BudgetVolume;
             }
@@ -1643,9 +1642,9 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                     and (RefSStatusPlan <> 3 and RefSStatusPlan <> 2)
                     and (RenewalDate >= ? or (EndDate > ? and RenewalDate is null))";
             using (Garvefen.FM.ServerLibrary.IDataUpdater du = EntityCredit.GetDataUpdater(filter, null, new System.Data.IDbDataParameter[] {
-                                new System.Data.OleDb.OleDbParameter("p0", Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.FinSourcePlanningNavigation.Instance.CurrentVariantID), 
-                                new System.Data.OleDb.OleDbParameter("p1", new System.DateTime(System.DateTime.Today.Year, 1, 1)), 
-                                new System.Data.OleDb.OleDbParameter("p2", new System.DateTime(System.DateTime.Today.Year, 1, 1))}))
+                                new OleDbParameter("p0", Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.FinSourcePlanningNavigation.Instance.CurrentVariantID), 
+                                new OleDbParameter("p1", new System.DateTime(System.DateTime.Today.Year, 1, 1)), 
+                                new OleDbParameter("p2", new System.DateTime(System.DateTime.Today.Year, 1, 1))}))
             {
                 System.Data.DataTable dt = new System.Data.DataTable();
                 du.Fill(ref dt);
@@ -1694,10 +1693,10 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             string filter = string.Format(@"(RefVariant = 0 or RefVariant = {0}) and (RefSTypeCredit = 0 or RefSTypeCredit = 1) 
                 and ((RenewalDate >= ? and RenewalDate <= ?) or (RenewalDate is null and EndDate >= ? and EndDate <= ?)) and RefSStatusPlan = 5", Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.FinSourcePlanningNavigation.Instance.CurrentVariantID);
             using (Garvefen.FM.ServerLibrary.IDataUpdater du = EntityCredit.GetDataUpdater(filter, null, new System.Data.IDbDataParameter[] {
-                                new System.Data.OleDb.OleDbParameter("p0", new System.DateTime(calculateParams.Year, 1, 1)), 
-                                new System.Data.OleDb.OleDbParameter("p1", new System.DateTime(calculateParams.Year, 12, 31)), 
-                                new System.Data.OleDb.OleDbParameter("p2", new System.DateTime(calculateParams.Year, 1, 1)), 
-                                new System.Data.OleDb.OleDbParameter("p3", new System.DateTime(calculateParams.Year, 12, 31))}))
+                                new OleDbParameter("p0", new System.DateTime(calculateParams.Year, 1, 1)), 
+                                new OleDbParameter("p1", new System.DateTime(calculateParams.Year, 12, 31)), 
+                                new OleDbParameter("p2", new System.DateTime(calculateParams.Year, 1, 1)), 
+                                new OleDbParameter("p3", new System.DateTime(calculateParams.Year, 12, 31))}))
             {
                 System.Data.DataTable dt = new System.Data.DataTable();
                 du.Fill(ref dt);

@@ -538,11 +538,9 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                     obj = new DDEIndicatorsUI(key);
                     break;
 
-#if FSP_CALCULATIONS
                 case "4c605776-b478-4a18-bc9a-28c82ff34186":
                     obj = new ExpenseValuationUI();
                     break;
-#endif
 
                 case "5db49310-e35b-4f15-8654-64cbbfb63d3a":
                     {

@@ -11,6 +11,9 @@ namespace Garvefen.FM.ServerLibrary
         dtString = 3,
         dtBoolean = 4,
         dtDate = 5,
-        dtDateTime = 6
+        dtDateTime = 6,
+
+        /// <summary>Дробное число: то же, что dtFloat.</summary>
+        dtDouble = dtFloat
     }
 }

@@ -22,5 +22,12 @@ namespace Garvefen.FM.ServerLibrary
         /// Создает параметр запроса с типом dbType.
         /// </summary>
         IDbDataParameter CreateParameter(string name, object value, DbType dbType);
+
+        /// <summary>Начинает транзакцию: запросы подключения до Commit или Rollback идут в ней.</summary>
+        void BeginTransaction();
+
+        void Commit();
+
+        void Rollback();
     }
 }

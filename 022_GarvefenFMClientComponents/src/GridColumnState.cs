@@ -12,6 +12,12 @@ namespace Garvefen.FM.Client.Components
             ColumnPosition = -1;
         }
 
+        public GridColumnState(string columnName)
+            : this()
+        {
+            ColumnName = columnName;
+        }
+
         /// <summary>Имя столбца таблицы.</summary>
         public string ColumnName { get; set; }
 
@@ -38,5 +44,14 @@ namespace Garvefen.FM.Client.Components
 
         /// <summary>Позиция среди всех столбцов (скрытые тоже считаются); -1 оставляет столбец на месте.</summary>
         public int ColumnPosition { get; set; }
+
+        /// <summary>Маска ввода значения; сохраняется только.</summary>
+        public string Mask { get; set; }
+
+        /// <summary>Столбец - ссылка на запись другой сущности.</summary>
+        public bool IsReference { get; set; }
+
+        /// <summary>Значение вводится календарем; сохраняется только.</summary>
+        public bool CalendarColumn { get; set; }
     }
 }

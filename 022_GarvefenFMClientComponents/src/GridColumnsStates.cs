@@ -7,5 +7,10 @@ namespace Garvefen.FM.Client.Components
     /// </summary>
     public class GridColumnsStates : Dictionary<string, GridColumnState>
     {
+        /// <summary>Добавляет настройки столбца под его именем.</summary>
+        public void Add(GridColumnState state)
+        {
+            Add(state.ColumnName, state);
+        }
     }
 }

@@ -77,6 +77,21 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
             return (DataTable)db.ExecQuery(query, QueryResultTypes.DataTable, parameters.ToArray());
         }
 
+        /// <summary>
+        /// Записи детали, ссылающиеся на запись masterID и отобранные условием filter; его параметры
+        /// values подставляются на места "?" по порядку.
+        /// </summary>
+        public static DataTable GetDetailTable(int masterID, string associationKey, IScheme scheme, string filter, object[] values)
+        {
+            IEntityAssociation association = (IEntityAssociation)scheme.GetObjectByKey(associationKey);
+            List<IDbDataParameter> parameters = new List<IDbDataParameter> { new DbParameterDescriptor("p0", masterID) };
+            for (int i = 0; i < values.Length; i++)
+                parameters.Add(new DbParameterDescriptor("p" + (i + 1), values[i]));
+            using (IDatabase db = scheme.SchemeDWH.DB)
+                return (DataTable)db.ExecQuery(string.Format("select * from {0} where {1} = ? and ({2})",
+                    association.RoleData.FullDBName, association.RoleDataAttribute.Name, filter), QueryResultTypes.DataTable, parameters.ToArray());
+        }
+
         /// <summary>Число дней в году.</summary>
         public static int GetYearBase(int year)
         {

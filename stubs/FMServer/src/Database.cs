@@ -61,9 +61,13 @@ namespace Garvefen.FM.Server
             return new SqliteParameter(name, dbType) { Value = value ?? DBNull.Value };
         }
 
+        /// <summary>
+        /// A deferred transaction: it locks the file at its first write only, as a server's
+        /// transaction holds nothing before it writes, so other connections may write meanwhile.
+        /// </summary>
         public void BeginTransaction()
         {
-            transaction = connection.BeginTransaction();
+            transaction = connection.BeginTransaction(true);
         }
 
         public void Commit()

@@ -23,8 +23,10 @@ namespace Garvefen.FM.Server
             foreach (XmlElement row in element.SelectNodes("Row"))
                 FixedRows.Add(row);
             Columns = new List<string>();
+            ColumnCaptions = new List<string>();
             foreach (XmlElement column in element.SelectNodes("Column"))
             {
+                ColumnCaptions.Add(column.HasAttribute("Caption") ? column.GetAttribute("Caption") : column.GetAttribute("Name"));
                 string definition = column.GetAttribute("Name") + " " + column.GetAttribute("Type");
                 if (column.GetAttribute("PrimaryKey") == "true")
                     definition += " PRIMARY KEY";
@@ -47,6 +49,9 @@ namespace Garvefen.FM.Server
         public string Caption { get; private set; }
 
         public List<string> Columns { get; private set; }
+
+        /// <summary>The captions of the columns (the Caption attribute, else the name), in column order.</summary>
+        public List<string> ColumnCaptions { get; private set; }
 
         /// <summary>"Variant" for a classifier of variants, else empty.</summary>
         public string Kind { get; private set; }

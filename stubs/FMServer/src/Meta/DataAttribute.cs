@@ -9,12 +9,43 @@ namespace Garvefen.FM.Server
     /// </summary>
     internal class DataAttribute : IDataAttribute
     {
-        public DataAttribute(string caption, DataAttributeKindTypes kind, string sqlDefinition)
+        public DataAttribute(string name, DataAttributeKindTypes kind, string sqlDefinition, string caption = null, int position = 0, string lookupObjectName = null)
         {
-            Caption = caption;
-            Name = caption;
+            Caption = caption ?? name;
+            Name = name;
             Kind = kind;
             SQLDefinition = sqlDefinition;
+            Position = position;
+            LookupObjectName = lookupObjectName ?? string.Empty;
+            // The SQLite type name of the column gives the type and its usual size.
+            string[] parts = sqlDefinition.Split(' ');
+            switch (parts.Length > 1 ? parts[1].ToUpperInvariant() : string.Empty)
+            {
+                case "INTEGER":
+                    Type = DataAttributeTypes.dtInteger;
+                    Size = 10;
+                    break;
+                case "REAL":
+                case "DECIMAL":
+                    Type = DataAttributeTypes.dtDouble;
+                    Size = 17;
+                    Scale = 2;
+                    break;
+                case "BOOLEAN":
+                    Type = DataAttributeTypes.dtBoolean;
+                    Size = 1;
+                    break;
+                case "DATE":
+                    Type = DataAttributeTypes.dtDate;
+                    break;
+                case "DATETIME":
+                    Type = DataAttributeTypes.dtDateTime;
+                    break;
+                default:
+                    Type = DataAttributeTypes.dtString;
+                    Size = 255;
+                    break;
+            }
         }
 
         public string Caption { get; private set; }
@@ -24,6 +55,30 @@ namespace Garvefen.FM.Server
         public DataAttributeKindTypes Kind { get; private set; }
 
         public string SQLDefinition { get; private set; }
+
+        public DataAttributeTypes Type { get; private set; }
+
+        public int Size { get; private set; }
+
+        public int Scale { get; private set; }
+
+        /// <summary>Every column of the data file is shown.</summary>
+        public bool Visible
+        {
+            get { return true; }
+        }
+
+        /// <summary>Every column of the data file can be edited.</summary>
+        public bool IsReadOnly
+        {
+            get { return false; }
+        }
+
+        /// <summary>The index of the column in its table.</summary>
+        public int Position { get; private set; }
+
+        /// <summary>The table that the column references, from the associations; empty if none.</summary>
+        public string LookupObjectName { get; private set; }
     }
 
     /// <summary>

@@ -29,7 +29,8 @@ namespace Garvefen.FM.Server
                 string column = table.Columns[i];
                 DataAttributeKindTypes kind = column == "ID" ? DataAttributeKindTypes.akSys
                     : column == "SourceID" ? DataAttributeKindTypes.akService : DataAttributeKindTypes.akDefault;
-                attributes.Add(column, new DataAttribute(column, kind, table.ColumnDefinition(i)));
+                attributes.Add(column, new DataAttribute(column, kind, table.ColumnDefinition(i), table.ColumnCaptions[i], i,
+                    table.References.Find(r => r.Key == column).Value));
             }
         }
 

@@ -5,7 +5,9 @@ using Infragistics.Win;
 namespace Infragistics.Win.UltraWinGrid
 {
     /// <summary>Button shows each cell as a button that raises ClickCellButton.</summary>
-    public enum ColumnStyle { Default, Image, DropDownList, DateTime, Edit, Button }
+    public enum ColumnStyle { Default, Image, DropDownList, DateTime, Edit, Button, CheckBox, Date }
+
+    public enum UltraGridAction { ExitEditMode }
 
     public enum AllowAddNew { Default, No, Yes }
 

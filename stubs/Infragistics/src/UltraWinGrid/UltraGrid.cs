@@ -229,6 +229,12 @@ namespace Infragistics.Win.UltraWinGrid
             view.EndEdit();
         }
 
+        /// <summary>Performs a keyboard action; the stand-in knows ExitEditMode (ends the edit, as UpdateData).</summary>
+        public bool PerformAction(UltraGridAction action)
+        {
+            return view.EndEdit();
+        }
+
         /// <summary>The cell of the view's current cell, or null.</summary>
         private UltraGridCell ViewCell()
         {

@@ -126,6 +126,9 @@ namespace Infragistics.Win.UltraWinGrid
         /// <summary>Where column totals are shown; kept only.</summary>
         public SummaryDisplayAreas SummaryDisplayArea { get; set; }
 
+        /// <summary>Kept only: the stand-in has no filter row.</summary>
+        public DefaultableBoolean AllowRowFiltering { get; set; }
+
         public DefaultableBoolean RowSelectors
         {
             get { return rowSelectors; }

@@ -70,6 +70,11 @@ namespace Infragistics.Win
             BackColor = Color.Empty;
         }
 
+        public void ResetBackGradientStyle()
+        {
+            BackGradientStyle = GradientStyle.Default;
+        }
+
         public void ResetBackColor2()
         {
             BackColor2 = Color.Empty;

@@ -62,8 +62,20 @@ namespace Infragistics.Win.UltraWinEditors
             set { Maximum = Convert.ToDecimal(value); }
         }
 
-        /// <summary>Kept only; the value range limits the input.</summary>
-        public string MaskInput { get; set; }
+        /// <summary>The mask; the digits after its point ("nn.nnnn": 4) are the decimals shown.</summary>
+        public string MaskInput
+        {
+            get { return maskInput; }
+            set
+            {
+                maskInput = value;
+                int point = value == null ? -1 : value.IndexOf('.');
+                if (point >= 0)
+                    DecimalPlaces = value.Length - point - 1;
+            }
+        }
+
+        private string maskInput;
 
         /// <summary>The value as int for NumericType.Integer, otherwise as decimal.</summary>
         public new object Value

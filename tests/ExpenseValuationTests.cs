@@ -22,7 +22,7 @@ namespace GarvefenFM.Tests
         /// for the next two years, interest 80 and 50, 40 paid this year) and a planned borrowing
         /// of 600 next year.
         /// </summary>
-        private static WorkplaceSession NewSession()
+        private static WorkplaceSession NewSession(params string[] more)
         {
             WorkplaceSession session = new WorkplaceSession(
                 "insert into d_Variant_Borrow (ID, Code, Name, CurrentYear, PlanPeriod, CurrentVariant) values (5, 1, 'Вариант ИФ', " + Y + ", '', 1)",
@@ -42,6 +42,8 @@ namespace GarvefenFM.Tests
             session.Exec("insert into f_S_Creditincome (ID, RefVariant, RefSTypeCredit, RefSStatusPlan, RefOKV, RefOrganizations, Num, ContractDate, StartDate, EndDate, Sum, CreditPercent) " +
                 "values (2, 5, 0, 5, -1, 2, 'К-2', ?, ?, ?, 500, 9)", new DateTime(Y - 1, 1, 10), new DateTime(Y - 1, 1, 10), new DateTime(Y + 1, 6, 30));
             session.Exec("insert into t_S_FactAttractCI (ID, RefCreditInc, FactDate, Sum) values (2, 2, ?, 500)", new DateTime(Y - 1, 1, 10));
+            foreach (string sql in more)
+                session.Exec(sql);
             session.FinSourcePlanning();
             session.OpenItem(ItemKey);
             return session;
@@ -176,6 +178,23 @@ namespace GarvefenFM.Tests
                 Assert.Equal(new[] { 0m, 0m, 300m, 0m }, new[] { "DbtNxtYrStrt", "DbtNxtYrStrt2", "DbtNxtYrStrt3", "DbtNxtYrEnd3" }.Select(c => Convert.ToDecimal(budget[c])));
                 Assert.Equal(Math.Round(300m * 3 * (new DateTime(Y + 2, 12, 31) - new DateTime(Y + 2, 4, 1)).Days / 100 / (DateTime.IsLeapYear(Y + 2) ? 366 : 365), 4),
                     Math.Round(Convert.ToDecimal(budget["IntrstNxtYr2"]), 4));
+            }
+        }
+
+        [Fact]
+        public void AForeignCreditToRefinanceCountsInRoublesAtThePeriodsRate()
+        {
+            using (WorkplaceSession session = NewSession(
+                "insert into d_OKV_Currency (ID, Code, CodeLetter) values (7, 840, 'USD')",
+                "insert into f_S_Creditincome (ID, RefVariant, RefSTypeCredit, RefSStatusPlan, RefOKV, RefOrganizations, Num, StartDate, EndDate, Sum, CreditPercent) " +
+                "values (3, 5, 0, 5, 7, 2, 'К-3', '" + (Y - 1) + "-02-01', '" + (Y + 1) + "-05-31', 9000, 5)",
+                "insert into t_S_FactAttractCI (ID, RefCreditInc, FactDate, Sum, CurrencySum) values (3, 3, '" + (Y - 1) + "-02-01', 9000, 100)"))
+            {
+                UltraGridRow next = Period(session, Y + 1);
+                next.Cells["USDExchR"].Value = 90m;
+                // A message box on the way (the currency looked up by its ID among codes) fails the test.
+                session.Run(() => Tick(ViewGrid(session, "ugeCalculationParams"), next, "RefinancingCase"));
+                Assert.Equal(500m + 100 * 90m, Convert.ToDecimal(next.Cells["RefinancingVolume"].Value));
             }
         }
     }

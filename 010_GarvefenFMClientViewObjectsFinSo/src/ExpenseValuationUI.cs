@@ -1708,7 +1708,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                         int okvCode = Convert.ToInt32(row["RefOKV"]);
                         // Foreign-currency credits are converted at the period's rate for their
                         // currency. Base-currency credits (RefOKV -1) use 1.
-                        decimal courseRate = (okvCode == -1 ? 1 : calculateParams.GetCreditExchangeRate(this.currencyList[okvCode]));
+                        decimal courseRate = (okvCode == -1 ? 1 : calculateParams.GetCreditExchangeRate(this.GetOKVName(row, db)));
                         totalCreditsReminder += this.GetReminder(row, db) * courseRate;
                     }
                     return totalCreditsReminder;

@@ -319,14 +319,12 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             switch (key)
             {
                     #region Раздел "Гарантии полученные"
-#if FSP_GUARANTEES
                 case "8085e515-d224-4725-ada9-855d9d83bb8c":
                     {
                         obj = new FinSourcePlanningUI(
                         (IFinSourceBaseService)Workplace.ActiveScheme.FinSourcePlanningFace.GuarantIncomeService);
                     }
                     break;
-#endif
 
                     #endregion
 
@@ -361,7 +359,6 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 
                     #region Раздел "Кредиты полученные"
 
-#if FSP_CREDITS
                 case "d3a9668b-0a65-4a6a-bca6-090768c822d0": //CreditIncomes кредиты полученные
                     {
                         // Credit keys have the form "guid_Bud_if" or "guid_Org_if"; the second
@@ -386,13 +383,11 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                         }
                     }
                     break;
-#endif
 
                     #endregion
 
                     #region Раздел "Кредиты выданные"
 
-#if FSP_CREDITS
                 case "fb029d1d-e648-46b4-8a1f-bff21ea0fbf5": //CreditIssued кредиты выданные
                     {
                         string type = objectKey.Split('_')[1];
@@ -415,28 +410,23 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                         }
                     }
                     break;
-#endif
 
                     #endregion
                     #region Раздел "Ценные бумаги"
 
-#if FSP_CAPITAL
                 case "799c95c4-1816-45dc-8faf-1326767c0a98":
                     {
                         obj = new Gui.Capital.CapitalUI(Workplace.ActiveScheme.FinSourcePlanningFace.CapitalService, objectKey);
                     }
                     break;
-#endif
                     #endregion
 
                     #region Раздел "Гарантии"
-#if FSP_GUARANTEES
                 case "042556fd-89a9-4b44-bc3e-2e645560a6bf":
                     {
                         obj = new Gui.Guarantee.GuaranteeIssued.GuaranteeIssuedUI(Workplace.ActiveScheme.FinSourcePlanningFace.GuarantIssuedService, objectKey);
                     }
                     break;
-#endif
                     #endregion
 
                     #region Раздел "Журнал ставок ЦБ"

@@ -81,19 +81,8 @@ namespace GarvefenFM.Tests
         {
             return dialog =>
             {
-                ComboBox name = AllControls(dialog).OfType<ComboBox>().First(c => c.Name == "fileNameComboBox" || c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown);
-                Button button = AllControls(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open");
-                name.Text = path;
-                button.PerformClick();
-                // Under load Mono's file dialog may miss the click while it still fills its list: click again until it closes.
-                Timer retry = new Timer { Interval = 1000 };
-                retry.Tick += delegate
-                {
-                    if (!dialog.Visible) { retry.Dispose(); return; }
-                    name.Text = path;
-                    button.PerformClick();
-                };
-                retry.Start();
+                AllControls(dialog).OfType<ComboBox>().First(c => c.Name == "fileNameComboBox" || c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                AllControls(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open").PerformClick();
             };
         }
 

@@ -69,6 +69,15 @@ namespace GarvefenFM.Tests
             return (UMLEntityBase)Diagram.Entities.Last();
         }
 
+        /// <summary>Presses and releases this mouse button on the editor at a point, as a user clicks.</summary>
+        public void Click(MouseButtons button, int x, int y)
+        {
+            foreach (string name in new[] { "OnMouseDown", "OnMouseUp" })
+                typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(Editor, new object[] { new MouseEventArgs(button, 1, x, y, 0) });
+            Application.DoEvents();
+        }
+
         /// <summary>Selects the shape and clicks the item of its context menu at this path of item names.</summary>
         public void ClickShapeMenu(DiagramEntity shape, params string[] path)
         {

@@ -3,6 +3,7 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Garvefen.FM.Client.DiagramEditor;
 using Garvefen.FM.Client.DiagramEditor.Commands;
 using Garvefen.FM.ServerLibrary;
@@ -150,6 +151,25 @@ namespace GarvefenFM.Tests
                 Assert.Same(data, link.ParentDiagramEntity);
                 Assert.Same(bridge, link.ChildDiagramEntity);
                 Assert.Equal("<<Сопоставление>>", link.StereotypeEntity.Text);
+            }
+        }
+
+        [Fact]
+        public void AssociationIsMadeWithTheMouseFromTheDiagramMenu()
+        {
+            using (DiagramEditorSession session = new DiagramEditorSession())
+            {
+                UMLEntityBase data = session.NewEntity("Классификатор данных", 20, 20);
+                UMLEntityBase bridge = session.NewEntity("Сопоставимый классификатор", 300, 20);
+                session.Click(MouseButtons.Left, 30, 30);
+                session.Click(MouseButtons.Right, 200, 400);
+                session.Designer.Run("/ContextMenu/Создать/Ассоциация сопоставления");
+                session.Click(MouseButtons.Left, 310, 30);
+
+                UMLAssociation link = session.Diagram.Entities.OfType<UMLAssociation>().Single();
+                Assert.Same(data, link.ParentDiagramEntity);
+                Assert.Same(bridge, link.ChildDiagramEntity);
+                Assert.Equal(link.Key, session.Query("select ObjectKey from MetaObjects where Kind = 'Association'").Rows[0][0]);
             }
         }
 

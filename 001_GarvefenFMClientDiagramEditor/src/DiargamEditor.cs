@@ -323,7 +323,11 @@ namespace Garvefen.FM.Client.DiagramEditor
                 return;
             }
             if (hit == null)
-                Select(null);
+            {
+                // Правый щелчок по пустому месту (меню диаграммы) оставляет выделение: от выделенной сущности создаются ассоциации.
+                if (e.Button != MouseButtons.Right)
+                    Select(null);
+            }
             else if ((ModifierKeys & Keys.Control) != 0 && e.Button == MouseButtons.Left)
             {
                 hit.IsSelected = !hit.IsSelected;
@@ -376,7 +380,7 @@ namespace Garvefen.FM.Client.DiagramEditor
             tool.OnMouseUp(this, e, ScrollSize, SelectedShape);
             if (e.Button == MouseButtons.Right)
             {
-                if (SelectedShape != null)
+                if (SelectedShape != null && EntityAt(ScaleTransform.TransformPoint(lastClickPoint, zoomFactor)) != null)
                 {
                     SelectedShape.ContextMenuInitialize();
                     SelectedShape.ContextMenuShow(e.Location);

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Windows.Forms;
 using Garvefen.FM.Client.Components;
 using Infragistics.Win.UltraWinGrid;
 using Xunit;
@@ -163,6 +164,10 @@ namespace GarvefenFM.Tests
                     session.Exec("insert into t_S_PlanServiceCI (ID, RefCreditInc, Payment, StartDate, EndDate, Sum, RefOKV, EstimtDate, CalcComment) values (?, 2, 1, '2025-01-01', '2025-12-31', ?, -1, ?, ?)", plan);
                 session.OpenCredits(WorkplaceSession.CreditIncomesBudKey);
                 session.SelectCredit(1);
+                // The currency credit shows the item of the menu "Расчет" with its caption.
+                ToolStripItem diffItem = ((ToolStripDropDownItem)((ToolStrip)session.CreditsGrid.utmMain.DockWithinContainer.Controls["FinSourcePlanning"])
+                    .Items["Calculate"]).DropDownItems["CalculateCurrencyDiffCommand"];
+                Assert.True(diffItem.Available && diffItem.DisplayStyle != ToolStripItemDisplayStyle.Image && diffItem.Text == "Расчет курсовой разницы");
                 // The debt in the currency, 80, at the difference of the last rate and the contract's, 95 - 90.
                 session.CreditCommand("CalculateCurrencyDiffCommand");
                 DataRow diff = session.Query("select * from t_S_RateSwitchCI where RefCreditInc = 1").Rows.Cast<DataRow>().Single();

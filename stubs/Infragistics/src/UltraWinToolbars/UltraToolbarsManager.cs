@@ -235,7 +235,7 @@ namespace Infragistics.Win.UltraWinToolbars
             button.Image = image is string && ImageListSmall != null ? ImageListSmall.Images[(string)image] : image as Image;
             button.Text = string.IsNullOrEmpty(props.Caption) && button.Image == null ? button.Name : props.Caption;
             button.DisplayStyle = button.Image == null ? ToolStripItemDisplayStyle.Text
-                : props.DisplayStyle == ToolDisplayStyle.ImageAndText ? ToolStripItemDisplayStyle.ImageAndText : ToolStripItemDisplayStyle.Image;
+                : props.DisplayStyle == ToolDisplayStyle.ImageAndText || button.IsOnDropDown ? ToolStripItemDisplayStyle.ImageAndText : ToolStripItemDisplayStyle.Image;
             button.ToolTipText = string.IsNullOrEmpty(props.ToolTipText) ? props.Caption : props.ToolTipText;
             button.Enabled = props.Enabled;
             button.Visible = props.Visible;

@@ -71,6 +71,22 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void ANewGuaranteeSavedIsChangedAndSavedAgain()
+        {
+            using (WorkplaceSession session = new WorkplaceSession())
+            {
+                session.OpenGuarantees();
+                UltraGridEx grid = session.GuaranteesGrid;
+                session.ClickIn(grid, "AddNewRow");
+                grid.ugData.ActiveRow.Cells["Num"].Value = "Г-1";
+                session.ClickIn(grid, "SaveChange");
+                grid.ugData.ActiveRow.Cells["Num"].Value = "Г-2";
+                session.ClickIn(grid, "SaveChange");
+                Assert.Equal("Г-2", session.Query("select Num from f_S_Guarantissued").Rows[0][0]);
+            }
+        }
+
+        [Fact]
         public void ThePlansRateJournalAndBalanceOfGuaranteesInRoublesAndInACurrency()
         {
             using (WorkplaceSession session = new WorkplaceSession(

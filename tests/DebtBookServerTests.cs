@@ -107,7 +107,8 @@ namespace GarvefenFM.Tests
         public void CopyOfAJanuaryVariantMovesToTheNextYearWithItsDataAndProtocol()
         {
             Regions();
-            Query("insert into f_S_SchBCreditincome(RefVariant, RefRegion, Attract) values (1, 20, 100), (1, 21, 50)");
+            Query("insert into f_S_SchBCreditincome(RefVariant, RefRegion, Attract, Num) values (1, 20, 100, 'К-1'), (1, 21, 50, 'К-2')");
+            Query("insert into f_S_SchBGuarantissued(RefVariant, RefRegion, Num) values (1, 20, 'Г-1')");
             Query("insert into f_S_SchBLimit(RefVariant, RefRegion) values (1, 20)");
             Query("insert into f_S_SchBLimit(RefVariant, RefRegion) values (5, 20)");
 
@@ -121,9 +122,10 @@ namespace GarvefenFM.Tests
             Assert.Equal("Копия: Январь", variants.Rows[1]["Name"]);
             Assert.Equal(new DateTime(2024, 2, 1), Convert.ToDateTime(variants.Rows[1]["ReportDate"]));
             Assert.Equal(2025L, variants.Rows[1]["ActualYear"]);
-            Assert.Equal(new[] { "20 100 True", "21 50 True" },
-                Query("select RefRegion, Attract, IsBlocked from f_S_SchBCreditincome where RefVariant = ? order by RefRegion", copy)
+            Assert.Equal(new[] { "20 100 True К-1", "21 50 True К-2" },
+                Query("select RefRegion, Attract, IsBlocked, Num from f_S_SchBCreditincome where RefVariant = ? order by RefRegion", copy)
                     .Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray)));
+            Assert.Equal("Г-1", Query("select Num from f_S_SchBGuarantissued where RefVariant = ?", copy).Rows[0][0]);
             Assert.Equal(1, Query("select * from f_S_SchBLimit where RefVariant = ?", copy).Rows.Count);
             // Протокол нового варианта: районы и городские округа источника анализа нового года, в статусе 1.
             Assert.Equal(new object[] { 120L, 1L },

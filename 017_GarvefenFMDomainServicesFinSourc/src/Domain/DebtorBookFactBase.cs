@@ -9,6 +9,7 @@ namespace Garvefen.FM.Domain
         public virtual D_Variant_Schuldbuch RefVariant { get; set; }
         public virtual D_Regions_Analysis RefRegion { get; set; }
         public virtual int? SourceID { get; set; }
+        public virtual int? TaskID { get; set; }
         /// <summary>Данные заблокированы от изменения.</summary>
         public virtual bool IsBlocked { get; set; }
 

@@ -72,9 +72,43 @@ namespace Garvefen.FM.Domain
             });
             Fact<F_S_SchBLimit>(mapper, "f_S_SchBLimit");
             Fact<F_S_SchBCapital>(mapper, "f_S_SchBCapital");
-            CreditFact<F_S_SchBCreditincome>(mapper, "f_S_SchBCreditincome");
+            CreditFact<F_S_SchBCreditincome>(mapper, "f_S_SchBCreditincome", m =>
+            {
+                m.Property(x => x.RegNum);
+                m.Property(x => x.Num);
+                m.Property(x => x.ContractDate);
+                m.Property(x => x.Occasion);
+                m.Property(x => x.Sum);
+                m.Property(x => x.CreditPercent);
+                m.Property(x => x.Collateral);
+                m.Property(x => x.FurtherConvention);
+                m.Property(x => x.StartDate);
+                m.Property(x => x.EndDate);
+                m.Property(x => x.FactDate);
+                m.Property(x => x.RefTypeContract);
+                m.Property(x => x.RefOrganizations);
+                m.Property(x => x.FromFinSource);
+            });
             CreditFact<F_S_SchBCreditincomePos>(mapper, "f_S_SchBCreditincomePos");
-            GuaranteeFact<F_S_SchBGuarantissued>(mapper, "f_S_SchBGuarantissued");
+            GuaranteeFact<F_S_SchBGuarantissued>(mapper, "f_S_SchBGuarantissued", m =>
+            {
+                m.Property(x => x.PumpID);
+                m.Property(x => x.RegNum);
+                m.Property(x => x.Num);
+                m.Property(x => x.Occasion);
+                m.Property(x => x.DateDoc);
+                m.Property(x => x.Sum);
+                m.Property(x => x.Regress);
+                m.Property(x => x.Collateral);
+                m.Property(x => x.FurtherConvention);
+                m.Property(x => x.StartDate);
+                m.Property(x => x.EndDate);
+                m.Property(x => x.RefOrganizations);
+                m.Property(x => x.RefOrganizationsPlan3);
+                m.Property(x => x.RefOKV);
+                m.Property(x => x.RefTypeContract);
+                m.Property(x => x.FromFinSource);
+            });
             GuaranteeFact<F_S_SchBGuarantissuedPos>(mapper, "f_S_SchBGuarantissuedPos");
             Fact<F_S_ServiceDebt>(mapper, "f_S_ServiceDebt");
             Fact<F_S_StructureDebt>(mapper, "f_S_StructureDebt");
@@ -102,13 +136,14 @@ namespace Garvefen.FM.Domain
                 m.ManyToOne(x => x.RefVariant, r => r.Column("RefVariant"));
                 m.ManyToOne(x => x.RefRegion, r => r.Column("RefRegion"));
                 m.Property(x => x.SourceID);
+                m.Property(x => x.TaskID);
                 m.Property(x => x.IsBlocked);
                 if (more != null)
                     more(m);
             });
         }
 
-        private static void CreditFact<T>(ModelMapper mapper, string table) where T : DebtorBookCreditFactBase
+        private static void CreditFact<T>(ModelMapper mapper, string table, Action<IClassMapper<T>> more = null) where T : DebtorBookCreditFactBase
         {
             Fact<T>(mapper, table, m =>
             {
@@ -120,10 +155,12 @@ namespace Garvefen.FM.Domain
                 m.Property(x => x.CapitalDebt);
                 m.Property(x => x.ServiceDebt);
                 m.Property(x => x.StaleDebt);
+                if (more != null)
+                    more(m);
             });
         }
 
-        private static void GuaranteeFact<T>(ModelMapper mapper, string table) where T : DebtorBookGuaranteeFactBase
+        private static void GuaranteeFact<T>(ModelMapper mapper, string table, Action<IClassMapper<T>> more = null) where T : DebtorBookGuaranteeFactBase
         {
             Fact<T>(mapper, table, m =>
             {
@@ -137,6 +174,8 @@ namespace Garvefen.FM.Domain
                 m.Property(x => x.ServiceDebt);
                 m.Property(x => x.StalePrincipalDebt);
                 m.Property(x => x.StaleGarantDebt);
+                if (more != null)
+                    more(m);
             });
         }
     }

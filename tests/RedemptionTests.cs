@@ -6,6 +6,7 @@ using System.Reflection;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperations;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperations.DataWarning;
 using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperations.Redemption;
+using Infragistics.Win;
 using Infragistics.Win.UltraWinToolbars;
 using NPOI.SS.UserModel;
 using Xunit;
@@ -103,6 +104,21 @@ namespace GarvefenFM.Tests
                 session.Click("DeleteCalculation", WorkplaceSession.Press("Yes"));
                 Assert.Empty(session.Query("select * from f_S_BondBuyback").Rows);
                 Assert.Empty(calculations.ValueList.ValueListItems);
+            }
+        }
+
+        [Fact]
+        public void AnIssueAddedInTheGridIsListed()
+        {
+            using (WorkplaceSession session = new WorkplaceSession())
+            {
+                session.OpenCapital();
+                session.ClickIn(session.CapitalGrid, "AddNewRow");
+                session.CapitalGrid.ugData.ActiveRow.Cells["OfficialNumber"].Value = "RU-9";
+                session.CapitalGrid.ugData.ActiveRow.Cells["DateDischarge"].Value = new DateTime(2099, 1, 1);
+                session.ClickIn(session.CapitalGrid, "SaveChange");
+                ComboBoxTool issues = (ComboBoxTool)Open(session).ToolbarsManager.Tools["OfficialNumber"];
+                Assert.Equal(new[] { "RU-9" }, issues.ValueList.ValueListItems.Cast<ValueListItem>().Select(i => i.DisplayText).ToArray());
             }
         }
 

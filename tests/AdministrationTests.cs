@@ -53,6 +53,28 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void ClosingTheMiddleFirstOrLastTabShowsAnotherTab()
+        {
+            using (WorkplaceSession session = new WorkplaceSession(Administrator))
+            {
+                foreach (string key in new[] { WorkplaceSession.GroupsKey, WorkplaceSession.UsersKey, WorkplaceSession.OrgsKey, WorkplaceSession.SessionsKey })
+                    session.OpenAdmin(key);
+                TabControl tabs = WorkplaceSession.AllControls(session.Workplace).OfType<TabControl>().First();
+                foreach (int index in new[] { 1, 0, 1, 0 })
+                {
+                    tabs.SelectedIndex = index;
+                    session.Workplace.CloseView(session.ActiveView);
+                    tabs.Refresh();
+                    Application.DoEvents();
+                    if (tabs.TabCount > 0)
+                        Assert.True(tabs.SelectedTab.Visible && tabs.SelectedTab.Tag == session.ActiveView, "closed " + index);
+                }
+                Assert.Equal(-1, tabs.SelectedIndex);
+                Assert.Null(session.Workplace.ActiveContent);
+            }
+        }
+
+        [Fact]
         public void AddedRecordsAreSavedAndAnEmptyRequiredFieldIsRefused()
         {
             using (WorkplaceSession session = new WorkplaceSession(Administrator))

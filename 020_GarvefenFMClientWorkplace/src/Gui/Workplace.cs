@@ -255,7 +255,12 @@ namespace Garvefen.FM.Client.Workplace.Gui
                 if (page.Tag != view)
                     continue;
                 view.InternalFinalize();
+                // Mono's TabControl keeps the index of a removed selected page: the tab before it (or none) is selected first.
+                if (tcViews.SelectedTab == page)
+                    tcViews.SelectedIndex = tcViews.SelectedIndex - 1;
                 tcViews.TabPages.Remove(page);
+                if (tcViews.SelectedIndex < 0 && tcViews.TabCount > 0)
+                    tcViews.SelectedIndex = 0;
                 if (ViewClosed != null)
                     ViewClosed(this, new ViewContentEventArgs(view));
                 page.Dispose();

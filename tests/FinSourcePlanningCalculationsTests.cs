@@ -119,6 +119,16 @@ namespace GarvefenFM.Tests
                 Assert.Equal(new[] { 2800m, 2350m, 1300m, 100m, 250m, 700m },
                     new[] { "CurrentCharge", "ContentDebt", "PlanDebt", "PlanService", "ContLiability", "AvailableDebt" }.Select(c => Convert.ToDecimal(row.Cells[c].Value)));
 
+                // The report: the result row under the headers of the template "DdeReport".
+                session.ClickIn(result, "DdeReport", WorkplaceSession.Press("OK"));
+                string report = new DirectoryInfo(Garvefen.FM.Common.Templates.TemplatesDocumentsHelper.DocumentsFolder)
+                    .GetFiles("*_Построить отчет.xlsx").OrderBy(f => f.LastWriteTimeUtc).Last().FullName;
+                using (FileStream stream = File.OpenRead(report))
+                {
+                    IRow reportRow = WorkbookFactory.Create(stream).GetSheetAt(0).GetRow(3);
+                    Assert.Equal(new object[] { y + " год", 5000d, 700d }, new object[] { reportRow.GetCell(4).StringCellValue, reportRow.GetCell(5).NumericCellValue, reportRow.GetCell(14).NumericCellValue });
+                }
+
                 // A source row added and saved from the view counts in the next calculation.
                 session.ClickIn(source, "AddSourceDataRow");
                 source.ugData.ActiveRow.Cells["Year"].Value = y;

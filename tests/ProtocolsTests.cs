@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Garvefen.FM.Client.Common;
 using Garvefen.FM.Client.Components;
@@ -123,6 +124,25 @@ namespace GarvefenFM.Tests
                 session.ClickIn(audit, "Refresh");
                 shown = (DataTable)audit.DataSource;
                 Assert.Equal(new[] { "0 11", "1 11" }, shown.Rows.Cast<DataRow>().Select(r => r["KINDOFOPERATION"] + " " + r["RECORDID"]).ToArray());
+            }
+        }
+
+        [Fact]
+        public void ADoubleClickOnTheAuditUserFilterPicksAUser()
+        {
+            using (WorkplaceSession session = new WorkplaceSession("insert into Users (ID, Name) values (1, 'Администратор')"))
+            {
+                session.Administration();
+                UltraGridEx audit = WorkplaceSession.Find<UltraGridEx>(session.OpenProtocol("AuditModule"), "ugeAudit");
+                DataGridView filter = WorkplaceSession.AllControls(audit.ugFilter).OfType<DataGridView>().First();
+                filter.CurrentCell = filter.Rows[0].Cells["USERNAME"];
+                session.Run(() => typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(filter, new object[] { EventArgs.Empty }), form =>
+                {
+                    ListBox list = WorkplaceSession.AllControls(form).OfType<ListBox>().Single();
+                    list.SelectedIndex = list.Items.Cast<DataRowView>().ToList().FindIndex(r => (string)r["Name"] == "Администратор");
+                    WorkplaceSession.Press("OK")(form);
+                });
+                Assert.Equal("Администратор", ((DataTable)audit.ugFilter.DataSource).Rows[0]["USERNAME"]);
             }
         }
 

@@ -46,6 +46,7 @@ namespace Infragistics.Win.UltraWinGrid
             view.MouseMove += View_MouseMove;
             view.MouseLeave += delegate { LeaveHoveredElement(); };
             view.MouseClick += delegate(object sender, MouseEventArgs e) { OnMouseClick(new MouseEventArgs(e.Button, e.Clicks, e.X + view.Left, e.Y + view.Top, e.Delta)); };
+            view.DoubleClick += delegate { OnDoubleClick(EventArgs.Empty); };
             Controls.Add(view);
             DisplayLayout = new UltraGridLayout(this);
             EventManager = new GridEventManager();

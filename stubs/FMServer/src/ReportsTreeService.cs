@@ -10,7 +10,8 @@ using Garvefen.FM.ServerLibrary.TemplatesService;
 namespace Garvefen.FM.Server
 {
     /// <summary>
-    /// The reports tree: the templates of type Report, a tree by ParentID. The system templates of
+    /// The reports tree: the templates of type Report but those of views (InTree="false" in
+    /// Scheme.xml), a tree by ParentID. The system templates of
     /// Scheme.xml (section Templates, with their files) are put in the repository at first use.
     /// </summary>
     internal class ReportsTreeService : IReportsTreeService
@@ -26,6 +27,9 @@ namespace Garvefen.FM.Server
         {
             Tree<ITemplateReport> tree = new Tree<ITemplateReport>();
             DataTable templates = scheme.TemplatesService.Repository.GetTemplatesInfo(TemplateTypes.Report);
+            foreach (XmlElement template in scheme.File.Templates.SelectNodes(".//Template[@InTree='false']"))
+                foreach (DataRow row in templates.Select("ID = " + Convert.ToInt32(template.GetAttribute("ID"))))
+                    templates.Rows.Remove(row);
             foreach (DataRow row in templates.Rows)
                 tree.Nodes.Add(Convert.ToInt32(row["ID"]), new TreeNode<ITemplateReport>(new TemplateReport(Convert.ToString(row["Code"]),
                     Convert.ToString(row["Name"]), (TemplateDocumentTypes)Convert.ToInt32(row["DocumentType"]))));

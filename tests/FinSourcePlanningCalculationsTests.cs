@@ -85,6 +85,26 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void NotAssessedIndicatorsAreSavedToXml()
+        {
+            using (WorkplaceSession session = new WorkplaceSession(
+                "insert into d_Variant_Borrow (ID, Code, Name, CurrentYear, PlanPeriod, CurrentVariant) values (5, 1, 'Вариант ИФ', " + (DateTime.Today.Year + 1) + ", '', 1)"))
+            {
+                session.FinSourcePlanning();
+                session.OpenItem(BKKUKey);
+                ChooseVariant(session, "uteVariantIf", 5);
+                session.Click("btnCalculate");
+                string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+                session.ClickIn(session.Grid, "menuSave", WorkplaceSession.ChooseFile(file));
+                DataTable saved = new DataTable();
+                saved.ReadXml(file);
+                File.Delete(file);
+                Assert.Equal(session.Grid.ugData.Rows.Count, saved.Rows.Count);
+                Assert.IsType<System.Collections.Generic.List<string>>(session.Grid.ugData.Rows[0].Cells["NonAssessReason"].Value);
+            }
+        }
+
+        [Fact]
         public void TheAvailableDebtCapacityIsIncomeLessChargesAndPlannedPaymentsAndTakesAddedSourceData()
         {
             const string DDEKey = "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.DDEIndicatorsUI";

@@ -600,6 +600,12 @@ namespace Garvefen.FM.Client.Components
                 DataTable copy = Table.Copy();
                 if (string.IsNullOrEmpty(copy.TableName))
                     copy.TableName = "Table";
+                // Значение столбца объектов, которое XML не пишет (список строк и т. п.), сохраняется своим текстом.
+                foreach (DataColumn column in copy.Columns)
+                    if (column.DataType == typeof(object))
+                        foreach (DataRow row in copy.Rows)
+                            if (row.RowState != DataRowState.Deleted && !(row[column] is IConvertible))
+                                row[column] = Convert.ToString(row[column]);
                 copy.WriteXml(dialog.FileName, XmlWriteMode.WriteSchema);
             }
         }

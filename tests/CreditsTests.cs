@@ -66,7 +66,7 @@ namespace GarvefenFM.Tests
                 Assert.Equal(90m, Convert.ToDecimal(row.Cells["ExchangeRate"].Value));
                 session.ClickIn(grid, "SaveChange", WorkplaceSession.Press("OK"));
                 Assert.Empty(session.Query("select * from f_S_Creditincome where Num = 'О-2'").Rows);
-                row.Cells["CurrencySum"].Value = 100m;
+                Assert.True(WorkplaceSession.Type(grid.ugData, row, "CurrencySum", "100"));
                 session.ClickIn(grid, "SaveChange");
                 saved = session.Query("select * from f_S_Creditincome where Num = 'О-2'").Rows[0];
                 Assert.Equal(0, Convert.ToInt32(saved["RefSTypeCredit"]));

@@ -87,7 +87,7 @@ namespace GarvefenFM.Tests
                 UltraGridRow next = Period(session, Y + 1);
                 Tick(ViewGrid(session, "ugeCalculationParams"), next, "CreditCase");
                 Assert.Equal(600m, Convert.ToDecimal(next.Cells["CreditVolume"].Value));
-                next.Cells["CreditDate"].Value = new DateTime(Y + 1, 3, 1);
+                Assert.True(WorkplaceSession.Type(ViewGrid(session, "ugeCalculationParams").ugData, next, "CreditDate", (Y + 1) + "-03-01"));
                 next.Cells["CreditPercent"].Value = 8m;
 
                 session.Click("FillCreditsData", WorkplaceSession.Press("OK"));

@@ -53,7 +53,7 @@ namespace GarvefenFM.Tests
                 row.Cells["ExchangeRate"].Value = 95m;
                 session.ClickIn(grid, "SaveChange", WorkplaceSession.Press("OK"));
                 Assert.Empty(session.Query("select * from f_S_Guarantissued where Num = 'Г-3'").Rows);
-                row.Cells["CurrencySum"].Value = 100m;
+                Assert.True(WorkplaceSession.Type(grid.ugData, row, "CurrencySum", "100"));
                 session.ClickIn(grid, "SaveChange");
                 Assert.Equal(new[] { 100m }, Column(session, "select CurrencySum from f_S_Guarantissued where Num = 'Г-3'"));
 

@@ -176,6 +176,19 @@ namespace GarvefenFM.Tests
             }
         }
 
+        /// <summary>Types a text into a cell of the grid, as the user does; false if the cell takes no typing.</summary>
+        public static bool Type(UltraGrid grid, UltraGridRow row, string column, string text)
+        {
+            DataGridView view = AllControls(grid).OfType<DataGridView>().First(v => v.Rows.Cast<DataGridViewRow>().Any(r => r.Tag == row));
+            view.CurrentCell = view.Rows.Cast<DataGridViewRow>().First(r => r.Tag == row).Cells[column];
+            if (!view.BeginEdit(true))
+                return false;
+            view.EditingControl.Text = text;
+            view.EndEdit();
+            Application.DoEvents();
+            return true;
+        }
+
         /// <summary>Answers a dialog with the button of that text.</summary>
         public static Action<Form> Press(string buttonText)
         {

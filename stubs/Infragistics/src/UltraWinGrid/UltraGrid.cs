@@ -390,8 +390,10 @@ namespace Infragistics.Win.UltraWinGrid
                         viewCell.Value = column.FormatValue(value);
                     viewCell.ToolTipText = cell.ToolTipText ?? string.Empty;
                     viewCell.Style.BackColor = cell.BackColor.IsEmpty ? row.Appearance.BackColor : cell.BackColor;
-                    if (cell.Activation != Activation.AllowEdit)
-                        viewCell.ReadOnly = true;
+                    // A view cell once set no longer follows its row and column (Mono): it is set only where it differs.
+                    bool readOnly = cell.Activation != Activation.AllowEdit || row.Activation != Activation.AllowEdit || column.ViewColumn.ReadOnly;
+                    if (viewCell.ReadOnly != readOnly)
+                        viewCell.ReadOnly = readOnly;
                 }
             }
             finally

@@ -102,7 +102,7 @@ namespace Infragistics.Win.UltraWinGrid
 
         private Activation activation;
 
-        /// <summary>A cell that is not AllowEdit is read-only in the grid.</summary>
+        /// <summary>A cell is read-only in the grid while it or its row is not AllowEdit, or its column is read-only.</summary>
         public Activation Activation
         {
             get { return activation; }

@@ -121,6 +121,7 @@ namespace Infragistics.Win.UltraWinGrid
                 activation = value;
                 if (ViewRow != null)
                     ViewRow.ReadOnly = value != Activation.AllowEdit;
+                Grid.FillViewRow(this);
             }
         }
 

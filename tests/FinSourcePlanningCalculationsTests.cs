@@ -100,6 +100,7 @@ namespace GarvefenFM.Tests
                 saved.ReadXml(file);
                 File.Delete(file);
                 Assert.Equal(session.Grid.ugData.Rows.Count, saved.Rows.Count);
+                Assert.Equal(string.Join(Environment.NewLine, (System.Collections.Generic.List<string>)session.Grid.ugData.Rows[0].Cells["NonAssessReason"].Value), saved.Rows[0]["NonAssessReason"]);
                 Assert.IsType<System.Collections.Generic.List<string>>(session.Grid.ugData.Rows[0].Cells["NonAssessReason"].Value);
             }
         }

@@ -600,12 +600,12 @@ namespace Garvefen.FM.Client.Components
                 DataTable copy = Table.Copy();
                 if (string.IsNullOrEmpty(copy.TableName))
                     copy.TableName = "Table";
-                // Значение столбца объектов, которое XML не пишет (список строк и т. п.), сохраняется своим текстом.
+                // Значение столбца объектов, которое XML не пишет (список строк и т. п.), сохраняется своим текстом (список строк — строками).
                 foreach (DataColumn column in copy.Columns)
                     if (column.DataType == typeof(object))
                         foreach (DataRow row in copy.Rows)
                             if (row.RowState != DataRowState.Deleted && !(row[column] is IConvertible))
-                                row[column] = Convert.ToString(row[column]);
+                                row[column] = row[column] is IEnumerable<string> ? string.Join(Environment.NewLine, (IEnumerable<string>)row[column]) : Convert.ToString(row[column]);
                 copy.WriteXml(dialog.FileName, XmlWriteMode.WriteSchema);
             }
         }

@@ -236,6 +236,24 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void ALockedMonthOfThePlanTakesNoTypingUntilUnlocked()
+        {
+            int source;
+            using (WorkplaceSession session = NewSession(out source))
+            {
+                ShowPlan(session, source);
+                UltraGrid grid = (UltraGrid)session.ActiveView.ViewCtrl.Controls.Find("_ugData", true)[0];
+                Func<UltraGridRow> area = () => grid.Rows.Single(r => Convert.ToString(r.Cells["RegionName"].Value) == "Район А");
+                session.Press("btnBlockMonth");
+                Assert.False(WorkplaceSession.Type(grid, area(), "1_OB", "9"));
+                Assert.True(WorkplaceSession.Type(grid, area(), "2_OB", "9"));
+                session.Press("btnUnblockMonth");
+                Assert.True(WorkplaceSession.Type(grid, area(), "1_OB", "9"));
+                Assert.Equal(9m, Plan(session, "Район А", "1_OB"));
+            }
+        }
+
+        [Fact]
         public void ThePriorForecastIsEditedSavedAndSplitByBudgetLevels()
         {
             int source;

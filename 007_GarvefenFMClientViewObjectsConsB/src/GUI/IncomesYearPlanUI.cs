@@ -118,6 +118,10 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.GUI
                 else if (column.Key.Contains("_"))
                     column.Header.Caption = string.Format("{0} {1}", column.Key.Split('_')[0], column.Header.Caption);
                 column.CellActivation = column.Key.Contains("_") && !column.Key.EndsWith("KBS") ? Activation.AllowEdit : Activation.NoEdit;
+                // Месяц, заблокированный для строки ({месяц}_IsBlocked), в ней не правится
+                if (column.Key.Contains("_"))
+                    foreach (UltraGridRow row in View.ugeData.ugData.Rows.Where(r => true.Equals(r.Cells[column.Key.Split('_')[0] + "_IsBlocked"].Value)))
+                        row.Cells[column.Key].Activation = Activation.NoEdit;
             }
             band.Columns["Num"].Header.Caption = "№";
             band.Columns["TerritoryTypeName"].Header.Caption = "Тип территории";

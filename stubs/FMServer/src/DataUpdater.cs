@@ -96,11 +96,15 @@ namespace Garvefen.FM.Server
                 row["ID"] = Convert.ToInt32(db.ExecQuery("select last_insert_rowid()", QueryResultTypes.Scalar));
         }
 
+        private Dictionary<string, string> defaults;
+
         /// <summary>Writes the row's values; a null of a NOT NULL column with a default takes the default, as on insert.</summary>
         private void Change(Database db, DataRow row)
         {
-            Dictionary<string, string> defaults = ((DataTable)db.ExecQuery("PRAGMA table_info(" + tableName + ")", QueryResultTypes.DataTable)).Rows.Cast<DataRow>()
-                .Where(c => Convert.ToInt32(c["notnull"]) == 1 && !c.IsNull("dflt_value")).ToDictionary(c => (string)c["name"], c => (string)c["dflt_value"], StringComparer.OrdinalIgnoreCase);
+            // The table's NOT NULL defaults, read once for the updater's life.
+            if (defaults == null)
+                defaults = ((DataTable)db.ExecQuery("PRAGMA table_info(" + tableName + ")", QueryResultTypes.DataTable)).Rows.Cast<DataRow>()
+                    .Where(c => Convert.ToInt32(c["notnull"]) == 1 && !c.IsNull("dflt_value")).ToDictionary(c => (string)c["name"], c => (string)c["dflt_value"], StringComparer.OrdinalIgnoreCase);
             List<DataColumn> columns = row.Table.Columns.Cast<DataColumn>().Where(c => c.ColumnName != "ID").ToList();
             List<IDbDataParameter> values = columns.Select(c => db.CreateParameter(c.ColumnName, row[c])).ToList();
             values.Add(db.CreateParameter("ID", row["ID", DataRowVersion.Original]));

@@ -1,11 +1,14 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Garvefen.FM.Client.Common;
 using Garvefen.FM.Client.Components;
 using Garvefen.FM.Client.ViewObjects.AdministrationUI;
+using Garvefen.FM.Client.ViewObjects.BaseViewObject;
 using Garvefen.FM.ServerLibrary;
 using Infragistics.Win.UltraWinGrid;
 using Xunit;
@@ -60,6 +63,17 @@ namespace GarvefenFM.Tests
                 foreach (string key in new[] { WorkplaceSession.GroupsKey, WorkplaceSession.UsersKey, WorkplaceSession.OrgsKey, WorkplaceSession.SessionsKey })
                     session.OpenAdmin(key);
                 TabControl tabs = WorkplaceSession.AllControls(session.Workplace).OfType<TabControl>().First();
+                BaseViewObj active = session.ActiveView, groups = (BaseViewObj)tabs.TabPages[0].Tag;
+                Rectangle groupsTab = tabs.GetTabRect(0);
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tabs,
+                    new object[] { new MouseEventArgs(MouseButtons.Right, 1, groupsTab.X + 5, groupsTab.Y + 5, 0) });
+                ContextMenuStrip tabMenu = (ContextMenuStrip)session.Workplace.GetType().GetField("tabMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(session.Workplace);
+                tabMenu.Items[0].PerformClick();
+                tabMenu.Close();
+                Assert.Equal(3, tabs.TabCount);
+                Assert.Same(active, session.ActiveView);
+                Assert.DoesNotContain(tabs.TabPages.Cast<TabPage>(), page => page.Tag == groups);
+                session.OpenAdmin(WorkplaceSession.GroupsKey);
                 foreach (int index in new[] { 1, 0, 1, 0 })
                 {
                     tabs.SelectedIndex = index;

@@ -27,6 +27,7 @@ namespace Garvefen.FM.Client.Workplace.Gui
         private readonly Panel pnlNavigation = new Panel();
         private readonly FlowLayoutPanel pnlNavigationButtons = new FlowLayoutPanel();
         private readonly TabControl tcViews = new TabControl();
+        private readonly ContextMenuStrip tabMenu = new ContextMenuStrip();
         private readonly UltraStatusBar ssMain = new UltraStatusBar();
         private readonly ToolStripStatusLabel sslOperation = new ToolStripStatusLabel();
         private readonly ToolStripStatusLabel sslUser = new ToolStripStatusLabel();
@@ -63,12 +64,16 @@ namespace Garvefen.FM.Client.Workplace.Gui
             tcViews.Dock = DockStyle.Fill;
             tcViews.SelectedIndexChanged += tcViews_SelectedIndexChanged;
             // Меню только у заголовков вкладок: правый щелчок по содержимому вкладки открывает его собственные меню.
-            ContextMenuStrip tabMenu = new ContextMenuStrip();
-            tabMenu.Items.Add("Закрыть вкладку", null, delegate { CloseView(activeView); });
+            BaseViewObj menuView = null;
+            tabMenu.Items.Add("Закрыть вкладку", null, delegate { CloseView(menuView); });
             tcViews.MouseUp += delegate(object sender, MouseEventArgs e)
             {
-                if (e.Button == MouseButtons.Right)
-                    tabMenu.Show(tcViews, e.Location);
+                for (int i = 0; i < tcViews.TabCount; i++)
+                    if (e.Button == MouseButtons.Right && tcViews.GetTabRect(i).Contains(e.Location))
+                    {
+                        menuView = (BaseViewObj)tcViews.TabPages[i].Tag;
+                        tabMenu.Show(tcViews, e.Location);
+                    }
             };
             scMain.Panel2.Controls.Add(tcViews);
             sslOperation.Spring = true;

@@ -442,6 +442,9 @@ namespace Garvefen.FM.Client.DiagramEditor
                 case "UNDERLINE":
                     return FontStyle.Underline;
 
+                case "BOLD, ITALIC":
+                    return FontStyle.Bold | FontStyle.Italic;
+
                 case "BOLD, ITALIC, UNDERLINE":
                     return FontStyle.Bold | FontStyle.Italic | FontStyle.Underline;
 

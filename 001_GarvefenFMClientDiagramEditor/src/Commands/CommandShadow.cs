@@ -1,5 +1,6 @@
 namespace Garvefen.FM.Client.DiagramEditor.Commands
 {
+    using System.Collections.Generic;
     using System.Drawing;
     using Garvefen.FM.Client.Design;
 
@@ -97,16 +98,27 @@ namespace Garvefen.FM.Client.DiagramEditor.Commands
     public class CommandShadowVisibleManager : CommandWithPrm, IUndoCommand
     {
         private AbstractDiagram diagram;
+        private List<DiagramEntity> changed;
         public CommandShadowVisibleManager(AbstractDiagram diagram)
         {
             this.diagram = diagram;
         }
         /// <summary>
-        /// obj must be a bool. Only rectangle shapes are changed. The manager registers itself, so
-        /// the same instance is kept as the undo entry.
+        /// obj must be a bool. Only rectangle shapes are changed. Each run registers its own
+        /// instance as the undo entry, holding the value and the shapes it changed; redo runs
+        /// that entry again on those shapes without registering it anew.
         /// </summary>
         public override void Execute(object obj)
         {
+            if (changed != null)
+            {
+                foreach (DiagramEntity entity in changed)
+                    new CommandShadowVisibleChange(entity).Execute(obj);
+                return;
+            }
+            CommandShadowVisibleManager entry = new CommandShadowVisibleManager(diagram);
+            entry.Parameter = obj;
+            entry.changed = new List<DiagramEntity>();
             Parameter = obj;
             foreach (DiagramEntity entity in diagram.Site.SelectedEntities)
             {
@@ -114,21 +126,22 @@ namespace Garvefen.FM.Client.DiagramEditor.Commands
                 {
                     CommandWithPrm c = new CommandShadowVisibleChange(entity);
                     c.Execute(Parameter);
+                    entry.changed.Add(entity);
                 }
             }
-            diagram.Site.UndoredoManager.Do(this);
+            diagram.Site.UndoredoManager.Do(entry);
         }
 
         #region IUndoCommand Members
 
         /// <summary>
-        /// Undo applies the inverse flag to the current selection, not to the shapes that were
-        /// selected when the command ran. Shapes are set to !Parameter and not to their earlier
+        /// Undo applies the inverse flag to the shapes that were changed when the command ran.
+        /// Shapes are set to !Parameter and not to their earlier
         /// state.
         /// </summary>
         public void Undo()
         {
-            foreach (DiagramEntity entity in diagram.Site.SelectedEntities)
+            foreach (DiagramEntity entity in changed)
             {
                 if (entity is DiagramRectangleEntity)
                 {

@@ -111,6 +111,8 @@ namespace Garvefen.FM.Client.OLAPAdmin
 
         private void SubscribeToSessionTrace()
         {
+            server.SessionTrace.OnEvent -= SessionTrace_OnEvent;
+            server.SessionTrace.Stopped -= SessionTrace_Stopped;
             server.SessionTrace.OnEvent += SessionTrace_OnEvent;
             server.SessionTrace.Stopped += SessionTrace_Stopped;
             server.SessionTrace.Start();
@@ -152,7 +154,7 @@ namespace Garvefen.FM.Client.OLAPAdmin
 
         private static void SessionTrace_Stopped(ITrace sender, TraceStoppedEventArgs e)
         {
-            if (e.StopCause == TraceStopCause.StoppedByException) throw e.Exception;
+            if (e.StopCause == TraceStopCause.StoppedByException) Debug.WriteLine(e.Exception);
         }
 
         /// <summary>
@@ -328,8 +330,8 @@ namespace Garvefen.FM.Client.OLAPAdmin
             }
             catch (Exception ex)
             {
-                ultraTreeExLog.Nodes.Add(ex.Message);
                 errorMessage = ex.Message;
+                AddNode(ex.Message, AddNodeType.NodeInsert, Color.Red);
                 e.Result = false;
             }
             finally
@@ -372,7 +374,7 @@ namespace Garvefen.FM.Client.OLAPAdmin
                         
                         if (string.IsNullOrEmpty(analysisObject.DsvName))
                         {
-                            ultraTreeExLog.Nodes.Add(string.Format("{0}: Для объекта {1} не указано DSVName", analysisObject.GetType(), analysisObject.Name));
+                            AddNode(string.Format("{0}: Для объекта {1} не указано DSVName", analysisObject.GetType(), analysisObject.Name), AddNodeType.NodeInsert, Color.Black);
                             continue;
                         }
                           
@@ -693,8 +695,8 @@ namespace Garvefen.FM.Client.OLAPAdmin
 
 
         /// <summary>
-        /// Reads the text between the first "from" and the first "where", matched without regard to
-        /// case. Each comma-separated item "TABLE alias" maps the upper-cased table to the
+        /// Reads the text between the first whole word "from" and the first whole word "where" after
+        /// it, matched without regard to case. Each comma-separated item "TABLE alias" maps the upper-cased table to the
         /// upper-cased alias. A single word maps to an empty alias, and items of three or more
         /// words are ignored. For example, "select * from dv.orders o, dv.clients where x" gives
         /// DV.ORDERS→O and DV.CLIENTS→"". A repeated table throws ArgumentException.
@@ -705,10 +707,13 @@ namespace Garvefen.FM.Client.OLAPAdmin
 
             if (string.IsNullOrEmpty(_queryDefinition)) return tableNameDictionary;
 
-            int end_from = _queryDefinition.IndexOf("from", StringComparison.OrdinalIgnoreCase);
-            int end_where = _queryDefinition.IndexOf("where", StringComparison.OrdinalIgnoreCase);
+            var fromMatch = Regex.Match(_queryDefinition, @"\bfrom\b", RegexOptions.IgnoreCase);
+            int end_from = fromMatch.Success ? fromMatch.Index : -1;
 
             if (end_from <= -1) return tableNameDictionary;
+
+            var whereMatch = new Regex(@"\bwhere\b", RegexOptions.IgnoreCase).Match(_queryDefinition, end_from);
+            int end_where = whereMatch.Success ? whereMatch.Index : -1;
 
             // Skips the four letters of "from" and the character after them.
             end_from += 5;
@@ -800,7 +805,10 @@ namespace Garvefen.FM.Client.OLAPAdmin
         private void buttonApplayScript_Click(object sender, EventArgs e)
         {
             progressBar1.Value = 0;
+            errorMessage = string.Empty;
             ultraTreeExLog.Nodes.Clear();
+            prevNode = null;
+            array.Clear();
 
             // The trace starts before the worker, so events raised by the data source view refresh
             // and by the script are both logged.

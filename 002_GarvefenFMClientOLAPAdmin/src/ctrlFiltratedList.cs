@@ -116,12 +116,14 @@ namespace Garvefen.FM.Client.OLAPAdmin
                 allNames = items;
             }
 
+            allAndChosen = null;
             Init();
         }
 
         public void SetChosenItems(List<Object> items)
         {
             this.chosenNames = items;
+            this.allAndChosen = null;
             this.textBoxFilter_TextChanged(this.textBoxFilter, null);
         }
 
@@ -208,7 +210,7 @@ namespace Garvefen.FM.Client.OLAPAdmin
             }
 
             // The intersection keeps the order of allNames and is built once. Later calls reuse it
-            // until UpdateList sets it to null.
+            // until it is set to null.
             if (this.allAndChosen == null)
             {
                 this.allAndChosen = new List<object>();
@@ -264,8 +266,8 @@ namespace Garvefen.FM.Client.OLAPAdmin
         public void UpdateList()
         {
             // The cached subset is dropped here and rebuilt on the next call, because items were
-            // just added or removed. It is not rebuilt anywhere else, so a new chosen set passed
-            // to SetChosenItems only takes effect once this cache is empty.
+            // just added or removed. It is also dropped when the list or the chosen set is
+            // replaced.
             allAndChosen = null;
             ResetListBoxItems(GetNamesToProcess());
 
@@ -381,11 +383,6 @@ namespace Garvefen.FM.Client.OLAPAdmin
                     // With both handlers detached during the loop, this single manual call updates
                     // the counters and notifies the user handler once, for the final selection.
                     listBoxItems_SelectedValueChanged(listBoxItems, null);
-                    if (valueChangedUserHandler != null)
-                    {
-                        listBoxItems.SelectedValueChanged += valueChangedUserHandler;
-                        valueChangedUserHandler(listBoxItems, null);
-                    }
                     listBoxItems.EndUpdate();
                 }
             }

@@ -26,11 +26,11 @@ namespace Garvefen.FM.Client.OLAPResources
         {
             xmlWriter.WriteStartElement("version");
             // All four parts are always written, so ReadVersionFromXML can always read them back;
-            // a Version with undefined parts writes -1, which then fails on read.
+            // undefined parts of a Version are written as 0.
             xmlWriter.WriteAttributeString("major", version.Major.ToString());
             xmlWriter.WriteAttributeString("minor", version.Minor.ToString());
-            xmlWriter.WriteAttributeString("build", version.Build.ToString());
-            xmlWriter.WriteAttributeString("revision", version.Revision.ToString());
+            xmlWriter.WriteAttributeString("build", Math.Max(0, version.Build).ToString());
+            xmlWriter.WriteAttributeString("revision", Math.Max(0, version.Revision).ToString());
             xmlWriter.WriteEndElement();
         }
     }

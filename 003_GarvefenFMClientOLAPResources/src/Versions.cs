@@ -155,8 +155,8 @@ namespace Garvefen.FM.Client.OLAPResources
             }
             set
             {
-                // SortedList.Values is read-only, so this setter throws NotSupportedException.
-                versionsList.Values[index] = value;
+                // SortedList.Values is read-only, so the value is replaced through the key at this position.
+                versionsList[versionsList.Keys[index]] = value;
             }
         }
 

@@ -307,6 +307,7 @@ namespace Garvefen.FM.Client.SQLServerUtils
         /// </summary>
         private static List<MeasureGroupDimensionInfo> SortDimensions(List<MeasureGroupDimensionInfo> listToSort)
         {
+            listToSort = new List<MeasureGroupDimensionInfo>(listToSort);
             List<MeasureGroupDimensionInfo> resultList = new List<MeasureGroupDimensionInfo>(listToSort.Count);
             int sortedItemsCount = 0;
             
@@ -362,9 +363,9 @@ namespace Garvefen.FM.Client.SQLServerUtils
             // CreateReferenceMeasureGroupDimension looks up the intermediate dimension among those
             // already added to measureGroup, so intermediates must be added first. SortDimensions
             // places every non-reference dimension ahead of the rest and each reference dimension
-            // after its intermediate. The sort removes the reference entries from the list it is
-            // given, so after this call measureGroupInfo.MGDimensions holds only the non-reference
-            // ones. An intermediate listed in ExcludedDimensions is never added, and a reference
+            // after its intermediate. The sort works on a copy of the list it is given, so
+            // measureGroupInfo.MGDimensions keeps all its entries after this call. An
+            // intermediate listed in ExcludedDimensions is never added, and a reference
             // dimension through it fails with CannotFindMeasureGroupDimensionException.
             mgDimensionsInfo = SortDimensions(mgDimensionsInfo);
             for (int i = 0; i < mgDimensionsInfo.Count; i++)
@@ -610,7 +611,7 @@ namespace Garvefen.FM.Client.SQLServerUtils
             if (relations.Count > 0)
             {
                 opCreateRelations =
-                    globalOp.AddLongOperation(Resources.msgCreateRelations, OperationStatus.Information, 10,
+                    AddLogOperation(Resources.msgCreateRelations, OperationStatus.Information, 10,
                     relations.Count);
 
                 StartOperation(opCreateRelations);
@@ -1058,7 +1059,7 @@ namespace Garvefen.FM.Client.SQLServerUtils
         private static void CreateCubes()
         {
             opRestoreCubes =
-                globalOp.AddLongOperation(Resources.msgRestoreCubes,
+                AddLogOperation(Resources.msgRestoreCubes,
                 OperationStatus.Information, 0, databaseInfo.Cubes.Count);
 
             StartOperation(opRestoreCubes);
@@ -1165,13 +1166,14 @@ namespace Garvefen.FM.Client.SQLServerUtils
 
         static string GetColumnName(ColumnInfo column)
         {
-            // When the column's table has an ExpressionName, that name is returned for any column
-            // of the table. Otherwise the stored column name is upper-cased to match the names set
-            // in AddTableToDataSourceView.
-            if (string.IsNullOrEmpty(column.Table.ExpressionName))
+            // When the column is the computed column named by the table's ExpressionName, that
+            // name is returned; either name is upper-cased to match the names set in
+            // AddTableToDataSourceView.
+            if (string.IsNullOrEmpty(column.Table.ExpressionName) ||
+                !column.ColumnName.Equals(column.Table.ExpressionName, StringComparison.OrdinalIgnoreCase))
                 return column.ColumnName.ToUpperInvariant();
             else
-                return column.Table.ExpressionName;
+                return column.Table.ExpressionName.ToUpperInvariant();
         }
 
         /// <summary>
@@ -1777,7 +1779,7 @@ namespace Garvefen.FM.Client.SQLServerUtils
         public static void CreateDimensions(bool immediatelyUpdate)
         {
             opRestoreDimensions =
-                globalOp.AddLongOperation(Resources.msgRestoreDimensions, OperationStatus.Information,
+                AddLogOperation(Resources.msgRestoreDimensions, OperationStatus.Information,
                 0, databaseInfo.Dimensions.Count);
 
             StartOperation(opRestoreDimensions);
@@ -2103,7 +2105,7 @@ namespace Garvefen.FM.Client.SQLServerUtils
                     DataTable views;
 
                     opPumpTables =
-                        globalOp.AddLongOperation(Resources.msgPumpingTables, OperationStatus.Information, 10, databaseInfo.UsedTables.Count);
+                        AddLogOperation(Resources.msgPumpingTables, OperationStatus.Information, 10, databaseInfo.UsedTables.Count);
 
                     StartOperation(opPumpTables);
                     try

@@ -525,7 +525,10 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
                 long regionId;
                 // Each column starts at zero, so an income row always has numbers even when the
                 // query returned no matching rows.
-                incomesRow[columnName] = 0;
+                if (incomesRow.IsNull(columnName))
+                {
+                    incomesRow[columnName] = 0;
+                }
 
                 string[] idParams = columnName.Split(new[] { '_' });
 
@@ -930,7 +933,7 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
         {
             // Income rows are found by name and kind, not by code. Creating the "ИТОГО ДОХОДОВ"
             // row first means the group rows are added after it.
-            DataRow[] incRows = dataTable.Select(string.Format("Name = '{0}' and FactTableIndex = '{1}'", name, factTableIndex));
+            DataRow[] incRows = dataTable.Select(string.Format("Name = '{0}' and FactTableIndex = '{1}'", name.Replace("'", "''"), factTableIndex));
             if (incRows.Length == 0)
             {
                 DataRow newRow = dataTable.NewRow();

@@ -802,7 +802,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
 
         /// <summary>
         /// STARTEDBY 0 means the scheduler started the run; any other value means a user did. A
-        /// null STARTEDBY makes Convert.ToInt32 return 0.
+        /// null STARTEDBY is treated as 0.
         /// </summary>
         private static void ConvertPumpHistoryTablesColumns(DataSet ds)
         {
@@ -811,7 +811,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
             {
                 DataRow row = dt.Rows[i];
                 
-                if (Convert.ToInt32(row["STARTEDBY"]) == 0)
+                if (row.IsNull("STARTEDBY") || Convert.ToInt32(row["STARTEDBY"]) == 0)
                 {
                     row["STARTEDBY_STR"] = "Планировшиком";
                 }

@@ -675,9 +675,8 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
             Workplace.OperationObj.StartOperation();
             try
             {
-                // This reads ActiveRow before checking the row count, so it depends on an active
-                // row being set.
-                if (dpv.ugPumpHistory.ActiveRow.Cells.Contains("ID") || dpv.ugPumpHistory.Rows.Count > 0)
+                // Logs are loaded only when the history grid has an active row with an ID cell.
+                if (dpv.ugPumpHistory.ActiveRow != null && dpv.ugPumpHistory.ActiveRow.Cells.Contains("ID"))
                 {
                     // BATCHID is read as the cell's display text. An empty value makes the cube
                     // log show nothing.

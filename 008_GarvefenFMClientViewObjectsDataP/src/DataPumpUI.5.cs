@@ -512,6 +512,8 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
 
                     Workplace.OperationObj.Text = "Старт удаления данных...";
                     Workplace.OperationObj.StartOperation();
+                    try
+                    {
 
                     // An id left at -1 means that level is not being filtered on. A top-level row
                     // has no parent, so only its own id is set.
@@ -544,6 +546,11 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
                     {
                         ShowErrorMessage("При удалении данных произошла ошибка: \n" + s);
                         return;
+                    }
+                    }
+                    finally
+                    {
+                        Workplace.OperationObj.StopOperation();
                     }
                     break;
                 case "GOTOLOG":

@@ -191,7 +191,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
 
         private FileInfo ConvertLocalPathToUNC(FileInfo file)
         {
-            string srcFolderUNCPath = this.GetDataSourcesUNCPath();
+            string srcFolderUNCPath = this.GetDataSourcesUNCPath().TrimEnd(new char[] { '\\' });
             string file1 = file.FullName;
             // Rebuilds the path on the data-sources UNC root: segments of the local path that
             // follow the first segment equal (case-insensitive) to the root's last folder name are

@@ -378,6 +378,8 @@ namespace Garvefen.FM.Client.ViewObjects.DataSourcesUI
                 case "ShowDependedData":
                     {
                         DataTable dependedData = GetDependedData(row, sourceID);
+                        if (row == null)
+                            break;
                         FrmSourcesDependedData.ShowDependedData(dependedData, sourceID, (Form)Workplace, 
                             DependedDataSearchType.User);
                         break;
@@ -456,6 +458,8 @@ namespace Garvefen.FM.Client.ViewObjects.DataSourcesUI
             // to RemoveWithData. The deletion therefore works on exactly the set that was
             // confirmed, not on a fresh query.
             DataTable dependedData = GetDependedData(row, sourceID);
+            if (row == null)
+                return;
             if (FrmSourcesDependedData.ShowDependedData(dependedData, sourceID, (Form)Workplace, DependedDataSearchType.DeleteSource) == DialogResult.OK)
             {
                 DataTable errors = null;
@@ -499,6 +503,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataSourcesUI
                 MessageBox.Show(@"Не выбран источник. Выберите источник и повторите операцию.",
                                 @"Предупреждение", MessageBoxButtons.OK,
                                 MessageBoxIcon.Asterisk);
+                return null;
             }
             Workplace.OperationObj.Text = @"Поиск зависимых данных...";
             Workplace.OperationObj.StartOperation();

@@ -322,8 +322,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             DateTime endDate;
 
             // при внезапной ошибки данные не корректны, ничего не делаем
-            if (!DateTime.TryParse(ccStartDate.Value.ToString(), out startDate) ||
-                !DateTime.TryParse(ccEndDate.Value.ToString(), out endDate))
+            if (!DateTime.TryParse(Convert.ToString(ccStartDate.Value), out startDate) ||
+                !DateTime.TryParse(Convert.ToString(ccEndDate.Value), out endDate))
             {
                 return;
             }

@@ -88,6 +88,11 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         /// <summary>

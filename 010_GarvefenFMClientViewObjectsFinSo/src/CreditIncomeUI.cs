@@ -401,7 +401,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 // Sum is recalculated only for a foreign currency (RefOKV other than -1) when both
                 // amount and rate are non-zero. For example, 1000 × 92.5 gives 92500. Otherwise
                 // Sum is left as it is.
-                if (Convert.ToInt32(e.Cell.Row.Cells["RefOKV"].Value) != -1 && valueOfСurrency != 0 && valueOfRate != 0)
+                if (!(e.Cell.Row.Cells["RefOKV"].Value is DBNull) && Convert.ToInt32(e.Cell.Row.Cells["RefOKV"].Value) != -1 && valueOfСurrency != 0 && valueOfRate != 0)
                 {
                     e.Cell.Row.Cells["Sum"].Value = valueOfСurrency * valueOfRate;
                 }
@@ -578,7 +578,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                     valueOfRate = Convert.ToDecimal(e.Cell.Row.Cells["ExchangeRate"].Value);
                 }
 
-                if (Convert.ToInt32(e.Cell.Row.Cells["RefOKV"].Value) != -1 && valueOfСurrency != 0 && valueOfRate != 0)
+                if (!(e.Cell.Row.Cells["RefOKV"].Value is DBNull) && Convert.ToInt32(e.Cell.Row.Cells["RefOKV"].Value) != -1 && valueOfСurrency != 0 && valueOfRate != 0)
                 {
                     e.Cell.Row.Cells["Sum"].Value = valueOfСurrency * valueOfRate;
                 }
@@ -998,10 +998,9 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 {
                     if (row.IsNull("EstimtDate") || row.IsNull("CalcComment"))
                     {
-                        // Dictionary.Add throws on a duplicate key. Two rows here that both reach
-                        // this branch, or two versions whose comment and date format to the same
-                        // text, would throw.
-                        retVal.Add(@"Без параметров", new VersionParams(@"Без параметров"));
+                        // Rows that reach this branch share one entry. Two versions whose comment
+                        // and date format to the same text would still throw in Dictionary.Add.
+                        retVal[@"Без параметров"] = new VersionParams(@"Без параметров");
                         continue;
                     }
 

@@ -285,8 +285,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui
         }
 
         /// <summary>
-        /// Saves the whole table under a name the user picks. Server rows with that name are
-        /// deleted first, then every row is inserted again with it. Returns false when nothing
+        /// Saves the whole table under a name the user picks. Server rows of the current source
+        /// with that name are deleted first, then every row is inserted again with it. Returns false when nothing
         /// changed or the user cancels.
         /// </summary>
         public override bool SaveData(object sender, EventArgs e)
@@ -306,8 +306,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui
                 {
                     new OleDbParameter("CalcComment", comment)
                 };
-                // Deleting before inserting leaves only one stored copy under each name.
-                db.ExecQuery(string.Format("delete from {0} where CalcComment like ?", ActiveDataObj.FullDBName), QueryResultTypes.NonQuery, parameters);
+                // Deleting before inserting leaves only one stored copy under each name in this source.
+                db.ExecQuery(string.Format("delete from {0} where {1} and CalcComment = ?", ActiveDataObj.FullDBName, this.GetDataSourcesFilter()), QueryResultTypes.NonQuery, parameters);
 
                 // The old entry is removed so the name is not listed twice after it is added back
                 // below.

@@ -38,8 +38,9 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Calculations.De
 
         public override bool SaveData(object sender, EventArgs e)
         {
-            // The result is whatever Refresh returns after the save.
-            base.SaveData(sender, e);
+            // The result is false if the save fails, otherwise whatever Refresh returns after the save.
+            if (!base.SaveData(sender, e))
+                return false;
 
             return Refresh();
         }

@@ -188,7 +188,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
                 // branch, which uses Sum rather than CurrencySum.
                 if (refOKV == -1 || refOKV == 643)
                 {
-                    decimal sum = Convert.ToDecimal(activeDataRow["Sum"]);
+                    decimal sum = activeDataRow.IsNull("Sum") ? 0 : Convert.ToDecimal(activeDataRow["Sum"]);
                     // Count is Sum divided by Nominal, rounded to the nearest whole with banker's
                     // rounding, for example 1 000 000 / 1 000 = 1000 and 2 500 / 1 000 = 2.5
                     // rounds to 2. Nominal is truncated to a whole number first, so a nominal of
@@ -303,24 +303,24 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
             if (activeDetailObject.ObjectKey == "b4576b34-a1b5-4368-b731-a386118a9672")
             {
                 DataRow masterRow = GetActiveDataRow();
-                // The key is required to equal both "Quantity" and "PercentNom" at once.
-                if (String.Compare(cellKey, "Quantity", true) == 0 &&
+                // The key must equal either "Quantity" or "PercentNom".
+                if (String.Compare(cellKey, "Quantity", true) == 0 ||
                     String.Compare(cellKey, "PercentNom", true) == 0)
                 {
                     // An empty quantity falls back to the issue count from the master row.
                     int quantity = activeDataRow.IsNull("Quantity") ? Convert.ToInt32(masterRow["Count"]) : Convert.ToInt32(activeDataRow["Quantity"]);
-                    decimal percentNom = activeDataRow.IsNull("PercentNom") ? 0 : Convert.ToDecimal("PercentNom");
+                    decimal percentNom = activeDataRow.IsNull("PercentNom") ? 0 : Convert.ToDecimal(activeDataRow["PercentNom"]);
                     decimal nominal = 0;
                     if (refOKV == -1 || refOKV == 643)
                     {
                         nominal = masterRow.IsNull("Nominal") ? 0 : Convert.ToDecimal(masterRow["Nominal"]);
                         // Rouble rows write Sum and return. Currency rows write CurrencySum from
                         // NominalCurrency instead.
-                        activeDataRow["Sum"] = nominal * quantity * percentNom;
+                        activeDataRow["Sum"] = nominal * quantity * percentNom / 100;
                         return;
                     }
                     nominal = masterRow.IsNull("NominalCurrency") ? 0 : Convert.ToDecimal(masterRow["NominalCurrency"]);
-                    activeDataRow["CurrencySum"] = nominal * quantity * percentNom;
+                    activeDataRow["CurrencySum"] = nominal * quantity * percentNom / 100;
                 }
             }
         }
@@ -701,9 +701,10 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
                 case "2ae8e70a-2065-4a8f-bd96-63c6a5f1a018":
                     // Купоны - компоненты займа
                 case "bcf56dca-fe9d-492c-b313-57ebcd7e9e96":
-                    // The key is required to equal both "Quantity" and "Price" at once.
-                    if (String.Compare(e.Cell.Column.Key, "Quantity", true) == 0 &&
-                        String.Compare(e.Cell.Column.Key, "Price", true) == 0)
+                    // The key must equal either "Quantity" or "Price".
+                    if ((String.Compare(e.Cell.Column.Key, "Quantity", true) == 0 ||
+                         String.Compare(e.Cell.Column.Key, "Price", true) == 0) &&
+                        !(row.Cells["Price"].Value is DBNull) && !(row.Cells["Quantity"].Value is DBNull))
                     {
                         row.Cells["Sum"].Value = Convert.ToDecimal(row.Cells["Price"].Value) *
                                                  Convert.ToDecimal(row.Cells["Quantity"].Value);

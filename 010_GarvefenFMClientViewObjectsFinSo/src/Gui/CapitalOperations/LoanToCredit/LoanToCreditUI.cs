@@ -1418,6 +1418,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperatio
             try
             {
                 Name = name;
+                CalculationDate = DateTime.Today;
                 // Saving replaces any stored calculation with the same calculation date and name,
                 // details included.
                 DeleteData();
@@ -1509,6 +1510,13 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperatio
                     // Сохраняем детали                    
                     foreach (DataRow dr in CreditServicePlan.Rows)
                     {
+                        // A row read from a stored calculation is written as a new row, so that
+                        // calculation keeps its own plan.
+                        if (dr.RowState == DataRowState.Unchanged)
+                        {
+                            dr.SetAdded();
+                            dr["ID"] = enPlan.GetGeneratorNextValue;
+                        }
                         // Each plan row is pointed at the saved master before the rows are
                         // written.
                         dr["RefReplaceIssFLn"] = id;
@@ -1569,11 +1577,13 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperatio
                 using (IDatabase db = Workplace.ActiveScheme.SchemeDWH.DB)
                 {
                     // Plan rows are deleted before the master row they refer to.
-                    db.ExecQuery("delete from t_S_ReIssForLnServ where RefReplaceIssFLn = ?",
-                        QueryResultTypes.NonQuery, new DbParameterDescriptor("p0", Id));
+                    db.ExecQuery("delete from t_S_ReIssForLnServ where RefReplaceIssFLn in (select ID from f_S_ReplaceIssForLn where CalcDate = ? and Name = ?)",
+                        QueryResultTypes.NonQuery,
+                        new DbParameterDescriptor("p0", CalculationDate),
+                        new DbParameterDescriptor("p1", calculationParams.Name));
                     db.ExecQuery("delete from f_S_ReplaceIssForLn where CalcDate = ? and Name = ?",
                                       QueryResultTypes.NonQuery,
-                                      new DbParameterDescriptor("p0", calculationParams.CalcDate),
+                                      new DbParameterDescriptor("p0", CalculationDate),
                                       new DbParameterDescriptor("p1", calculationParams.Name));
                 }
                 Workplace.OperationObj.StopOperation();

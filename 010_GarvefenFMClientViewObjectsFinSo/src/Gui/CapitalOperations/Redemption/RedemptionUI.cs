@@ -469,7 +469,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperatio
                 ViewObject.CPRub.ReadOnly = true;
                 ViewObject.rb2.Enabled = false;
                 ViewObject.rbRub.Enabled = false;
-                ViewObject.CostServLn.Value = param.Cpn;
+                if (!IsLoadData) ViewObject.CostServLn.Value = param.Cpn;
             }
             else
             {
@@ -478,7 +478,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperatio
                 ViewObject.CPRub.ReadOnly = false;
                 ViewObject.rb2.Enabled = true;
                 ViewObject.rbRub.Enabled = true;
-                ViewObject.CostServLn.Value = 0;
+                if (!IsLoadData) ViewObject.CostServLn.Value = 0;
             }
        }
         #region Events
@@ -847,6 +847,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperatio
                     CalculationDate = Convert.ToDateTime(row["CalcDate"]);
                     CapitalId = Convert.ToInt64(row["CapId"]);
                     SetCapital(CapitalId);
+                    // Choosing the issue resets the form and clears the flag, so it is set again.
+                    IsLoadData = true;
                     PaimentId = Convert.ToInt32(row["NumCpn"]);
                     // Stored values are written straight into the editors. Handlers on CP, CPRub
                     // and RedemptionDate may fire and recompute dependent fields before the later
@@ -1200,10 +1202,13 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperatio
             Workplace.OperationObj.StartOperation();
             try
             {
-                RedeptionParams param = GetCalculationParams();
+                ComboBoxTool calculationsTool = (ComboBoxTool)ViewObject.ToolbarsManager.Tools["Calculations"];
+                string calculationName = string.Empty;
+                DateTime calculationDate = DateTime.MinValue;
+                GetCalculationUniqueParams(calculationsTool.ValueList.ValueListItems[calculationsTool.SelectedIndex].DataValue.ToString(), ref calculationDate, ref calculationName);
                 using (IDatabase db = Workplace.ActiveScheme.SchemeDWH.DB)
                 {
-                    db.ExecQuery("delete from f_S_BondBuyback where CalcDate = ? and Name = ?", QueryResultTypes.NonQuery, new[] { new DbParameterDescriptor("p0", param.CalcDate), new DbParameterDescriptor("p1", param.Name) });
+                    db.ExecQuery("delete from f_S_BondBuyback where CalcDate = ? and Name = ?", QueryResultTypes.NonQuery, new[] { new DbParameterDescriptor("p0", calculationDate), new DbParameterDescriptor("p1", calculationName) });
                 }
                 Workplace.OperationObj.StopOperation();
             }

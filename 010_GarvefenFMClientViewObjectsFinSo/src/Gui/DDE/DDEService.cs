@@ -686,12 +686,12 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.DDE
                 if (Convert.ToInt32(db.ExecQuery("select count(distinct EstimtDate) from t_S_PlanServiceCI where RefCreditInc = ?", QueryResultTypes.Scalar,
                     new DbParameterDescriptor("p0", row["ID"]))) > 1)
                 {
-                    string planServiceRurIncome = @"select Sum(sum) from t_S_PlanServiceCI where RefCreditInc = ?
-                        and EstimtDate = (select Max(EstimtDate) from t_S_PlanServiceCI where EstimtDate <= ?)
+                    string planServiceRurIncome = @"select Sum(sum) from t_S_PlanServiceCI pl where RefCreditInc = ?
+                        and EstimtDate = (select Max(est.EstimtDate) from t_S_PlanServiceCI est where est.RefCreditInc = pl.RefCreditInc and est.EstimtDate <= ?)
                         and (EndDate between ? and ?) and 
                         RefOKV in (select id from d_OKV_Currency where Code = 643)";
-                    string planServiceOutsideIncome = @"select Sum(CurrencySum) from t_S_PlanServiceCI where RefCreditInc = ?
-                        and EstimtDate = (select Max(EstimtDate) from t_S_PlanServiceCI where EstimtDate <= ?) 
+                    string planServiceOutsideIncome = @"select Sum(CurrencySum) from t_S_PlanServiceCI pl where RefCreditInc = ?
+                        and EstimtDate = (select Max(est.EstimtDate) from t_S_PlanServiceCI est where est.RefCreditInc = pl.RefCreditInc and est.EstimtDate <= ?) 
                         and (EndDate between ? and ?) and 
                         RefOKV in (select id from d_OKV_Currency where Code = {0})";
 

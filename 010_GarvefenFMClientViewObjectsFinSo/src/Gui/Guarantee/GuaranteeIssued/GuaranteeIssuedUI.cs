@@ -485,7 +485,9 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee.Guara
             if (String.Compare(Garvefen.FM.Client.Components.UltraGridEx.GetSourceColumnName(e.Cell.Column.Key), "EXCHANGERATE", true) != 0)
                 return;
 
-            // This conversion throws if the currency cell is DBNull.
+            // An empty currency cell leaves the picker closed.
+            if (e.Cell.Row.Cells["REFOKV"].Value is DBNull)
+                return;
             int refOKV = Convert.ToInt32(e.Cell.Row.Cells["REFOKV"].Value);
 
             IClassifier classifier = Workplace.ActiveScheme.Classifiers["570d06d9-fe94-4091-96f4-2556e4150df4"];
@@ -1111,10 +1113,13 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Guarantee.Guara
                 foreach (DataRow row in tblKindsColumnValues.Select(string.Empty, "EstimtDate Asc"))
                 {
                     // A row with no date or no comment is always listed under one fixed caption.
-                    // Two such rows would raise a duplicate key in Dictionary.Add, because
-                    // CalcComment can still be null next to a non-null date.
+                    // Such rows share one entry, because CalcComment can still be null next to
+                    // a non-null date.
                     if(row.IsNull("EstimtDate") || row.IsNull("CalcComment"))
-                        Calculations.Add("Без параметров", new Percents());
+                    {
+                        if (!Calculations.ContainsKey("Без параметров"))
+                            Calculations.Add("Без параметров", new Percents());
+                    }
                     else
                     {
                         DateTime formdate = Convert.ToDateTime(row["EstimtDate"]);

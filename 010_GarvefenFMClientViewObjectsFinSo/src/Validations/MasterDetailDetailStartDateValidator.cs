@@ -26,8 +26,13 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Validations
             foreach (DataRow row in boundDetailTable.Rows)
             {
                 DateTime planDate = Convert.ToDateTime(row["PlanDate"]);
-                // The filter string is built from the PlanPayment value as it stands, so a DBNull
-                // value yields "Payment = ", which Select cannot parse.
+                // The filter string is built from the PlanPayment value as it stands, so rows
+                // without a PlanPayment value are skipped, as Select could not parse the filter.
+                if (row.IsNull("PlanPayment"))
+                {
+                    continue;
+                }
+
                 string filterExpr = string.Format("Payment = {0}", row["PlanPayment"]);
                 DataRow[] rows = detailTable.Select(filterExpr);
                 if (rows != null && rows.Length > 0)

@@ -307,8 +307,9 @@ namespace Garvefen.FM.Client.ViewObjects.GlobalConstsUI
                     // Pending edits are dropped first, so the save that follows sends only these
                     // deletions and no half-edited values.
                     constTable.RejectChanges();
-                    foreach (UltraGridRow row in vo.uexConsts.ugData.Rows)
+                    for (int i = vo.uexConsts.ugData.Rows.Count - 1; i >= 0; i--)
                     {
+                        UltraGridRow row = vo.uexConsts.ugData.Rows[i];
                         // Only rows that pass the current filter are deleted, so a filtered grid
                         // is cleared only in part.
                         if (!row.IsFilteredOut)
@@ -820,6 +821,7 @@ namespace Garvefen.FM.Client.ViewObjects.GlobalConstsUI
         {
             string constName, constCaption;
             int constID;
+            List<string> gridNames = new List<string>();
 
             foreach (DataRow dr in constTable.Rows)
             {
@@ -829,6 +831,16 @@ namespace Garvefen.FM.Client.ViewObjects.GlobalConstsUI
                     // Базовый Name - это поле, выставляемое фронтендом
                     constName = dr["NAME"].ToString();
                     constCaption = dr["CAPTION"].ToString();
+                    if (gridNames.Contains(constName))
+                    {
+                        errors.AppendLine(string.Format("Ошибка при сохранении записи ID = {0} '{1}': " +
+                                                        "Константа с идентификатором '{2}' уже существует в коллекции",
+                                                        dr["ID"], dr["CAPTION"], dr["NAME"]));
+                    }
+                    else
+                    {
+                        gridNames.Add(constName);
+                    }
                     // Проверяем Name на уникальность в коллекции
                     if (constCollection.ContainsKey(constName))
                     {

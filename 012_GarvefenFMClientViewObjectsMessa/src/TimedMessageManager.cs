@@ -161,13 +161,20 @@ namespace Garvefen.FM.Client.ViewObjects.MessagesUI
         /// </summary>
         private void ResiveMessagesFromFactory()
         {
-            messagesTable = messageFactory.ReceiveMessages();
+            try
+            {
+                messagesTable = messageFactory.ReceiveMessages();
 
-            NewMessagesCount = GetNewMessagesCount();
-            NewImportanceMessages = GetNewImportanceMessagesCount();
+                NewMessagesCount = GetNewMessagesCount();
+                NewImportanceMessages = GetNewImportanceMessagesCount();
 
-            lastUpdate = DateTime.Now;
-            ReciveMessagesEvent(new EventArgs());
+                lastUpdate = DateTime.Now;
+                ReciveMessagesEvent(new EventArgs());
+            }
+            catch (Exception)
+            {
+                // A failed fetch is skipped; the next timer tick tries again.
+            }
         }
 
         private int GetNewMessagesCount()

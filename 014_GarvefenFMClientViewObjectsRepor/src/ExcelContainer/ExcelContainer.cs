@@ -125,9 +125,8 @@ namespace ExcelContainer
 
                 if (this.excelWnd == 0)
                 {
-                    // Finds the first top-level window of the XLMAIN class, which may belong to
-                    // any Excel already running, not only the instance created above.
-                    this.excelWnd = FindWindow("XLMAIN", null);
+                    // Takes the main window handle of the Excel instance created above.
+                    this.excelWnd = Convert.ToInt32(this.xl.GetType().InvokeMember("Hwnd", System.Reflection.BindingFlags.GetProperty, null, this.xl, null));
                 }
 
                 // When no Excel window is found nothing is opened, and the call returns silently.

@@ -41,6 +41,7 @@ namespace Garvefen.FM.Client.ViewObjects.ReportsUI.Gui
 
 		public DetailView()
 		{
+			InitializeComponent();
 		}
 	}
 }

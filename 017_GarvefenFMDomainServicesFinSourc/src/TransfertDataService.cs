@@ -1049,9 +1049,8 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 								percentTermDebt += Convert.ToDecimal(objectValue);
 
 							decimal attract = new decimal(0);
-							// Selects the unsummed Sum column, so a Scalar result is taken from
-							// the first matching attraction row only.
-							objectValue = dbDestination.ExecQuery(string.Format("select Sum from t_S_FactAttractCI where RefCreditInc = {0} and FactDate BETWEEN ? and ?",
+							// Sums the Sum column over all attraction rows in the period.
+							objectValue = dbDestination.ExecQuery(string.Format("select Sum(sum) from t_S_FactAttractCI where RefCreditInc = {0} and FactDate BETWEEN ? and ?",
 								creditIssueRow["ID"]), QueryResultTypes.Scalar, new DbParameterDescriptor("p0", yearStart), new DbParameterDescriptor("p1", periodTime));
 							if (!(objectValue is DBNull))
 								attract = Convert.ToDecimal(objectValue);
@@ -1167,14 +1166,14 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 			if (remainingPart == new decimal(0))
 				return string.Format("{0}/{1}", integerPart, 1);
 			
-			remainingPart = Convert.ToDecimal(remainingPart.ToString().Remove(0, 2).Trim(new char[]{'0'}));
+			string fractionDigits = remainingPart.ToString().Remove(0, 2).TrimEnd(new char[]{'0'});
+			remainingPart = Convert.ToDecimal(fractionDigits);
 
-			int firstValue = Convert.ToInt32(integerPart * remainingPart.ToString().Length * 10 + remainingPart);
-			var secondValue = Convert.ToInt32(Math.Exp(10 * Math.Log(remainingPart.ToString().Length - 1)) * 10);
+			int firstValue = Convert.ToInt32(integerPart * (decimal)Math.Pow(10, fractionDigits.Length) + remainingPart);
+			var secondValue = Convert.ToInt32(Math.Pow(10, fractionDigits.Length));
 
 			int loopCount = secondValue > firstValue ? firstValue : secondValue;
-			// Takes the largest common divisor of the two numbers up to the smaller of them. If
-			// the loop never runs, the value stays 0 and the division below throws.
+			// Takes the largest common divisor of the two numbers up to the smaller of them.
 			int commonDenominator = 0;
 			for (int i = 1; i <= loopCount; i++)
 			{

@@ -73,7 +73,7 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
             T_S_ProtocolTransfer protocol = new T_S_ProtocolTransfer
                            {
                                CheckTransfer = false,
-                               DataTransfer = string.Format("{0:dd.MM.yyyy hh:mm:ss}", DateTime.Now),
+                               DataTransfer = string.Format("{0:dd.MM.yyyy HH:mm:ss}", DateTime.Now),
                                Commentary = comment,
                                RefStatusSchb = statusSchbRepository.FindOne(2),
                                RefVariant = variantRepository.FindOne(variantId),
@@ -101,7 +101,7 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
             T_S_ProtocolTransfer protocol = new T_S_ProtocolTransfer
                                                 {
                                                     CheckTransfer = false,
-                                                    DataTransfer = string.Format("{0:dd.MM.yyyy hh:mm:ss}", DateTime.Now),
+                                                    DataTransfer = string.Format("{0:dd.MM.yyyy HH:mm:ss}", DateTime.Now),
                                                     Commentary = comment,
                                                     RefStatusSchb = statusSchbRepository.FindOne(1),
                                                     RefVariant = variantRepository.FindOne(variantId),
@@ -127,7 +127,7 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
             T_S_ProtocolTransfer protocol = new T_S_ProtocolTransfer
                                                 {
                                                     CheckTransfer = false,
-                                                    DataTransfer = string.Format("{0:dd.MM.yyyy hh:mm:ss}", DateTime.Now),
+                                                    DataTransfer = string.Format("{0:dd.MM.yyyy HH:mm:ss}", DateTime.Now),
                                                     Commentary = comment,
                                                     RefStatusSchb = statusSchbRepository.FindOne(3),
                                                     RefVariant = variantRepository.FindOne(variantId),

@@ -69,6 +69,8 @@ namespace RegisterSvrLib
             // the same path.
             if (File.Exists(TlbName))
                 File.Delete(TlbName);
+            try
+            {
 	        Assembly asm = System.Reflection.Assembly.LoadFile(DllName);
 	
 	        ConversionEventHandler eventHandler = new ConversionEventHandler();
@@ -78,8 +80,7 @@ namespace RegisterSvrLib
 	        // The converted library exists only in memory until it is saved to TlbName.
 	        createdTypeLib.SaveAllChanges();
             
-            // This call is outside any try, so an exception here ends Register without running
-            // regasm.
+            // An exception here is caught below, so regasm still runs.
             if (!registerTlb(TlbName))
             {
                 Console.WriteLine("Ошибка при регистрации библиотеки типов Garvefen.FM.ServerLibrary.TLB");
@@ -88,6 +89,12 @@ namespace RegisterSvrLib
             else
             {
                 Console.WriteLine("Библиотека типов Garvefen.FM.ServerLibrary.TLB зарегистрирована");
+            }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("Ошибка при регистрации библиотеки типов Garvefen.FM.ServerLibrary.TLB " + e.Message);
+                isOk = false;
             }
             Console.WriteLine();
             //окончательно заpегистрируем Garvefen.FM.PlaningProviderCOMWrapper.dll 
@@ -104,11 +111,12 @@ namespace RegisterSvrLib
                 string strRegAsm = string.Format("{0}\\microsoft.net\\framework\\v2.0.50727\\regasm",
                     str);
 
-                // The wrapper dll and tlb are relative names, so they resolve against the current
-                // working directory, not AddinPath.
+                // The wrapper dll and tlb are relative names, so they resolve against the
+                // working directory, which is set to AddinPath.
                 ProcessStartInfo info = new ProcessStartInfo(strRegAsm,
                     "Garvefen.FM.PlaningProviderCOMWrapper.dll /tlb:Garvefen.FM.PlaningProviderCOMWrapper.tlb /codebase");
                 info.UseShellExecute = false;
+                info.WorkingDirectory = AddinPath;
                 // The process is not awaited, so isOk reflects only whether regasm started, not
                 // its result.
                 Process.Start(info);

@@ -248,10 +248,10 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             {
                 // Parameters and results are deleted by the same comment, date and variant that
                 // identify one saved run.
-                db.ExecQuery(string.Format("delete from {0} where CalcComment like ? and EstimtDate = ? and RefVariant = {1}", this.estimateParamsEntity.FullDBName, Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.FinSourcePlanningNavigation.Instance.CurrentVariantID), Garvefen.FM.ServerLibrary.QueryResultTypes.NonQuery, new System.Data.IDbDataParameter[] {
+                db.ExecQuery(string.Format("delete from {0} where CalcComment = ? and EstimtDate = ? and RefVariant = {1}", this.estimateParamsEntity.FullDBName, Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.FinSourcePlanningNavigation.Instance.CurrentVariantID), Garvefen.FM.ServerLibrary.QueryResultTypes.NonQuery, new System.Data.IDbDataParameter[] {
                             new OleDbParameter("CalcComment", this.currentComment),
                             new OleDbParameter("EstimtDate", this.currentDate)});
-                db.ExecQuery(string.Format("delete from {0} where CalcComment like ? and EstimtDate = ? and RefVariant = {1}", this.estimateDebtEntity.FullDBName, Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.FinSourcePlanningNavigation.Instance.CurrentVariantID), Garvefen.FM.ServerLibrary.QueryResultTypes.NonQuery, new System.Data.IDbDataParameter[] {
+                db.ExecQuery(string.Format("delete from {0} where CalcComment = ? and EstimtDate = ? and RefVariant = {1}", this.estimateDebtEntity.FullDBName, Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.FinSourcePlanningNavigation.Instance.CurrentVariantID), Garvefen.FM.ServerLibrary.QueryResultTypes.NonQuery, new System.Data.IDbDataParameter[] {
                             new OleDbParameter("CalcComment", this.currentComment),
                             new OleDbParameter("EstimtDate", this.currentDate)});
             }

@@ -674,6 +674,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
         {
             if (String.Compare(UltraGridEx.GetSourceColumnName(e.Cell.Column.Key), "EXCHANGERATE", true) == 0)
             {
+                if (e.Cell.Row.Cells["REFOKV"].Value is DBNull)
+                    return;
                 int currency = Convert.ToInt32(e.Cell.Row.Cells["REFOKV"].Value);
 
                 object[] userData = new object[2];

@@ -346,8 +346,9 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
             if (String.Compare(Components.UltraGridEx.GetSourceColumnName(e.Cell.Column.Key), "EXCHANGERATE", true) != 0)
                 return;
 
-            // An empty currency cell makes this conversion throw, so the rate chooser is meant for
-            // rows that have a currency set.
+            // An empty currency cell leaves the picker closed.
+            if (e.Cell.Row.Cells["REFOKV"].Value is DBNull)
+                return;
             int refOKV = Convert.ToInt32(e.Cell.Row.Cells["REFOKV"].Value);
             object[] oldValues = new object[2];
             
@@ -370,6 +371,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.Capital
             if (String.Compare(Components.UltraGridEx.GetSourceColumnName(e.Cell.Column.Key), "EXCHANGERATE", true) != 0)
                 return;
 
+            if (e.Cell.Row.Cells["REFOKV"].Value is DBNull)
+                return;
             int refOKV = Convert.ToInt32(e.Cell.Row.Cells["REFOKV"].Value);
             object[] oldValues = new object[2];
 

@@ -98,6 +98,32 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void TwoTickedCodesOfOneNameShareABalanceRowWithTheSumOfBoth()
+        {
+            int source;
+            using (WorkplaceSession session = NewSession(out source))
+            {
+                session.Exec("insert into d_KD_PlanIncomes (ID, SourceID, ParentID, CodeStr, Name) values (6, ?, 2, '00010102020', 'НДФЛ с доходов')", source);
+                session.Exec("insert into f_D_FOPlanIncDivide (SourceID, RefVariant, RefYearDayUNV, RefKD, RefRegions, RefBudLevel, Forecast) values " +
+                    "(?, 5, 20250001, 4, 11, 5, 25), (?, 5, 20250001, 6, 11, 5, 30)", source, source);
+                session.OpenForecast(Balance);
+                session.SetParam("nmVariantYear", 2025);
+                session.SetParam("nmYear", 2025);
+                session.SetParam("nmIncomesVariant", 5);
+                session.Press("btnIncomeCodes", dialog =>
+                {
+                    foreach (DataGridViewRow row in WorkplaceSession.AllControls(dialog).OfType<DataGridView>().First().Rows.Cast<DataGridViewRow>()
+                        .Where(r => Convert.ToString(r.Cells["CodeStr"].Value).StartsWith("000101020")))
+                        row.Cells["SelectCode"].Value = true;
+                    WorkplaceSession.Press("Выбрать")(dialog);
+                });
+                session.Press("btnBuild");
+
+                Assert.Equal(55m, Row(session.ForecastData, "Name", "НДФЛ с доходов")["11_5"]);
+            }
+        }
+
+        [Fact]
         public void ThePriorForecastGridIsExportedToExcel()
         {
             int source;

@@ -134,6 +134,20 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void SavingTwoConstantsRenamedToOneIdentifierIsRefused()
+        {
+            using (WorkplaceSession session = NewSession(true))
+            {
+                session.AddConst(5, "Region", "Регион", 1, DataAttributeTypes.dtInteger, GlobalConstsTypes.Configurable);
+                session.OpenConsts(GlobalConstsTypes.Configurable);
+                session.SelectConst(2).Cells["NAME"].Value = "Terr";
+                session.SelectConst(5).Cells["NAME"].Value = "Terr";
+
+                AssertSaveRefused(session, "Константа с идентификатором 'Terr' уже существует в коллекции");
+            }
+        }
+
+        [Fact]
         public void SavingACaptionThatAnotherConstantHasIsRefused()
         {
             using (WorkplaceSession session = NewSession())

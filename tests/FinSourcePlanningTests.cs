@@ -148,6 +148,13 @@ namespace GarvefenFM.Tests
                 Assert.Equal(5, Convert.ToInt32(limit["RefSVariant"]));
                 Assert.Equal(panel.CurrentSourceID, Convert.ToInt32(limit["SourceID"]));
                 Assert.Equal(-1, Convert.ToInt32(limit["TaskID"]));
+
+                // A failed save keeps the user's new row in the grid.
+                session.Exec("create trigger t before insert on f_S_DebtLimit begin select raise(abort, 'closed'); end");
+                session.Click("AddNewRow");
+                session.ClsGrid.ugData.ActiveRow.Cells["DebtLimit"].Value = 700;
+                session.Click("SaveChange", WorkplaceSession.Press("OK"));
+                Assert.Equal(2, session.ClsGrid.ugData.Rows.Count);
             }
         }
 

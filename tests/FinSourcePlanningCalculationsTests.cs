@@ -116,9 +116,10 @@ namespace GarvefenFM.Tests
                 // The next year's source data (IsPlan 0); the plan row of the same year is not taken.
                 "insert into f_S_SrcDataCDbt (ID, Year, IsPlan, Income, Charge, SrvcDbtCharge, BdgtInvCharge, ChangeRemains, SafetyStock) values (1, " + y + ", 0, 5000, 3000, 200, 100, 50, 150), (2, " + y + ", 1, 999, 0, 0, 0, 0, 0)",
                 // Credit repayment 300 roubles and 10 dollars, service 40; securities 100 and 60; guarantee 250.
-                "insert into f_S_Creditincome (ID, RefVariant, RefSStatusPlan) values (1, 5, 0)",
+                "insert into f_S_Creditincome (ID, RefVariant, RefSStatusPlan) values (1, 5, 0), (2, 5, 0)",
                 "insert into t_S_PlanDebtCI (ID, RefCreditInc, EndDate, Sum, CurrencySum, RefOKV) values (1, 1, '" + y + "-06-01', 300, null, -1), (2, 1, '" + y + "-07-01', 900, 10, 1)",
-                "insert into t_S_PlanServiceCI (ID, RefCreditInc, EndDate, Sum) values (1, 1, '" + y + "-06-01', 40)",
+                // Credit 1 counts its own latest estimate, not credit 2's later one nor its older one.
+                "insert into t_S_PlanServiceCI (ID, RefCreditInc, EndDate, Sum, EstimtDate) values (1, 1, '" + y + "-06-01', 40, '2020-02-01'), (2, 1, '" + y + "-06-01', 15, '2020-01-01'), (3, 2, null, 0, '2020-03-01')",
                 "insert into f_S_Capital (ID, RefVariant, RefStatusPlan) values (1, 0, 1)",
                 "insert into t_S_CPPlanDebt (ID, RefCap, EndDate, Sum) values (1, 1, '" + y + "-05-01', 100)",
                 "insert into t_S_CPPlanService (ID, RefCap, EndDate, Sum) values (1, 1, '" + y + "-05-01', 60)",
@@ -216,6 +217,10 @@ namespace GarvefenFM.Tests
                 Assert.Equal(new[] { "Расчет 1" }, data().Rows.Cast<DataRow>().Select(r => (string)r["CalcComment"]).Distinct());
                 session.Click("ClearCurrentTable", WorkplaceSession.Press("Yes"));
                 Assert.Equal(new[] { 0, 4 }, new[] { saved("Расчет 1"), saved("Расчет 2") });
+                // A name with "_" replaces only its own rows.
+                calculate();
+                session.Click("SaveChange", WorkplaceSession.Fill("CalcComment", "Расчет _"));
+                Assert.Equal(new[] { 4, 4 }, new[] { saved("Расчет 2"), saved("Расчет _") });
             }
         }
 

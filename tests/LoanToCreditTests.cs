@@ -111,6 +111,36 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void ACalculationSavedUnderANewNameKeepsTheLoadedOnesPlanAndOneOfAnEarlierDayIsDeleted()
+        {
+            using (WorkplaceSession session = Session())
+            {
+                LoanToCreditView view = session.OpenLoanToCredit();
+                session.LoanToCreditPick("RegNum", "RU-2");
+                view.RedemptionDate.Value = new DateTime(2026, 3, 15);
+                view.CP.Value = 98.5m;
+                view.TabControl.SelectedTab = view.TabControl.Tabs[1];
+                view.EndCrdtDate.Value = new DateTime(2026, 6, 30);
+                view.CrdtRate.Value = 10m;
+                view.RepaymentSum.Value = 1000000m;
+                session.LoanToCreditTool("Calculate");
+                session.LoanToCreditTool("SaveCalculation", WorkplaceSession.Fill("CalcComment", "A"));
+                session.LoanToCreditTool("NewCalculation");
+                session.LoanToCreditPick("Calculations", string.Format("A ({0})", DateTime.Today.ToShortDateString()));
+                session.LoanToCreditTool("SaveCalculation", WorkplaceSession.Fill("CalcComment", "B"));
+                foreach (string name in new[] { "A", "B" })
+                    Assert.Equal(4, Convert.ToInt32(session.Query("select count(*) from t_S_ReIssForLnServ where RefReplaceIssFLn = (select ID from f_S_ReplaceIssForLn where Name = ?)", name).Rows[0][0]));
+
+                // Saved yesterday: reopened, the first (A) is loaded and deleted.
+                session.Exec("update f_S_ReplaceIssForLn set CalcDate = ?", DateTime.Today.AddDays(-1));
+                session.Workplace.CloseView(session.ActiveView);
+                session.OpenLoanToCredit();
+                session.LoanToCreditTool("DeleteCalculation", WorkplaceSession.Press("Yes"));
+                Assert.Equal("B", session.Query("select Name from f_S_ReplaceIssForLn").Rows.Cast<DataRow>().Single()[0]);
+            }
+        }
+
+        [Fact]
         public void TheCreditInterestIsPlannedByCalendarMonthsOnTheDaysOfEachYear()
         {
             using (WorkplaceSession session = Session())

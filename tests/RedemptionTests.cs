@@ -108,6 +108,32 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void ABuybackByTotalCostIsReloadedWithItAndDeletedOnItsDayAfterARecalculation()
+        {
+            using (WorkplaceSession session = new WorkplaceSession(Issue))
+            {
+                RedemptionView view = Open(session);
+                view.IsCalcCP.Checked = true;
+                Assert.Equal(85m, Convert.ToDecimal(view.CostServLn.Value));
+                view.CostServLn.Value = 50m;
+                view.TotalSum.Value = 500000m;
+                session.Click("Calculate");
+                session.Click("SaveCalculation", WorkplaceSession.Fill("CalcComment", "Выкуп 2"));
+                session.Click("NewCalculation");
+                ((ComboBoxTool)view.ToolbarsManager.Tools["Calculations"]).SelectedIndex = 0;
+                Assert.Equal(50m, Convert.ToDecimal(view.CostServLn.Value));
+
+                // Saved yesterday: reopened, it is loaded, recalculated and deleted.
+                session.Exec("update f_S_BondBuyback set CalcDate = ?", DateTime.Today.AddDays(-1));
+                session.Workplace.CloseView(session.ActiveView);
+                Open(session);
+                session.Click("Calculate");
+                session.Click("DeleteCalculation", WorkplaceSession.Press("Yes"));
+                Assert.Empty(session.Query("select * from f_S_BondBuyback").Rows);
+            }
+        }
+
+        [Fact]
         public void AnIssueAddedInTheGridIsListed()
         {
             using (WorkplaceSession session = new WorkplaceSession())

@@ -39,8 +39,8 @@ namespace GarvefenFM.Tests
                 viewRow.Cells["StartDate"].Value = new DateTime(2025, 3, 1);
                 Assert.Equal(2, Convert.ToInt32(row.Cells["RefCapPer"].Value));
                 row.Cells["DateDischarge"].Value = new DateTime(2028, 3, 1);
-                // The count rule needs both the sum and the nominal: the nominal is there before the sum is typed.
-                WorkplaceSession.Shown(grid).Rows.Cast<DataRow>().Last()["Nominal"] = 1000m;
+                // The count rule needs both the sum and the nominal: the nominal is typed before the sum.
+                row.Cells["Nominal"].Value = 1000m;
                 row.Cells["Sum"].Value = 250000m;
                 row.Update();
                 session.ClickIn(grid, "SaveChange");
@@ -64,10 +64,19 @@ namespace GarvefenFM.Tests
 
                 session.CapitalCommand("btnAllocationPlan");
                 Assert.Equal(new[] { 100m, 100000m }, session.Query("select Quantity, Sum from t_S_CPPlanCapital where RefCap = 1").Rows[0].ItemArray.Select(Convert.ToDecimal).ToArray());
+                // A quantity typed in the plan: the sum is the price times it.
+                var ui = (Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.FinSourcePlanningUI)session.ActiveView;
+                UltraGridEx plan = ui.ActiveDetailGrid;
+                Assert.True(WorkplaceSession.Type(plan.ugData, plan.ugData.Rows[0], "Quantity", "60"));
+                Assert.Equal(60000m, Convert.ToDecimal(plan.ugData.Rows[0].Cells["Sum"].Value));
 
                 session.CapitalCommand("btnPayingOffNominalPlan", WorkplaceSession.Fill("PaymentsCount", 2, "PaymentMonths", 12));
                 Assert.Equal(new[] { 50m, 50m }, Column(session, "select PercentNom from t_S_CPPlanDebt where RefCap = 1 order by EndDate"));
                 Assert.Equal(new DateTime(2026, 1, 1), Convert.ToDateTime(session.Query("select min(EndDate) from t_S_CPPlanDebt").Rows[0][0]));
+                // A percent typed in the plan: its sum is that part of the nominal of all the bonds.
+                plan = ui.ActiveDetailGrid;
+                Assert.True(WorkplaceSession.Type(plan.ugData, plan.ugData.Rows[0], "PercentNom", "40"));
+                Assert.Equal(40000m, Convert.ToDecimal(plan.ugData.Rows[0].Cells["Sum"].Value));
 
                 // A coupon on the nominal not yet repaid at the start of its period: 10 % of 1000, then of 500.
                 session.CapitalCommand("btnPercents", WorkplaceSession.Fill("CouponRate", 10, "CouponMonths", 12));

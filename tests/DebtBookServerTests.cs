@@ -160,6 +160,23 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void BudgetCreditsTransferTheAttractionsOfThePeriodAndTheRateAsAFraction()
+        {
+            Query("insert into d_S_TypeContract(ID, Name) values (1, 'Договор')");
+            Query("insert into f_S_Creditincome(ID, RefVariant, RefSTypeCredit, Num, StartDate, EndDate, Sum, PercentRate, RefTypeContract) values " +
+                  "(1, 0, 1, 'К-1', ?, ?, 300, 0.05, 1), (2, 0, 1, 'К-2', ?, ?, 300, 2.25, 1)",
+                  new DateTime(2024, 1, 15), new DateTime(2025, 1, 15), new DateTime(2024, 1, 15), new DateTime(2025, 1, 15));
+            Query("insert into t_S_FactAttractCI(RefCreditInc, FactDate, Sum) values (1, ?, 100), (1, ?, 200)", new DateTime(2024, 2, 1), new DateTime(2024, 3, 1));
+
+            new TransfertDataService().TransfertFinSourceData(new DateTime(2024, 6, 30), 2024, 1, 7, 20);
+
+            DataTable credits = Query("select Attract, CreditPercent from f_S_SchBCreditincome order by Num");
+            Assert.Equal(300m, Convert.ToDecimal(credits.Rows[0]["Attract"]));
+            Assert.StartsWith("1/20 ", (string)credits.Rows[0]["CreditPercent"]);
+            Assert.StartsWith("9/4 ", (string)credits.Rows[1]["CreditPercent"]);
+        }
+
+        [Fact]
         public void DataIsCopiedFromThePreviousVariantForARegionWithItsSettlementsOrAcrossTheYearThroughTheRegionMatch()
         {
             Regions();

@@ -35,19 +35,20 @@ namespace GarvefenFM.Tests
 </Batch>";
 
         /// <summary>Opens the patch dialog, picks the file with "...", applies it and waits for the closing message.</summary>
-        private ApplayPatchForm ApplyPatch(Server server, string cubeToDelete)
+        private ApplayPatchForm ApplyPatch(Server server, string cubeToDelete, ApplayPatchForm form = null)
         {
-            string file = Path.Combine(folder, "patch.xmla");
+            string file = Path.Combine(folder, cubeToDelete + ".xmla");
             File.WriteAllText(file, string.Format(Patch, cubeToDelete));
-            ApplayPatchForm form = new ApplayPatchForm(server);
+            form = form ?? new ApplayPatchForm(server);
             form.Show();
             WorkplaceSession.Answering(() => Find<Button>(form, "button1").PerformClick(), seen, WorkplaceSession.ChooseFile(file));
             Assert.Equal(new[] { "Годы", cubeToDelete }, ((TreeView)Find<Control>(form, "treeViewPatchObj")).Nodes.Cast<TreeNode>().Select(n => n.Text));
+            int shown = seen.Count;
             WorkplaceSession.Answering(() =>
             {
                 Find<Button>(form, "buttonApplayScript").PerformClick();
                 Stopwatch watch = Stopwatch.StartNew();
-                while (seen.Count < 2 && watch.Elapsed.TotalSeconds < 30)
+                while (seen.Count == shown && watch.Elapsed.TotalSeconds < 30)
                 {
                     Application.DoEvents();
                     Thread.Sleep(50);
@@ -84,6 +85,18 @@ namespace GarvefenFM.Tests
 
             Assert.StartsWith("Ошибка при применении:", seen[1]);
             Assert.NotNull(server.Databases.FindByName("FM").Dimensions.Find("Годы"));
+            form.Close();
+        }
+
+        [Fact]
+        public void SecondPatchOnTheSameDialogAfterAFailedOneSucceedsWithItsOwnLog()
+        {
+            Server server = Program.CreateServer();
+            ApplayPatchForm form = ApplyPatch(server, "Доходы", ApplyPatch(server, "Расходы"));
+
+            Assert.StartsWith("Complited:", seen[3]);
+            TreeNode batch = ((TreeView)Find<Control>(form, "ultraTreeExLog")).Nodes.Cast<TreeNode>().Single();
+            Assert.Equal(new[] { "Годы:Create Годы", "Доходы:Delete Доходы" }, batch.Nodes.Cast<TreeNode>().Select(n => n.Text));
             form.Close();
         }
 

@@ -43,6 +43,13 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void FontSavedBoldAndItalicIsRead()
+        {
+            using (DiagramEditorSession session = new DiagramEditorSession(RegionsDiagram.Replace(";Bold<", ";Bold, Italic<")))
+                Assert.Equal(FontStyle.Bold | FontStyle.Italic, session.Diagram.Entities.OfType<UMLLabel>().Single().Font.Style);
+        }
+
+        [Fact]
         public void SavedDiagramOpensAgainWithItsShapesAndLinks()
         {
             using (DiagramEditorSession session = new DiagramEditorSession())
@@ -259,6 +266,7 @@ namespace GarvefenFM.Tests
                 Assert.Equal("Районы.Планирование", entity.Text);
                 Assert.Contains(entity.Attributes, a => a.Name == "Code");
 
+                session.Editor.Select(null);
                 session.Run("/ToolBar/Отменить");
                 Assert.Equal("Районы.Планирование (d_Regions_Plan)", entity.Text);
                 Assert.Contains(entity.Attributes, a => a.Name == "Code (Code INTEGER)");

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>Loan placement planning (010): the coupon rate, yield or price of a planned issue from the others.</summary>
+    /// <summary>Loan placement planning (FinSourcePlanningUI): the coupon rate, yield or price of a planned issue from the others.</summary>
     public class CapitalPlanningOperationsTests
     {
         private const string PlanningKey = "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalPlanningOperations.PlanningOperationsUI";

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>Securities (010): the issues, their plans, coupons, tranches, balance and transfer.</summary>
+    /// <summary>Securities (FinSourcePlanningUI): the issues, their plans, coupons, tranches, balance and transfer.</summary>
     public class CapitalTests
     {
         private const string Capitals = "insert into f_S_Capital (ID, RefVariant, RefStatusPlan, OfficialNumber, StartDate, DateDischarge, Nominal, Count, Sum, RefOKV) values ";

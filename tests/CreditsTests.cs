@@ -8,7 +8,7 @@ using Xunit;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>Credits received and issued (010): lists, details, plans, penalties, control, transfer.</summary>
+    /// <summary>Credits received and issued (FinSourcePlanningUI): lists, details, plans, penalties, control, transfer.</summary>
     public class CreditsTests
     {
         private const string Credits = "insert into f_S_Creditincome (ID, RefVariant, RefSTypeCredit, RefSStatusPlan, Num, ContractDate, StartDate, EndDate, Sum, RefOKV, CreditPercent, PenaltyDebtRate, PenaltyPercentRate) values ";

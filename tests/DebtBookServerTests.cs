@@ -11,7 +11,7 @@ using Xunit;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>The debt-book services (017) as their example hosts them, on a fresh temporary database.</summary>
+    /// <summary>The debt-book services (FinSourceDebtorBook) as their example hosts them, on a fresh temporary database.</summary>
     public class DebtBookServerTests : IDisposable
     {
         private readonly string databasePath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".db3");

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>The debt service cost estimate of 010 (ExpenseValuationUI).</summary>
+    /// <summary>The debt service cost estimate of FinSourcePlanningUI (ExpenseValuationUI).</summary>
     public class ExpenseValuationTests
     {
         private const string ItemKey = "4c605776-b478-4a18-bc9a-28c82ff34186_if";

@@ -16,7 +16,7 @@ using Infragistics.Win.UltraWinToolbars;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>The calculations of 010 (part 5): the budget project assessment.</summary>
+    /// <summary>The calculations of FinSourcePlanningUI: the budget project assessment.</summary>
     public class FinSourcePlanningCalculationsTests
     {
         private const string BKKUKey = "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.BKKUIndicatorsUI";

@@ -12,7 +12,7 @@ using Xunit;
 namespace GarvefenFM.Tests
 {
     /// <summary>
-    /// Commands of 010: the navigator's budget transfer, "set all references" of the constants
+    /// Commands of FinSourcePlanningUI: the navigator's budget transfer, "set all references" of the constants
     /// for IF, the template reports of a contract view.
     /// </summary>
     public class FinSourcePlanningCommandsTests

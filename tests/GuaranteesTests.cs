@@ -10,7 +10,7 @@ using Xunit;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>Guarantees issued (010): list and guaranteed contract, plans, penalties, control, transfer and report.</summary>
+    /// <summary>Guarantees issued (FinSourcePlanningUI): list and guaranteed contract, plans, penalties, control, transfer and report.</summary>
     public class GuaranteesTests
     {
         private const string Guarantees = "insert into f_S_Guarantissued (ID, RefVariant, RefSStatusPlan, Num, StartDate, EndDate, Sum, CurrencySum, ExchangeRate, RefOKV) values ";

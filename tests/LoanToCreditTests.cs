@@ -9,7 +9,7 @@ using Xunit;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>Replacing a bond loan with a credit (010): the calculation, its saving, reloading, report and deletion; the credit's monthly interest plan.</summary>
+    /// <summary>Replacing a bond loan with a credit (FinSourcePlanningUI): the calculation, its saving, reloading, report and deletion; the credit's monthly interest plan.</summary>
     public class LoanToCreditTests
     {
         /// <summary>

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>The jobs of the OLAP admin libraries (002-005), as their example runs them.</summary>
+    /// <summary>The jobs of the OLAP admin libraries, as their example runs them.</summary>
     public class OLAPTests : IDisposable
     {
         private readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;

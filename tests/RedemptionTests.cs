@@ -13,7 +13,7 @@ using Xunit;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>The bond buyback calculator of 010 and the price and yield arithmetic under it.</summary>
+    /// <summary>The bond buyback calculator of FinSourcePlanningUI and the price and yield arithmetic under it.</summary>
     public class RedemptionTests
     {
         private const string RedemptionKey = "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperations.Redemption.RedemptionUI";

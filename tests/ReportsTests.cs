@@ -72,7 +72,7 @@ namespace GarvefenFM.Tests
                 Assert.Equal(new[] { "ReportUFKEGRUL", "ReportUFKEGRIP" }, folder.Nodes.Select(n => n.Key));
                 Assert.Equal(new object[] { TemplateDocumentTypes.Excel2007Document, TemplateDocumentTypes.Word2007Document }, folder.Nodes.Select(n => n.Tag));
                 Assert.All(new[] { folder, folder.Nodes[0], folder.Nodes[1] }, n => Assert.True(n.ImageIndex >= 0));
-                // The templates of 010's views are made in their views, not offered here.
+                // The templates of FinSourcePlanningUI's views are made in their views, not offered here.
                 Assert.Equal(new[] { "UFKReports", "IFReports" }, tree.Nodes.Select(n => n.Key));
                 Assert.Equal(new[] { "ReportIFFactDebts", "ReportIFExpireDebts", "GovernmentGuaranteeReport" }, tree.Nodes[1].Nodes.Select(n => n.Key));
             }

@@ -6,7 +6,7 @@ using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>The securities of the "ПСП" panel (010): the securities view and its commands.</summary>
+    /// <summary>The securities of the "ПСП" panel (FinSourcePlanningUI): the securities view and its commands.</summary>
     public sealed partial class WorkplaceSession
     {
         public const string CapitalKey = "799c95c4-1816-45dc-8faf-1326767c0a98_if";

@@ -11,7 +11,7 @@ using Infragistics.Win.UltraWinTabControl;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>The credits of the "ПСП" panel (010): the credit views, their details and commands.</summary>
+    /// <summary>The credits of the "ПСП" panel (FinSourcePlanningUI): the credit views, their details and commands.</summary>
     public sealed partial class WorkplaceSession
     {
         public const string CreditIncomesBudKey = "d3a9668b-0a65-4a6a-bca6-090768c822d0_Bud_if";

@@ -7,7 +7,7 @@ using Infragistics.Win.UltraWinGrid;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>The "ПСП" panel (010): its explorer items, variant button and the classifier views it opens.</summary>
+    /// <summary>The "ПСП" panel (FinSourcePlanningUI): its explorer items, variant button and the classifier views it opens.</summary>
     public sealed partial class WorkplaceSession
     {
         public const string VariantKey = "94a75cd5-351c-41dc-8962-a9ffc80c4419";

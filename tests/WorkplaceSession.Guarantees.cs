@@ -7,7 +7,7 @@ using Infragistics.Win.UltraWinGrid;
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>The guarantees of the "ПСП" panel (010): the guarantee view, its details and commands.</summary>
+    /// <summary>The guarantees of the "ПСП" panel (FinSourcePlanningUI): the guarantee view, its details and commands.</summary>
     public sealed partial class WorkplaceSession
     {
         public const string GuaranteesKey = "042556fd-89a9-4b44-bc3e-2e645560a6bf_if";

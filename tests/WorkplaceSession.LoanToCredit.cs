@@ -6,7 +6,7 @@ using Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperations.L
 
 namespace GarvefenFM.Tests
 {
-    /// <summary>Replacing a bond loan with a credit (010): the calculator view and its toolbar.</summary>
+    /// <summary>Replacing a bond loan with a credit (FinSourcePlanningUI): the calculator view and its toolbar.</summary>
     public sealed partial class WorkplaceSession
     {
         public const string LoanToCreditKey = "Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui.CapitalOperations.LoanToCredit.LoanToCreditUI";

@@ -4,7 +4,7 @@ using Garvefen.FM.ServerLibrary;
 namespace Garvefen.FM.Server
 {
     /// <summary>
-    /// The scheme's services of the consolidated budget forecast (007).
+    /// The scheme's services of the consolidated budget forecast (ConsBudgetForecastUI).
     /// </summary>
     public partial class Scheme
     {

@@ -192,32 +192,32 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
         private FileInfo ConvertLocalPathToUNC(FileInfo file)
         {
             string srcFolderUNCPath = this.GetDataSourcesUNCPath().TrimEnd(new char[] { '\\' });
-            string file1 = file.FullName;
+            string localPath = file.FullName;
             // Rebuilds the path on the data-sources UNC root: segments of the local path that
             // follow the first segment equal (case-insensitive) to the root's last folder name are
             // appended to it. Example: root \\srv\share\Src and C:\Data\Src\A\f.txt give
             // \\srv\share\Src\A\f.txt. If no segment matches, only the root itself is returned.
-            string[] f1 = file1.Split(new string[] { "\\" }, StringSplitOptions.None), f2 = srcFolderUNCPath.Split(new string[] { "\\" }, StringSplitOptions.None), f = new string[f2.GetLength(0)];
-            Array.Copy(f2, 0, f, 0, f2.GetLength(0));
-            string f2n = f2[f2.GetLength(0) - 1];
+            string[] localSegments = localPath.Split(new string[] { "\\" }, StringSplitOptions.None), rootSegments = srcFolderUNCPath.Split(new string[] { "\\" }, StringSplitOptions.None), resultSegments = new string[rootSegments.GetLength(0)];
+            Array.Copy(rootSegments, 0, resultSegments, 0, rootSegments.GetLength(0));
+            string rootFolderName = rootSegments[rootSegments.GetLength(0) - 1];
             bool fileIndexStarted = false;
-            for (int i = 0; i < f1.GetLength(0); i++)
+            for (int i = 0; i < localSegments.GetLength(0); i++)
             {
                 if (fileIndexStarted)
                 {
-                    Array.Resize(ref f, f.GetLength(0) + 1);
-                    f[f.GetLength(0) - 1] = f1[i];
+                    Array.Resize(ref resultSegments, resultSegments.GetLength(0) + 1);
+                    resultSegments[resultSegments.GetLength(0) - 1] = localSegments[i];
                 }
                 // The match is tested after the append, so the matching segment itself is not
                 // repeated; later segments with the same name are appended as ordinary segments.
-                if (f1[i].ToUpper() == f2n.ToUpper())
+                if (localSegments[i].ToUpper() == rootFolderName.ToUpper())
                 {
                     fileIndexStarted = true;
                 }
             }
             // Trailing separators are trimmed so a root ending in "\" does not leave an empty
             // segment at the end.
-            return new FileInfo(String.Join("\\", f).TrimEnd(new char[] { '\\' }).Trim());
+            return new FileInfo(String.Join("\\", resultSegments).TrimEnd(new char[] { '\\' }).Trim());
         }
 
         /// <summary>

@@ -319,15 +319,15 @@ namespace Garvefen.FM.Common
         {
             try
             {
-                using (RegistryKey semaforo = Registry.CurrentUser.OpenSubKey("Control Panel\\International", true))
+                using (RegistryKey internationalKey = Registry.CurrentUser.OpenSubKey("Control Panel\\International", true))
                 {
                     // If the key is missing, the three regional fields stay null, and no exception
                     // is raised.
-                    if (semaforo != null)
+                    if (internationalKey != null)
                     {
-                        sDecimal = semaforo.GetValue("sDecimal").ToString();
-                        sLanguage = semaforo.GetValue("sLanguage").ToString();
-                        sCurrency = semaforo.GetValue("sCurrency").ToString();
+                        sDecimal = internationalKey.GetValue("sDecimal").ToString();
+                        sLanguage = internationalKey.GetValue("sLanguage").ToString();
+                        sCurrency = internationalKey.GetValue("sCurrency").ToString();
                     }
                 }
             }
@@ -648,9 +648,9 @@ namespace Garvefen.FM.Common
             string language;
             try
             {
-                using (RegistryKey semaforo = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Classes\MIME\Database\Rfc1766", false))
+                using (RegistryKey rfc1766Key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Classes\MIME\Database\Rfc1766", false))
                 {
-                    foreach (string str in semaforo.GetValueNames())
+                    foreach (string str in rfc1766Key.GetValueNames())
                     {
                         // Value names under this key are hexadecimal, while OSLanguage arrives as
                         // a decimal string, so both are compared as numbers. For example,
@@ -658,7 +658,7 @@ namespace Garvefen.FM.Common
                         // name must parse as hex, or the whole lookup fails.
                         if (uint.Parse(str, NumberStyles.AllowHexSpecifier) == uint.Parse(p))
                         {
-                            return semaforo.GetValue(str).ToString();
+                            return rfc1766Key.GetValue(str).ToString();
                         }
                     }
                 }

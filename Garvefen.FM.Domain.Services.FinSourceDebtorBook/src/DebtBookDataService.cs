@@ -133,22 +133,22 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
                     staleDebtSum += row["StaleDebt"] is DBNull ? 0 : Convert.ToDecimal(row["StaleDebt"]);
                 }
 
-                var tmp = table.NewRow();
+                var totalsRow = table.NewRow();
                 // The totals row starts as a copy of the first row, so its Name is the first
                 // region's name. Only the summed columns are overwritten.
-                tmp.ItemArray = table.Rows[0].ItemArray;
-                tmp["Attract"] = attractSum;
-                tmp["Discharge"] = dischangeSum;
-                tmp["PlanService"] = planServiceSum;
-                tmp["FactService"] = factServiceSum;
-                tmp["CapitalDebt"] = capitalDebtSum;
-                tmp["ServiceDebt"] = serviceDebtSum;
-                tmp["StaleDebt"] = staleDebtSum;
+                totalsRow.ItemArray = table.Rows[0].ItemArray;
+                totalsRow["Attract"] = attractSum;
+                totalsRow["Discharge"] = dischangeSum;
+                totalsRow["PlanService"] = planServiceSum;
+                totalsRow["FactService"] = factServiceSum;
+                totalsRow["CapitalDebt"] = capitalDebtSum;
+                totalsRow["ServiceDebt"] = serviceDebtSum;
+                totalsRow["StaleDebt"] = staleDebtSum;
                 // The totals row takes the next number, 4 after three rows.
-                tmp[0] = i;
+                totalsRow[0] = i;
 
                 // Added after the summing loop, so it is never counted in its own totals.
-                table.Rows.Add(tmp);
+                table.Rows.Add(totalsRow);
 
                 return table;
             }
@@ -226,22 +226,22 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
                     serviceDebtSum += row["ServiceDebt"] is DBNull ? 0 : Convert.ToDecimal(row["ServiceDebt"]);
                 }
 
-                var tmp = table.NewRow();
-                tmp.ItemArray = table.Rows[0].ItemArray;
-                tmp["UpDebt"] = upDebtSum;
-                tmp["UpService"] = upServiceSum;
-                tmp["DownDebt"] = downDebtSum;
-                tmp["DownService"] = downServiceSum;
-                tmp["CapitalDebt"] = capitalDebtSum;
-                tmp["StalePrincipalDebt"] = staleDebtSum;
-                tmp["StaleGarantDebt"] = staleGarantDebtSum;
-                tmp["DownGarant"] = downGarantSum;
-                tmp["TotalDebt"] = totalDebtSum;
-                tmp["ServiceDebt"] = serviceDebtSum;
+                var totalsRow = table.NewRow();
+                totalsRow.ItemArray = table.Rows[0].ItemArray;
+                totalsRow["UpDebt"] = upDebtSum;
+                totalsRow["UpService"] = upServiceSum;
+                totalsRow["DownDebt"] = downDebtSum;
+                totalsRow["DownService"] = downServiceSum;
+                totalsRow["CapitalDebt"] = capitalDebtSum;
+                totalsRow["StalePrincipalDebt"] = staleDebtSum;
+                totalsRow["StaleGarantDebt"] = staleGarantDebtSum;
+                totalsRow["DownGarant"] = downGarantSum;
+                totalsRow["TotalDebt"] = totalDebtSum;
+                totalsRow["ServiceDebt"] = serviceDebtSum;
                 // The totals row is numbered one past the last data row.
-                tmp[0] = i;
+                totalsRow[0] = i;
 
-                table.Rows.Add(tmp);
+                table.Rows.Add(totalsRow);
 
                 return table;
             }

@@ -172,19 +172,19 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.GUI
 
             // The group rows are added after the children already point to -1 and -2, which is
             // possible because BeginLoadData suspends constraint checking until EndLoadData.
-            DataRow dr11 = dtKd.NewRow();
-            dr11["CodeStr"] = string.Empty;
-            dr11["Name"] = "Всего налоговых доходов";
-            dr11["ParentID"] = drRoot["ID"];
-            dr11["ID"] = -1;
-            dtKd.Rows.Add(dr11);
+            DataRow taxIncomesRow = dtKd.NewRow();
+            taxIncomesRow["CodeStr"] = string.Empty;
+            taxIncomesRow["Name"] = "Всего налоговых доходов";
+            taxIncomesRow["ParentID"] = drRoot["ID"];
+            taxIncomesRow["ID"] = -1;
+            dtKd.Rows.Add(taxIncomesRow);
 
-            DataRow dr12 = dtKd.NewRow();
-            dr12["CodeStr"] = string.Empty;
-            dr12["Name"] = "Всего неналоговых доходов";
-            dr12["ParentID"] = drRoot["ID"];
-            dr12["ID"] = -2;
-            dtKd.Rows.Add(dr12);
+            DataRow nonTaxIncomesRow = dtKd.NewRow();
+            nonTaxIncomesRow["CodeStr"] = string.Empty;
+            nonTaxIncomesRow["Name"] = "Всего неналоговых доходов";
+            nonTaxIncomesRow["ParentID"] = drRoot["ID"];
+            nonTaxIncomesRow["ID"] = -2;
+            dtKd.Rows.Add(nonTaxIncomesRow);
             dtKd.EndLoadData();
         }
     }

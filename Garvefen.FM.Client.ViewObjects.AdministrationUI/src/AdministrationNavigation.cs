@@ -90,7 +90,7 @@ namespace Garvefen.FM.Client.ViewObjects.AdministrationUI
             if (Workplace.WorkplaceLayout.ActiveContent != null)
             {
                 // The active content is expected to be a BaseViewObj; any other type throws here.
-                string key = ((AbstractViewContent)((BaseViewObj)(object)Workplace.WorkplaceLayout.ActiveContent)).Key;
+                string key = ((BaseViewObj)Workplace.WorkplaceLayout.ActiveContent).Key;
                 
                 // если активировано администрирование, то переходим на Администрирование                
                 if (openedViewObjects.ContainsKey(key))

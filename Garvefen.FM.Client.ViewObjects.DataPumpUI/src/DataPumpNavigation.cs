@@ -93,10 +93,10 @@ namespace Garvefen.FM.Client.ViewObjects.DataPumpUI
             }
             // Only windows whose key matches an item in the single group are handled below; any
             // other active window leaves the panel selection unchanged.
-            string pumpKey = ((AbstractViewContent)(BaseViewObj)(object)Workplace.WorkplaceLayout.ActiveContent).Key;
+            string pumpKey = ((BaseViewObj)Workplace.WorkplaceLayout.ActiveContent).Key;
             if (uebNavi.Groups[0].Items.Exists(pumpKey))
             {
-                ((IWorkplace)Workplace).SwitchTo("Закачка данных", new object[] { });
+                Workplace.SwitchTo("Закачка данных", new object[] { });
                 // With no item checked, the selection is left as is; only an existing selection is
                 // moved to the active window's item.
                 if (uebNavi.CheckedItem == null)

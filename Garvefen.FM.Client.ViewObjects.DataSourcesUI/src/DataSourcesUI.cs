@@ -433,7 +433,7 @@ namespace Garvefen.FM.Client.ViewObjects.DataSourcesUI
                         var frmWizardForm = new DataSourceWizardForm();
                         // The list is reloaded only when the wizard ends with OK. Cancelling
                         // leaves the grid as it is.
-                        if (frmWizardForm.ShowDialog((IWin32Window)this.Workplace) == DialogResult.OK)
+                        if (frmWizardForm.ShowDialog(this.Workplace) == DialogResult.OK)
                             FillDataSet();
                         break;
                     }

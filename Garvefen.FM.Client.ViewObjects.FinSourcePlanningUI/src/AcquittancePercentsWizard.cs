@@ -184,7 +184,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                // Left and Bottom are relative to the control's parent. They are converted through
                // the parameters page, so this placement is correct only for controls placed
                // directly on that page, which all hooked controls are.
-               ToolTipManager.ShowToolTip(control, ((Control)wizardParametersPage).PointToScreen(new Point(control.Left, control.Bottom)));
+               ToolTipManager.ShowToolTip(control, wizardParametersPage.PointToScreen(new Point(control.Left, control.Bottom)));
 
             }
         }

@@ -1035,7 +1035,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             {
                 case "CalculationResults":
                     {
-                        string detKey = ((IKeyIdentifiedObject) activeDetailObject).ObjectKey;
+                        string detKey = activeDetailObject.ObjectKey;
 
                         ComboBoxTool comboTool = (e.Tool as ComboBoxTool);
 
@@ -1092,7 +1092,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 
         protected override IDataUpdater GetDetailUpdater(IEntity activeDetailObject, object masterValue)
         {
-            string detKey = ((IKeyIdentifiedObject)activeDetailObject).ObjectKey;
+            string detKey = activeDetailObject.ObjectKey;
             
             string queryFilter = detailFilters.ContainsKey(detKey) ? detailFilters[detKey] : string.Empty;
             
@@ -1213,7 +1213,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                     using (IDatabase dataBase = Workplace.ActiveScheme.SchemeDWH.DB)
                     {
                         dataBase.ExecQuery(String.Format("delete from {0} {1}",
-                                                         ((ICommonObject) activeDetailObject).FullDBName, queryFilter),
+                                                         activeDetailObject.FullDBName, queryFilter),
                                            QueryResultTypes.NonQuery, detailFilterParams[ActiveDetailKey]);
                     }
 
@@ -1247,10 +1247,10 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
         {
             base.AfterDetailRowInsert(sender, row);
 
-            string detKey = ((IKeyIdentifiedObject) activeDetailObject).ObjectKey;
+            string detKey = activeDetailObject.ObjectKey;
 
             if (detailFilterParams[
-                ((IKeyIdentifiedObject) activeDetailObject).
+                activeDetailObject.
                     ObjectKey] != null)
             {
                 foreach (DbParameterDescriptor dbParam in detailFilterParams[detKey])

@@ -1219,7 +1219,7 @@ namespace Garvefen.FM.Client.ViewObjects.ProtocolsUI
             }
             finally
             {
-                ((IDisposable)auditOper).Dispose();
+                auditOper.Dispose();
             }
             return auditDataTable;
         }
@@ -3097,7 +3097,7 @@ namespace Garvefen.FM.Client.ViewObjects.ProtocolsUI
                 // уничтожаем модуль работы с логом
                 if (protocolView != null)
                 {
-                    ((IDisposable)protocolView).Dispose();
+                    protocolView.Dispose();
                     protocolView = null;
                 }
             }
@@ -3221,7 +3221,7 @@ namespace Garvefen.FM.Client.ViewObjects.ProtocolsUI
                 // is stopped, even if loading throws.
                 if (protocolView != null)
                 {
-                    ((IDisposable)protocolView).Dispose();
+                    protocolView.Dispose();
                 }
                 if (db != null)
                 {

@@ -81,7 +81,7 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 
             // получим нижний уровень классификатора по регионам
             string queryRegion = string.Format(@"select id from {0} where ParentID IN (select id from {0} where ParentID = {1})",
-                ((ICommonObject)tableRegions).FullDBName,
+                tableRegions.FullDBName,
                 refRegion);
             // Only grandchildren of refRegion match. With region 10, its child 20 and grandchild
             // 30, rows for 30 are returned, not for 10 or 20.
@@ -90,8 +90,8 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
                 var table = (DataTable)db.ExecQuery(
                     string.Format(
                         creditQuery,
-                        ((ICommonObject)tableCredit).FullDBName,
-                        ((ICommonObject)tableRegions).FullDBName,
+                        tableCredit.FullDBName,
+                        tableRegions.FullDBName,
                         refVariant,
                         queryRegion),
                     QueryResultTypes.DataTable);
@@ -169,7 +169,7 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
 
             // получим нижний уровень классификатора по регионам
             string queryRegion = string.Format(@"select id from {0} where ParentID IN (select id from {0} where ParentID = {1})",
-                ((ICommonObject)tableRegions).FullDBName,
+                tableRegions.FullDBName,
                 refRegion);
             using (var db = this.scheme.SchemeDWH.DB)
             {
@@ -177,8 +177,8 @@ namespace Garvefen.FM.Domain.Services.FinSourceDebtorBook
                     string.Format("select guarantee.ID, region.Name, guarantee.UpDebt, guarantee.UpService, guarantee.DownDebt, guarantee.DownService, guarantee.DownGarant, guarantee.TotalDebt, guarantee.CapitalDebt, guarantee.ServiceDebt, guarantee.StalePrincipalDebt, guarantee.StaleGarantDebt " +
                     "from {0} guarantee, {1} region " +
                     "where guarantee.RefRegion = region.ID and guarantee.RefVariant = {2} and RefRegion IN ({3})",
-                    ((ICommonObject)tableGuarantee).FullDBName,
-                    ((ICommonObject)tableRegions).FullDBName,
+                    tableGuarantee.FullDBName,
+                    tableRegions.FullDBName,
                     refVariant,
                     queryRegion),
                     QueryResultTypes.DataTable);

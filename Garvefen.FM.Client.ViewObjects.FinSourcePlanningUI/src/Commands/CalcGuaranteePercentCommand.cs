@@ -41,8 +41,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Commands
                         return;
                     }
 
-                    ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).OperationObj.StartOperation();
-                    ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).OperationObj.Text = "Расчет ставок процентов";
+                    FinSourcePlanningNavigation.Instance.Workplace.OperationObj.StartOperation();
+                    FinSourcePlanningNavigation.Instance.Workplace.OperationObj.Text = "Расчет ставок процентов";
 
                     // If no guaranteed contract row comes back, the calculation is skipped but the
                     // detail is still reloaded.
@@ -69,14 +69,14 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Commands
                 }
                 catch (FinSourcePlanningException ex)
                 {
-                    ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).OperationObj.StopOperation();
+                    FinSourcePlanningNavigation.Instance.Workplace.OperationObj.StopOperation();
                     // Only FinSourcePlanningException is shown. Any other exception leaves Run
                     // after finally has stopped the operation.
                     MessageBox.Show(ex.Message, @"Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 finally
                 {
-                    ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).OperationObj.StopOperation();
+                    FinSourcePlanningNavigation.Instance.Workplace.OperationObj.StopOperation();
                 }
             }
         }

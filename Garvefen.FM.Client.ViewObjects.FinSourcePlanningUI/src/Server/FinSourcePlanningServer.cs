@@ -183,7 +183,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
         /// <param name="clearJournalPercent">Признак необходимости очистки ставок процентов до расчета</param>
         public void CalcPercents(DataRow[] masterRows, int d_S_JournalCB_RowID, bool clearJournalPercent)
         {
-            IScheme scheme = ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).ActiveScheme;
+            IScheme scheme = FinSourcePlanningNavigation.Instance.Workplace.ActiveScheme;
             IEntity journalPercents = scheme.RootPackage.FindEntityByName(t_S_JournalPercent_Key);
             string credit_RefCredit = journalPercents.Associations[a_S_JournalPercent_RefCredit_Key].RoleDataAttribute.Name;
             IEntity journalCB = scheme.RootPackage.FindEntityByName("961f6510-026c-4211-bc30-232b76b3eccd");
@@ -287,7 +287,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
         /// </summary>
         public void CalcPercentsForCredits(int variantID, int d_S_JournalCB_RowID)
         {
-            IScheme scheme = ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).ActiveScheme;
+            IScheme scheme = FinSourcePlanningNavigation.Instance.Workplace.ActiveScheme;
             IEntity masterEntity = scheme.RootPackage.FindEntityByName(f_S_Сredit_Key);
 
             IDataUpdater du = masterEntity.GetDataUpdater("RefVariant = ? and RefSStatusPlan = 0", null, new IDbDataParameter[] { new DbParameterDescriptor("RefVariant", variantID) });
@@ -318,7 +318,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
         /// <returns>процент</returns>
         protected static decimal GetPercent(Credit credit, DateTime percentDate, string percentName)
         {
-            IScheme scheme = ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).ActiveScheme;
+            IScheme scheme = FinSourcePlanningNavigation.Instance.Workplace.ActiveScheme;
             IEntity journalCB = scheme.RootPackage.FindEntityByName("961f6510-026c-4211-bc30-232b76b3eccd");
             DataTable percentTable;
 
@@ -455,7 +455,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
         /// <param name="creditID">ID кредита</param>
         private DataTable GetJournalPercentTable(int creditID)
         {
-            IScheme scheme = ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).ActiveScheme;
+            IScheme scheme = FinSourcePlanningNavigation.Instance.Workplace.ActiveScheme;
             IEntity journalPercents = scheme.RootPackage.FindEntityByName(t_S_JournalPercent_Key);
             string refCredit = journalPercents.Associations[a_S_JournalPercent_RefCredit_Key].RoleDataAttribute.Name;
 
@@ -473,7 +473,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
         /// </summary>
         public DataTable CalcDebtServicePlanSingle(Credit credit, PayPeriodicity payPeriodicity, int baseYear, DateTime startDate, DateTime endDate, int payDay, bool useOnlyFact)
         {
-            IScheme scheme = ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).ActiveScheme;
+            IScheme scheme = FinSourcePlanningNavigation.Instance.Workplace.ActiveScheme;
             IEntity detail = scheme.RootPackage.FindEntityByName(t_S_PlanService_Key);
             PercentTable = GetJournalPercentTable(credit.ID);
 
@@ -512,7 +512,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
         /// </summary>
         public DataTable CalcDebtServicePlanSingle(Credit credit, int baseYear, DateTime startDate, DateTime endDate, int payDay, DataTable percentTable, bool useOnlyFact)
         {
-            IScheme scheme = ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).ActiveScheme;
+            IScheme scheme = FinSourcePlanningNavigation.Instance.Workplace.ActiveScheme;
             IEntity detail = scheme.RootPackage.FindEntityByName(t_S_PlanService_Key);
             PercentTable = percentTable;
 
@@ -562,7 +562,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
         /// <param name="showWarnings">Признак вывода предупреждений</param>
         public void CalcDebtServicePlan(Credit credit, int baseYear, PercentCalculationParams calculationParams, bool showWarnings)
         {
-            IScheme scheme = ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).ActiveScheme;
+            IScheme scheme = FinSourcePlanningNavigation.Instance.Workplace.ActiveScheme;
             IEntity detail = scheme.RootPackage.FindEntityByName(t_S_PlanService_Key);
             string refCredit = detail.Associations[a_S_PlanService_RefCredit_Key].RoleDataAttribute.Name;
 
@@ -1607,8 +1607,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
 
                     int payment = 1;
 
-                    int refs_base = scheme.FinSourcePlanningFace.GetCreditClassifierRef(((IKeyIdentifiedObject)entityChargePenaltyDebt).ObjectKey, "0c63afa9-b543-4c0c-98a9-9c290cd7ccb0", dataSourceId7, credit.RefOKV, credit.CreditsType, credit.RefTerrType, credit.ProgramCode);
-                    int refs_ref = scheme.FinSourcePlanningFace.GetCreditClassifierRef(((IKeyIdentifiedObject)entityChargePenaltyDebt).ObjectKey, "af4d2936-ebba-4355-8b4f-f1e05e236c88", dataSourceId7, credit.RefOKV, credit.CreditsType, credit.RefTerrType, credit.ProgramCode);
+                    int refs_base = scheme.FinSourcePlanningFace.GetCreditClassifierRef(entityChargePenaltyDebt.ObjectKey, "0c63afa9-b543-4c0c-98a9-9c290cd7ccb0", dataSourceId7, credit.RefOKV, credit.CreditsType, credit.RefTerrType, credit.ProgramCode);
+                    int refs_ref = scheme.FinSourcePlanningFace.GetCreditClassifierRef(entityChargePenaltyDebt.ObjectKey, "af4d2936-ebba-4355-8b4f-f1e05e236c88", dataSourceId7, credit.RefOKV, credit.CreditsType, credit.RefTerrType, credit.ProgramCode);
 
                     int refKDPenalty = scheme.FinSourcePlanningFace.GetCreditClassifierRef(t_S_PlanService_Key, "a6e33772-325a-4932-a0aa-7ce82f0b3921", dataSourceId7, credit.RefOKV, credit.CreditsType, credit.RefTerrType, credit.ProgramCode);
 
@@ -1724,8 +1724,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
                 int categoryTypeIdentyfier = 29;
                 int dataSourceId6 = Utils.GetDataSourceID(db, "ФО", categoryTypeIdentyfier, 6, baseYear);
 
-                int refs_bass = scheme.FinSourcePlanningFace.GetCreditClassifierRef(((IKeyIdentifiedObject)entityChargePenaltyDebt).ObjectKey, "0c63afa9-b543-4c0c-98a9-9c290cd7ccb0", dataSourceId6, credit.RefOKV, credit.CreditsType, credit.RefTerrType, credit.ProgramCode);
-                int refs_ref = scheme.FinSourcePlanningFace.GetCreditClassifierRef(((IKeyIdentifiedObject)entityChargePenaltyDebt).ObjectKey, "af4d2936-ebba-4355-8b4f-f1e05e236c88", dataSourceId6, credit.RefOKV, credit.CreditsType, credit.RefTerrType, credit.ProgramCode);
+                int refs_bass = scheme.FinSourcePlanningFace.GetCreditClassifierRef(entityChargePenaltyDebt.ObjectKey, "0c63afa9-b543-4c0c-98a9-9c290cd7ccb0", dataSourceId6, credit.RefOKV, credit.CreditsType, credit.RefTerrType, credit.ProgramCode);
+                int refs_ref = scheme.FinSourcePlanningFace.GetCreditClassifierRef(entityChargePenaltyDebt.ObjectKey, "af4d2936-ebba-4355-8b4f-f1e05e236c88", dataSourceId6, credit.RefOKV, credit.CreditsType, credit.RefTerrType, credit.ProgramCode);
                 int refService = scheme.FinSourcePlanningFace.GetCreditClassifierRef(t_S_PlanService_Key, "a6e33772-325a-4932-a0aa-7ce82f0b3921", dataSourceId6, credit.RefOKV, credit.CreditsType, credit.RefTerrType, credit.ProgramCode);
 
                 IDataUpdater du = entityChargePenaltyDebt.GetDataUpdater("1 = 2", null, null);
@@ -2136,7 +2136,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
         /// <param name="baseYear">Базовый год</param>
         public void CalcAttractionPlan(Credit credit, int baseYear)
         {
-            IScheme scheme = ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).ActiveScheme;
+            IScheme scheme = FinSourcePlanningNavigation.Instance.Workplace.ActiveScheme;
             IEntity detail = scheme.RootPackage.FindEntityByName(t_S_PlanAttractKey);
             string masterAttract = detail.Associations[a_S_PlanAttract_RefCredit_Key].RoleDataAttribute.Name;
             IDbDataParameter[] parCreditId = new IDbDataParameter[1];
@@ -2212,7 +2212,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
         /// <param name="paiParams">Параметры расчета</param>
         public void CalculateAcquittanceMainPlan(Credit credit, MainDebtPaiPlanParams paiParams)
         {
-            IScheme scheme = ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).ActiveScheme;
+            IScheme scheme = FinSourcePlanningNavigation.Instance.Workplace.ActiveScheme;
             IEntity detail = scheme.RootPackage.FindEntityByName(t_S_PlanDebt_Key);
             string masterDebt = detail.Associations[a_S_PlanDebt_RefCredit_Key].RoleDataAttribute.Name;
             IDbDataParameter[] parCreditId = new IDbDataParameter[1];
@@ -2450,14 +2450,14 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
         /// </summary>
         public void FillCurrencyDiff(decimal diffSum, string currencyDiff, int baseYear, DateTime startPeriod, DateTime endPeriod, Credit credit)
         {
-            IScheme scheme = ((IWorkplace)FinSourcePlanningNavigation.Instance.Workplace).ActiveScheme;
+            IScheme scheme = FinSourcePlanningNavigation.Instance.Workplace.ActiveScheme;
             IEntity detail = scheme.RootPackage.FindEntityByName("5e7be224-5eb5-47bb-bcd0-3df5d0726439");
             string refCredit = detail.Associations["ca275b02-7565-47ee-b254-e41e1de5cad3"].RoleDataAttribute.Name;
 
             using (IDatabase db = scheme.SchemeDWH.DB)
             {
                 int dataSourceId8 = Utils.GetDataSourceID(db, "ФО", 29, 8, baseYear);
-                int refKIF = scheme.FinSourcePlanningFace.GetCreditClassifierRef(((IKeyIdentifiedObject)detail).ObjectKey, "a531f087-b785-4ab6-8934-6f7f29ea4660", dataSourceId8, credit.RefOKV, credit.CreditsType, credit.RefTerrType, credit.ProgramCode);
+                int refKIF = scheme.FinSourcePlanningFace.GetCreditClassifierRef(detail.ObjectKey, "a531f087-b785-4ab6-8934-6f7f29ea4660", dataSourceId8, credit.RefOKV, credit.CreditsType, credit.RefTerrType, credit.ProgramCode);
 
                 IDataUpdater du = detail.GetDataUpdater(string.Format("{0} = {1}", refCredit, credit.ID), null, null);
                 try

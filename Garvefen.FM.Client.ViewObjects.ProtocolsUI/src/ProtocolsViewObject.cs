@@ -1093,8 +1093,7 @@ namespace Garvefen.FM.Client.ViewObjects.ProtocolsUI
                 {
                     return null;
                 }
-                DataRow afterRow = history.Rows[0];
-                return afterRow;
+                return history.Rows[0];
             }
         }
 

@@ -204,8 +204,7 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
                     break;
             }
             
-            DataTable dt = (DataTable)db.ExecQuery(sql, QueryResultTypes.DataTable, parameters.ToArray());
-            return dt;
+            return (DataTable)db.ExecQuery(sql, QueryResultTypes.DataTable, parameters.ToArray());
         }
 
         /// <summary>
@@ -234,8 +233,7 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
                     break;
             }
 
-            DataTable dt = (DataTable)db.ExecQuery(sql, QueryResultTypes.DataTable, parameters.ToArray());
-            return dt;
+            return (DataTable)db.ExecQuery(sql, QueryResultTypes.DataTable, parameters.ToArray());
         }
 
         /// <summary>
@@ -251,8 +249,7 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
             parameters[0] = new DbParameterDescriptor("p0", balanceParams.ChargeVariant);
             parameters[1] = new DbParameterDescriptor("p1", string.Format("{0}____", balanceParams.Year));
 
-            DataTable dt = (DataTable)db.ExecQuery(sql, QueryResultTypes.DataTable, parameters);
-            return dt;
+            return (DataTable)db.ExecQuery(sql, QueryResultTypes.DataTable, parameters);
         }
 
         /// <summary>
@@ -323,8 +320,7 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
             parameters[0] = new DbParameterDescriptor("p0", balanceParams.IFVariant);
             parameters[1] = new DbParameterDescriptor("p1", string.Format("{0}____", balanceParams.Year));
 
-            DataTable dt = (DataTable)db.ExecQuery(sql, QueryResultTypes.DataTable, parameters);
-            return dt;
+            return (DataTable)db.ExecQuery(sql, QueryResultTypes.DataTable, parameters);
         }
 
         /// <summary>

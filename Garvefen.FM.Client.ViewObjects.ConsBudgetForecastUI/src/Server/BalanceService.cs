@@ -519,13 +519,8 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
             foreach (string columnName in DataColumns)
             {
                 long regionId;
-                // Each column starts at zero, so an income row always has numbers even when the
-                // query returned no matching rows.
-                if (incomesRow.IsNull(columnName))
-                {
-                    incomesRow[columnName] = 0;
-                }
-
+                // GetIncomeRow zeroes every column of a row it creates, so a row shared by two
+                // codes of one name keeps the first code's amounts.
                 string[] idParams = columnName.Split(new[] { '_' });
 
                 if (long.TryParse(idParams[0], out regionId))

@@ -279,6 +279,35 @@ namespace GarvefenFM.Tests
             }
         }
 
+        /// <summary>Shows the prior forecast of 2025 (forecast only) for the territory and form, split variant 3.</summary>
+        private static DataTable ShowPriorForecast(WorkplaceSession session, string territory, string form)
+        {
+            session.OpenForecast(PriorForecast);
+            session.SetParam("nmYear", 2025);
+            session.SetParam("cbTerrType", territory);
+            session.SetParam("cbForm", form);
+            session.SetParam("nmContingentVariant", 1);
+            session.SetParam("nmBudLevelVariant", 3);
+            session.SetParam("cbEstimate", false);
+            session.Press("btnShow");
+            return session.ForecastData;
+        }
+
+        [Fact]
+        public void ThePriorForecastByBudgetLevelsSumsBothLevelsIntoTheParentsOnce()
+        {
+            int source;
+            using (WorkplaceSession session = NewSession(out source))
+            {
+                session.Exec("insert into f_D_FOPlanIncDivide (SourceID, RefVariant, RefYearDayUNV, RefKD, RefRegions, RefBudLevel, Forecast) values " +
+                    "(?, 3, 20250001, 2, 10, 3, 10000), (?, 3, 20250001, 2, 10, 14, 5000)", source, source);
+                DataTable table = ShowPriorForecast(session, "Субъект", "Вариант распределения");
+                Assert.Equal(15m, Row(table, "Code", "00010102")["KBS_2025"]);
+                Assert.Equal(15m, Row(table, "Code", "00000000")["KBS_2025"]);
+                Assert.Equal(10m, Row(table, "Code", "00000000")["OB_2025"]);
+            }
+        }
+
         [Fact]
         public void ThePriorForecastIsEditedSavedAndSplitByBudgetLevels()
         {

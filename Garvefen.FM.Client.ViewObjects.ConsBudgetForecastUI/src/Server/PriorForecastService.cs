@@ -311,10 +311,9 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
                     else if (dataParams.PriorForecastFormParams == PriorForecastFormParams.BudLevelsVariant)
                     {
                         // In this form the territory total column is the running sum of both split
-                        // levels for the row. The parent totals get the new running sum, so
-                        // ancestors accumulate that total and not just this row's amount.
+                        // levels for the row. The parent totals get only this row's amount.
                         decimal kbsValue = src.IsNull(yearValue) ? 0 : Convert.ToDecimal(src[yearValue]);
-                        AddParentRow(kdData, kbsValue + value, yearValue, row["RefParentKd"], ref priorForecastData);
+                        AddParentRow(kdData, value, yearValue, row["RefParentKd"], ref priorForecastData);
                         src[yearValue] = kbsValue + value;
                         src[splitValue] = src.IsNull(splitValue) ? value : Convert.ToDecimal(src[splitValue]) + value;
                     }

@@ -309,6 +309,23 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void ACityDistrictsPriorForecastShowsItsLevelInEveryForm()
+        {
+            int source;
+            using (WorkplaceSession session = NewSession(out source))
+            {
+                session.Exec("insert into f_D_FOPlanIncDivide (SourceID, RefVariant, RefYearDayUNV, RefKD, RefRegions, RefBudLevel, Forecast) values " +
+                    "(?, 3, 20250001, 2, 12, 15, 7000)", source);
+                foreach (string form in new[] { "Контингент", "Контингент по уровням бюджетов", "Вариант распределения" })
+                {
+                    DataTable table = ShowPriorForecast(session, "Городской округ", form);
+                    Assert.Equal(7m, Row(table, "Code", "00010102")["GO_2025"]);
+                    Assert.Equal(7m, Row(table, "Code", "00000000")["GO_2025"]);
+                }
+            }
+        }
+
+        [Fact]
         public void ThePriorForecastIsEditedSavedAndSplitByBudgetLevels()
         {
             int source;

@@ -304,11 +304,11 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
                     src["Code"] = row["CodeStr"];
                     src["Name"] = row["Name"];
                     src["IsResult"] = false;
-                    if (dataParams.PriorForecastFormParams == PriorForecastFormParams.ContingentSplit)
+                    if (dataParams.PriorForecastFormParams == PriorForecastFormParams.ContingentSplit && dataParams.TerrType != TerrType.GO)
                     {
                         src[splitValue] = src.IsNull(splitValue) ? value : Convert.ToDecimal(src[splitValue]) + value;
                     }
-                    else if (dataParams.PriorForecastFormParams == PriorForecastFormParams.BudLevelsVariant)
+                    else if (dataParams.PriorForecastFormParams == PriorForecastFormParams.BudLevelsVariant && dataParams.TerrType != TerrType.GO)
                     {
                         // In this form the territory total column is the running sum of both split
                         // levels for the row. The parent totals get only this row's amount.

@@ -309,6 +309,28 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void SavingAnEditOfTheBudgetLevelsFormLeavesTheContingentAlone()
+        {
+            int source;
+            using (WorkplaceSession session = NewSession(out source))
+            {
+                session.Exec("insert into f_D_FOPlanInc (SourceID, RefVariant, RefYearDayUNV, RefKD, RefRegions, Forecast, Estimate) values " +
+                    "(?, 1, 20250001, 2, 10, 1200000, null), (?, 1, 20240001, 2, 10, null, 900000)", source, source);
+                session.Exec("insert into f_D_FOPlanIncDivide (SourceID, RefVariant, RefYearDayUNV, RefKD, RefRegions, RefBudLevel, Forecast) values " +
+                    "(?, 3, 20250001, 2, 10, 3, 600000), (?, 3, 20250001, 2, 10, 14, 400000)", source, source);
+                ShowPriorForecast(session, "Субъект", "Вариант распределения");
+                session.SetParam("cbEstimate", true);
+                session.Press("btnShow");
+                UltraGrid grid = (UltraGrid)session.ActiveView.ViewCtrl.Controls.Find("_ugData", true)[0];
+                grid.Rows.Single(r => Convert.ToString(r.Cells["Code"].Value) == "00010102").Cells["OB_2025"].Value = 700m;
+                session.Click("SaveChange");
+                Assert.Equal(1100m, Row(session.ForecastData, "Code", "00010102")["KBS_2025"]);
+                Assert.Equal(new[] { 900000m, 1200000m }, session.Query("select coalesce(Forecast, Estimate) from f_D_FOPlanInc where RefKD = 2 order by RefYearDayUNV")
+                    .Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r[0])));
+            }
+        }
+
+        [Fact]
         public void ACityDistrictsPriorForecastShowsItsLevelInEveryForm()
         {
             int source;

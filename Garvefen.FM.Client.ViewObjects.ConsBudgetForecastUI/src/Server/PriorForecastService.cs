@@ -78,6 +78,12 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
                         int year = Convert.ToInt32(column.ColumnName.Split('_')[1]);
                         object value = row[column];
                         int budLevel = GetBudLevel(dataParams, column.ColumnName.Split('_')[0]);
+                        // In the budget-levels form the territory total is only the sum of the split
+                        // levels, not the contingent, so it is not saved.
+                        if (budLevel == -1 && dataParams.PriorForecastFormParams == PriorForecastFormParams.BudLevelsVariant)
+                        {
+                            continue;
+                        }
                         long refKd = Convert.ToInt64(row["RefKd"]);
                         //удаляем значения
                         DeleteData(dataParams, year, budLevel, refKd, db);
@@ -528,7 +534,8 @@ namespace Garvefen.FM.Client.ViewObjects.ConsBudgetForecastUI.Server
         private int GetBudLevel(PriorForecastParams dataParams, string columnName)
         { 
             // The territory total column (KBS or KBMR) has a level only in the contingent form.
-            // Otherwise it returns -1 and is saved to the table that is not split.
+            // Otherwise it returns -1 and is saved to the table that is not split (in the
+            // contingent-by-levels form only).
             switch (columnName)
             {
                 case "KBS":

@@ -114,6 +114,22 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void UnsavedEditsOfVariantsSurviveDeletingANewVariant()
+        {
+            using (WorkplaceSession session = new WorkplaceSession(Variants))
+            {
+                session.OpenItem(WorkplaceSession.VariantKey + "_if");
+
+                // Deleting a variant added in this session keeps the other unsaved edits.
+                session.ClsRow(6).Cells["Name"].Value = "Вариант 2027 правка";
+                session.Click("AddNewRow");
+                session.Click("DeleteSelectedRows");
+                session.Click("SaveChange");
+                Assert.Equal("Вариант 2027 правка", session.Query("select Name from d_Variant_Borrow where ID = 6").Rows[0][0]);
+            }
+        }
+
+        [Fact]
         public void EachReferenceBookOpensEditsAndSaves()
         {
             string[][] books =

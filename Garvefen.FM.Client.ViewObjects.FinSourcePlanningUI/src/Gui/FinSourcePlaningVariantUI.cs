@@ -478,14 +478,11 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui
 
         protected override void ugeCls_OnAfterRowsDelete(object sender, BeforeRowsDeletedEventArgs e)
         {
-            foreach (DataRow dr in dsObjData.Tables[0].Rows)
+            foreach (DataRow dr in dsObjData.Tables[0].Select(null, null, DataViewRowState.Deleted))
             {
-                // After a delete, every remaining stored row is marked unchanged, while rows still
-                // only added stay pending for the next save.
-                if (dr.RowState != DataRowState.Added)
-                {
-                    dr.AcceptChanges();
-                }
+                // After a delete, only the rows the grid deleted are accepted; other rows edited or
+                // added and not yet saved stay pending for the next save.
+                dr.AcceptChanges();
             }
         }
 

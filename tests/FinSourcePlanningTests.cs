@@ -114,7 +114,7 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
-        public void UnsavedEditsOfVariantsSurviveDeletingANewVariant()
+        public void UnsavedEditsOfVariantsSurviveDeletingANewVariantAndLockingAVariant()
         {
             using (WorkplaceSession session = new WorkplaceSession(Variants))
             {
@@ -126,6 +126,15 @@ namespace GarvefenFM.Tests
                 session.Click("DeleteSelectedRows");
                 session.Click("SaveChange");
                 Assert.Equal("Вариант 2027 правка", session.Query("select Name from d_Variant_Borrow where ID = 6").Rows[0][0]);
+
+                // Locking one variant keeps the unsaved edits of it and of the others.
+                session.ClsRow(6).Cells["Name"].Value = "Вариант 2027 снова";
+                session.ClsRow(5).Cells["Name"].Value = "Вариант 2026 правка";
+                session.Click("btnLockUnlockVariant", WorkplaceSession.Press("Yes"));
+                session.Click("SaveChange");
+                Assert.Equal(new object[] { "Вариант 2026 правка", "Вариант 2027 снова" },
+                    session.Query("select Name from d_Variant_Borrow where ID in (5, 6) order by ID").Rows.Cast<DataRow>().Select(r => r[0]));
+                Assert.True(Convert.ToBoolean(session.Query("select VariantCompleted from d_Variant_Borrow where ID = 5").Rows[0][0]));
             }
         }
 

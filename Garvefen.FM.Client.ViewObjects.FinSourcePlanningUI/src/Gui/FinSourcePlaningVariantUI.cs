@@ -265,12 +265,16 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Gui
             // edit handlers.
             vo.ugeCls.ugData.EventManager.SetEnabled(EventGroups.AllEvents, false);
 
+            DataRow dataRow = dsObjData.Tables[0].Select(String.Format("ID = {0}", UltraGridHelper.GetRowID(row)))[0];
+            bool rowUnchanged = dataRow.RowState == DataRowState.Unchanged;
             // Stores the new state as 0/1; e.g. a locked row (true) becomes 0.
             row.Cells["VariantCompleted"].Value = Convert.ToInt32(!blokedVariant);
             row.Update();
             // The lock change is already stored on the server by Lock/UnlockVariant, so the local
-            // edit is accepted rather than left for SaveData.
-            dsObjData.AcceptChanges();
+            // edit is accepted rather than left for SaveData; only this row is accepted, and only
+            // if it had no unsaved edits of its own, so other pending changes stay for SaveData.
+            if (rowUnchanged)
+                dataRow.AcceptChanges();
 
             vo.ugeCls.ugData.EventManager.SetEnabled(EventGroups.AllEvents, true);
         }

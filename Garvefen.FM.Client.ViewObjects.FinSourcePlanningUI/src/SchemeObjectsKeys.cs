@@ -472,12 +472,10 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
 		/// </summary>
 		public const string a_S_CollateralCI_RefCreditInc_Key = "5d6fa5db-2ff6-4d62-83ba-96fa81e5c8d1";
 		/// <summary>
-		/// This is defined as the borrowing collateral key itself, not as a separate GUID.
-		/// Guarantee collateral therefore uses the same attribute key as borrowing collateral, and
-		/// changing the key above changes both.
-		/// GuaranteeIssuedObjectKeys.a_S_CollateralGrnt_RefGuarantIsd_Key holds a different value.
+		/// Collateral attribute linking to the guarantee; same value as
+		/// GuaranteeIssuedObjectKeys.a_S_CollateralGrnt_RefGuarantIsd_Key.
 		/// </summary>
-		public const string a_S_CollateralGrnt_RefGrnt_Key = a_S_CollateralCI_RefCreditInc_Key;
+		public const string a_S_CollateralGrnt_RefGrnt_Key = "f55b8200-541b-4733-a674-13db8a6e0420";
 		/// <summary>
 		/// Ключь для справочника
 		/// </summary>

@@ -162,6 +162,22 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void MasterDetailAssociationGoesToTheSchemeAsMasterDetail()
+        {
+            using (DiagramEditorSession session = new DiagramEditorSession())
+            {
+                UMLEntityBase master = session.NewEntity("Таблица", 20, 20);
+                UMLEntityBase detail = session.NewEntity("Таблица", 300, 20);
+                session.Editor.Select(master);
+                session.Run("/ContextMenu/Создать/Ассоциация мастер-деталь");
+                session.Editor.PendingAssociation.Connect(detail);
+
+                Assert.Equal((long)AssociationClassTypes.actMasterDetail,
+                    session.Query("select ClassType from MetaObjects where Kind = 'Association'").Rows[0][0]);
+            }
+        }
+
+        [Fact]
         public void AssociationIsMadeWithTheMouseFromTheDiagramMenu()
         {
             using (DiagramEditorSession session = new DiagramEditorSession())

@@ -12,6 +12,8 @@ namespace Garvefen.FM.ServerLibrary
         /// <summary>Сопоставление двух сопоставимых классификаторов.</summary>
         actBridge2Bridge,
         /// <summary>Многие ко многим.</summary>
-        actManyToMany
+        actManyToMany,
+        /// <summary>Мастер-деталь.</summary>
+        actMasterDetail
     }
 }

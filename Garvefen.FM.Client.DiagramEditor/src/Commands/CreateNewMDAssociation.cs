@@ -22,7 +22,7 @@ namespace Garvefen.FM.Client.DiagramEditor.Commands
         {
             // The source is always SelectedShape, and the target is the clicked shape en.
             return Diagram.Site.NewAssociationCommand.Execute(
-                Diagram.Site.SelectedShape.CommonObject as IEntity, en.CommonObject as IEntity, AssociationClassTypes.actManyToMany);
+                Diagram.Site.SelectedShape.CommonObject as IEntity, en.CommonObject as IEntity, AssociationClassTypes.actMasterDetail);
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Garvefen.FM.Client.DiagramEditor.Diagrams
             DiagramСommands.Add("/ContextMenu/Создать/-", null);
             DiagramСommands.Add("/ContextMenu/Создать/Ассоциация сопоставления", new CreateNewBridgeAssociation(this));
             DiagramСommands.Add("/ContextMenu/Создать/Ассоциация сопоставимых", new CreateNewBridge2BridgeAssociation(this));
-            DiagramСommands.Add("/ContextMenu/Создать/Ассоциация многие ко многим", new CreateNewMDAssociation(this));
+            DiagramСommands.Add("/ContextMenu/Создать/Ассоциация мастер-деталь", new CreateNewMDAssociation(this));
         }
     }
 }

@@ -181,6 +181,32 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void VersionHistorySavedUnderOneCultureIsReadUnderAnother()
+        {
+            string file = Path.Combine(folder, "versions.xml");
+            DateTime saved = new DateTime(2025, 3, 5, 14, 30, 0);
+            System.Globalization.CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+                Versions old = new Versions();
+                old.AddVersion(1, 1, 0, 0, "ivanov", "Пример", saved);
+                using (XmlWriter writer = XmlWriter.Create(file))
+                    old.WriteToXML(writer);
+
+                Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                Versions versions = Program.AddVersion(file, "petrov");
+
+                Assert.Equal(new[] { "1.2.0.0 petrov", "1.1.0.0 ivanov" }, versions.VersionsList.Values.Select(v => v.Version + " " + v.Author));
+                Assert.Equal(saved, versions.VersionsList.Values[1].DateTime);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void RebuildLogsTheWarehouseConnectionFailure()
         {
             Server server = Program.CreateServer();

@@ -248,9 +248,9 @@ namespace Garvefen.FM.Client.OLAPResources
             xmlWriter.WriteStartElement("detailedversioninfo");
 
             xmlWriter.WriteAttributeString("author", this.author);
-            // Written with the current culture's default format and read back with
-            // Convert.ToDateTime, so files may not load on a machine with a different culture.
-            xmlWriter.WriteAttributeString("datetime", this.dateTime.ToString());
+            // Written in the sortable ISO form, which Convert.ToDateTime reads back under any
+            // culture.
+            xmlWriter.WriteAttributeString("datetime", this.dateTime.ToString("s"));
             VersionUtils.VersionToXML(xmlWriter, this.Version);
             xmlWriter.WriteElementString("comment", this.comment);
 

@@ -146,6 +146,19 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void ACalculationSavedUnderANameWithACommaComesBackAndAFailedResaveKeepsIt()
+        {
+            using (WorkplaceSession session = NewSession())
+            {
+                session.Click("FillCreditsData", WorkplaceSession.Press("OK"));
+                session.Click("SaveData", WorkplaceSession.Fill("CalcComment", "Оценка, вариант 1"), WorkplaceSession.Press("OK"));
+                Calculations(session).SelectedIndex = 0;
+                Calculations(session).SelectedIndex = 1;
+                Assert.Equal(800m, Convert.ToDecimal(Result(session, "Банк")["DbtNxtYrStrt"]));
+            }
+        }
+
+        [Fact]
         public void RefinancingReplacesTheDueDebtAndReducesTheBankCreditAndABudgetCreditCountsFromItsOwnDate()
         {
             using (WorkplaceSession session = NewSession())

@@ -210,9 +210,11 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 }
                 else
                 {
-                    // The item value is built as "comment,date" in LoadData and SaveData. Index 0
-                    // is the comment and index 1 the date.
-                    string[] commentDate = ((object)(((Infragistics.Win.UltraWinToolbars.ComboBoxTool)(e.Tool)).Value)).ToString().Split(',');
+                    // The item value is built as "comment,date" in LoadData and SaveData. The comment
+                    // may hold commas itself, so the value is split at the last one: index 0 is the
+                    // comment and index 1 the date.
+                    string itemValue = ((object)(((Infragistics.Win.UltraWinToolbars.ComboBoxTool)(e.Tool)).Value)).ToString();
+                    string[] commentDate = new string[] { itemValue.Substring(0, itemValue.LastIndexOf(',')), itemValue.Substring(itemValue.LastIndexOf(',') + 1) };
                     System.Data.IDbDataParameter[] parameters = new System.Data.IDbDataParameter[2];
                     parameters[0] = new OleDbParameter("p0", commentDate[0]);
                     parameters[1] = new OleDbParameter("p1", Convert.ToDateTime(commentDate[1]));

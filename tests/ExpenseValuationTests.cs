@@ -155,6 +155,15 @@ namespace GarvefenFM.Tests
                 Calculations(session).SelectedIndex = 0;
                 Calculations(session).SelectedIndex = 1;
                 Assert.Equal(800m, Convert.ToDecimal(Result(session, "Банк")["DbtNxtYrStrt"]));
+
+                // Saving again under that name the same day replaces it; when writing the results
+                // fails, the saved calculation stays whole.
+                Func<string> saved = () => string.Join(",", session.Query("select ID from f_S_ParametrsEstimt union all select ID from f_S_EstimtDbtServ").Rows.Cast<DataRow>().Select(r => r[0]));
+                string before = saved();
+                session.Click("FillCreditsData", WorkplaceSession.Press("OK"));
+                session.Exec("create trigger t before insert on f_S_EstimtDbtServ begin select raise(abort, 'closed'); end");
+                Assert.ThrowsAny<Exception>(() => session.Click("SaveData", WorkplaceSession.Fill("CalcComment", "Оценка, вариант 1")));
+                Assert.Equal(before, saved());
             }
         }
 

@@ -194,7 +194,10 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                     }
                     break;
                 case "btnClearData":
-                    this.DeleteActiveCalculation();
+                    using (Garvefen.FM.ServerLibrary.IDatabase db = this.Workplace.ActiveScheme.SchemeDWH.DB)
+                    {
+                        this.DeleteActiveCalculation(db);
+                    }
                     ((Infragistics.Win.UltraWinToolbars.ComboBoxTool)(this.vo.utmActions.Tools["CalculationResults"])).SelectedIndex = 0;
                     break;
             }
@@ -226,7 +229,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             }
         }
 
-        private void DeleteActiveCalculation()
+        private void DeleteActiveCalculation(Garvefen.FM.ServerLibrary.IDatabase db)
         {
             // The lookup rebuilds the same "comment,date" string used when the item was added, so
             // the date must be formatted exactly as it was then.
@@ -235,10 +238,10 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             {
                 ((Infragistics.Win.UltraWinToolbars.ComboBoxTool)(this.vo.utmActions.Tools["CalculationResults"])).ValueList.ValueListItems.Remove(activeItem);
             }
-            this.ClearData();
+            this.ClearData(db);
         }
 
-        private void ClearData()
+        private void ClearData(Garvefen.FM.ServerLibrary.IDatabase db)
         {
             // An empty comment means the data on screen was never saved, so there is nothing to
             // delete.
@@ -246,17 +249,15 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
             {
                 return;
             }
-            using (Garvefen.FM.ServerLibrary.IDatabase db = this.Workplace.ActiveScheme.SchemeDWH.DB)
-            {
-                // Parameters and results are deleted by the same comment, date and variant that
-                // identify one saved run.
-                db.ExecQuery(string.Format("delete from {0} where CalcComment = ? and EstimtDate = ? and RefVariant = {1}", this.estimateParamsEntity.FullDBName, Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.FinSourcePlanningNavigation.Instance.CurrentVariantID), Garvefen.FM.ServerLibrary.QueryResultTypes.NonQuery, new System.Data.IDbDataParameter[] {
-                            new OleDbParameter("CalcComment", this.currentComment),
-                            new OleDbParameter("EstimtDate", this.currentDate)});
-                db.ExecQuery(string.Format("delete from {0} where CalcComment = ? and EstimtDate = ? and RefVariant = {1}", this.estimateDebtEntity.FullDBName, Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.FinSourcePlanningNavigation.Instance.CurrentVariantID), Garvefen.FM.ServerLibrary.QueryResultTypes.NonQuery, new System.Data.IDbDataParameter[] {
-                            new OleDbParameter("CalcComment", this.currentComment),
-                            new OleDbParameter("EstimtDate", this.currentDate)});
-            }
+            // Parameters and results are deleted by the same comment, date and variant that
+            // identify one saved run, through the given connection, so that a save deletes in its
+            // own transaction.
+            db.ExecQuery(string.Format("delete from {0} where CalcComment = ? and EstimtDate = ? and RefVariant = {1}", this.estimateParamsEntity.FullDBName, Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.FinSourcePlanningNavigation.Instance.CurrentVariantID), Garvefen.FM.ServerLibrary.QueryResultTypes.NonQuery, new System.Data.IDbDataParameter[] {
+                        new OleDbParameter("CalcComment", this.currentComment),
+                        new OleDbParameter("EstimtDate", this.currentDate)});
+            db.ExecQuery(string.Format("delete from {0} where CalcComment = ? and EstimtDate = ? and RefVariant = {1}", this.estimateDebtEntity.FullDBName, Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.FinSourcePlanningNavigation.Instance.CurrentVariantID), Garvefen.FM.ServerLibrary.QueryResultTypes.NonQuery, new System.Data.IDbDataParameter[] {
+                        new OleDbParameter("CalcComment", this.currentComment),
+                        new OleDbParameter("EstimtDate", this.currentDate)});
         }
 
         private void LoadData()
@@ -317,7 +318,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                 try
                 {
                     // Удаляем текущие расчеты
-                    this.DeleteActiveCalculation();
+                    this.DeleteActiveCalculation(dBase);
                     // Записываем параметры расчетов
                     foreach (System.Data.DataRow row in this.estimateParamsTable.Rows)
                     {
@@ -330,23 +331,20 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                     {
                         row["CalcComment"] = this.currentComment;
                     }
-                    using (IDataUpdater du = this.estimateParamsEntity.GetDataUpdater())
+                    // The new rows are inserted through the connection of the transaction (an
+                    // updater writes through a connection of its own), so a failure rolls back the
+                    // deletion above too.
+                    DataTable estimateParamsTableChanges = this.estimateParamsTable.GetChanges();
+                    // GetChanges returns null when the table has no pending changes, so the
+                    // insert is skipped.
+                    if (estimateParamsTableChanges != null)
                     {
-                        DataTable estimateParamsTableChanges = this.estimateParamsTable.GetChanges();
-                        // GetChanges returns null when the table has no pending changes, so the
-                        // update is skipped.
-                        if (estimateParamsTableChanges != null)
-                        {
-                            du.Update(ref estimateParamsTableChanges);
-                        }
+                        this.InsertRows(dBase, this.estimateParamsEntity, estimateParamsTableChanges);
                     }
-                    using (Garvefen.FM.ServerLibrary.IDataUpdater su = this.estimateDebtEntity.GetDataUpdater())
+                    DataTable estimateDebtTableChanges = this.estimateDebtTable.GetChanges();
+                    if (estimateDebtTableChanges != null)
                     {
-                        DataTable estimateDebtTableChanges = this.estimateDebtTable.GetChanges();
-                        if (estimateDebtTableChanges != null)
-                        {
-                            su.Update(ref estimateDebtTableChanges);
-                        }
+                        this.InsertRows(dBase, this.estimateDebtEntity, estimateDebtTableChanges);
                     }
                     // Завершаем транзакцию
                     dBase.Commit();
@@ -364,6 +362,27 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                     // original, but not its stack trace.
                     throw new Exception(e.Message, e.InnerException);
                 }
+            }
+        }
+
+        private void InsertRows(Garvefen.FM.ServerLibrary.IDatabase db, Garvefen.FM.ServerLibrary.IEntity entity, System.Data.DataTable table)
+        {
+            // The rows of a calculation are all new: each is inserted with its non-empty values.
+            foreach (System.Data.DataRow row in table.Rows)
+            {
+                System.Collections.Generic.List<string> columns = new System.Collections.Generic.List<string>();
+                System.Collections.Generic.List<string> places = new System.Collections.Generic.List<string>();
+                System.Collections.Generic.List<System.Data.IDbDataParameter> values = new System.Collections.Generic.List<System.Data.IDbDataParameter>();
+                foreach (System.Data.DataColumn column in table.Columns)
+                {
+                    if (!row.IsNull(column))
+                    {
+                        columns.Add(column.ColumnName);
+                        places.Add("?");
+                        values.Add(new OleDbParameter(column.ColumnName, row[column]));
+                    }
+                }
+                db.ExecQuery(string.Format("insert into {0} ({1}) values ({2})", entity.FullDBName, string.Join(", ", columns), string.Join(", ", places)), Garvefen.FM.ServerLibrary.QueryResultTypes.NonQuery, values.ToArray());
             }
         }
 

@@ -204,6 +204,32 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void EachCreditRefinancedInTheThirdPeriodPaysInterestOnItsOwnDebt()
+        {
+            using (WorkplaceSession session = NewSession(
+                "insert into f_S_Creditincome (ID, RefVariant, RefSTypeCredit, RefSStatusPlan, RefOKV, RefOrganizations, Num, StartDate, EndDate, Sum, CreditPercent) " +
+                "values (3, 5, 0, 5, -1, 1, 'К-3', '" + (Y - 1) + "-02-01', '" + (Y + 2) + "-05-31', 400, 9), (4, 5, 0, 5, -1, 2, 'К-4', '" + (Y - 1) + "-02-01', '" + (Y + 2) + "-09-30', 200, 9)",
+                "insert into t_S_FactAttractCI (ID, RefCreditInc, FactDate, Sum) values (3, 3, '" + (Y - 1) + "-02-01', 400), (4, 4, '" + (Y - 1) + "-02-01', 200)"))
+            {
+                UltraGridRow third = Period(session, Y + 2);
+                Tick(ViewGrid(session, "ugeCalculationParams"), third, "RefinancingCase");
+                Assert.Equal(600m, Convert.ToDecimal(third.Cells["RefinancingVolume"].Value));
+                third.Cells["CreditPercent"].Value = 10m;
+
+                session.Click("FillCreditsData", WorkplaceSession.Press("OK"));
+                // Each is borrowed again for a year from its due date: the last year pays interest
+                // from 1 January to the new due date on its own debt.
+                foreach (DateTime due in new[] { new DateTime(Y + 3, 5, 31), new DateTime(Y + 3, 9, 30) })
+                {
+                    DataRow refinancing = WorkplaceSession.Shown(ViewGrid(session, "ugeContracts")).Rows.Cast<DataRow>()
+                        .Single(r => r["Creditor"].ToString().StartsWith("На рефинансирование") && Convert.ToDateTime(r["EndDate"]) == due);
+                    Assert.Equal(Convert.ToDouble(refinancing["Sum"]) * 10 * ((due - new DateTime(Y + 3, 1, 1)).Days + 1) / 100 / (DateTime.IsLeapYear(Y + 3) ? 366 : 365),
+                        Convert.ToDouble(refinancing["IntrstNxtYr3"]), 0.001);
+                }
+            }
+        }
+
+        [Fact]
         public void AForeignCreditToRefinanceCountsInRoublesAtThePeriodsRate()
         {
             using (WorkplaceSession session = NewSession(

@@ -1602,9 +1602,9 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                         && ((startYearDate <= creditEndDate) 
                         && (creditEndDate <= endYearDate))))
             {
-                // This branch takes the principal from the refinancing volume entered for the
-                // third period. The branches below use the refinanced debt passed in as creditSum.
-                return ((paramsList[2].RefinancingVolume * percentRate * ((creditEndDate - startYearDate).Days + 1)) / 100 / Server.Utils.GetYearBase(year));
+                // Like the branches below, this one takes the refinanced debt of this credit,
+                // passed in as creditSum.
+                return ((creditSum * percentRate * ((creditEndDate - startYearDate).Days + 1)) / 100 / Server.Utils.GetYearBase(year));
             }
             if ((((new System.DateTime(paramsList[1].Year, 1, 1) <= creditStartDate) 
                         && (creditStartDate <= new System.DateTime(paramsList[1].Year, 12, 31))) 

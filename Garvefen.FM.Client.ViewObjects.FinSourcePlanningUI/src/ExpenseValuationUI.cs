@@ -2156,14 +2156,11 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI
                     du.Update(ref changes);
                     if ((string.Compare(this.Workplace.ActiveScheme.SchemeDWH.FactoryName, "System.Data.SqlClient", true) == 0))
                     {
-                        // IDENT_CURRENT returns the last identity value generated for the table.
+                        // The updater hands the inserted row back with the identity the database
+                        // gave it (not the table's latest identity, which may be another session's).
                         // The row then carries the real ID that FillDetailsData needs to attach
                         // the detail plans.
-                        object ident = db.ExecQuery(string.Format("Select IDENT_CURRENT('{0}')", EntityCredit.FullDBName), Garvefen.FM.ServerLibrary.QueryResultTypes.Scalar);
-                        if ((ident != null))
-                        {
-                            newCreditsRow["ID"] = ident;
-                        }
+                        newCreditsRow["ID"] = changes.Rows[0]["ID"];
                     }
                     // Accepting the changes after each insert keeps the next GetChanges limited to
                     // the next new row, so no row is inserted twice.

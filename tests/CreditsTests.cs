@@ -111,6 +111,20 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void ACreditDatedBeforeEveryCentralBankRateGetsNoRateJournalAndIsTold()
+        {
+            using (WorkplaceSession session = new WorkplaceSession(
+                Credits + "(1, 0, 1, 0, 'Б-1', '2024-01-01', '2024-01-01', '2024-12-31', 1000, -1, 12, null, null)", JournalCB))
+            {
+                session.OpenCredits(WorkplaceSession.CreditIncomesBudKey);
+                session.SelectCredit(1);
+                session.CreditCommand("CalcPercentCommand", session.PressReading("OK"));
+                Assert.Contains("не найдено ни одной необходимой ставки", session.MessageTexts.Single());
+                Assert.Empty(session.Query("select * from t_S_JournalPercentCI").Rows);
+            }
+        }
+
+        [Fact]
         public void PenaltiesOnOverdueDebtAndPercentsAreChargedForOneCreditForAllAndByTheWizard()
         {
             using (WorkplaceSession session = new WorkplaceSession(

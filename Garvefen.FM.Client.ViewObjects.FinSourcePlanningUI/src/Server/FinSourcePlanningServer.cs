@@ -223,10 +223,9 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
                         DataTable formCreatedTable = new DataTable();
                         du.Fill(ref formCreatedTable);
                         // The latest central-bank rate on or before the contract date is the
-                        // earliest one that applies. If there is none and PercentRate is null,
-                        // rows[rows.Length - 1] below fails.
+                        // earliest one that applies; without one the calculation is refused.
                         DataRow[] rows = percentTable.Select(string.Format("InputDate <= '{0}'", startPercentDate), "InputDate ASC");
-                        if (rows.Length == 0 && !row.IsNull("PercentRate"))
+                        if (rows.Length == 0)
                             throw new FinSourcePlanningException(string.Format("В журнале ставок ЦБ не найдено ни одной необходимой ставки на {0}", startPercentDate));
                         // Rates from the last one effective at the start through the end date form
                         // the candidate set.

@@ -125,6 +125,21 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void AGuaranteeCreditWithAServicePlanKeepsItWhenTheRecalculationIsRefused()
+        {
+            using (WorkplaceSession session = new WorkplaceSession(
+                Credits + "(1, 0, 2, 0, 'Г-1', '2025-01-01', '2025-01-01', '2025-06-30', 1000, -1, 12, null, null)",
+                "insert into t_S_PlanServiceCI (ID, RefCreditInc, Payment, StartDate, EndDate, Sum, RefOKV) values (1, 1, 1, '2024-12-01', '2024-12-31', 10, -1), (2, 1, 2, '2025-01-01', '2025-03-31', 30, -1)",
+                JournalCB, Oktmo))
+            {
+                session.OpenCredits(WorkplaceSession.CreditIncomesOrgKey);
+                session.SelectCredit(1);
+                session.CreditCommand("CalcServicePlanCommand", WorkplaceSession.Wizard("uceVersionName", "Проценты"));
+                Assert.Equal(new[] { 10m, 30m }, Sums(session, "select Sum from t_S_PlanServiceCI order by ID"));
+            }
+        }
+
+        [Fact]
         public void PenaltiesOnOverdueDebtAndPercentsAreChargedForOneCreditForAllAndByTheWizard()
         {
             using (WorkplaceSession session = new WorkplaceSession(

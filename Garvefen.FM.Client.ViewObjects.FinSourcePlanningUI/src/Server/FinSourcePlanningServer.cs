@@ -582,6 +582,22 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
                 IDataUpdater du = detail.GetDataUpdater(string.Format("{0} = {1}", refCredit, credit.ID), null, new IDbDataParameter[0]);
                 try
                 {
+                    DataTable dt = new DataTable();
+                    du.Fill(ref dt);
+
+                    // For guarantees, a schedule that the delete below keeps (rows not ending on
+                    // or after the start date) blocks recalculation; it is checked before the
+                    // delete, so a refused recalculation loses no rows.
+                    if (dt.Rows.Count > dt.Select(string.Format("EndDate >= '{0}'", calculationParams.StartDate)).Length)
+                    {
+                        if (credit.CreditsType == CreditsTypes.Guarantees || credit.CreditsType == CreditsTypes.RiskGuarantees)
+                        {
+                            if (showWarnings)
+                                throw new FinSourcePlanningException("План обслуживания долга уже заполнен.");
+                            return;
+                        }
+                    }
+
                     // Incoming credits keep calculation versions: only rows from this form date
                     // and comment are replaced. Other types lose every row ending on or after the
                     // start date.
@@ -603,22 +619,8 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
                             new IDbDataParameter[] { new DbParameterDescriptor("p0", calculationParams.StartDate) });
                     }
 
-                    DataTable dt = new DataTable();
-                    du.Fill(ref dt);
-
-                    // For guarantees, an existing schedule blocks recalculation; otherwise the
-                    // remaining rows are cleared from the in-memory table and the new schedule is
-                    // added.
-                    if (dt.Rows.Count > 0)
-                    {
-                        if (credit.CreditsType == CreditsTypes.Guarantees || credit.CreditsType == CreditsTypes.RiskGuarantees)
-                        {
-                            if (showWarnings)
-                                throw new FinSourcePlanningException("План обслуживания долга уже заполнен.");
-                            return;
-                        }
-                    }
-
+                    // The rows read above are cleared from the in-memory table and the new
+                    // schedule is added.
                     dt.Clear();
                     // The rounding carry list is reset per credit, because GetPercentPay keys it
                     // by row sequence.

@@ -496,6 +496,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
                 // day of the start month.
                 calculationParams.EndPeriodDay = 0;
                 calculationParams.PaymentsPeriodicity = PayPeriodicity.Year;
+                percentOddsList = new Dictionary<int, decimal>();
                 FillPlanService(credit, dt, false, calculationParams, new Holidays(scheme));
                 return dt;
             }
@@ -531,6 +532,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
                 calculationParams.PaymentDayCorrection = DayCorrection.NoCorrection;
                 calculationParams.EndPeriodDay = 0;
                 calculationParams.PaymentsPeriodicity = PayPeriodicity.Year;
+                percentOddsList = new Dictionary<int, decimal>();
                 FillPlanService(credit, dt, false, calculationParams, new Holidays(scheme));
                 return dt;
             }

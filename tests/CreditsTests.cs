@@ -140,6 +140,38 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void TheServicePlanWizardOffersTheCreditsOwnLatestDebtPlanVersion()
+        {
+            using (WorkplaceSession session = new WorkplaceSession(
+                Credits + "(1, 0, 1, 0, 'Б-1', '2025-01-01', '2025-01-01', '2025-12-31', 1000, -1, 12, null, null), (2, 0, 1, 0, 'Б-2', '2025-01-01', '2025-01-01', '2025-12-31', 500, -1, 12, null, null)",
+                JournalCB, Oktmo))
+            {
+                // Another credit has a version of the same date as the credit's latest one.
+                foreach (object[] plan in new[] { new object[] { 1, 2, new DateTime(2025, 2, 1), "Чужой" }, new object[] { 2, 1, new DateTime(2025, 1, 1), "Старый" },
+                    new object[] { 3, 1, new DateTime(2025, 2, 1), "Новый" } })
+                    session.Exec("insert into t_S_PlanDebtCI (ID, RefCreditInc, Payment, StartDate, EndDate, Sum, RefOKV, EstimtDate, CalcComment) values (?, ?, 1, '2025-01-01', '2025-12-31', 100, -1, ?, ?)", plan);
+                session.OpenCredits(WorkplaceSession.CreditIncomesBudKey);
+                session.SelectCredit(1);
+                string offered = null;
+                session.CreditCommand("CalcServicePlanCommand", dialog =>
+                {
+                    try
+                    {
+                        // The combo is on a later page of the wizard.
+                        var versions = (Infragistics.Win.UltraWinEditors.UltraComboEditor)dialog.GetType()
+                            .GetField("MainDebtVersions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dialog);
+                        offered = versions.SelectedItem == null ? null : versions.SelectedItem.DisplayText;
+                    }
+                    finally
+                    {
+                        dialog.Close();
+                    }
+                });
+                Assert.StartsWith("Новый", offered);
+            }
+        }
+
+        [Fact]
         public void PenaltiesOnOverdueDebtAndPercentsAreChargedForOneCreditForAllAndByTheWizard()
         {
             using (WorkplaceSession session = new WorkplaceSession(

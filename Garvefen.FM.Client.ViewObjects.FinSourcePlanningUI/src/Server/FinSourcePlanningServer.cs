@@ -2433,12 +2433,13 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
                 // The newest version dated on or before formDate is returned; with no such
                 // version, the result is null.
                 DataTable dt = db.ExecQuery(
-                    string.Format("select EstimtDate, CalcComment from {0} where EstimtDate in(select max(EstimtDate) from {0} where RefCreditInc = ? and EstimtDate <= ?)", entity.FullDBName),
+                    string.Format("select EstimtDate, CalcComment from {0} where RefCreditInc = ? and EstimtDate in(select max(EstimtDate) from {0} where RefCreditInc = ? and EstimtDate <= ?)", entity.FullDBName),
                     QueryResultTypes.DataTable,
                     new IDbDataParameter[]
                         {
                             new DbParameterDescriptor("p0", refCredit),
-                            new DbParameterDescriptor("p1", formDate)
+                            new DbParameterDescriptor("p1", refCredit),
+                            new DbParameterDescriptor("p2", formDate)
                         }) as DataTable;
 
                 if (dt != null && dt.Rows.Count > 0)

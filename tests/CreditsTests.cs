@@ -314,7 +314,9 @@ namespace GarvefenFM.Tests
                 Assert.Equal(5, Convert.ToInt32(session.Query("select RefSTypeCredit from f_S_Creditissued where Num = 'Р-3'").Rows[0][0]));
 
                 session.SelectCredit(1);
-                session.CreditCommand("MassCalculateServicePlanCommand");
+                // The new credit has no dates: the others are calculated, and it is named as failed.
+                session.CreditCommand("MassCalculateServicePlanCommand", session.PressReading("OK"));
+                Assert.StartsWith("Договор Р-3:", session.MessageTexts.Single());
                 // Yearly periods: 3650 at 10 % for 364 days of 2025 (from the day after the drawdown) and the 365 days of 2026.
                 Assert.Equal(new[] { 364m, 365m }, Sums(session, "select Sum from t_S_PlanServiceCO where RefCreditInc = 1 order by EndDate"));
                 Assert.Equal(new[] { 50.14m }, Sums(session, "select Sum from t_S_PlanServiceCO where RefCreditInc = 2"));

@@ -98,6 +98,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
 
                 FinSourcePlanningServer server = new FinSourcePlanningServer();
                 server.SetCreditIssuedParams();
+                List<string> errors = new List<string>();
                 IDatabase db = scheme.SchemeDWH.DB;
                 try
                 {
@@ -121,11 +122,15 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
                             calculationParams.CalculationComment = "Массовый расчет плана обслуживания долга";
                             server.CalcDebtServicePlan(credit, year, calculationParams);
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
-                            // ignored
+                            // The other credits are still calculated; the failures are reported
+                            // together after the loop.
+                            errors.Add(string.Format("Договор {0}: {1}", creditRow["Num"], e.Message));
                         }
                     }
+                    if (errors.Count > 0)
+                        throw new FinSourcePlanningException(string.Join(Environment.NewLine, errors.ToArray()));
                 }
                 finally
                 {

@@ -210,6 +210,21 @@ namespace GarvefenFM.Tests
         }
 
         [Fact]
+        public void PercentPenaltiesForAllNameEachFailedCreditEvenWithTheSameNumber()
+        {
+            using (WorkplaceSession session = new WorkplaceSession(
+                Credits + "(1, 0, 1, 0, 'Б-1', '2025-01-01', '2025-01-01', '2025-03-31', 1000, -1, 12, 0.01, 0.02), (2, 0, 1, 0, 'Б-1', '2025-01-01', '2025-01-01', '2025-03-31', 500, -1, 12, 0.01, 0.02)",
+                JournalCB, Oktmo))
+            {
+                session.OpenCredits(WorkplaceSession.CreditIncomesBudKey);
+                session.SelectCredit(1);
+                // Neither credit has a rate journal.
+                session.CreditCommand("CalculatePenaltiesForPercentForAllCommand", session.PressReading("OK"));
+                Assert.Equal(2, session.MessageTexts.Single().Split('\n').Length);
+            }
+        }
+
+        [Fact]
         public void CurrencyDifferenceDebtRemainderAndCalculationVersions()
         {
             using (WorkplaceSession session = new WorkplaceSession(

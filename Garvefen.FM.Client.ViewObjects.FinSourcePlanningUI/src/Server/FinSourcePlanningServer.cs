@@ -1834,9 +1834,7 @@ namespace Garvefen.FM.Client.ViewObjects.FinSourcePlanningUI.Server
                 }
                 catch (FinSourcePlanningException ex)
                 {
-                    // Here the key is only the number, so two credits with the same number and
-                    // both failing throw on Add.
-                    messages.Add(Convert.ToString(row["Num"]), ex.Message);
+                    messages.Add(string.Format("{0} ({1})", row["Num"], row["ID"]), ex.Message);
                 }
             }
 

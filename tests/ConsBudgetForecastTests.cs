@@ -190,8 +190,7 @@ namespace GarvefenFM.Tests
                 Assert.Equal(8m, Plan(session, "Итого", "1_OB"));
                 Assert.Equal(8m, Plan(session, "Всего", "1_OB"));
 
-                UltraGrid grid = (UltraGrid)session.ActiveView.ViewCtrl.Controls.Find("_ugData", true)[0];
-                grid.Rows.Single(r => Convert.ToString(r.Cells["RegionName"].Value) == "Область").Cells["1_OB"].Value = 7m;
+                session.ForecastCell("RegionName", "Область", "1_OB").Value = 7m;
                 Assert.Equal(15m, Plan(session, "Всего", "1_OB"));
                 Assert.Equal(8m, Plan(session, "Итого", "1_OB"));
 
@@ -321,8 +320,7 @@ namespace GarvefenFM.Tests
                 ShowPriorForecast(session, "Субъект", "Вариант распределения");
                 session.SetParam("cbEstimate", true);
                 session.Press("btnShow");
-                UltraGrid grid = (UltraGrid)session.ActiveView.ViewCtrl.Controls.Find("_ugData", true)[0];
-                grid.Rows.Single(r => Convert.ToString(r.Cells["Code"].Value) == "00010102").Cells["OB_2025"].Value = 700m;
+                session.ForecastCell("Code", "00010102", "OB_2025").Value = 700m;
                 session.Click("SaveChange");
                 Assert.Equal(1100m, Row(session.ForecastData, "Code", "00010102")["KBS_2025"]);
                 Assert.Equal(new[] { 900000m, 1200000m }, session.Query("select coalesce(Forecast, Estimate) from f_D_FOPlanInc where RefKD = 2 order by RefYearDayUNV")
@@ -372,8 +370,7 @@ namespace GarvefenFM.Tests
                 Assert.Equal(80m, Row(session.ForecastData, "Code", "00010102")["KBS_2024"]);
                 Assert.Equal(100m, Row(session.ForecastData, "Code", "00000000")["KBS_2025"]);
 
-                UltraGrid grid = (UltraGrid)session.ActiveView.ViewCtrl.Controls.Find("_ugData", true)[0];
-                grid.Rows.Single(r => Convert.ToString(r.Cells["Code"].Value) == "00010102").Cells["KBS_2025"].Value = 150m;
+                session.ForecastCell("Code", "00010102", "KBS_2025").Value = 150m;
                 session.Click("SaveChange");
                 Assert.Equal(150m, Row(session.ForecastData, "Code", "00010102")["KBS_2025"]);
                 Assert.Equal(80m, Row(session.ForecastData, "Code", "00010102")["KBS_2024"]);

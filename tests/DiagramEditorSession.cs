@@ -69,6 +69,14 @@ namespace GarvefenFM.Tests
             return (UMLEntityBase)Diagram.Entities.Last();
         }
 
+        /// <summary>Selects the parent, runs this association item of the diagram's menu and connects it to the child.</summary>
+        public UMLAssociation Associate(UMLEntityBase parent, string menuItem, UMLEntityBase child)
+        {
+            Editor.Select(parent);
+            Run("/ContextMenu/Создать/" + menuItem);
+            return Editor.PendingAssociation.Connect(child);
+        }
+
         /// <summary>Presses and releases this mouse button on the editor at a point, as a user clicks.</summary>
         public void Click(MouseButtons button, int x, int y)
         {

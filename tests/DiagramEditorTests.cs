@@ -56,9 +56,7 @@ namespace GarvefenFM.Tests
             {
                 UMLEntityBase data = session.NewEntity("Классификатор данных", 20, 20);
                 UMLEntityBase bridge = session.NewEntity("Сопоставимый классификатор", 300, 20);
-                session.Editor.Select(data);
-                session.Run("/ContextMenu/Создать/Ассоциация сопоставления");
-                session.Editor.PendingAssociation.Connect(bridge);
+                session.Associate(data, "Ассоциация сопоставления", bridge);
                 session.Run("/ContextMenu/Создать/Пакет", 20, 300);
                 session.Run("/ContextMenu/Добавить комментарий", 300, 300);
                 Assert.True(session.Editor.IsChanged);
@@ -139,9 +137,7 @@ namespace GarvefenFM.Tests
             {
                 UMLEntityBase data = session.NewEntity("Классификатор данных", 20, 20);
                 UMLEntityBase bridge = session.NewEntity("Сопоставимый классификатор", 300, 20);
-                session.Editor.Select(data);
-                session.Run("/ContextMenu/Создать/Ассоциация сопоставления");
-                UMLAssociation link = session.Editor.PendingAssociation.Connect(bridge);
+                UMLAssociation link = session.Associate(data, "Ассоциация сопоставления", bridge);
 
                 DataTable rows = session.Query("select * from MetaObjects order by rowid");
                 Assert.Equal(new[] { "Document", "Entity", "Entity", "Association" }, rows.Rows.Cast<DataRow>().Select(r => (string)r["Kind"]));
@@ -168,9 +164,7 @@ namespace GarvefenFM.Tests
             {
                 UMLEntityBase master = session.NewEntity("Таблица", 20, 20);
                 UMLEntityBase detail = session.NewEntity("Таблица", 300, 20);
-                session.Editor.Select(master);
-                session.Run("/ContextMenu/Создать/Ассоциация мастер-деталь");
-                session.Editor.PendingAssociation.Connect(detail);
+                session.Associate(master, "Ассоциация мастер-деталь", detail);
 
                 Assert.Equal((long)AssociationClassTypes.actMasterDetail,
                     session.Query("select ClassType from MetaObjects where Kind = 'Association'").Rows[0][0]);

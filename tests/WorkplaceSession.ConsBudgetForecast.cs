@@ -50,6 +50,13 @@ namespace GarvefenFM.Tests
             get { return (DataTable)((UltraGrid)ActiveView.ViewCtrl.Controls.Find("_ugData", true)[0]).DataSource; }
         }
 
+        /// <summary>The cell in this column of the active view's grid row whose key column shows the key.</summary>
+        public UltraGridCell ForecastCell(string keyColumn, string key, string column)
+        {
+            UltraGrid grid = (UltraGrid)ActiveView.ViewCtrl.Controls.Find("_ugData", true)[0];
+            return grid.Rows.Single(r => Convert.ToString(r.Cells[keyColumn].Value) == key).Cells[column];
+        }
+
         /// <summary>Answers a classifier dialog: makes the row with this value of the column active and selects it.</summary>
         public static Action<Form> Choose(string column, object value)
         {
